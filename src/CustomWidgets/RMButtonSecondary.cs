@@ -1,0 +1,82 @@
+using System;
+using Android.Content;
+using Android.Graphics;
+using Android.Runtime;
+using Android.Util;
+using Library.SelveTor.Portable.Enums;
+using Library.SelveTor.Shared.Helper;
+using SelveTor.Droid.HelperGeneral;
+using SelveTor.Droid.HelperUI;
+
+namespace SelveTor.Droid.CustomWidgets
+{
+    /// <summary>
+    /// Secondary button; like the primary, onDark is known only when built from XML attributes.
+    /// </summary>
+    internal class RMButtonSecondary : MaterialButtonSingleClick
+    {
+        private readonly Context _context;
+
+        protected RMButtonSecondary(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public RMButtonSecondary(Context context) : base(context)
+        {
+            _context = context;
+            InitConfig();
+        }
+
+        public RMButtonSecondary(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            _context = context;
+            InitAttributes(attrs);
+            InitConfig();
+        }
+
+        public RMButtonSecondary(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs,
+            defStyleAttr)
+        {
+            _context = context;
+            InitAttributes(attrs);
+            InitConfig();
+        }
+
+        /// <summary>
+        /// The styled array must be recycled once onDark has been read.
+        /// </summary>
+        private void InitAttributes(IAttributeSet attrs)
+        {
+            if (attrs is null) return;
+            var typedArray = _context.ObtainStyledAttributes(attrs, Resource.Styleable.RMButtonSecondary);
+            OnDark = typedArray.GetBoolean(Resource.Styleable.RMButtonSecondary_onDark, false);
+            typedArray.Recycle();
+        }
+
+        /// <summary>
+        /// Same order as the primary: state lists are applied after FontHelper, so they override
+        /// the plain text colour.
+        /// </summary>
+        private void InitConfig()
+        {
+            if (OnDark)
+            {
+                FontHelper.SetStyle(_context, this, string.Empty, FontSizeType.Menu, FontFaceType.Bold, ColorHelper.WhiteHexFFFFFF);
+                SetTextColor(_context.GetColorStateList(Resource.Color.secondary_button_text_on_dark));
+                IconTint = _context.GetColorStateList(Resource.Color.secondary_button_text_on_dark);
+                StrokeColor = _context.GetColorStateList(Resource.Color.secondary_button_stroke_on_dark);
+                BackgroundTintList = _context.GetColorStateList(Resource.Color.secondary_button_background_on_dark);
+                RippleColor = _context.GetColorStateList(Resource.Color.ripple_primary);
+            }
+            else
+            {
+                FontHelper.SetStyle(_context, this, string.Empty, FontSizeType.Menu, FontFaceType.Bold, ColorHelper.BlackHex2A2A2D);
+                SetTextColor(_context.GetColorStateList(Resource.Color.secondary_button_text));
+                IconTint = _context.GetColorStateList(Resource.Color.secondary_button_text);
+                StrokeColor = _context.GetColorStateList(Resource.Color.secondary_button_stroke);
+                BackgroundTintList = _context.GetColorStateList(Resource.Color.secondary_button_background);
+                RippleColor = _context.GetColorStateList(Resource.Color.ripple_primary);
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SelveTor.Droid.Interface
+{
+	public interface IRecyclerViewButtonLongClick
+	{
+		/// <summary>
+		/// The long-press counterpart of IRecyclerViewButtonClick.
+		/// </summary>
+		void ButtonLongClick(int viewTypeId, string[] payload);
+	}
+}

@@ -1,0 +1,5 @@
+namespace SelveTor.Droid;
+
+public class Resource : _Microsoft.Android.Resource.Designer.ResourceConstant
+{
+}
