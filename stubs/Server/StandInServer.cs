@@ -1,0 +1,89 @@
+// Stand-in for the app's back end: an ASP.NET Core minimal API on 127.0.0.1, state seeded from data.json.
+// The device and the tests start it in-process on a free port; `dotnet run --project stubs/Server` starts it alone.
+using System.Reflection;
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+
+namespace SelveTor.StandInServer
+{
+    /// <summary>A group of endpoints; every implementation in this assembly is mapped at start.</summary>
+    public interface IEndpoints
+    {
+        void Map(WebApplication app, ServerState state);
+    }
+
+    public sealed class StandInServer : IAsyncDisposable
+    {
+        private readonly WebApplication app;
+
+        public ServerState State { get; }
+
+        public string BaseUrl { get; }
+
+        private StandInServer(WebApplication app, ServerState state, string baseUrl)
+        {
+            this.app = app;
+            State = state;
+            BaseUrl = baseUrl;
+        }
+
+        public static string DefaultDataFile => Path.Combine(AppContext.BaseDirectory, "data.json");
+
+        /// <summary>Starts the server; url "http://127.0.0.1:0" takes a free port.</summary>
+        public static async Task<StandInServer> StartAsync(string url = "http://127.0.0.1:0", string dataFile = null)
+        {
+            var builder = WebApplication.CreateSlimBuilder();
+            builder.Logging.ClearProviders();
+            builder.WebHost.UseUrls(url);
+            var app = builder.Build();
+            var state = new ServerState(JsonNode.Parse(File.ReadAllText(dataFile ?? DefaultDataFile)).AsObject());
+            foreach (var type in typeof(StandInServer).Assembly.GetTypes()
+                .Where(t => typeof(IEndpoints).IsAssignableFrom(t) && !t.IsInterface && !t.IsAbstract)
+                .OrderBy(t => t.FullName))
+            {
+                ((IEndpoints)Activator.CreateInstance(type)).Map(app, state);
+            }
+            await app.StartAsync();
+            var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
+            return new StandInServer(app, state, address.TrimEnd('/'));
+        }
+
+        public async ValueTask DisposeAsync()
+        {
+            await app.StopAsync();
+            await app.DisposeAsync();
+        }
+
+        public static async Task Main(string[] args)
+        {
+            string url = "http://127.0.0.1:5080", data = null;
+            for (int i = 0; i < args.Length - 1; i++)
+            {
+                if (args[i] == "--urls") url = args[i + 1];
+                if (args[i] == "--data") data = args[i + 1];
+            }
+            await using var server = await StartAsync(url, data);
+            Console.WriteLine($"stand-in server on {server.BaseUrl}");
+            await Task.Delay(Timeout.Infinite);
+        }
+    }
+
+    /// <summary>The server's data: the seed from data.json, changed by the requests it answers.</summary>
+    public sealed class ServerState
+    {
+        public ServerState(JsonObject data)
+        {
+            Data = data;
+        }
+
+        public JsonObject Data { get; }
+
+        /// <summary>Guards every change to <see cref="Data"/>; requests may arrive together.</summary>
+        public object Lock { get; } = new();
+    }
+}

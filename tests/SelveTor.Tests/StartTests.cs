@@ -1,0 +1,6 @@
+namespace SelveTor.Tests
+{
+    public class StartTests
+    {
+    }
+}
