@@ -1,0 +1,11 @@
+namespace Library.SelveTor.Portable.Enums
+{
+    /// <summary>
+    /// How the safe place page was opened for editing.
+    /// </summary>
+    public enum SafePlacePageEditMode
+    {
+        OptOut = 1,
+        Update
+    }
+}

@@ -1,0 +1,39 @@
+namespace Library.SelveTor.Portable.Network.ApiUrls
+{
+    /// <summary>
+    /// The hybrid (web) journeys opened inside the app.
+    /// </summary>
+    public static class HybridJourneysUrl
+    {
+        public static string SendItemUrl() => BaseUrl.Page("hybrid/send");
+
+        public static string MyBasketUrl() => BaseUrl.Page("hybrid/basket");
+
+        public static string BookCollectionUrl() => BaseUrl.Page("hybrid/collection");
+    }
+
+    public static class ResetPasswordUrl
+    {
+        public static string GetUrl() => BaseUrl.Page("account/reset-password");
+    }
+
+    public static class PennyBlackUrl
+    {
+        public static string GetStampEnhancementUrl() => BaseUrl.Page("stamps/enhancement");
+    }
+
+    public static class StampsUrl
+    {
+        public static string GetShopUrl() => BaseUrl.Page("stamps/shop");
+    }
+
+    public static class TrackingUrl
+    {
+        public static string GetProtectedTrackingEvents(string mailPieceId) => BaseUrl.Page($"tracking/v1/mailpieces/{System.Uri.EscapeDataString(mailPieceId ?? string.Empty)}/events");
+    }
+
+    public static class MyTrackedItemsUrl
+    {
+        public static string GetLoggedInProtectedPendingItemsUrl() => BaseUrl.Page("tracking/v1/mailpieces/pending");
+    }
+}
