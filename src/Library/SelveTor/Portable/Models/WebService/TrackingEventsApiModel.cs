@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+namespace Library.SelveTor.Portable.Models.WebService
+{
+    /// <summary>
+    /// Answer of the events request: the item with its events, and the footer of notices about
+    /// what the caller may see (a guest must verify the postcode before proof of delivery).
+    /// </summary>
+    public class TrackingEventsApiModel
+    {
+        public MailPieces MailPieces { get; set; }
+        public IntegrationFooter IntegrationFooter { get; set; }
+    }
+
+    public class IntegrationFooter
+    {
+        public List<IntegrationFooterMessage> Warnings { get; set; } = new List<IntegrationFooterMessage>();
+    }
+
+    public class IntegrationFooterMessage
+    {
+        public string WarningCode { get; set; }
+        public string WarningDescription { get; set; }
+    }
+}
