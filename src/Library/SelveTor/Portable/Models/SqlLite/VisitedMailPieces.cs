@@ -1,6 +1,6 @@
 using System;
 using Library.SelveTor.Portable.Models.WebService;
-using Library.SelveTor.Portable.Utils;
+using System.Text.Json;
 using SQLite;
 
 namespace Library.SelveTor.Portable.Models.SqlLite
@@ -29,10 +29,10 @@ namespace Library.SelveTor.Portable.Models.SqlLite
         [Ignore]
         public EstimatedDelivery EstimatedDelivery
         {
-            get => string.IsNullOrWhiteSpace(EstimatedDeliveryBlobbed) ? new EstimatedDelivery() : JsonHelper.Deserialize<EstimatedDelivery>(EstimatedDeliveryBlobbed);
+            get => string.IsNullOrWhiteSpace(EstimatedDeliveryBlobbed) ? new EstimatedDelivery() : JsonSerializer.Deserialize<EstimatedDelivery>(EstimatedDeliveryBlobbed);
             set => EstimatedDeliveryBlobbed = value?.Date == null && value?.StartOfEstimatedWindow == null && value?.EndOfEstimatedWindow == null
                 ? null
-                : JsonHelper.Serialize(value);
+                : JsonSerializer.Serialize(value);
         }
     }
 }
