@@ -63,6 +63,15 @@ namespace StandIn
             }
         }
 
+        /// <summary>Removes the queued actions for which match(token, action) holds.</summary>
+        public static void RemoveWhere(Func<object, Action, bool> match)
+        {
+            lock (Gate)
+            {
+                Queue.RemoveAll(i => match(i.Token, i.Action));
+            }
+        }
+
         /// <summary>Work started off the main thread (a request, a timer) that will post back: the loop waits for it.</summary>
         public static void BeginExternal()
         {

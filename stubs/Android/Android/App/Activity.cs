@@ -1,23 +1,132 @@
-// Stand-in for the Android platform: android.app.Activity (lifecycle driven by the stand-in's activity stack).
+// Stand-in for the Android platform: android.app.Activity. Its lifecycle is driven by StandIn.Activities (the back stack).
 using System;
+using System.Collections.Generic;
 using Android.Content;
+using Android.Content.PM;
 using Android.OS;
+using Android.Runtime;
+using Android.Views;
 
 namespace Android.App
 {
     public class Activity : ContextWrapper
     {
+        internal enum Stage { New, Created, Started, Resumed, Paused, Stopped, Destroyed }
+
+        internal Stage State = Stage.New;
+        internal Activity ResultTo;
+        internal object ResultWho;
+        internal int RequestCode = -1;
+        internal Result ResultCode = Result.Canceled;
+        internal Intent ResultData;
+        internal readonly List<Action> PendingResults = new();
+        private ViewGroup content;
+
         public Activity() { }
 
-        public Activity(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
+        public Activity(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
         public virtual Intent Intent { get; set; }
 
+        public Application Application => Application.Context as Application;
+
+        public bool IsFinishing { get; internal set; }
+
+        public Android.Window.OnBackInvokedDispatcher OnBackInvokedDispatcher { get; } = new();
+
+        public bool IsDestroyed => State == Stage.Destroyed;
+
+        /// <summary>The content frame (android.R.id.content) that SetContentView fills.</summary>
+        internal ViewGroup Content => content ??= new ViewGroup(this) { Id = ContentId };
+
+        internal const int ContentId = 0x01020002;
+
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
+        protected virtual void OnRestart() { }
         protected virtual void OnResume() { }
         protected virtual void OnPause() { }
         protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
+        protected virtual void OnNewIntent(Intent intent) { }
+        protected virtual void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data) { }
+
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
+
+        public virtual void OnBackPressed() => Finish();
+
+        internal void DispatchBackKey()
+        {
+            OnBackPressed();
+        }
+
+        public virtual void SetContentView(View view)
+        {
+            while (Content.ChildCount > 0)
+            {
+                Content.RemoveView(Content.GetChildAt(0));
+            }
+            Content.AddView(view);
+        }
+
+        public T FindViewById<T>(int id) where T : View => StandIn.Activities.FindIn(content, id) as T;
+
+        public virtual void Finish() => StandIn.Activities.Finish(this);
+
+        public void SetResult([GeneratedEnum] Result resultCode) => SetResult(resultCode, null);
+
+        public void SetResult([GeneratedEnum] Result resultCode, Intent data)
+        {
+            ResultCode = resultCode;
+            ResultData = data;
+        }
+
+        public virtual void StartActivityForResult(Intent intent, int requestCode) => StandIn.Activities.Start(this, intent, requestCode, null);
+
+        public void RequestPermissions(string[] permissions, int requestCode) =>
+            StandIn.Activities.RequestPermissions(permissions, (p, g) => OnRequestPermissionsResult(requestCode, p, g));
+
+        public bool MoveTaskToBack(bool nonRoot)
+        {
+            StandIn.Activities.MoveTaskToBack();
+            return true;
+        }
+
+        public void OverridePendingTransition(int enterAnim, int exitAnim) { }
+
+        public void RunOnUiThread(Action action)
+        {
+            if (StandIn.MainLoop.IsMainThread)
+            {
+                action();
+            }
+            else
+            {
+                StandIn.MainLoop.Post(action);
+            }
+        }
+
+        internal void PerformCreate() { State = Stage.Created; OnCreate(null); }
+        internal void PerformStart() { OnStart(); State = Stage.Started; StandIn.Activities.SetVisible(true); LifecycleChanged(); }
+        internal void PerformRestart() { OnRestart(); PerformStart(); }
+        internal void PerformNewIntent(Intent intent) => OnNewIntent(intent);
+        internal void PerformResume()
+        {
+            foreach (var result in PendingResults.ToArray())
+            {
+                result();
+            }
+            PendingResults.Clear();
+            OnResume();
+            State = Stage.Resumed;
+            LifecycleChanged();
+        }
+        internal void PerformPause() { OnPause(); State = Stage.Paused; LifecycleChanged(); }
+        internal void PerformStop() { OnStop(); State = Stage.Stopped; LifecycleChanged(); }
+        internal void PerformDestroy() { OnDestroy(); State = Stage.Destroyed; LifecycleChanged(); }
+        internal void DeliverResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
+
+        /// <summary>Lets AndroidX's activities move their Lifecycle and their fragments with the activity.</summary>
+        internal virtual void LifecycleChanged() { }
     }
 }

@@ -1,19 +1,91 @@
-// Stand-in for the Android platform: android.content.Context and ContextWrapper.
+// Stand-in for the Android platform: android.content.Context and ContextWrapper. Every context answers from the
+// running app (StandIn.Device's data folder, the activity stack, the system services).
 using System;
+using System.IO;
+using Android.App;
+using Android.Content.PM;
+using Android.Runtime;
 
 namespace Android.Content
 {
+    [Register("android/content/Context")]
     public abstract class Context : Java.Lang.Object
     {
+        public const string AccessibilityService = "accessibility";
+        public const string ActivityService = "activity";
+        public const string ClipboardService = "clipboard";
+        public const string ConnectivityService = "connectivity";
+        public const string InputMethodService = "input_method";
+        public const string LayoutInflaterService = "layout_inflater";
+        public const string NotificationService = "notification";
+
         protected Context() { }
 
-        protected Context(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
+        protected Context(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
+
+        public virtual Context ApplicationContext => Application.Context ?? this;
+
+        public virtual ContentResolver ContentResolver => ContentResolver.Instance;
+
+        public virtual string PackageName => StandIn.Device.PackageName;
+
+        public virtual Java.IO.File FilesDir => StandIn.Device.Folder("files");
+
+        public virtual Java.IO.File CacheDir => StandIn.Device.Folder("cache");
+
+        public virtual PackageManager PackageManager => PackageManager.Instance;
+
+        public virtual Java.Lang.Object GetSystemService(string name) => StandIn.SystemServices.Get(this, name);
+
+        public virtual void StartActivity(Intent intent) => StandIn.Activities.Start(this as Activity, intent, -1, null);
+
+        public virtual ComponentName StartService(Intent service)
+        {
+            if (service?.ComponentType == null || !typeof(Service).IsAssignableFrom(service.ComponentType))
+            {
+                return null;
+            }
+            Service.Start(service);
+            return new ComponentName(PackageName, service.ComponentType.FullName);
+        }
+
+        public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => StandIn.SharedPreferences.Open(name);
+
+        public virtual Permission CheckSelfPermission(string permission) => StandIn.Device.PermissionFor(permission);
     }
 
     public class ContextWrapper : Context
     {
         public ContextWrapper() { }
 
-        public ContextWrapper(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
+        public ContextWrapper(Context @base) { baseContext = @base; }
+
+        public ContextWrapper(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
+
+        private readonly Context baseContext;
+
+        /// <summary>An activity's or the app's own base context is the app.</summary>
+        public Context BaseContext => baseContext ?? Application.Context ?? this;
+    }
+
+    public sealed class ComponentName : Java.Lang.Object
+    {
+        public ComponentName(string pkg, string cls)
+        {
+            PackageName = pkg;
+            ClassName = cls;
+        }
+
+        public string PackageName { get; }
+
+        public string ClassName { get; }
+    }
+
+    public enum FileCreationMode
+    {
+        Private = 0,
+        WorldReadable = 1,
+        WorldWriteable = 2,
+        Append = 32768,
     }
 }

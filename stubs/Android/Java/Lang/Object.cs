@@ -3,7 +3,7 @@ using System;
 
 namespace Java.Lang
 {
-    public class Object : IDisposable
+    public class Object : IDisposable, Android.Runtime.IJavaObject
     {
         public Object() { }
 
@@ -11,11 +11,23 @@ namespace Java.Lang
 
         public IntPtr Handle => IntPtr.Zero;
 
-        public virtual void Dispose() { }
-    }
-}
+        public Class Class => Class.FromType(GetType());
 
-namespace Android.Runtime
-{
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+        public void Dispose()
+        {
+            Dispose(true);
+        }
+
+        protected virtual void Dispose(bool disposing) { }
+
+        public static implicit operator Object(string[] value) => value == null ? null : new Boxed<string[]>(value);
+    }
+
+    /// <summary>A .NET value passed where Java takes an object (an array, a map).</summary>
+    internal sealed class Boxed<T> : Object
+    {
+        public Boxed(T value) { Value = value; }
+
+        public T Value { get; }
+    }
 }

@@ -1,0 +1,59 @@
+// Stand-in for the Android platform (Mono.Android): java.util bits the app names (its usings need the namespaces).
+using System;
+
+namespace Java.Util
+{
+    public sealed class UUID : Java.Lang.Object
+    {
+        private readonly Guid value;
+
+        private UUID(Guid value) { this.value = value; }
+
+        public static UUID RandomUUID() => new UUID(Guid.NewGuid());
+
+        public override string ToString() => value.ToString();
+    }
+}
+
+namespace Java.Util.Logging
+{
+    public sealed class Logger : Java.Lang.Object
+    {
+        private Logger(string name) { Name = name; }
+
+        public string Name { get; }
+
+        public static Logger GetLogger(string name) => new Logger(name);
+    }
+}
+
+namespace Java.Util.Functions
+{
+    [Android.Runtime.Register("java/util/function/Consumer")]
+    public interface IConsumer : Android.Runtime.IJavaObject
+    {
+        void Accept(Java.Lang.Object t);
+    }
+}
+
+namespace Java.Util.Concurrent
+{
+    public interface IExecutor : Android.Runtime.IJavaObject
+    {
+        void Execute(Java.Lang.IRunnable command);
+    }
+
+    /// <summary>Runs commands on the main loop (ContextCompat.GetMainExecutor).</summary>
+    internal sealed class MainExecutor : Java.Lang.Object, IExecutor
+    {
+        internal static readonly MainExecutor Instance = new();
+
+        public void Execute(Java.Lang.IRunnable command) => StandIn.MainLoop.Post(command.Run);
+    }
+
+    [Android.Runtime.Register("java/util/concurrent/Callable")]
+    public interface ICallable : Android.Runtime.IJavaObject
+    {
+        Java.Lang.Object Call();
+    }
+}

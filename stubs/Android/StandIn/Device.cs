@@ -1,0 +1,71 @@
+// Stand-in for the Android platform: what the stand-in device decides for the platform (its data folder,
+// the app's package name, the permissions it denies).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml.Linq;
+using Android.Content.PM;
+
+namespace StandIn
+{
+    public static class Device
+    {
+        private static string dataDirectory;
+        private static string packageName;
+
+        /// <summary>The app's data folder (shared preferences, files, cache, databases); a fresh temp folder if unset.</summary>
+        public static string DataDirectory
+        {
+            get
+            {
+                if (dataDirectory == null)
+                {
+                    dataDirectory = Path.Combine(Path.GetTempPath(), "standin-" + Guid.NewGuid().ToString("N"));
+                }
+                Directory.CreateDirectory(dataDirectory);
+                return dataDirectory;
+            }
+            set
+            {
+                dataDirectory = value;
+                SharedPreferences.Forget();
+            }
+        }
+
+        /// <summary>The manifest's package, read from AndroidManifest.xml beside the app when it is there.</summary>
+        public static string PackageName
+        {
+            get => packageName ??= ReadPackageName() ?? "com.standin.app";
+            set => packageName = value;
+        }
+
+        /// <summary>Permissions the user denies; every other permission is granted.</summary>
+        public static HashSet<string> DeniedPermissions { get; } = new();
+
+        /// <summary>The Android version the device runs (34, Android 14).</summary>
+        public static int SdkInt { get; set; } = 34;
+
+        public static Permission PermissionFor(string permission) =>
+            DeniedPermissions.Contains(permission) ? Permission.Denied : Permission.Granted;
+
+        internal static Java.IO.File Folder(string name)
+        {
+            var path = Path.Combine(DataDirectory, name);
+            Directory.CreateDirectory(path);
+            return new Java.IO.File(path);
+        }
+
+        private static string ReadPackageName()
+        {
+            foreach (var candidate in new[] { "AndroidManifest.xml", Path.Combine("Properties", "AndroidManifest.xml") })
+            {
+                var file = Path.Combine(ResourceIds.AppDirectory, candidate);
+                if (File.Exists(file))
+                {
+                    return (string)XDocument.Load(file).Root?.Attribute("package");
+                }
+            }
+            return null;
+        }
+    }
+}
