@@ -57,13 +57,13 @@ namespace SelveTor.Droid.Dialogs
             dialog.Show();
         }
 
-        public TooltipDialog(Context context, string title, string message, HyperlinkHelper messageHyperlink = null, string btnText = null, bool externalLinkButton = false, bool keepDialogOpenOnPositiveButtonClick = false, string linkText = null,
-            Action linkAction = null, bool isNotDismissedWhenClickedOutside = false, string[] boldArray = null, bool primaryExternalLink = false, bool shouldDismissLinkAction = false) : base(context)
+        public TooltipDialog(Context context, string title = null, string message = null, HyperlinkHelper hyperlink = null, string btnText = null, bool externalLinkButton = false, bool keepDialogOpenOnPositiveButtonClick = false, string linkText = null,
+            Action linkAction = null, bool isNotDismissedWhenClickedOutside = false, string[] boldArray = null, bool primaryExternalLink = false, bool shouldDismissLinkAction = false, bool descriptionHasImage = false, bool hasMultipleParagraphs = false) : base(context)
         {
             _keepDialogOpenOnPositiveButtonClick = keepDialogOpenOnPositiveButtonClick;
             // The single hyperlink is wrapped in an array; a null link yields a one-element array
             // holding null, which the message code treats as having no links.
-            CreateDialogView(context, title, message, new[] { messageHyperlink }, btnText, externalLinkButton, false, linkText, linkAction, isNotDismissedWhenClickedOutside, boldArray, primaryExternalLink, shouldDismissLinkAction: shouldDismissLinkAction);
+            CreateDialogView(context, title, message, new[] { hyperlink }, btnText, externalLinkButton, false, linkText, linkAction, isNotDismissedWhenClickedOutside, boldArray, primaryExternalLink, descriptionHasImage, shouldDismissLinkAction: shouldDismissLinkAction, hasMultipleParagraphs: hasMultipleParagraphs);
         }
 
         public TooltipDialog(Context context, string title, string message, HyperlinkHelper[] messageHyperlinks, bool showTextInputMandatory = false, bool keepDialogOpenOnPositiveButtonClick = false, string linkText = null, Action linkAction = null, bool shouldDismissLinkAction = false) : base(context)
@@ -81,7 +81,7 @@ namespace SelveTor.Droid.Dialogs
             CreateDialogView(context, title, message, new[] { messageHyperlink }, btnText, externalLinkButton, false, linkText, linkAction, isNotDismissedWhenClickedOutside, boldArray, primaryExternalLink, imageToolTip, image, message2, boldMessage2, shouldDismissLinkAction);
         }
 
-        public void AddPositiveButton(Context context, string buttonTitle, Action onClick)
+        public void AddPositiveButton(Context context, string buttonTitle, Action onClick = null)
         {
             // Each call adds another Click handler and does not replace earlier ones, so calling
             // this twice runs both actions on a single tap.
@@ -139,7 +139,7 @@ namespace SelveTor.Droid.Dialogs
         }
 
         private void CreateDialogView(Context context, string title, string message, HyperlinkHelper[] messageHyperlinks, string btnText = null, bool externalLinkButton = false, bool showTextInputMandatory = false, string linkText = null, Action linkAction = null,
-            bool isNotDismissedWhenClickedOutside = false, string[] boldArray = null, bool primaryExternalLink = false, bool imageToolTipLayout = false, int image = 0, string message2 = "", bool boldMessage2 = false, bool shouldDismissLinkAction = false)
+            bool isNotDismissedWhenClickedOutside = false, string[] boldArray = null, bool primaryExternalLink = false, bool imageToolTipLayout = false, int image = 0, string message2 = "", bool boldMessage2 = false, bool shouldDismissLinkAction = false, bool hasMultipleParagraphs = false)
         {
             // The window title is the accessibility text announced on opening, not the visible
             // heading, which is viewTitle.
@@ -176,7 +176,7 @@ namespace SelveTor.Droid.Dialogs
 
                 if (viewMessage != null)
                 {
-                    viewMessage.Gravity = GravityFlags.Center;
+                    viewMessage.Gravity = hasMultipleParagraphs ? GravityFlags.Start : GravityFlags.Center;
 
                     if (!string.IsNullOrWhiteSpace(message))
                     {

@@ -2,7 +2,6 @@ using System;
 using Android.Content;
 using SelveTor.Droid.Dialogs;
 using SelveTor.Droid.Interface;
-using SelveTor.Droid.Listeners;
 
 namespace SelveTor.Droid.HelperGeneral
 {

@@ -15,7 +15,7 @@ namespace SelveTor.Droid.HelperUI
     /// <summary>
     /// Unit and image format conversions.
     /// </summary>
-    class ConvertionHelper
+    static class ConvertionHelper
     {
         /// <summary>
         /// Truncates toward zero; e.g. 300 px at density 2.0 gives 150.
@@ -93,11 +93,11 @@ namespace SelveTor.Droid.HelperUI
         /// Decodes the bytes twice, once for size and once scaled; e.g. 1200x800 at factor 2 gives
         /// 600x400.
         /// </summary>
-        public static Bitmap ConvertByteArrayToBitmapScaledByFactor(byte[] byteArray, float scalingFactor)
+        public static Bitmap ConvertByteArrayToBitmapScaledByFactor(this byte[] byteArray, float imageSizeScaleFactor = 1f)
         {
             Bitmap bitmap = ConvertByteArrayToBitmapUnscaled(byteArray);
             if (bitmap != null)
-                bitmap = ConvertByteArrayToBitmap(byteArray, (int)(bitmap.Width / scalingFactor), (int)(bitmap.Height / scalingFactor));
+                bitmap = ConvertByteArrayToBitmap(byteArray, (int)(bitmap.Width / imageSizeScaleFactor), (int)(bitmap.Height / imageSizeScaleFactor));
             return bitmap;
         }
       

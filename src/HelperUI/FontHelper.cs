@@ -27,9 +27,9 @@ namespace SelveTor.Droid.HelperUI
             return FontSharedHelper.GetFontTypeFace(context.Assets, typeface);
         }
 
-        public static void SetStyle(Context context, TextView textview, string text, FontSizeType fontSize, FontFaceType typeface, Color textColor, Color? backgroundColor = null, bool isUnderlined = false, string underlinedText = "")
+        public static void SetStyle(Context context, TextView textview, string text, FontSizeType fontSize, FontFaceType typeface, Color color, Color? backgroundColor = null, bool isUnderlined = false, string underlinedText = "")
         {
-            FontSharedHelper.SetWidgetStyle(context.Assets, textview, text, GetFontSize(context, fontSize), typeface, textColor, backgroundColor, isUnderlined, underlinedText);
+            FontSharedHelper.SetWidgetStyle(context.Assets, textview, text, GetFontSize(context, fontSize), typeface, color, backgroundColor, isUnderlined, underlinedText);
         }
 
         public static void SetStyle(Context context, EditText edittext, string text, FontSizeType fontSize, FontFaceType typeface, Color textColor, Color? backgroundColor = null, bool isUnderlined = false)
@@ -46,6 +46,12 @@ namespace SelveTor.Droid.HelperUI
         {
             FontSharedHelper.SetWidgetStyle(context.Assets, textview, text, GetFontSize(context, fontSize), typeface, textColor, txtBold1, txtBold2);
         }
+
+        /// <summary>
+        /// Regular face; the two marked parts of the text are emphasised.
+        /// </summary>
+        public static void SetStyle(Context context, CustomWidgets.TextviewPrimary textview, string text, FontSizeType fontSize, Color color, string setColorText = null, string setBoldText = null)
+            => SetStyle(context, textview, text, fontSize, FontFaceType.Regular, color, setColorText, setBoldText);
 
         public static void SetStyleBoldArray(Context context, CustomWidgets.TextviewPrimary textview, string text, FontSizeType fontSize, FontFaceType typeface, Color textColor, string[] boldArray)
         {
@@ -70,9 +76,9 @@ namespace SelveTor.Droid.HelperUI
             FontSharedHelper.SetWidgetStyle(context, button, text, GetFontSize(context, FontSizeType.S18), textSelectorId: textSelectorId, isTextBold: isTextBold);
         }
 
-        public static void SetStyle(Context context, Button button, string text, FontSizeType fontSize)
+        public static void SetStyle(Context context, Button button, string text, FontSizeType fontSize, Color? stringColor = null)
         {
-            FontSharedHelper.SetWidgetStyle(context, button, text, GetFontSize(context, fontSize));
+            FontSharedHelper.SetWidgetStyle(context, button, text, GetFontSize(context, fontSize), textColor: stringColor);
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ using Android.Widget;
 
 namespace SelveTor.Droid.HelperUI
 {
-    class ImageviewHelper
+    static class ImageviewHelper
     {
         /// <summary>
         /// Looks up a drawable id by field name through reflection; the name must match the
@@ -29,7 +29,7 @@ namespace SelveTor.Droid.HelperUI
             return false;
         }
 
-        public static void TintIcon(ImageView iv, Color color)
+        public static void TintIcon(this ImageView iv, Color color)
         {
             iv.SetColorFilter(color);
         }
@@ -38,7 +38,7 @@ namespace SelveTor.Droid.HelperUI
         /// Each call adds another click handler, so repeated calls on the same view run onClick
         /// several times.
         /// </summary>
-        public static void SetImageResource(ImageView iv, int resId, Color? tintColor = null, Action onClick = null)
+        public static void SetImageResource(this ImageView iv, int resId, Color? tintColor = null, Action onClick = null)
         {
             iv.SetImageResource(resId);
             if (tintColor != null)

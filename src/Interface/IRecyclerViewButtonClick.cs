@@ -5,6 +5,6 @@ namespace SelveTor.Droid.Interface
 		/// <summary>
 		/// The view type id picks the button; the payload strings go with it.
 		/// </summary>
-		void ButtonClick(int viewTypeId, string[] payload);
+		void ButtonClick(int viewTypeId, params string[] payload);
 	}
 }

@@ -5,6 +5,6 @@ namespace SelveTor.Droid.Interface
 		/// <summary>
 		/// The long-press counterpart of IRecyclerViewButtonClick.
 		/// </summary>
-		void ButtonLongClick(int viewTypeId, string[] payload);
+		void ButtonLongClick(int viewTypeId, params string[] payload);
 	}
 }

@@ -104,7 +104,7 @@ namespace SelveTor.Droid.JourneyMyAccount
                 }
             };
             deliveryPreferencesMovingLink = FindViewById<TextviewPrimary>(Resource.Id.deliveryPreferencesMovingLink);
-            deliveryPreferencesMovingLink?.SetTextLink(StringResource.moving_home_redirect_your_mail, ColorHelper.RedHexD40918, ColorHelper.WarmRedHexB70D12, MovingHomeRedirectionLink, onTextClickUnderline: true);
+            deliveryPreferencesMovingLink?.SetTextLink(StringResource.moving_home_redirect_your_mail, ColorHelper.RedHexD40918, ColorHelper.WarmRedHexB70D12, MovingHomeRedirectionLink, isUnderlined: true);
 
             FontHelper.SetStyle(this, FindViewById<TextviewPrimary>(Resource.Id.tv_delivery_preferences), StringResource.delivery_preferences, FontSizeType.Twentyfour, FontFaceType.Bold, ColorHelper.BlackHex000000);
             FontHelper.SetStyle(this, FindViewById<TextviewPrimary>(Resource.Id.tv_we_use_information), StringResource.well_use_this_information_to_, FontSizeType.Sixteen, FontFaceType.Regular, ColorHelper.RMGreyHex404044);
@@ -136,7 +136,7 @@ namespace SelveTor.Droid.JourneyMyAccount
 
 
             tvLinkPreviewPages = FindViewById<TextviewPrimary>(Resource.Id.tvLinkPreviewPages);
-            tvLinkPreviewPages.SetTextLink(StringResource.show_me_how_it_works, ColorHelper.RedHexD40918, ColorHelper.WarmRedHexB70D12, ShowPreviewPages, onTextClickUnderline: true);
+            tvLinkPreviewPages.SetTextLink(StringResource.show_me_how_it_works, ColorHelper.RedHexD40918, ColorHelper.WarmRedHexB70D12, ShowPreviewPages, isUnderlined: true);
 
             // The expiry widgets are wired only while a renew flag is set. OnDestroy checks the
             // same flags to unhook the click handler, so if a flag is cleared in between

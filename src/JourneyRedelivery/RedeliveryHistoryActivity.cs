@@ -87,10 +87,7 @@ namespace SelveTor.Droid.JourneyRedelivery
                 view.Visibility = ViewStates.Invisible;
                 emptyListActions.Visibility = ViewStates.Invisible;
 
-                var dialog = new TooltipDialog(this, TealiumViewType.Redelivery.ErrorNoRedeliveryHistory.Message,
-                    troubleshootingMessage: null,
-                    hyperlinkHelper: null,
-                    accessibilityAlert: null);
+                var dialog = new TooltipDialog(this, message: TealiumViewType.Redelivery.ErrorNoRedeliveryHistory.Message);
                 dialog.AddPositiveButton(this, StringResource.ok);
 
                 dialog.Show();

@@ -152,8 +152,7 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
                 var tooltipDialog = new TooltipDialog(
                 this,
                 null,
-                model.Message,
-                null);
+                model.Message);
 
                 tooltipDialog.AddPositiveButton(this, StringResource.ok, () => { });
 
@@ -210,8 +209,7 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
                 var tooltipDialog = new TooltipDialog(
                     this,
                     model.Title,
-                    model.Message,
-                    null);
+                    model.Message);
 
                 tooltipDialog.AddPositiveButton(this, StringResource.track_another_item, () =>
                 {
@@ -232,8 +230,7 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
                 var tooltipDialog = new TooltipDialog(
                     this,
                     model.Title,
-                    model.Message,
-                    null);
+                    model.Message);
 
                 tooltipDialog.AddPositiveButton(this, StringResource.back_to_available_options, () =>
                 {
@@ -247,8 +244,7 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
                 var tooltipDialog = new TooltipDialog(
                 this,
                 model.Title,
-                model.Message,
-                null);
+                model.Message);
 
                 tooltipDialog.AddPositiveButton(this, StringResource.ok, () => { });
 

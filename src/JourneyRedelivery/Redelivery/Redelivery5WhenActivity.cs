@@ -59,7 +59,7 @@ namespace SelveTor.Droid.JourneyRedelivery.Redelivery
             FontHelper.SetStyle(this, text_view_redelivery_date, StringResource.when_should_we_redeliver_your_item, FontSizeType.SECONDARY_HEADING, FontFaceType.REGULAR, ColorHelper.BlackHex2A2A2D);
 
             text_view_link_why_can_I_only = FindViewById<TextviewPrimary>(R.Id.text_view_link_why_can_I_only);
-            text_view_link_why_can_I_only.SetTextLink(StringResource.why_can_i_only_select_certain_dates, ColorHelper.RedHexD40918, ColorHelper.WarmRedHexB70D12, DisplayAvailableDatesLink, bodyTextSize: true);
+            text_view_link_why_can_I_only.SetTextLink(StringResource.why_can_i_only_select_certain_dates, ColorHelper.RedHexD40918, ColorHelper.WarmRedHexB70D12, DisplayAvailableDatesLink, FontSizeType.Body);
             text_view_link_why_can_I_only.ContentDescription = StringResource.why_can_i_only_select_certain_dates + AccessibilityResource.link;
 
             RedeliveryNewDate = FindViewById<MaterialAutoCompleteTextView>(R.Id.RedeliveryNewDate);

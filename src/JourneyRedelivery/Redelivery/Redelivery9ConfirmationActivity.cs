@@ -183,7 +183,7 @@ namespace SelveTor.Droid.JourneyRedelivery.Redelivery
 
 			// The tag is appended to the text so that the external-link icon is drawn in its
 			// place.
-			textview_dog_awareness_note.SetTextLink($"{firstString}{imageTag}", ColorHelper.BlackHex2A2A2D, ColorHelper.RedHexD40918, new[] { hyperlinkDog }, imageSpanTag: imageTag, imageResId: Resource.Drawable.icon_external_link_16, textSpanClickAction: () =>
+			textview_dog_awareness_note.SetTextLink($"{firstString}{imageTag}", ColorHelper.BlackHex2A2A2D, ColorHelper.RedHexD40918, new[] { hyperlinkDog }, tagForImage: imageTag, imageId: Resource.Drawable.icon_external_link_16, imageAction: () =>
 			{
 				LinkHelper.OpenUrl(this, UrlStringResource.find_out_more_about_dog_awareness);
 			}, fontSizeType: FontSizeType.medium);
@@ -233,7 +233,7 @@ namespace SelveTor.Droid.JourneyRedelivery.Redelivery
 				{
 					ShowLoginRegisterDialog(tvFindOutMore, string.Empty, () => { });
 				});
-				tv_countdown.SetTextLink(displayMessage, ColorHelper.RMGreyHex4B4D50, ColorHelper.RedHexD40918, firstButtonData, fontSizeType: FontSizeType.medium);
+				tv_countdown.SetTextLink(displayMessage, ColorHelper.RMGreyHex4B4D50, ColorHelper.RedHexD40918, firstButtonData, fontSize: FontSizeType.medium);
 			}
 
 			// These resets must stay after every read of RedeliveryModel.Instance above. Anything

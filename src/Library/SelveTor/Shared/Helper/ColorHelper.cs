@@ -23,6 +23,7 @@ namespace Library.SelveTor.Shared.Helper
         public static Color AlmostWhiteHexFFFAFA => ResourcesHelper.GetColor(Application.Context, Resource.Color.AlmostWhiteHexFFFAFA);
         public static Color BlackHex2A2A2D => ResourcesHelper.GetColor(Application.Context, Resource.Color.BlackHex2A2A2D);
         public static Color BlackHex000000 => ResourcesHelper.GetColor(Application.Context, Resource.Color.BlackHex000000);
+        public static Color BlackHex232323 => ResourcesHelper.GetColor(Application.Context, Resource.Color.BlackHex232323);
         public static Color LightestGreyHexF1F1F1 => ResourcesHelper.GetColor(Application.Context, Resource.Color.LightestGreyHexF1F1F1);
         public static Color LightGreyHexDCDCDE => ResourcesHelper.GetColor(Application.Context, Resource.Color.LightGreyHexDCDCDE);
         public static Color MidGreyHex9C9C9C => ResourcesHelper.GetColor(Application.Context, Resource.Color.MidGreyHex9C9C9C);
@@ -35,6 +36,7 @@ namespace Library.SelveTor.Shared.Helper
         public static Color RMGreyHex333333 => ResourcesHelper.GetColor(Application.Context, Resource.Color.RMGreyHex333333);
         public static Color RMGreyHex404044 => ResourcesHelper.GetColor(Application.Context, Resource.Color.RMGreyHex404044);
         public static Color RMGreyHex4B4D50 => ResourcesHelper.GetColor(Application.Context, Resource.Color.RMGreyHex4B4D50);
+        public static Color RMGreyHex51515E => ResourcesHelper.GetColor(Application.Context, Resource.Color.RMGreyHex51515E);
         public static Color RMGreyHexDADADA => ResourcesHelper.GetColor(Application.Context, Resource.Color.RMGreyHexDADADA);
         public static Color RMGreyHexD9DDDF => ResourcesHelper.GetColor(Application.Context, Resource.Color.RMGreyHexD9DDDF);
         public static Color PlaceholderHintGreyHexC1C6C8 => ResourcesHelper.GetColor(Application.Context, Resource.Color.PlaceholderHintGreyHexC1C6C8);

@@ -3,7 +3,7 @@ using System.Globalization;
 
 namespace Library.SelveTor.Shared.Helper
 {
-	public class DateHelper
+	public static class DateHelper
 	{
 		/// <summary>
 		/// Days 11, 12 and 13 fall through to "th", which gives "11th" rather than "11st".
@@ -24,7 +24,7 @@ namespace Library.SelveTor.Shared.Helper
 			return "th";
 		}
 
-		public static string LongDateWithDaySuffix(DateTime dateTime)
+		public static string LongDateWithDaySuffix(this DateTime dateTime)
 		{
 			// The "__" marker is swapped for the day suffix afterwards, so 3 May gives "Friday 3rd
 			// May, 02:30 pm". The hours use hh (twelve-hour, zero-padded), and AM or PM is
