@@ -7,7 +7,7 @@ namespace SelveTor.Droid.HelperGeneral
     /// <summary>
     /// Keeps a button enabled only while the watched field holds some text.
     /// </summary>
-    public class EnableButtonWhenThereIsTextWatcherHelper : Object, ITextWatcher
+    public class EnableButtonWhenThereIsTextWatcherHelper : Java.Lang.Object, ITextWatcher
     {
         private readonly View button;
 
