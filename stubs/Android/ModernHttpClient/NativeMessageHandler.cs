@@ -91,14 +91,13 @@ namespace ModernHttpClient
             {
                 request.Headers.CacheControl = new System.Net.Http.Headers.CacheControlHeaderValue { NoCache = true, NoStore = true };
             }
-            // The answer is read in full off the main thread, then handed back on the main loop (when the request
-            // came from it), so the device's loop has something queued until the app's await resumes.
-            bool fromMain = MainLoop.IsMainThread;
+            // The answer is read in full off the main thread and the task completed there: with no synchronization
+            // context on that thread, the HttpClient's own continuations run inline and the app's await is posted to
+            // the main loop before the loop stops waiting for this request.
             var done = new TaskCompletionSource<HttpResponseMessage>();
             MainLoop.BeginExternal();
             _ = Task.Run(async () =>
             {
-                Action complete;
                 try
                 {
                     var response = await base.SendAsync(request, cancellationToken).ConfigureAwait(false);
@@ -106,24 +105,17 @@ namespace ModernHttpClient
                     {
                         await response.Content.LoadIntoBufferAsync().ConfigureAwait(false);
                     }
-                    complete = () => done.TrySetResult(response);
+                    done.TrySetResult(response);
                 }
                 catch (OperationCanceledException e)
                 {
-                    complete = () => done.TrySetCanceled(e.CancellationToken);
+                    done.TrySetCanceled(e.CancellationToken);
                 }
                 catch (Exception e)
                 {
-                    complete = () => done.TrySetException(e);
+                    done.TrySetException(e);
                 }
-                if (fromMain)
-                {
-                    MainLoop.Post(complete);
-                }
-                else
-                {
-                    complete();
-                }
+                await Task.Delay(20).ConfigureAwait(false);
                 MainLoop.EndExternal();
             });
             return done.Task;
