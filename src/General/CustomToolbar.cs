@@ -12,7 +12,7 @@ using SelveTor.Droid.HelperUI;
 namespace SelveTor.Droid.General
 {
     /// <summary>
-    /// Binds the toolbar views inside the activity's layout (layout/toolbar_custom, included by
+    /// Binds the toolbar views inside the activity's layout (layout/toolbar, included by
     /// each screen), so it must be built after the content view is set. The left button goes back,
     /// the right button appears only with an action or an icon flag, and the text button on the
     /// right serves as Delete on tracking screens or Download where asked.
