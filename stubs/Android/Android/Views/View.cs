@@ -1,16 +1,39 @@
-// Stand-in for the Android platform: android.view.View and ViewGroup (state kept, events raised by the device).
+// Stand-in for the Android platform: android.view.View (state kept, events raised when the device acts on it).
 using System;
 using System.Collections.Generic;
 using Android.Content;
+using Android.Content.Res;
+using Android.Graphics;
+using Android.Graphics.Drawables;
 using Android.Util;
+using Android.Views.Accessibility;
+using Android.Views.Animations;
 
 namespace Android.Views
 {
-    public class View : Java.Lang.Object
+    public interface IViewParent
     {
+        IViewParent Parent { get; }
+    }
+
+    public partial class View : Java.Lang.Object
+    {
+        private ViewStates visibility = ViewStates.Visible;
+        private bool enabled = true;
+        private bool focused;
+        private IOnClickListener clickListener;
+        private IOnLongClickListener longClickListener;
+        private IOnTouchListener touchListener;
+        private IOnFocusChangeListener focusListener;
+        private readonly List<IOnLayoutChangeListener> layoutListeners = new();
+        private ViewTreeObserver observer;
+
         public View(Context context) { Context = context; }
 
-        public View(Context context, IAttributeSet attrs) : this(context) { }
+        public View(Context context, IAttributeSet attrs) : this(context)
+        {
+            StandIn.Inflation.Apply(this, attrs);
+        }
 
         public View(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
 
@@ -18,44 +41,457 @@ namespace Android.Views
 
         protected View(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public Context Context { get; }
+        public Context Context { get; private set; }
+
+        public Resources Resources => Resources.Instance;
 
         public virtual int Id { get; set; } = -1;
 
-        public ViewGroup Parent { get; internal set; }
-    }
+        public IViewParent Parent { get; internal set; }
 
-    public class ViewGroup : View
-    {
-        internal readonly List<View> Children = new();
-
-        public ViewGroup(Context context) : base(context) { }
-
-        public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
-        public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-
-        public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { }
-
-        protected ViewGroup(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-        public int ChildCount => Children.Count;
-
-        public View GetChildAt(int index) => index >= 0 && index < Children.Count ? Children[index] : null;
-
-        public virtual void AddView(View child)
+        public View RootView
         {
-            child.Parent?.RemoveView(child);
-            Children.Add(child);
-            child.Parent = this;
+            get
+            {
+                View v = this;
+                while (v.Parent is View p)
+                {
+                    v = p;
+                }
+                return v;
+            }
         }
 
-        public virtual void RemoveView(View child)
+        public Java.Lang.Object Tag { get; set; }
+
+        public virtual ViewStates Visibility
         {
-            if (Children.Remove(child))
+            get => visibility;
+            set => visibility = value;
+        }
+
+        public bool IsShown
+        {
+            get
             {
-                child.Parent = null;
+                for (View v = this; v != null; v = v.Parent as View)
+                {
+                    if (v.visibility != ViewStates.Visible)
+                    {
+                        return false;
+                    }
+                }
+                return true;
             }
+        }
+
+        public virtual bool Enabled
+        {
+            get => enabled;
+            set => enabled = value;
+        }
+
+        public bool Clickable { get; set; }
+
+        public bool LongClickable { get; set; }
+
+        public bool Focusable { get; set; } = true;
+
+        public bool FocusableInTouchMode { get; set; } = true;
+
+        public virtual bool Selected { get; set; }
+
+        public bool Activated { get; set; }
+
+        public bool Pressed { get; set; }
+
+        public float Alpha { get; set; } = 1f;
+
+        public float Elevation { get; set; }
+
+        public float TranslationX { get; set; }
+
+        public float TranslationY { get; set; }
+
+        public float ScaleX { get; set; } = 1f;
+
+        public float ScaleY { get; set; } = 1f;
+
+        public float Rotation { get; set; }
+
+        public float GetX() => Left + TranslationX;
+
+        public float GetY() => Top + TranslationY;
+
+        public void SetX(float x) => TranslationX = x - Left;
+
+        public string ContentDescription { get; set; }
+
+        public ImportantForAccessibility ImportantForAccessibility { get; set; }
+
+        public TextAlignment TextAlignment { get; set; }
+
+        public bool ClipToOutline { get; set; }
+
+        public Drawable Foreground { get; set; }
+
+        public Android.Animation.StateListAnimator StateListAnimator { get; set; }
+
+        public Drawable Background { get; set; }
+
+        public ColorStateList BackgroundTintList { get; set; }
+
+        public ViewGroup.LayoutParams LayoutParameters { get; set; }
+
+        public int Left { get; set; }
+
+        public int Top { get; set; }
+
+        public int Right { get; set; }
+
+        public int Bottom { get; set; }
+
+        public int Width => Right - Left;
+
+        public int Height => Bottom - Top;
+
+        public int MeasuredWidth => Width;
+
+        public int MeasuredHeight => Height;
+
+        public int MinimumHeight { get; private set; }
+
+        public int MinimumWidth { get; private set; }
+
+        public int PaddingLeft { get; private set; }
+
+        public int PaddingTop { get; private set; }
+
+        public int PaddingRight { get; private set; }
+
+        public int PaddingBottom { get; private set; }
+
+        public int ScrollX { get; private set; }
+
+        public int ScrollY { get; private set; }
+
+        public bool IsFocused => focused;
+
+        public virtual bool HasFocus => focused;
+
+        public Animation Animation { get; private set; }
+
+        public Display Display => Display.Default;
+
+        public ViewTreeObserver ViewTreeObserver => observer ??= new ViewTreeObserver();
+
+        public event EventHandler Click;
+
+        public event EventHandler<LongClickEventArgs> LongClick;
+
+        public event EventHandler<TouchEventArgs> Touch;
+
+        public event EventHandler<FocusChangeEventArgs> FocusChange;
+
+        public void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
+
+        public void SetBackgroundResource(int resid) => Background = resid == 0 ? null : Resources.GetDrawable(resid, null);
+
+        public void SetBackgroundDrawable(Drawable d) => Background = d;
+
+        public void SetBackground(Drawable d) => Background = d;
+
+        public void SetMinimumHeight(int h) => MinimumHeight = h;
+
+        public void SetMinimumWidth(int w) => MinimumWidth = w;
+
+        public virtual void SetPadding(int left, int top, int right, int bottom)
+        {
+            PaddingLeft = left;
+            PaddingTop = top;
+            PaddingRight = right;
+            PaddingBottom = bottom;
+        }
+
+        public void ScrollTo(int x, int y)
+        {
+            ScrollX = x;
+            ScrollY = y;
+        }
+
+        public void SetWillNotDraw(bool willNotDraw) { }
+
+        public void SetLayerType(LayerType type, Paint paint) { }
+
+        public void Invalidate() { }
+
+        public void PostInvalidate() { }
+
+        public void RequestLayout() { }
+
+        public void GetLocationOnScreen(int[] location)
+        {
+            int x = 0, y = 0;
+            for (View v = this; v != null; v = v.Parent as View)
+            {
+                x += v.Left;
+                y += v.Top;
+            }
+            location[0] = x;
+            location[1] = y;
+        }
+
+        public bool Post(Action action)
+        {
+            StandIn.MainLoop.Post(action, 0, this);
+            return true;
+        }
+
+        public bool PostDelayed(Action action, long delayMillis)
+        {
+            StandIn.MainLoop.Post(action, delayMillis, this);
+            return true;
+        }
+
+        public bool RemoveCallbacks(Action action)
+        {
+            StandIn.MainLoop.Remove(null, action);
+            return true;
+        }
+
+        public void SetOnClickListener(IOnClickListener l)
+        {
+            clickListener = l;
+            Clickable = true;
+        }
+
+        public void SetOnLongClickListener(IOnLongClickListener l)
+        {
+            longClickListener = l;
+            LongClickable = true;
+        }
+
+        public void SetOnTouchListener(IOnTouchListener l) => touchListener = l;
+
+        public void SetOnFocusChangeListener(IOnFocusChangeListener l) => focusListener = l;
+
+        public void AddOnLayoutChangeListener(IOnLayoutChangeListener l) => layoutListeners.Add(l);
+
+        public void RemoveOnLayoutChangeListener(IOnLayoutChangeListener l) => layoutListeners.Remove(l);
+
+        /// <summary>Whether a tap on this view does anything (the device taps only such views).</summary>
+        public bool HasClickHandlers => Click != null || clickListener != null || Touch != null || touchListener != null;
+
+        public bool HasLongClickHandlers => LongClick != null || longClickListener != null;
+
+        public virtual bool PerformClick()
+        {
+            if (!enabled)
+            {
+                return false;
+            }
+            bool handled = false;
+            if (clickListener != null)
+            {
+                clickListener.OnClick(this);
+                handled = true;
+            }
+            if (Click != null)
+            {
+                Click(this, EventArgs.Empty);
+                handled = true;
+            }
+            return handled;
+        }
+
+        public virtual bool PerformLongClick()
+        {
+            if (!enabled)
+            {
+                return false;
+            }
+            if (longClickListener != null && longClickListener.OnLongClick(this))
+            {
+                return true;
+            }
+            if (LongClick != null)
+            {
+                var e = new LongClickEventArgs(true);
+                LongClick(this, e);
+                return e.Handled;
+            }
+            return false;
+        }
+
+        /// <summary>The touch listener or Touch handlers first; when they do not consume it, OnTouchEvent.</summary>
+        public virtual bool DispatchTouchEvent(MotionEvent e)
+        {
+            if (enabled && touchListener != null && touchListener.OnTouch(this, e))
+            {
+                return true;
+            }
+            if (enabled && Touch != null)
+            {
+                var args = new TouchEventArgs(true, e);
+                Touch(this, args);
+                if (args.Handled)
+                {
+                    return true;
+                }
+            }
+            return OnTouchEvent(e);
+        }
+
+        /// <summary>An up event on a clickable view performs the click.</summary>
+        public virtual bool OnTouchEvent(MotionEvent e)
+        {
+            bool clickable = Clickable || Click != null || clickListener != null;
+            if (enabled && clickable && e.Action == MotionEventActions.Up)
+            {
+                PerformClick();
+            }
+            return clickable;
+        }
+
+        public virtual bool RequestFocus()
+        {
+            if (!Focusable || visibility != ViewStates.Visible)
+            {
+                return false;
+            }
+            if (!focused)
+            {
+                (RootView.FindFocus())?.SetFocused(false);
+                SetFocused(true);
+            }
+            return true;
+        }
+
+        public virtual void ClearFocus()
+        {
+            if (focused)
+            {
+                SetFocused(false);
+            }
+        }
+
+        internal void SetFocused(bool value)
+        {
+            focused = value;
+            OnFocusChanged(value);
+            focusListener?.OnFocusChange(this, value);
+            FocusChange?.Invoke(this, new FocusChangeEventArgs(value));
+        }
+
+        internal virtual void OnFocusChanged(bool gainFocus) { }
+
+        public virtual View FindFocus() => focused ? this : null;
+
+        public View FindViewById(int id) => id == -1 ? null : FindViewTraversal(id);
+
+        public T FindViewById<T>(int id) where T : View => FindViewById(id) as T;
+
+        internal virtual View FindViewTraversal(int id) => Id == id ? this : null;
+
+        public void SendAccessibilityEvent(EventTypes eventType) { }
+
+        public void SetAccessibilityDelegate(AccessibilityDelegate d) => AccessibilityDelegateInstance = d;
+
+        internal AccessibilityDelegate AccessibilityDelegateInstance { get; private set; }
+
+        public virtual void OnInitializeAccessibilityNodeInfo(AccessibilityNodeInfo info) { }
+
+        public void StartAnimation(Animation animation)
+        {
+            Animation = animation;
+            animation?.RunOn(this);
+        }
+
+        public void ClearAnimation() => Animation = null;
+
+        public ViewPropertyAnimator Animate() => new ViewPropertyAnimator(this);
+
+
+        protected virtual void OnDraw(Canvas canvas) { }
+
+        protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) { }
+
+        protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh) { }
+
+        protected virtual void OnAttachedToWindow() { }
+
+        protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { }
+
+        public virtual bool OnKeyPreIme(Keycode keyCode, KeyEvent e) => false;
+
+        /// <summary>Called by the stand-in when the view is put into a window's tree.</summary>
+        internal void DispatchAttached()
+        {
+            OnAttachedToWindow();
+            if (this is ViewGroup g)
+            {
+                for (int i = 0; i < g.ChildCount; i++)
+                {
+                    g.GetChildAt(i).DispatchAttached();
+                }
+            }
+        }
+
+        public sealed class LongClickEventArgs : EventArgs
+        {
+            public LongClickEventArgs(bool handled) { Handled = handled; }
+
+            public bool Handled { get; set; }
+        }
+
+        public sealed class TouchEventArgs : EventArgs
+        {
+            public TouchEventArgs(bool handled, MotionEvent e)
+            {
+                Handled = handled;
+                Event = e;
+            }
+
+            public bool Handled { get; set; }
+
+            public MotionEvent Event { get; }
+        }
+
+        public sealed class FocusChangeEventArgs : EventArgs
+        {
+            public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; }
+
+            public bool HasFocus { get; }
+        }
+
+        public interface IOnClickListener
+        {
+            void OnClick(View v);
+        }
+
+        public interface IOnLongClickListener
+        {
+            bool OnLongClick(View v);
+        }
+
+        public interface IOnTouchListener
+        {
+            bool OnTouch(View v, MotionEvent e);
+        }
+
+        public interface IOnFocusChangeListener
+        {
+            void OnFocusChange(View v, bool hasFocus);
+        }
+
+        public interface IOnLayoutChangeListener
+        {
+            void OnLayoutChange(View v, int left, int top, int right, int bottom, int oldLeft, int oldTop, int oldRight, int oldBottom);
+        }
+
+        public class AccessibilityDelegate : Java.Lang.Object
+        {
+            public virtual void OnInitializeAccessibilityNodeInfo(View host, AccessibilityNodeInfo info) { }
         }
     }
 }

@@ -1,0 +1,23 @@
+// Stand-in for the Android platform: android.view.accessibility (no screen reader runs on the stand-in device).
+using System.Collections.Generic;
+using Android.AccessibilityServices;
+
+namespace Android.Views.Accessibility
+{
+    public class AccessibilityNodeInfo : Java.Lang.Object
+    {
+        public List<Action> Actions { get; } = new();
+
+        public void AddAction(Action action) => Actions.Add(action);
+    }
+
+    public class AccessibilityManager : Java.Lang.Object
+    {
+        /// <summary>What Context.GetSystemService(AccessibilityService) returns.</summary>
+        internal static AccessibilityManager Instance { get; } = new();
+
+        public bool IsEnabled => false;
+
+        public IList<AccessibilityServiceInfo> GetEnabledAccessibilityServiceList(FeedbackFlags feedbackTypeFlags) => new List<AccessibilityServiceInfo>();
+    }
+}
