@@ -174,6 +174,10 @@ namespace Android.Graphics
 
             public int InSampleSize { get; set; }
 
+            public bool InPurgeable { get; set; }
+
+            public bool InInputShareable { get; set; }
+
             public int OutWidth { get; set; }
 
             public int OutHeight { get; set; }

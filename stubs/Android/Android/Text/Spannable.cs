@@ -30,7 +30,7 @@ namespace Android.Text
     public abstract class SpannableStringInternal : Java.Lang.Object, ISpannable, IEnumerable<char>
     {
         private protected string text;
-        private protected readonly List<(Java.Lang.Object Span, int Start, int End, SpanTypes Flags)> spans = new();
+        internal readonly List<(Java.Lang.Object Span, int Start, int End, SpanTypes Flags)> spans = new();
 
         private protected SpannableStringInternal(string text) { this.text = text ?? string.Empty; }
 

@@ -12,6 +12,8 @@ namespace Android.Views
 
         public static LayoutInflater From(Context context) => new(context);
 
+        public LayoutInflater CloneInContext(Context newContext) => new(newContext);
+
         public static LayoutInflater FromContext(Context context) => new(context);
 
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);

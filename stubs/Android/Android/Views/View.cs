@@ -6,8 +6,6 @@ using Android.Content.Res;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Util;
-using Android.Views.Accessibility;
-using Android.Views.Animations;
 
 namespace Android.Views
 {
@@ -125,7 +123,16 @@ namespace Android.Views
 
         public void SetX(float x) => TranslationX = x - Left;
 
+        public const string AutofillHintPhone = "phone";
+
         public string ContentDescription { get; set; }
+
+        public string[] AutofillHints { get; private set; }
+
+        public void SetAutofillHints(params string[] autofillHints) => AutofillHints = autofillHints;
+
+        /// <summary>No screen reader runs on the stand-in device.</summary>
+        public void AnnounceForAccessibility(string text) { }
 
         public ImportantForAccessibility ImportantForAccessibility { get; set; }
 
@@ -179,9 +186,9 @@ namespace Android.Views
 
         public virtual bool HasFocus => focused;
 
-        public Animation Animation { get; private set; }
+        public Android.Views.Animations.Animation Animation { get; private set; }
 
-        public Display Display => Display.Default;
+        public Android.OS.IBinder WindowToken { get; } = new Token();
 
         public ViewTreeObserver ViewTreeObserver => observer ??= new ViewTreeObserver();
 
@@ -240,6 +247,19 @@ namespace Android.Views
             location[0] = x;
             location[1] = y;
         }
+
+        public void GetLocationInWindow(int[] location) => GetLocationOnScreen(location);
+
+        /// <summary>The whole screen is visible (no keyboard covers it).</summary>
+        public void GetWindowVisibleDisplayFrame(Rect outRect)
+        {
+            outRect.Left = 0;
+            outRect.Top = 0;
+            outRect.Right = Resources.DisplayMetrics.WidthPixels;
+            outRect.Bottom = Resources.DisplayMetrics.HeightPixels;
+        }
+
+        public virtual void Draw(Canvas canvas) => OnDraw(canvas);
 
         public bool Post(Action action)
         {
@@ -393,15 +413,15 @@ namespace Android.Views
 
         internal virtual View FindViewTraversal(int id) => Id == id ? this : null;
 
-        public void SendAccessibilityEvent(EventTypes eventType) { }
+        public void SendAccessibilityEvent(Accessibility.EventTypes eventType) { }
 
         public void SetAccessibilityDelegate(AccessibilityDelegate d) => AccessibilityDelegateInstance = d;
 
         internal AccessibilityDelegate AccessibilityDelegateInstance { get; private set; }
 
-        public virtual void OnInitializeAccessibilityNodeInfo(AccessibilityNodeInfo info) { }
+        public virtual void OnInitializeAccessibilityNodeInfo(Accessibility.AccessibilityNodeInfo info) { }
 
-        public void StartAnimation(Animation animation)
+        public void StartAnimation(Android.Views.Animations.Animation animation)
         {
             Animation = animation;
             animation?.RunOn(this);
@@ -435,6 +455,10 @@ namespace Android.Views
                     g.GetChildAt(i).DispatchAttached();
                 }
             }
+        }
+
+        private sealed class Token : Java.Lang.Object, Android.OS.IBinder
+        {
         }
 
         public sealed class LongClickEventArgs : EventArgs
@@ -491,7 +515,7 @@ namespace Android.Views
 
         public class AccessibilityDelegate : Java.Lang.Object
         {
-            public virtual void OnInitializeAccessibilityNodeInfo(View host, AccessibilityNodeInfo info) { }
+            public virtual void OnInitializeAccessibilityNodeInfo(View host, Accessibility.AccessibilityNodeInfo info) { }
         }
     }
 }

@@ -131,6 +131,8 @@ namespace Android.Widget
             set => adapter = value;
         }
 
+        public void SetAdapter(IListAdapter adapter) => Adapter = adapter;
+
         public AdapterView.IOnItemClickListener OnItemClickListener { get; set; }
 
         public int Threshold { get; set; } = 2;

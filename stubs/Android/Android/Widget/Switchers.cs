@@ -3,7 +3,6 @@ using System;
 using Android.Content;
 using Android.Util;
 using Android.Views;
-using Android.Views.Animations;
 
 namespace Android.Widget
 {
@@ -17,9 +16,9 @@ namespace Android.Widget
 
         protected ViewAnimator(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public Animation InAnimation { get; set; }
+        public Android.Views.Animations.Animation InAnimation { get; set; }
 
-        public Animation OutAnimation { get; set; }
+        public Android.Views.Animations.Animation OutAnimation { get; set; }
 
         public View CurrentView => GetChildAt(displayed);
 

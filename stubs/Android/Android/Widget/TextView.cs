@@ -66,7 +66,16 @@ namespace Android.Widget
 
         public string Error { get; set; }
 
-        public float TextSize { get; private set; } = 14f;
+        /// <summary>In pixels; setting it takes scaled pixels, as SetTextSize(Sp, value).</summary>
+        public float TextSize
+        {
+            get => textSize;
+            set => SetTextSize(ComplexUnitType.Sp, value);
+        }
+
+        private float textSize = 14f;
+
+        public PaintFlags PaintFlags { get; set; }
 
         public Typeface Typeface { get; set; }
 
@@ -180,7 +189,7 @@ namespace Android.Widget
 
         public void SetHighlightColor(Color color) { }
 
-        public void SetTextSize(ComplexUnitType unit, float size) => TextSize = TypedValue.ApplyDimension(unit, size, Resources.DisplayMetrics);
+        public void SetTextSize(ComplexUnitType unit, float size) => textSize = TypedValue.ApplyDimension(unit, size, Resources.DisplayMetrics);
 
         public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf == null ? Typeface.Create(null, style) : tf.Style == style ? tf : Typeface.Create(tf, style);
 

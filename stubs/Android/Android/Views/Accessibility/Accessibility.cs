@@ -13,9 +13,6 @@ namespace Android.Views.Accessibility
 
     public class AccessibilityManager : Java.Lang.Object
     {
-        /// <summary>What Context.GetSystemService(AccessibilityService) returns.</summary>
-        internal static AccessibilityManager Instance { get; } = new();
-
         public bool IsEnabled => false;
 
         public IList<AccessibilityServiceInfo> GetEnabledAccessibilityServiceList(FeedbackFlags feedbackTypeFlags) => new List<AccessibilityServiceInfo>();

@@ -13,9 +13,6 @@ namespace Android.Views.InputMethods
 
     public class InputMethodManager : Java.Lang.Object
     {
-        /// <summary>What Context.GetSystemService(InputMethodService) returns.</summary>
-        internal static InputMethodManager Instance { get; } = new();
-
         /// <summary>The view the soft keyboard was last shown for, or null when it is hidden.</summary>
         internal static View KeyboardFor { get; private set; }
 

@@ -361,6 +361,25 @@ namespace AndroidX.RecyclerView.Widget
 
             public virtual void ScrollToPosition(int position) => RecyclerView?.ScrollToPosition(position);
 
+            public virtual void SmoothScrollToPosition(RecyclerView recyclerView, State state, int position) => recyclerView?.SmoothScrollToPosition(position);
+
+            public virtual Android.OS.IParcelable OnSaveInstanceState() => new SavedState(RecyclerView?.ScrolledTo ?? 0);
+
+            public virtual void OnRestoreInstanceState(Android.OS.IParcelable state)
+            {
+                if (state is SavedState s)
+                {
+                    ScrollToPosition(s.Position);
+                }
+            }
+
+            private sealed class SavedState : Java.Lang.Object, Android.OS.IParcelable
+            {
+                public SavedState(int position) { Position = position; }
+
+                public int Position { get; }
+            }
+
             /// <summary>The scroller finds its target at once and the list is scrolled there.</summary>
             public virtual void StartSmoothScroll(SmoothScroller smoothScroller)
             {

@@ -40,6 +40,8 @@ namespace AndroidX.SwipeRefreshLayout.Widget
 
         public void SetStyle(int size) { }
 
+        public void SetColorSchemeColors(params int[] colors) { }
+
         public void Start() => IsRunning = true;
 
         public void Stop() => IsRunning = false;

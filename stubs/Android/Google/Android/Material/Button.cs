@@ -56,7 +56,7 @@ namespace Google.Android.Material.MaterialSwitch
 
 namespace Google.Android.Material.TextView
 {
-    public class MaterialTextView : TextView
+    public class MaterialTextView : global::Android.Widget.TextView
     {
         public MaterialTextView(Context context) : base(context) { }
 

@@ -19,7 +19,7 @@ namespace Google.Android.Material.TextField
         public const int EndIconDropdownMenu = 3;
 
         private readonly FrameLayout inputFrame;
-        private TextView errorView;
+        private global::Android.Widget.TextView errorView;
         private string error;
 
         public TextInputLayout(Context context) : this(context, null) { }
@@ -55,7 +55,15 @@ namespace Google.Android.Material.TextField
 
         public bool EndIconVisible { get; set; } = true;
 
-        public Drawable EndIconDrawable { get; private set; }
+        public Drawable EndIconDrawable { get; set; }
+
+        public int BoxStrokeWidth { get; private set; }
+
+        public int BoxStrokeWidthFocused { get; private set; }
+
+        public void SetBoxStrokeWidthResource(int boxStrokeWidthResId) => BoxStrokeWidth = Resources.GetDimensionPixelSize(boxStrokeWidthResId);
+
+        public void SetBoxStrokeWidthFocusedResource(int boxStrokeWidthFocusedResId) => BoxStrokeWidthFocused = Resources.GetDimensionPixelSize(boxStrokeWidthFocusedResId);
 
         public bool ErrorEnabled
         {
@@ -64,7 +72,7 @@ namespace Google.Android.Material.TextField
             {
                 if (value && errorView == null)
                 {
-                    errorView = new TextView(Context) { Id = ResourceIds.IdOf("Id", "textinput_error"), Visibility = ViewStates.Gone };
+                    errorView = new global::Android.Widget.TextView(Context) { Id = ResourceIds.IdOf("Id", "textinput_error"), Visibility = ViewStates.Gone };
                     base.AddView(errorView, -1, new LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent));
                 }
                 else if (!value && errorView != null)
