@@ -257,12 +257,11 @@ namespace StandIn
                     {
                         map.TryAdd(t.Name.ToLowerInvariant(), t);
                     }
-                    string java = full.StartsWith("Google.Android.Material.") ? "com." + full
-                        : full.StartsWith("Android.Gms.") ? "com.google.android.gms." + full.Substring(12)
-                        : null;
-                    if (java != null)
+                    // Java package forms: com.google.android.material.x, com.jkb.slidemenu.x, com.google.android.gms.x
+                    map.TryAdd("com." + full.ToLowerInvariant(), t);
+                    if (full.StartsWith("Android.Gms."))
                     {
-                        map.TryAdd(java.ToLowerInvariant(), t);
+                        map.TryAdd("com.google.android.gms." + full.Substring(12).ToLowerInvariant(), t);
                     }
                 }
             }
