@@ -327,7 +327,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string open_now = "Open now";
         public const string open_pdf_file = "Open PDF file";
         public const string opening_hours = "opening{0}hours";
-        public const string opening_hours_ = "Opening hours";
+        public const string opening_hours_ = "opening hours";
         public const string opening_times = "Opening times";
         public const string opt_out = "Opt out";
         public const string or_print_yourself_ = "Or print yourself";
@@ -496,7 +496,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string thanks_for_trying_ = "Thanks for trying";
         public const string the_delivery_office_holding_ = "The delivery office holding.";
         public const string the_maximum_number_of_postcode_attempts = "the maximum number of postcode attempts";
-        public const string the_reference_number_you_ve_ = "The reference number you've entered is not recognised.";
+        public const string the_reference_number_you_ve_ = "The reference number you've entered belongs to our partner carrier.";
         public const string the_tracking_code_you_have_entered_ = "The tracking code you have entered.";
         public const string there_was_a_problem_completing_your_request_ = "There was a problem completing your request.";
         public const string this_corresponds_with_ = "This corresponds with";

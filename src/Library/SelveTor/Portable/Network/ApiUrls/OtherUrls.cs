@@ -29,11 +29,11 @@ namespace Library.SelveTor.Portable.Network.ApiUrls
 
     public static class TrackingUrl
     {
-        public static string GetProtectedTrackingEvents(string mailPieceId) => BaseUrl.Page($"tracking/v1/mailpieces/{System.Uri.EscapeDataString(mailPieceId ?? string.Empty)}/events");
+        public static string GetProtectedTrackingEvents(string mailPieceId) => BaseUrl.Page($"protected/mailpieces/v3/{System.Uri.EscapeDataString(mailPieceId ?? string.Empty)}/events");
     }
 
     public static class MyTrackedItemsUrl
     {
-        public static string GetLoggedInProtectedPendingItemsUrl() => BaseUrl.Page("tracking/v1/mailpieces/pending");
+        public static string GetLoggedInProtectedPendingItemsUrl() => BaseUrl.Page("mailpieces/v3/pending");
     }
 }

@@ -8,14 +8,14 @@ namespace Library.SelveTor.Portable.Tealium.Errors
         public static class Network
         {
             /// <summary>
-            /// The server's code for an item that has no online tracking (for example a first or
-            /// second class letter).
+            /// The server's codes for an item with no online tracking: a first or second class
+            /// item, and an item with no tracking information yet.
             /// </summary>
-            public const string NoTrackingAvailable = "E1144";
+            public static readonly string[] NoTrackingAvailableCodes = { "E1143", "E1144" };
 
             public static bool IsNoTrackingAvailable(string tealiumErrorCode)
             {
-                return string.Equals(tealiumErrorCode, NoTrackingAvailable, System.StringComparison.OrdinalIgnoreCase);
+                return System.Array.Exists(NoTrackingAvailableCodes, x => string.Equals(x, tealiumErrorCode, System.StringComparison.OrdinalIgnoreCase));
             }
         }
     }
