@@ -6,6 +6,7 @@ using Android.Content.Res;
 using Android.Graphics;
 using Android.Views;
 using Android.Views.Accessibility;
+using Action = System.Action;
 using Android.Widget;
 
 using SelveTor.Droid.Activities;

@@ -2,6 +2,7 @@ using System;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
+using Path = Android.Graphics.Path;
 using Android.Graphics.Drawables.Shapes;
 using Android.Runtime;
 using Android.Util;

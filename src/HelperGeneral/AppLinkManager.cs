@@ -12,7 +12,7 @@ namespace SelveTor.Droid.HelperGeneral
     {
         public static AppLinkReferenceData ReferenceData { get; private set; }
 
-        public static void CreateUriReferenceData(Uri data)
+        public static void CreateUriReferenceData(Android.Net.Uri data)
         {
             string uri = data.ToString();
 
