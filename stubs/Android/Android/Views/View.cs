@@ -95,7 +95,7 @@ namespace Android.Views
 
         public bool Focusable { get; set; } = true;
 
-        public bool FocusableInTouchMode { get; set; } = true;
+        public bool FocusableInTouchMode { get; set; }
 
         public virtual bool Selected { get; set; }
 
@@ -362,13 +362,18 @@ namespace Android.Views
             return OnTouchEvent(e);
         }
 
-        /// <summary>An up event on a clickable view performs the click.</summary>
+        /// <summary>An up event on a clickable view performs the click; a view that takes focus on touch (an
+        /// EditText) is focused by its first tap instead.</summary>
         public virtual bool OnTouchEvent(MotionEvent e)
         {
             bool clickable = Clickable || Click != null || clickListener != null;
             if (enabled && clickable && e.Action == MotionEventActions.Up)
             {
-                PerformClick();
+                bool focusTaken = Focusable && FocusableInTouchMode && !focused && RequestFocus();
+                if (!focusTaken)
+                {
+                    PerformClick();
+                }
             }
             return clickable;
         }

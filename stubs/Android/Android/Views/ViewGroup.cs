@@ -29,6 +29,9 @@ namespace Android.Views
         /// <summary>The layout params an inflated child of this group gets (GenerateLayoutParams(attrs) on Android).</summary>
         internal virtual LayoutParams CreateLayoutParams(int width, int height, IAttributeSet attrs) => new MarginLayoutParams(width, height);
 
+        /// <summary>A group may take over a touch meant for one of its children (RecyclerView's item touch listeners).</summary>
+        internal virtual bool InterceptTouch(MotionEvent e) => false;
+
         /// <summary>Whether this group currently puts the child on screen (a pager its current page, a closed menu not its menu).</summary>
         internal virtual bool ShowsChild(View child) => true;
 

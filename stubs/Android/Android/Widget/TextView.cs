@@ -256,6 +256,7 @@ namespace Android.Widget
         private void Init()
         {
             Clickable = true;
+            FocusableInTouchMode = true;
             if (InputType == InputTypes.Null)
             {
                 InputType = InputTypes.ClassText;

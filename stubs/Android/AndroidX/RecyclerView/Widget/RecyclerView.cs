@@ -91,8 +91,8 @@ namespace AndroidX.RecyclerView.Widget
 
         public void RemoveOnItemTouchListener(IOnItemTouchListener listener) => touchListeners.Remove(listener);
 
-        /// <summary>Item touch listeners see the touch first and may take it over (OnInterceptTouchEvent).</summary>
-        public override bool DispatchTouchEvent(MotionEvent e)
+        /// <summary>Item touch listeners see a touch on a row first and may take it over.</summary>
+        internal override bool InterceptTouch(MotionEvent e)
         {
             foreach (var l in touchListeners.ToArray())
             {
@@ -102,7 +102,7 @@ namespace AndroidX.RecyclerView.Widget
                     return true;
                 }
             }
-            return base.DispatchTouchEvent(e);
+            return false;
         }
 
         public int GetChildAdapterPosition(View child) => holders.FirstOrDefault(h => h.ItemView == child)?.BindingAdapterPosition ?? NoPosition;
