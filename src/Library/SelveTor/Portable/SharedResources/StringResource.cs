@@ -6,6 +6,8 @@ namespace Library.SelveTor.Portable.SharedResources
     /// </summary>
     public static class StringResource
     {
+        public const string account_deleted = "Account deleted";
+        public const string continue_as_guest = "Continue as guest";
         public const string Select_items_to_delete = "Select items to delete";
         public const string _250_pound_amazon_voucher = "£250 voucher";
         public const string _new = " new";
@@ -594,6 +596,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string you_scanned_a_barcoded_stamp = "You scanned a barcoded stamp";
         public const string you_will_still_ = "You will still";
         public const string youll_have_the_choice_to_ = "You'll have the choice to.";
+        public const string your_account_has_been_deleted = "Your account has been deleted.";
         public const string your_address_has_been_updated = "Your address has been updated";
         public const string your_address_has_been_updated_if_you_had_delivery_preferences_ = "Your address has been updated if you had delivery preferences.";
         public const string your_address_has_been_updated_unfortunately_delivery_preferences_ = "Your address has been updated unfortunately delivery preferences.";

@@ -54,6 +54,7 @@ namespace Library.SelveTor.Portable.Tealium
         public override string ToString() => PageName;
 
         public static TealiumViewType Accessibility => View();
+        public static TealiumViewType Anon_LandingPage => View();
         public static TealiumViewType AnonArSpecialStampsViewsReached => View();
         public static TealiumViewType AnonArSpecialStampsViewsRemaining => View();
         public static TealiumViewType AnonCounterfeitStampChecker => View();
