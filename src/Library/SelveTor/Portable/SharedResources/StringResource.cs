@@ -170,6 +170,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string dog_awareness = "Dog awareness";
         public const string dog_awareness_title = "Dog awareness";
         public const string done = "Done";
+        public const string download = "Download";
         public const string drop_off_your_letter_at_a_postbox = "Drop off your letter at a postbox";
         public const string e_g_n14an = "e.g. N1 4AN";
         public const string edit = "Edit";
@@ -182,6 +183,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string eg_xh545554533GB = "e.g. XH545554533GB";
         public const string email = "Email";
         public const string enable_biometrics = "Enable biometrics";
+        public const string enjoying_our_app = "Enjoying our app?";
         public const string enter_a_different_address = "Enter a different address";
         public const string enter_address_manually = "Enter address manually";
         public const string enter_the_details_on_the_card = "Enter the details on the card";
@@ -264,6 +266,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string leave_the_selvetor_app = "Leave the SelveTor app";
         public const string leave_this_page = "Leave this page";
         public const string leave_without_saving = "Leave without saving";
+        public const string let_us_know_what_you_think = "Let us know what you think.";
         public const string let_us_know_where_youd_like_your_parcels_left_guest_android = "Let us know where you'd like your parcels left";
         public const string let_us_know_where_youd_like_your_parcels_left_onboarding_android = "Let us know where you'd like your parcels left";
         public const string live_tracking = "Live tracking";
