@@ -17,12 +17,13 @@ namespace StandIn
 {
     public static class Input
     {
-        /// <summary>Whether the view is on screen: it and its ancestors are visible and each parent shows it.</summary>
+        /// <summary>Whether the view is on screen: it and its ancestors are visible, not sized to nothing, and each
+        /// parent shows it.</summary>
         public static bool IsOnScreen(View view)
         {
             for (View v = view; v != null; v = v.Parent as View)
             {
-                if (v.Visibility != ViewStates.Visible || (v.Parent is ViewGroup g && !g.ShowsChild(v)))
+                if (!Shown(v))
                 {
                     return false;
                 }
@@ -30,13 +31,18 @@ namespace StandIn
             return true;
         }
 
+        private static bool Shown(View v)
+            => v.Visibility == ViewStates.Visible
+                && (v.Parent is not ViewGroup g || g.ShowsChild(v))
+                && !(v.LayoutParameters is { } lp && (lp.Width == 0 || lp.Height == 0) && (lp as LinearLayout.LayoutParams)?.Weight is null or 0);
+
         /// <summary>The children of a group that are on screen, in order.</summary>
         public static IEnumerable<View> ShownChildren(ViewGroup group)
         {
             for (int i = 0; i < group.ChildCount; i++)
             {
                 var c = group.GetChildAt(i);
-                if (c.Visibility == ViewStates.Visible && group.ShowsChild(c))
+                if (Shown(c))
                 {
                     yield return c;
                 }

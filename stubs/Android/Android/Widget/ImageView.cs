@@ -15,7 +15,8 @@ namespace Android.Widget
 
         public ImageView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
-            if (attrs?.GetAttributeValue("http://schemas.android.com/apk/res/android", "src") is string src && StandIn.Values.RefId(src) is var id and not 0)
+            string src = attrs?.GetAttributeValue("http://schemas.android.com/apk/res/android", "src") ?? attrs?.GetAttributeValue(null, "srcCompat");
+            if (StandIn.Values.RefId(src) is var id and not 0)
             {
                 SetImageResource(id);
             }

@@ -203,6 +203,12 @@ namespace Android.Widget
 
         public void SetLineSpacing(float add, float mult) { }
 
+        public int MaxLines { get; private set; } = int.MaxValue;
+
+        public void SetMaxLines(int maxLines) => MaxLines = maxLines;
+
+        public Drawable TextCursorDrawable { get; set; }
+
         public void SetCursorVisible(bool visible) { }
 
         public void SetRawInputType(InputTypes type) => InputType = type;

@@ -57,6 +57,8 @@ namespace Google.Android.Material.TextField
 
         public Drawable EndIconDrawable { get; set; }
 
+        public Drawable ErrorIconDrawable { get; set; }
+
         public int BoxStrokeWidth { get; private set; }
 
         public int BoxStrokeWidthFocused { get; private set; }
