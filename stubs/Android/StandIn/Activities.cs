@@ -205,7 +205,14 @@ namespace StandIn
                 var who = activity.ResultWho;
                 to.PendingResults.Add(() =>
                 {
-                    to.DeliverResult(code, result, data);
+                    if (who is AndroidX.Fragment.App.Fragment fragment)
+                    {
+                        fragment.DeliverResult(code, result, data);
+                    }
+                    else
+                    {
+                        to.DeliverResult(code, result, data);
+                    }
                 });
             }
             return true;
@@ -317,28 +324,16 @@ namespace StandIn
             }
         }
 
-        /// <summary>Finds a view by id in a tree (the activity's content, a layer's root).</summary>
-        public static View FindIn(View root, int id)
+        /// <summary>Opens an activity from outside the app (the launcher, a link, another app), with extras.</summary>
+        public static void StartFromOutside(Type activityType, IDictionary<string, string> extras = null)
         {
-            if (root == null || id == -1)
+            var intent = new Intent(Application.Context, activityType).AddFlags(ActivityFlags.NewTask);
+            foreach (var kv in extras ?? new Dictionary<string, string>())
             {
-                return null;
+                intent.PutExtra(kv.Key, kv.Value);
             }
-            if (root.Id == id)
-            {
-                return root;
-            }
-            if (root is ViewGroup group)
-            {
-                for (int i = 0; i < group.ChildCount; i++)
-                {
-                    if (FindIn(group.GetChildAt(i), id) is View found)
-                    {
-                        return found;
-                    }
-                }
-            }
-            return null;
+            BringToFront();
+            Start(null, intent, -1, null);
         }
     }
 }

@@ -45,6 +45,17 @@ namespace StandIn
         /// <summary>The Android version the device runs (34, Android 14).</summary>
         public static int SdkInt { get; set; } = 34;
 
+        /// <summary>Forgets the platform's state (activities, layers, notifications, services) for a new run of the app.</summary>
+        public static void Reset()
+        {
+            Activities.Reset();
+            Notifications.Reset();
+            SystemServices.Reset();
+            SharedPreferences.Forget();
+            Android.App.Service.Reset();
+            DeniedPermissions.Clear();
+        }
+
         public static Permission PermissionFor(string permission) =>
             DeniedPermissions.Contains(permission) ? Permission.Denied : Permission.Granted;
 

@@ -1,5 +1,6 @@
-// Stand-in for the Android platform: Context.GetSystemService. One instance per service name, made by
-// reflection from the stand-in class that serves it (a (Context) ctor, else a static From(Context), else a parameterless ctor).
+// Stand-in for the Android platform: Context.GetSystemService. One instance per service name, taken by
+// reflection from the stand-in class that serves it (its static Instance, a (Context) ctor, a static From(Context),
+// or a parameterless ctor).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -62,6 +63,10 @@ namespace StandIn
                 return null;
             }
             const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+            if (type.GetProperty("Instance", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null) is Java.Lang.Object shared)
+            {
+                return shared;
+            }
             var withContext = type.GetConstructor(any, new[] { typeof(Context) });
             if (withContext != null)
             {

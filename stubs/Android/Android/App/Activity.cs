@@ -20,7 +20,8 @@ namespace Android.App
         internal Result ResultCode = Result.Canceled;
         internal Intent ResultData;
         internal readonly List<Action> PendingResults = new();
-        private ViewGroup content;
+        private Android.Views.Window window;
+        private bool backTracking;
 
         public Activity() { }
 
@@ -36,10 +37,12 @@ namespace Android.App
 
         public bool IsDestroyed => State == Stage.Destroyed;
 
-        /// <summary>The content frame (android.R.id.content) that SetContentView fills.</summary>
-        internal ViewGroup Content => content ??= new ViewGroup(this) { Id = ContentId };
+        public Android.Views.Window Window => window ??= new Android.Views.Window(this);
 
-        internal const int ContentId = 0x01020002;
+        /// <summary>The content frame (android.R.id.content) that SetContentView fills.</summary>
+        internal ViewGroup Content => Window.Content;
+
+        public View CurrentFocus => window?.DecorView.FindFocus();
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -55,9 +58,31 @@ namespace Android.App
 
         public virtual void OnBackPressed() => Finish();
 
+        /// <summary>A touch goes to the views first; the activity sees what they leave.</summary>
+        public virtual bool DispatchTouchEvent(MotionEvent ev) => Window.DecorView.DispatchTouchEvent(ev) || OnTouchEvent(ev);
+
+        public virtual bool OnTouchEvent(MotionEvent e) => false;
+
+        /// <summary>Back is tracked on key down and becomes OnBackPressed on key up, unless an override handled it.</summary>
+        public virtual bool OnKeyDown([GeneratedEnum] Keycode keyCode, KeyEvent e)
+        {
+            if (keyCode != Keycode.Back)
+            {
+                return false;
+            }
+            backTracking = true;
+            return true;
+        }
+
         internal void DispatchBackKey()
         {
-            OnBackPressed();
+            backTracking = false;
+            OnKeyDown(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back));
+            if (backTracking)
+            {
+                backTracking = false;
+                OnBackPressed();
+            }
         }
 
         public virtual void SetContentView(View view)
@@ -69,7 +94,22 @@ namespace Android.App
             Content.AddView(view);
         }
 
-        public T FindViewById<T>(int id) where T : View => StandIn.Activities.FindIn(content, id) as T;
+        public virtual void SetContentView(int layoutResID)
+        {
+            while (Content.ChildCount > 0)
+            {
+                Content.RemoveView(Content.GetChildAt(0));
+            }
+            LayoutInflater.Inflate(layoutResID, Content, true);
+        }
+
+        public LayoutInflater LayoutInflater => LayoutInflater.From(this);
+
+        public ScreenOrientation RequestedOrientation { get; set; } = ScreenOrientation.Unspecified;
+
+        public bool IsTaskRoot => StandIn.Activities.Stack.Count > 0 && StandIn.Activities.Stack[0] == this;
+
+        public T FindViewById<T>(int id) where T : View => window?.DecorView.FindViewById<T>(id);
 
         public virtual void Finish() => StandIn.Activities.Finish(this);
 

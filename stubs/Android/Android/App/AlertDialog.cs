@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using Android.Content;
 using Android.Views;
+using Android.Widget;
 
 namespace Android.App
 {
@@ -14,25 +15,48 @@ namespace Android.App
         public string Message;
         public View View;
         public bool Cancelable = true;
-        public readonly List<(DialogButtonType Which, string Text, EventHandler<DialogClickEventArgs> Handler)> Buttons = new();
+        public readonly Dictionary<DialogButtonType, (string Text, EventHandler<DialogClickEventArgs> Handler)> Buttons = new();
 
+        /// <summary>Lays the dialog out as AppCompat does: the custom view, then the button bar
+        /// [neutral, spacer, negative, positive] (android:id/button3, -, button2, button1); unset buttons are gone.</summary>
         public void Apply(Dialog dialog)
         {
+            var context = dialog.Context;
             dialog.Layer.Title = Title;
             dialog.Layer.Message = Message;
+            var panel = new LinearLayout(context) { Orientation = Orientation.Vertical };
             if (View != null)
             {
-                dialog.SetContentView(View);
+                panel.AddView(View);
             }
+            var bar = new LinearLayout(context) { Orientation = Orientation.Horizontal };
+            bar.AddView(MakeButton(dialog, DialogButtonType.Neutral, 0x0102001b));
+            bar.AddView(new View(context), new LinearLayout.LayoutParams(0, 0, 1));
+            bar.AddView(MakeButton(dialog, DialogButtonType.Negative, 0x0102001a));
+            bar.AddView(MakeButton(dialog, DialogButtonType.Positive, 0x01020019));
+            panel.AddView(bar);
+            dialog.SetContentView(panel);
             dialog.SetCancelable(Cancelable);
-            foreach (var (which, text, handler) in Buttons)
+        }
+
+        private Button MakeButton(Dialog dialog, DialogButtonType which, int id)
+        {
+            var button = new Button(dialog.Context) { Id = id };
+            button.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
+            if (Buttons.TryGetValue(which, out var b))
             {
-                dialog.Layer.Buttons.Add((text, () =>
+                button.Text = b.Text;
+                button.Click += (s, e) =>
                 {
-                    handler?.Invoke(dialog, new DialogClickEventArgs((int)which));
+                    b.Handler?.Invoke(dialog, new DialogClickEventArgs((int)which));
                     dialog.Dismiss();
-                }));
+                };
             }
+            else
+            {
+                button.Visibility = ViewStates.Gone;
+            }
+            return button;
         }
     }
 

@@ -12,6 +12,8 @@ namespace Android.App
         public string Theme { get; set; }
 
         public ScreenOrientation ScreenOrientation { get; set; }
+
+        public Android.Views.SoftInput WindowSoftInputMode { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly)]

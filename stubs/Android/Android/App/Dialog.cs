@@ -12,7 +12,7 @@ namespace Android.App
     {
         private bool created;
         private bool cancelable = true;
-        private ViewGroup content;
+        private Android.Views.Window window;
         private IDialogInterfaceOnShowListener onShow;
         private IDialogInterfaceOnDismissListener onDismiss;
         private IDialogInterfaceOnCancelListener onCancel;
@@ -33,8 +33,10 @@ namespace Android.App
 
         internal StandIn.Layer Layer { get; set; }
 
-        /// <summary>The dialog's content frame; the layer shows it.</summary>
-        internal ViewGroup Content => content ??= new ViewGroup(Context);
+        public Android.Views.Window Window => window ??= new Android.Views.Window(Context);
+
+        /// <summary>The dialog's content frame; the layer shows the window's DecorView.</summary>
+        internal ViewGroup Content => Window.Content;
 
         public event EventHandler ShowEvent;
 
@@ -60,7 +62,7 @@ namespace Android.App
         public T FindViewById<T>(int id) where T : View
         {
             EnsureCreated();
-            return StandIn.Activities.FindIn(content, id) as T;
+            return window?.DecorView.FindViewById<T>(id);
         }
 
         public virtual void SetCancelable(bool flag)
@@ -95,7 +97,7 @@ namespace Android.App
             }
             EnsureCreated();
             IsShowing = true;
-            Layer.Root = content;
+            Layer.Root = Window.DecorView;
             Layer.Owner = (Context as Activity) ?? StandIn.Activities.Top;
             Layer.Back = cancelable ? Cancel : null;
             StandIn.Screen.Show(Layer);

@@ -25,6 +25,14 @@ namespace Android.Content
 
         public virtual Context ApplicationContext => Application.Context ?? this;
 
+        public virtual Android.Content.Res.Resources Resources => Android.Content.Res.Resources.Instance;
+
+        private static readonly Android.Content.Res.Resources.Theme AppTheme = new();
+
+        public virtual Android.Content.Res.Resources.Theme Theme => AppTheme;
+
+        public virtual Android.Content.Res.AssetManager Assets => Resources.Assets;
+
         public virtual ContentResolver ContentResolver => ContentResolver.Instance;
 
         public virtual string PackageName => StandIn.Device.PackageName;
@@ -34,6 +42,11 @@ namespace Android.Content
         public virtual Java.IO.File CacheDir => StandIn.Device.Folder("cache");
 
         public virtual PackageManager PackageManager => PackageManager.Instance;
+
+        public string GetString(int resId) => Resources.GetString(resId);
+
+        public Android.Content.Res.TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs) =>
+            Android.Content.Res.TypedArray.Obtain(set, attrs);
 
         public virtual Java.Lang.Object GetSystemService(string name) => StandIn.SystemServices.Get(this, name);
 
@@ -48,6 +61,8 @@ namespace Android.Content
             Service.Start(service);
             return new ComponentName(PackageName, service.ComponentType.FullName);
         }
+
+        public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) => Broadcasts.Register(this, receiver, filter);
 
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => StandIn.SharedPreferences.Open(name);
 

@@ -3,6 +3,8 @@ namespace Android.Net
 {
     public sealed class ConnectivityManager : Java.Lang.Object
     {
+        public const string ConnectivityAction = "android.net.conn.CONNECTIVITY_CHANGE";
+
         private ConnectivityManager() { }
 
         public Network ActiveNetwork { get; } = new Network();
@@ -23,6 +25,13 @@ namespace Android.Net
         internal NetworkCapabilities(TransportType transport) { this.transport = transport; }
 
         public bool HasTransport(TransportType transportType) => transportType == transport;
+
+        public bool HasCapability(NetCapability capability) => capability == NetCapability.Internet;
+    }
+
+    public enum NetCapability
+    {
+        Internet = 12,
     }
 
     public enum TransportType

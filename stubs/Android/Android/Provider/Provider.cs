@@ -16,7 +16,9 @@ namespace Android.Provider
         {
             public const string FontScale = "font_scale";
 
-            public static float GetFloat(ContentResolver cr, string name, float def) => def;
+            /// <summary>The device's settings: the font scale is the configuration's.</summary>
+            public static float GetFloat(ContentResolver cr, string name, float def) =>
+                name == FontScale ? Android.App.Application.Context?.Resources.Configuration.FontScale ?? def : def;
         }
     }
 
@@ -34,5 +36,18 @@ namespace Android.Provider
 
     public static class MediaStore
     {
+        public static class Images
+        {
+            public static class Media
+            {
+                public static Android.Graphics.Bitmap GetBitmap(ContentResolver cr, Android.Net.Uri url)
+                {
+                    using var stream = cr.OpenInputStream(url);
+                    using var bytes = new global::System.IO.MemoryStream();
+                    stream.CopyTo(bytes);
+                    return Android.Graphics.BitmapFactory.DecodeByteArray(bytes.ToArray(), 0, (int)bytes.Length);
+                }
+            }
+        }
     }
 }

@@ -2,6 +2,7 @@
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
+using AndroidX.Fragment.App;
 
 namespace AndroidX.Core.App
 {

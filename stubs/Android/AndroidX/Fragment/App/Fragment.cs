@@ -1,0 +1,207 @@
+// Stand-in for AndroidX Fragment: Fragment, moved through its lifecycle by its FragmentManager as its host moves
+// (attach/create, view into the container, start, resume, and back down).
+using System;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using AndroidX.Activity.Result;
+using AndroidX.Activity.Result.Contract;
+using AndroidX.Lifecycle;
+using LifecycleState = AndroidX.Lifecycle.Lifecycle.State;
+
+namespace AndroidX.Fragment.App
+{
+    public class Fragment : Java.Lang.Object, ILifecycleOwner, IViewModelStoreOwner, IActivityResultCaller
+    {
+        internal const int Initializing = 0, Created = 1, ViewCreated = 2, Started = 3, Resumed = 4;
+
+        internal int State;
+        internal FragmentManager Manager;
+        internal bool Removing;
+        private readonly LifecycleRegistry lifecycle = new();
+        private ViewOwner viewOwner;
+        private FragmentManager childManager;
+        private ViewModelStore viewModelStore;
+
+        public Fragment() { }
+
+        public Fragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public Bundle Arguments { get; set; }
+
+        public string Tag { get; internal set; }
+
+        public int Id { get; internal set; }
+
+        public View View { get; private set; }
+
+        public FragmentActivity Activity => Manager?.Activity;
+
+        public Context Context => Activity;
+
+        public Fragment ParentFragment => Manager?.Parent;
+
+        public FragmentManager ParentFragmentManager => Manager ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " not associated with a fragment manager.");
+
+        public FragmentManager ChildFragmentManager => childManager ??= new FragmentManager(this);
+
+        public bool IsAdded => Manager != null && !Removing;
+
+        public bool IsVisible => IsAdded && View != null;
+
+        public bool IsResumed => State == Resumed;
+
+        public LayoutInflater LayoutInflater => LayoutInflater.From(RequireContext());
+
+        public Android.Content.Res.Resources Resources => RequireContext().Resources;
+
+        public AndroidX.Lifecycle.Lifecycle Lifecycle => lifecycle;
+
+        /// <summary>The lifecycle of the fragment's view: from OnViewCreated to OnDestroyView.</summary>
+        public ILifecycleOwner ViewLifecycleOwner => viewOwner ?? throw new Java.Lang.IllegalStateException("Can't access the Fragment View's LifecycleOwner when getView() is null");
+
+        public ViewModelStore ViewModelStore => viewModelStore ??= new ViewModelStore();
+
+        public FragmentActivity RequireActivity() => Activity ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " not attached to an activity.");
+
+        public Context RequireContext() => RequireActivity();
+
+        public View RequireView() => View ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " did not return a View from onCreateView() or this was called before onCreateView().");
+
+        public string GetString(int resId) => Resources.GetString(resId);
+
+        public void StartActivity(Intent intent) => RequireActivity().StartActivity(intent);
+
+        public void StartActivityForResult(Intent intent, int requestCode) => StandIn.Activities.Start(RequireActivity(), intent, requestCode, this);
+
+        public void RequestPermissions(string[] permissions, int requestCode) =>
+            StandIn.Activities.RequestPermissions(permissions, (p, g) => OnRequestPermissionsResult(requestCode, p, g));
+
+        public ActivityResultLauncher RegisterForActivityResult(ActivityResultContract contract, IActivityResultCallback callback) =>
+            new ActivityResultLauncher(contract, callback);
+
+        public virtual void OnAttach(Context context) { }
+        public virtual void OnCreate(Bundle savedInstanceState) { }
+        public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
+        public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
+        public virtual void OnStart() { }
+        public virtual void OnResume() { }
+        public virtual void OnPause() { }
+        public virtual void OnStop() { }
+        public virtual void OnDestroyView() { }
+        public virtual void OnDestroy() { }
+        public virtual void OnDetach() { }
+        public virtual void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data) { }
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
+        public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
+
+        internal void DeliverResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
+
+        /// <summary>Moves the fragment one step at a time to the target state, children following.</summary>
+        internal void MoveTo(int target)
+        {
+            while (State < target)
+            {
+                switch (State)
+                {
+                    case Initializing:
+                        OnAttach(Activity);
+                        OnCreate(null);
+                        State = Created;
+                        lifecycle.MoveTo(LifecycleState.Created);
+                        break;
+                    case Created:
+                        CreateView();
+                        State = ViewCreated;
+                        break;
+                    case ViewCreated:
+                        OnStart();
+                        State = Started;
+                        lifecycle.MoveTo(LifecycleState.Started);
+                        viewOwner?.Registry.MoveTo(LifecycleState.Started);
+                        break;
+                    default:
+                        OnResume();
+                        State = Resumed;
+                        lifecycle.MoveTo(LifecycleState.Resumed);
+                        viewOwner?.Registry.MoveTo(LifecycleState.Resumed);
+                        break;
+                }
+                childManager?.Dispatch();
+            }
+            while (State > target)
+            {
+                childManager?.Dispatch(Math.Max(State - 1, Initializing));
+                switch (State)
+                {
+                    case Resumed:
+                        viewOwner?.Registry.MoveTo(LifecycleState.Started);
+                        lifecycle.MoveTo(LifecycleState.Started);
+                        OnPause();
+                        State = Started;
+                        break;
+                    case Started:
+                        viewOwner?.Registry.MoveTo(LifecycleState.Created);
+                        lifecycle.MoveTo(LifecycleState.Created);
+                        OnStop();
+                        State = ViewCreated;
+                        break;
+                    case ViewCreated:
+                        viewOwner?.Registry.MoveTo(LifecycleState.Destroyed);
+                        viewOwner = null;
+                        OnDestroyView();
+                        ViewDestroyed();
+                        (View?.Parent as ViewGroup)?.RemoveView(View);
+                        View = null;
+                        State = Created;
+                        break;
+                    default:
+                        lifecycle.MoveTo(LifecycleState.Destroyed);
+                        OnDestroy();
+                        viewModelStore?.Clear();
+                        OnDetach();
+                        State = Initializing;
+                        break;
+                }
+            }
+        }
+
+        private void CreateView()
+        {
+            PrepareView();
+            var container = Id != 0 ? Manager.FindContainer(Id) : null;
+            var view = OnCreateView(LayoutInflater, container, null);
+            if (view != null)
+            {
+                View = view;
+                viewOwner = new ViewOwner();
+                viewOwner.Registry.MoveTo(LifecycleState.Created);
+                if (container != null && view.Parent == null)
+                {
+                    container.AddView(view);
+                }
+                OnViewCreated(view, null);
+            }
+            ViewReady();
+        }
+
+        /// <summary>For dialog fragments: make the dialog before the view.</summary>
+        internal virtual void PrepareView() { }
+
+        /// <summary>For dialog fragments: the view exists (build the dialog around it).</summary>
+        internal virtual void ViewReady() { }
+
+        /// <summary>For dialog fragments: the dialog goes with the view.</summary>
+        internal virtual void ViewDestroyed() { }
+
+        private sealed class ViewOwner : Java.Lang.Object, ILifecycleOwner
+        {
+            public readonly LifecycleRegistry Registry = new();
+
+            public AndroidX.Lifecycle.Lifecycle Lifecycle => Registry;
+        }
+    }
+}
