@@ -1,4 +1,4 @@
-// Stand-in back end for the account area: log in, tokens, guest tokens, registration, address lookup,
+// Stand-in back end for the account area: log in, tokens, registration, address lookup,
 // account details, addresses and delivery preferences. State lives under data.json's "accounts" key.
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
@@ -18,7 +18,6 @@ namespace SelveTor.StandInServer.Endpoints
             app.MapPost("/account/v1/login", async (HttpRequest r) => Login(state, await Body(r)));
             app.MapPost("/account/v1/token/refresh", async (HttpRequest r) => Refresh(state, await Body(r)));
             app.MapPost("/account/v1/users", async (HttpRequest r) => Register(state, await Body(r)));
-            app.MapPost("/guest/v1/token", async (HttpRequest r) => GuestToken(state, await Body(r)));
 
             app.MapGet("/address/v1/find", (string text, string container) => Find(state, text, container));
             app.MapGet("/address/v1/retrieve", (string id) => Retrieve(state, id));
@@ -38,29 +37,6 @@ namespace SelveTor.StandInServer.Endpoints
             MapUser(app, state, "GET", "/preferences/v1/types", (u, b, id) => Results.Json(Root(state)["preferenceTypes"]));
             MapUser(app, state, "GET", "/preferences/v1/selections", (u, b, id) =>
                 Results.Json(new JsonObject { ["Response"] = Root(state)["preferenceSelections"]?[id ?? string.Empty]?.DeepClone() ?? new JsonArray() }));
-        }
-
-        /// <summary>
-        /// The email the bearer token of a request belongs to, or null when the token is unknown or
-        /// expired. Other areas' endpoints use it for their logged-in calls.
-        /// </summary>
-        public static string UserEmail(ServerState state, HttpRequest request)
-        {
-            lock (state.Lock)
-            {
-                return Valid(Store(state, "tokens"), BearerToken(request))?["Email"]?.ToString();
-            }
-        }
-
-        /// <summary>
-        /// The scope of a valid guest token sent as the bearer of a request, or null.
-        /// </summary>
-        public static string GuestScope(ServerState state, HttpRequest request)
-        {
-            lock (state.Lock)
-            {
-                return Valid(Store(state, "guestTokens"), BearerToken(request))?["Scope"]?.ToString();
-            }
         }
 
         private static void MapUser(WebApplication app, ServerState state, string method, string pattern, Func<JsonObject, JsonObject, string, IResult> handler)
@@ -89,7 +65,7 @@ namespace SelveTor.StandInServer.Endpoints
                 }
                 if (user["Verified"]?.GetValue<bool>() != true)
                 {
-                    return Error(403, "E0403", "Please verify your email address before you log in.");
+                    return Results.Json(new JsonObject { ["EmailVerified"] = false });
                 }
                 string refreshToken = NewToken();
                 Store(state, "refreshTokens")[refreshToken] = new JsonObject
@@ -102,6 +78,7 @@ namespace SelveTor.StandInServer.Endpoints
                 result["RefreshToken"] = refreshToken;
                 result["Guid"] = Text(user, "Guid");
                 result["FirstName"] = Text(user, "FirstName");
+                result["EmailVerified"] = true;
                 return Results.Json(result);
             }
         }
@@ -164,26 +141,6 @@ namespace SelveTor.StandInServer.Endpoints
                 };
                 Root(state)["users"].AsArray().Add(user);
                 return Results.Json(new JsonObject { ["Email"] = email.Trim(), ["Verified"] = false }, statusCode: 201);
-            }
-        }
-
-        private static IResult GuestToken(ServerState state, JsonObject body)
-        {
-            lock (state.Lock)
-            {
-                string device = Text(body, "DeviceId") ?? string.Empty, scope = Text(body, "Scope") ?? string.Empty;
-                string key = $"{DateTime.UtcNow:yyyy-MM-dd}|{device}|{scope}";
-                JsonObject usage = Store(state, "guestUsage");
-                int used = usage[key]?.GetValue<int>() ?? 0;
-                if (used >= Root(state)["guestDailyLimit"].GetValue<int>())
-                {
-                    return Error(403, "E0007", "Sorry, you currently cannot use this service as a guest. Please log in or register.");
-                }
-                usage[key] = used + 1;
-                int seconds = Root(state)["guestTokenSeconds"].GetValue<int>();
-                string token = NewToken();
-                Store(state, "guestTokens")[token] = new JsonObject { ["Scope"] = scope, ["Expires"] = DateTime.UtcNow.AddSeconds(seconds).ToString("o") };
-                return Results.Json(new JsonObject { ["AccessToken"] = token, ["ExpiresIn"] = seconds });
             }
         }
 
@@ -437,7 +394,12 @@ namespace SelveTor.StandInServer.Endpoints
 
         private static JsonObject Root(ServerState state) => state.Data["accounts"].AsObject();
 
-        private static JsonObject Store(ServerState state, string name) => (Root(state)[name] ??= new JsonObject()).AsObject();
+        /// <summary>
+        /// Access tokens live in the top-level "tokens" store ({Email, Expires} by token), where other
+        /// areas' endpoints look up the signed-in caller; refresh tokens stay under "accounts".
+        /// </summary>
+        private static JsonObject Store(ServerState state, string name) =>
+            ((name == "tokens" ? state.Data : Root(state))[name] ??= new JsonObject()).AsObject();
 
         private static string BearerToken(HttpRequest request)
         {
