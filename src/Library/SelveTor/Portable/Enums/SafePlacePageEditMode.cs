@@ -5,6 +5,7 @@ namespace Library.SelveTor.Portable.Enums
     /// </summary>
     public enum SafePlacePageEditMode
     {
+        Add,
         OptOut = 1,
         Update
     }

@@ -6,6 +6,7 @@ namespace Library.SelveTor.Portable.Enums
     public enum SafePlaceStatus
     {
         DpsNotSet,
-        NonAvailable
+        NonAvailable,
+        Available
     }
 }

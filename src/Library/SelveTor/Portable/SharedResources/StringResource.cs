@@ -493,6 +493,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string switch_to_parcelforce_to_track_this_item = "Switch to Parcelforce to track this item";
         public const string taking_pictures_with_your_phone = "Taking pictures with your phone";
         public const string taking_steps_to_zero = "Taking steps to zero";
+        public const string tell_us_about_your_accessibility_needs = "Tell us about your accessibility needs";
         public const string tell_us_the_size_of_your_item_android = "Tell us the size of your item";
         public const string tell_us_when_youve_ = "Tell us when you've.";
         public const string tell_us_your_delivery_preferences = "Tell us your delivery preferences";
