@@ -143,11 +143,15 @@ namespace Library.SelveTor.Shared.Helper
 
         public static string GetDeliveryPreferenceSafeplaceExpiryTime(Context context) => Preferences(context).GetString(DeliveryPreferenceSafeplaceExpiryTime, null);
 
+        public static void SetDeliveryPreferenceSafeplaceExpiryTime(Context context, string value) => Preferences(context).Edit().PutString(DeliveryPreferenceSafeplaceExpiryTime, value).Apply();
+
         public static bool GetDeliveryPreferenceAccessibilityRenewflag(Context context) => GetBool(DeliveryPreferenceAccessibilityRenewflag, false, context);
 
         public static void SetDeliveryPreferenceAccessibilityRenewflag(Context context, bool value) => SetBool(DeliveryPreferenceAccessibilityRenewflag, value, context);
 
         public static string GetDeliveryPreferenceAccessibilityExpiryTime(Context context) => Preferences(context).GetString(DeliveryPreferenceAccessibilityExpiryTime, null);
+
+        public static void SetDeliveryPreferenceAccessibilityExpiryTime(Context context, string value) => Preferences(context).Edit().PutString(DeliveryPreferenceAccessibilityExpiryTime, value).Apply();
 
         /// <summary>
         /// Forgets the delivery preference state of the user who logs out.
