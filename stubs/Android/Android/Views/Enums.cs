@@ -43,6 +43,8 @@ namespace Android.Views
     public class WindowManagerLayoutParams : ViewGroup.LayoutParams
     {
         public WindowManagerLayoutParams() : base(MatchParent, MatchParent) { }
+
+        public int WindowAnimations { get; set; }
     }
 }
 

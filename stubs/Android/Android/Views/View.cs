@@ -140,6 +140,8 @@ namespace Android.Views
 
         public bool ClipToOutline { get; set; }
 
+        public void SetClipToOutline(bool clipToOutline) => ClipToOutline = clipToOutline;
+
         public Drawable Foreground { get; set; }
 
         public Android.Animation.StateListAnimator StateListAnimator { get; set; }

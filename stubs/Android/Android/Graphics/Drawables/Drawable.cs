@@ -38,6 +38,7 @@ namespace Android.Graphics.Drawables
 
         public abstract class ConstantState : Java.Lang.Object
         {
+            public abstract Drawable NewDrawable();
         }
     }
 
@@ -90,6 +91,8 @@ namespace Android.Graphics.Drawables
         public class DrawableContainerState : ConstantState
         {
             public Drawable[] GetChildren() => new Drawable[0];
+
+            public override Drawable NewDrawable() => new StateListDrawable();
         }
     }
 
