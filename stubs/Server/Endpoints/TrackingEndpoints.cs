@@ -18,19 +18,16 @@ namespace SelveTor.StandInServer.Endpoints
         public void Map(WebApplication app, ServerState state)
         {
             this.state = state;
-            foreach (var prefix in new[] { "", "/protected" })
-            {
-                app.MapGet(prefix + "/mailpieces/v3/{id}/events", (HttpContext ctx, string id, string postcode) => Locked(() => Events(ctx, id.ToUpperInvariant(), postcode)));
-                app.MapGet(prefix + "/mailpieces/v3/{id}/signature", (HttpContext ctx, string id) => Locked(() => Proof(ctx, id.ToUpperInvariant(), "Signature")));
-                app.MapGet(prefix + "/mailpieces/v3/{id}/safeplace", (HttpContext ctx, string id) => Locked(() => Proof(ctx, id.ToUpperInvariant(), "SafePlace")));
-                app.MapGet(prefix + "/hmpo/v1/pan/{pan}/validate", (string pan) => Locked(() => ValidatePan(pan)));
-                app.MapGet(prefix + "/hmpo/v1/pan/{pan}/events", (HttpContext ctx, string pan, string postcode) => Locked(() => Documents(ctx, pan, postcode)));
-            }
-            app.MapGet("/mailpieces/v3/history", (HttpContext ctx, int? limit) => Locked(() => History(ctx, limit ?? 30)));
-            app.MapDelete("/mailpieces/v3/history", (HttpContext ctx, string mailPieceIds) => Locked(() => Delete(ctx, mailPieceIds)));
-            app.MapGet("/mailpieces/v3/summary", (HttpContext ctx, string jwt) => Locked(() => Summary(ctx, jwt)));
-            app.MapGet("/mailpieces/v3/pending", (HttpContext ctx) => Locked(() => Pending(ctx)));
-            app.MapGet("/senderlogos/{name}", (string name) => Locked(() => SenderLogo(name)));
+            app.MapGet("/tracking/v1/mailpieces/{id}/events", (HttpContext ctx, string id, string postcode) => Locked(() => Events(ctx, id.ToUpperInvariant(), postcode)));
+            app.MapGet("/tracking/v1/mailpieces/{id}/signature", (HttpContext ctx, string id) => Locked(() => Proof(ctx, id.ToUpperInvariant(), "Signature")));
+            app.MapGet("/tracking/v1/mailpieces/{id}/safeplace", (HttpContext ctx, string id) => Locked(() => Proof(ctx, id.ToUpperInvariant(), "SafePlace")));
+            app.MapGet("/tracking/v1/hmpo/pan/{pan}/validate", (string pan) => Locked(() => ValidatePan(pan)));
+            app.MapGet("/tracking/v1/hmpo/pan/{pan}/events", (HttpContext ctx, string pan, string postcode) => Locked(() => Documents(ctx, pan, postcode)));
+            app.MapGet("/tracking/v1/mailpieces/history", (HttpContext ctx, int? limit) => Locked(() => History(ctx, limit ?? 30)));
+            app.MapDelete("/tracking/v1/mailpieces/history", (HttpContext ctx, string mailPieceIds) => Locked(() => Delete(ctx, mailPieceIds)));
+            app.MapGet("/tracking/v1/mailpieces/summary", (HttpContext ctx, string jwt) => Locked(() => Summary(ctx, jwt)));
+            app.MapGet("/tracking/v1/mailpieces/pending", (HttpContext ctx) => Locked(() => Pending(ctx)));
+            app.MapGet("/tracking/v1/senderlogos/{name}", (string name) => Locked(() => SenderLogo(name)));
             app.MapPost("/anon/v1/token", (JsonObject body) => Locked(() => GuestToken(body)));
         }
 
@@ -155,14 +152,14 @@ namespace SelveTor.StandInServer.Endpoints
             var last = events.FirstOrDefault();
             var summary = piece["Summary"].DeepClone().AsObject();
             summary["LastEventDateTime"] = last?["EventDateTime"]?.DeepClone();
-            var links = new JsonObject { ["DeliveryChangeOption"] = new JsonObject { ["Href"] = piece["DeliveryChangeOption"] != null ? root + "/mailpieces/v3/" + id + "/deliverychange" : null } };
+            var links = new JsonObject { ["DeliveryChangeOption"] = new JsonObject { ["Href"] = piece["DeliveryChangeOption"] != null ? root + "/tracking/v1/mailpieces/" + id + "/deliverychange" : null } };
             if (piece["Signature"] != null)
             {
-                links["Signature"] = new JsonObject { ["Href"] = root + "/mailpieces/v3/" + id + "/signature" };
+                links["Signature"] = new JsonObject { ["Href"] = root + "/tracking/v1/mailpieces/" + id + "/signature" };
             }
             if (piece["SafePlace"] != null)
             {
-                links["SafePlace"] = new JsonObject { ["Href"] = root + "/mailpieces/v3/" + id + "/safeplace" };
+                links["SafePlace"] = new JsonObject { ["Href"] = root + "/tracking/v1/mailpieces/" + id + "/safeplace" };
             }
             var result = new JsonObject
             {
@@ -183,7 +180,7 @@ namespace SelveTor.StandInServer.Endpoints
             if (piece["Sender"] is JsonNode sender)
             {
                 var name = sender.GetValue<string>();
-                result["Preadvice"] = new JsonObject { ["SenderName"] = name, ["SenderLogo"] = root + "/senderlogos/" + Uri.EscapeDataString(name) };
+                result["Preadvice"] = new JsonObject { ["SenderName"] = name, ["SenderLogo"] = root + "/tracking/v1/senderlogos/" + Uri.EscapeDataString(name) };
             }
             return result;
         }
