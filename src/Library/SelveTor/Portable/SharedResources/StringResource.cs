@@ -192,6 +192,9 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string enter_your_tracking_number_optional = "Enter your tracking number (optional)";
         public const string error = "Error";
         public const string expected_delivery_date = "Expected delivery date";
+        public const string expected_0 = "Expected {0}";
+        public const string expected_today = "Expected today";
+        public const string expected_tomorrow = "Expected tomorrow";
         public const string extend_for_another_year = "Extend for another year";
         public const string faqs = "FAQs";
         public const string feedback = "Feedback";
@@ -619,6 +622,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string your_delivery_preferences_have_been_extended_ = "Your delivery preferences have been extended.";
         public const string your_delivery_preferences_have_been_updated = "Your delivery preferences have been updated";
         public const string your_delivery_preferences_will_expire_ = "Your delivery preferences will expire on {0}.";
+        public const string your_estimated_delivery_window_is_0 = " Your estimated delivery window is {0}.";
         public const string your_image_has_been_deleted = "Your image has been deleted";
         public const string your_item = "Your item";
         public const string your_item_was_delivered_on = "Your item was delivered on";

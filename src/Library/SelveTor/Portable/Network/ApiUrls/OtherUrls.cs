@@ -27,7 +27,7 @@ namespace Library.SelveTor.Portable.Network.ApiUrls
         public static string GetShopUrl() => BaseUrl.Page("stamps/shop");
     }
 
-    public static class TrackingUrl
+    public static partial class TrackingUrl
     {
         public static string GetProtectedTrackingEvents(string mailPieceId) => BaseUrl.Page($"protected/mailpieces/v3/{System.Uri.EscapeDataString(mailPieceId ?? string.Empty)}/events");
     }
