@@ -1,6 +1,8 @@
 // Stand-in device inputs for the Android SDK stand-ins: what the device's commands set or deliver
 // (location, camera scan, push, AR image, biometrics, picked media) and the screen size.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace StandIn
 {
@@ -38,5 +40,27 @@ namespace StandIn
 
         /// <summary>How the next biometric prompt is answered.</summary>
         public static BiometricAnswer Biometrics { get; set; } = BiometricAnswer.Success;
+
+        /// <summary>The camera reads a barcode: the scanner that is analysing gets it. False when none is.</summary>
+        public static bool Scan(string text) => ZXing.Net.Mobile.Platforms.Android.ZXingScannerFragment.Deliver(text);
+
+        /// <summary>A push message arrives with these data pairs. False when the app has no messaging service.</summary>
+        public static bool Push(IDictionary<string, string> data) => Firebase.Messaging.FirebaseMessagingService.Deliver(data);
+
+        /// <summary>The AR camera sees the named image. False when no AR view with a session knows it.</summary>
+        public static bool ArImage(string name) => Google.AR.Sceneform.ArSceneView.Live.ToList().Count(v => v.See(name)) > 0;
+
+        /// <summary>The user taps marker n (from 1, in the order the newest map lists them). False when there is none.</summary>
+        public static bool TapMarker(int number)
+        {
+            var map = Android.Gms.Maps.GoogleMap.Shown.LastOrDefault();
+            var marker = map?.Markers.Where(m => m.Visible).ElementAtOrDefault(number - 1);
+            if (marker == null)
+            {
+                return false;
+            }
+            map.TapMarker(marker);
+            return true;
+        }
     }
 }
