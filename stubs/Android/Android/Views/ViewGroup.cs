@@ -29,6 +29,21 @@ namespace Android.Views
         /// <summary>The layout params an inflated child of this group gets (GenerateLayoutParams(attrs) on Android).</summary>
         internal virtual LayoutParams CreateLayoutParams(int width, int height, IAttributeSet attrs) => new MarginLayoutParams(width, height);
 
+        /// <summary>Layout params of another group's kind are converted to this group's kind, keeping size and margins.</summary>
+        private LayoutParams Fit(LayoutParams lp)
+        {
+            var made = CreateLayoutParams(lp?.Width ?? LayoutParams.WrapContent, lp?.Height ?? LayoutParams.WrapContent, null);
+            if (lp != null && made.GetType().IsInstanceOfType(lp))
+            {
+                return lp;
+            }
+            if (lp is MarginLayoutParams m && made is MarginLayoutParams to)
+            {
+                to.SetMargins(m.LeftMargin, m.TopMargin, m.RightMargin, m.BottomMargin);
+            }
+            return made;
+        }
+
         /// <summary>A group may take over a touch meant for one of its children (RecyclerView's item touch listeners).</summary>
         internal virtual bool InterceptTouch(MotionEvent e) => false;
 
@@ -49,7 +64,7 @@ namespace Android.Views
             {
                 old.RemoveView(child);
             }
-            child.LayoutParameters = lp;
+            child.LayoutParameters = Fit(lp);
             Children.Insert(index < 0 || index > Children.Count ? Children.Count : index, child);
             child.Parent = this;
         }

@@ -62,7 +62,16 @@ namespace Android.Widget
             set => Replace(value ?? new SpannableString(string.Empty));
         }
 
-        public string Hint { get; set; }
+        public string Hint
+        {
+            get => hint ?? HintFallback;
+            set => hint = value;
+        }
+
+        private string hint;
+
+        /// <summary>The hint shown when the view has none of its own (a TextInputLayout's, for its edit text).</summary>
+        internal virtual string HintFallback => null;
 
         public string Error { get; set; }
 

@@ -113,6 +113,7 @@ namespace Google.Android.Material.TextField
                 if (string.IsNullOrEmpty(Hint))
                 {
                     Hint = edit.Hint;
+                    edit.Hint = null;
                 }
                 return;
             }
@@ -126,6 +127,8 @@ namespace Google.Android.Material.TextField
 
     public class TextInputEditText : EditText
     {
+        internal override string HintFallback => (Parent?.Parent as TextInputLayout)?.Hint;
+
         public TextInputEditText(Context context) : base(context) { }
 
         public TextInputEditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
