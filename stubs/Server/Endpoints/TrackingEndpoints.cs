@@ -48,11 +48,14 @@ namespace SelveTor.StandInServer.Endpoints
             return header.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) ? header[7..].Trim() : null;
         }
 
-        /// <summary>The signed-in account the bearer token was issued to, or null.</summary>
+        /// <summary>The signed-in account the bearer token was issued to, or null (a guest, or an expired token).</summary>
         private string AccountOf(HttpContext ctx)
         {
             var token = BearerOf(ctx);
-            return token == null ? null : state.Data["tokens"]?[token]?["Email"]?.GetValue<string>();
+            var entry = token == null ? null : state.Data["tokens"]?[token];
+            return entry != null && DateTime.Parse(entry["Expires"].GetValue<string>(), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind).ToUniversalTime() > DateTime.UtcNow
+                ? entry["Email"]?.GetValue<string>()
+                : null;
         }
 
         private bool IsGuest(HttpContext ctx) => AccountOf(ctx) == null;
@@ -66,13 +69,13 @@ namespace SelveTor.StandInServer.Endpoints
             return store;
         }
 
-        /// <summary>The account's tracked items, most recent first; a new account starts from the seed.</summary>
+        /// <summary>The account's tracked items, most recent first.</summary>
         private JsonArray HistoryOf(string account)
         {
             var history = Tracking["history"].AsObject();
             if (history[account] is not JsonArray list)
             {
-                history[account] = list = (JsonArray)(history["default"]?.DeepClone() ?? new JsonArray());
+                history[account] = list = new JsonArray();
             }
             return list;
         }
@@ -305,7 +308,7 @@ namespace SelveTor.StandInServer.Endpoints
                 return Error(401, "401", "Unauthorised");
             }
             var pending = Tracking["pending"].AsObject();
-            return Results.Json(new JsonObject { ["Mailpieces"] = Dates((pending[account] ?? pending["default"] ?? new JsonArray()).DeepClone()) });
+            return Results.Json(new JsonObject { ["Mailpieces"] = Dates(pending[account]?.DeepClone() ?? new JsonArray()) });
         }
 
         private IResult SenderLogo(string name)
