@@ -70,6 +70,14 @@ namespace StandIn
                 }
             }
 
+            public int GetInt(string key, int defValue)
+            {
+                lock (Values)
+                {
+                    return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out int i) ? i : defValue;
+                }
+            }
+
             public ISharedPreferencesEditor Edit() => new Editor(this);
 
             internal void Save(Dictionary<string, object> puts, HashSet<string> removes)
@@ -109,6 +117,12 @@ namespace StandIn
             }
 
             public ISharedPreferencesEditor PutBoolean(string key, bool value)
+            {
+                puts[key] = value;
+                return this;
+            }
+
+            public ISharedPreferencesEditor PutInt(string key, int value)
             {
                 puts[key] = value;
                 return this;

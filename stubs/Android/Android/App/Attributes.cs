@@ -33,6 +33,12 @@ namespace Android.App
         public IntentFilterAttribute(string[] actions) { Actions = actions; }
 
         public string[] Actions { get; }
+
+        public string[] Categories { get; set; }
+
+        public string DataScheme { get; set; }
+
+        public string[] DataPathPatterns { get; set; }
     }
 
     public enum Result

@@ -36,16 +36,10 @@ namespace Android.Content
 
     public sealed class ClipData : Java.Lang.Object
     {
-        private ClipData(string label, string text)
-        {
-            Label = label;
-            Text = text;
-        }
-
-        public string Label { get; }
+        private ClipData(string text) { Text = text; }
 
         internal string Text { get; }
 
-        public static ClipData NewPlainText(string label, string text) => new ClipData(label, text);
+        public static ClipData NewPlainText(string label, string text) => new ClipData(text);
     }
 }

@@ -41,6 +41,9 @@ namespace Android.Content
 
         public virtual Java.IO.File CacheDir => StandIn.Device.Folder("cache");
 
+        /// <summary>The stand-in phone's external storage is always mounted.</summary>
+        public virtual Java.IO.File ExternalCacheDir => StandIn.Device.Folder("external/cache");
+
         public virtual PackageManager PackageManager => PackageManager.Instance;
 
         public string GetString(int resId) => Resources.GetString(resId);

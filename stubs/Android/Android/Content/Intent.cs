@@ -10,6 +10,8 @@ namespace Android.Content
         public const string ActionInsert = "android.intent.action.INSERT";
         public const string ActionSendto = "android.intent.action.SENDTO";
         public const string ActionView = "android.intent.action.VIEW";
+        public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
+        public const string CategoryDefault = "android.intent.category.DEFAULT";
         public const string ExtraStream = "android.intent.extra.STREAM";
 
         public Intent() { }

@@ -9,6 +9,8 @@ namespace Android.Content
 
         bool GetBoolean(string key, bool defValue);
 
+        int GetInt(string key, int defValue);
+
         ISharedPreferencesEditor Edit();
     }
 
@@ -17,6 +19,8 @@ namespace Android.Content
         ISharedPreferencesEditor PutString(string key, string value);
 
         ISharedPreferencesEditor PutBoolean(string key, bool value);
+
+        ISharedPreferencesEditor PutInt(string key, int value);
 
         ISharedPreferencesEditor Remove(string key);
 

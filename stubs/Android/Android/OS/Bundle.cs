@@ -9,19 +9,6 @@ namespace Android.OS
 
         public Bundle() { }
 
-        public Bundle(Bundle b)
-        {
-            if (b != null)
-            {
-                foreach (var kv in b.Values)
-                {
-                    Values[kv.Key] = kv.Value;
-                }
-            }
-        }
-
-        public bool IsEmpty => Values.Count == 0;
-
         public bool ContainsKey(string key) => key != null && Values.ContainsKey(key);
 
         public void Remove(string key) => Values.Remove(key);
@@ -34,8 +21,6 @@ namespace Android.OS
 
         public void PutBoolean(string key, bool value) => Put(key, value);
 
-        public void PutInt(string key, int value) => Put(key, value);
-
         public string GetString(string key) => Get<string>(key, null);
 
         public string GetString(string key, string defaultValue) => Get(key, defaultValue);
@@ -43,9 +28,5 @@ namespace Android.OS
         public bool GetBoolean(string key) => Get(key, false);
 
         public bool GetBoolean(string key, bool defaultValue) => Get(key, defaultValue);
-
-        public int GetInt(string key) => Get(key, 0);
-
-        public int GetInt(string key, int defaultValue) => Get(key, defaultValue);
     }
 }

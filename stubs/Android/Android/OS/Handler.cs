@@ -13,8 +13,6 @@ namespace Android.OS
 
         public static Looper MainLooper => Main;
 
-        public static Looper MyLooper() => StandIn.MainLoop.IsMainThread ? Main : null;
-
         public Java.Lang.Thread Thread => Java.Lang.Thread.Of(StandIn.MainLoop.Thread);
     }
 
@@ -35,8 +33,6 @@ namespace Android.OS
         }
 
         public void RemoveCallbacks(Action action) => StandIn.MainLoop.RemoveWhere((token, a) => token == this && Equals(a, action));
-
-        public void RemoveCallbacksAndMessages(Java.Lang.Object token) => StandIn.MainLoop.RemoveWhere((t, a) => t == this);
     }
 
     /// <summary>Ticks every interval on the main loop until the time is up, then finishes.</summary>

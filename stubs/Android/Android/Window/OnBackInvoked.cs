@@ -11,9 +11,6 @@ namespace Android.Window
 
     public sealed class OnBackInvokedDispatcher : Java.Lang.Object
     {
-        public const int PriorityDefault = 0;
-        public const int PriorityOverlay = 1000000;
-
         private readonly List<(int Priority, IOnBackInvokedCallback Callback)> callbacks = new();
 
         internal OnBackInvokedDispatcher() { }

@@ -24,9 +24,12 @@ namespace AndroidX.Activity
 
         public ViewModelStore ViewModelStore => viewModelStore ??= new ViewModelStore();
 
-        public OnBackPressedDispatcher OnBackPressedDispatcher => onBackPressedDispatcher ??= new OnBackPressedDispatcher(base.OnBackPressed);
+        public OnBackPressedDispatcher OnBackPressedDispatcher => onBackPressedDispatcher ??= new OnBackPressedDispatcher(BackFallback);
 
         public override void OnBackPressed() => OnBackPressedDispatcher.OnBackPressed();
+
+        /// <summary>What Back does when no callback takes it: the activity finishes.</summary>
+        internal virtual void BackFallback() => Finish();
 
         public ActivityResultLauncher RegisterForActivityResult(ActivityResultContract contract, IActivityResultCallback callback) =>
             new ActivityResultLauncher(contract, callback);
@@ -68,9 +71,7 @@ namespace AndroidX.Activity
 
         internal OnBackPressedDispatcher(Action fallback) { this.fallback = fallback; }
 
-        public bool HasEnabledCallbacks() => Callbacks.Exists(c => c.Enabled);
-
-        public void AddCallback(OnBackPressedCallback onBackPressedCallback)
+        private void AddCallback(OnBackPressedCallback onBackPressedCallback)
         {
             onBackPressedCallback.Dispatcher = this;
             Callbacks.Add(onBackPressedCallback);

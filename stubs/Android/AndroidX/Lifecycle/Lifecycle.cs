@@ -22,8 +22,6 @@ namespace AndroidX.Lifecycle
 
         public abstract void AddObserver(ILifecycleObserver observer);
 
-        public abstract void RemoveObserver(ILifecycleObserver observer);
-
         public sealed class State : Java.Lang.Object
         {
             public static readonly State Destroyed = new(0, "DESTROYED");
@@ -76,8 +74,6 @@ namespace AndroidX.Lifecycle
                 Call(observer, typeof(Event.OnStartAttribute));
             }
         }
-
-        public override void RemoveObserver(ILifecycleObserver observer) => observers.Remove(observer);
 
         internal void MoveTo(State next)
         {

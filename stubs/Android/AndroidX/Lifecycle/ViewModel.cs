@@ -70,8 +70,6 @@ namespace AndroidX.Lifecycle
 
         public virtual Java.Lang.Object Value => value;
 
-        public bool HasObservers => bindings.Count > 0;
-
         public virtual void Observe(ILifecycleOwner owner, IObserver observer)
         {
             if (owner.Lifecycle is not LifecycleRegistry lifecycle || lifecycle.CurrentState == Lifecycle.State.Destroyed)

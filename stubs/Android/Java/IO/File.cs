@@ -16,20 +16,6 @@ namespace Java.IO
 
         public string AbsolutePath => System.IO.Path.GetFullPath(Path);
 
-        public string Name => System.IO.Path.GetFileName(Path);
-
-        public bool Exists() => System.IO.File.Exists(Path) || Directory.Exists(Path);
-
-        public bool Mkdirs()
-        {
-            if (Directory.Exists(Path))
-            {
-                return false;
-            }
-            Directory.CreateDirectory(Path);
-            return true;
-        }
-
         public override string ToString() => Path;
     }
 }

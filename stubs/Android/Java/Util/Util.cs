@@ -1,17 +1,9 @@
 // Stand-in for the Android platform (Mono.Android): java.util bits the app names (its usings need the namespaces).
-using System;
-
 namespace Java.Util
 {
     public sealed class UUID : Java.Lang.Object
     {
-        private readonly Guid value;
-
-        private UUID(Guid value) { this.value = value; }
-
-        public static UUID RandomUUID() => new UUID(Guid.NewGuid());
-
-        public override string ToString() => value.ToString();
+        private UUID() { }
     }
 }
 
@@ -19,11 +11,7 @@ namespace Java.Util.Logging
 {
     public sealed class Logger : Java.Lang.Object
     {
-        private Logger(string name) { Name = name; }
-
-        public string Name { get; }
-
-        public static Logger GetLogger(string name) => new Logger(name);
+        private Logger() { }
     }
 }
 

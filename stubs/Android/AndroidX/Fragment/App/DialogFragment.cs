@@ -10,7 +10,6 @@ namespace AndroidX.Fragment.App
 {
     public class DialogFragment : Fragment, IDialogInterfaceOnCancelListener, IDialogInterfaceOnDismissListener
     {
-        public const int StyleNormal = 0;
         public const int StyleNoTitle = 1;
 
         private bool cancelable = true;
@@ -70,13 +69,11 @@ namespace AndroidX.Fragment.App
             }
             dismissed = true;
             Dialog?.Dismiss();
-            if (Manager != null && !Removing)
+            if (Manager != null && !Removing && !Manager.PopBackStackOf(this))
             {
                 Manager.BeginTransaction().Remove(this).CommitAllowingStateLoss();
             }
         }
-
-        public void DismissAllowingStateLoss() => Dismiss();
 
         internal override void PrepareView()
         {

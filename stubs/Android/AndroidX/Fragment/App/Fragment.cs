@@ -44,15 +44,7 @@ namespace AndroidX.Fragment.App
 
         public Fragment ParentFragment => Manager?.Parent;
 
-        public FragmentManager ParentFragmentManager => Manager ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " not associated with a fragment manager.");
-
         public FragmentManager ChildFragmentManager => childManager ??= new FragmentManager(this);
-
-        public bool IsAdded => Manager != null && !Removing;
-
-        public bool IsVisible => IsAdded && View != null;
-
-        public bool IsResumed => State == Resumed;
 
         public LayoutInflater LayoutInflater => LayoutInflater.From(RequireContext());
 
@@ -67,9 +59,7 @@ namespace AndroidX.Fragment.App
 
         public FragmentActivity RequireActivity() => Activity ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " not attached to an activity.");
 
-        public Context RequireContext() => RequireActivity();
-
-        public View RequireView() => View ?? throw new Java.Lang.IllegalStateException("Fragment " + this + " did not return a View from onCreateView() or this was called before onCreateView().");
+        internal Context RequireContext() => RequireActivity();
 
         public string GetString(int resId) => Resources.GetString(resId);
 
@@ -83,7 +73,6 @@ namespace AndroidX.Fragment.App
         public ActivityResultLauncher RegisterForActivityResult(ActivityResultContract contract, IActivityResultCallback callback) =>
             new ActivityResultLauncher(contract, callback);
 
-        public virtual void OnAttach(Context context) { }
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
         public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
@@ -93,7 +82,6 @@ namespace AndroidX.Fragment.App
         public virtual void OnStop() { }
         public virtual void OnDestroyView() { }
         public virtual void OnDestroy() { }
-        public virtual void OnDetach() { }
         public virtual void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
         public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
@@ -108,7 +96,6 @@ namespace AndroidX.Fragment.App
                 switch (State)
                 {
                     case Initializing:
-                        OnAttach(Activity);
                         OnCreate(null);
                         State = Created;
                         lifecycle.MoveTo(LifecycleState.Created);
@@ -162,7 +149,6 @@ namespace AndroidX.Fragment.App
                         lifecycle.MoveTo(LifecycleState.Destroyed);
                         OnDestroy();
                         viewModelStore?.Clear();
-                        OnDetach();
                         State = Initializing;
                         break;
                 }

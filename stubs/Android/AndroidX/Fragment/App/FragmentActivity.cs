@@ -14,6 +14,15 @@ namespace AndroidX.Fragment.App
 
         public FragmentManager SupportFragmentManager => fragments ??= new FragmentManager(this);
 
+        /// <summary>Back pops the fragment back stack first.</summary>
+        internal override void BackFallback()
+        {
+            if (fragments?.PopBackStack() != true)
+            {
+                base.BackFallback();
+            }
+        }
+
         internal override void LifecycleChanged()
         {
             if (State == Stage.Destroyed || State == Stage.Paused || State == Stage.Stopped)

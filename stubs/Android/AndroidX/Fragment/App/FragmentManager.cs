@@ -1,5 +1,5 @@
 // Stand-in for AndroidX Fragment: FragmentManager (of an activity or a parent fragment) and its transactions.
-// Commit runs on the main loop (or at the host's next state change); CommitNow runs at once.
+// Commit runs on the main loop, or at the host's next state change, or on ExecutePendingTransactions.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,10 +22,6 @@ namespace AndroidX.Fragment.App
 
         internal FragmentActivity Activity => activity ?? Parent?.Activity;
 
-        public IList<Fragment> Fragments => Added.ToList();
-
-        public int BackStackEntryCount => backStack.Count;
-
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
 
         public Fragment FindFragmentByTag(string tag) => tag == null ? null : Added.LastOrDefault(f => f.Tag == tag);
@@ -45,14 +41,40 @@ namespace AndroidX.Fragment.App
             return any;
         }
 
-        public bool PopBackStackImmediate()
+        /// <summary>Back pops the last back-stack transaction (reversed) before the activity sees it.</summary>
+        internal bool PopBackStack()
         {
             ExecutePendingTransactions();
             if (backStack.Count == 0)
             {
                 return false;
             }
-            var ops = backStack.Pop();
+            Reverse(backStack.Pop());
+            return true;
+        }
+
+        /// <summary>A dialog fragment shown with a back-stack transaction is dismissed by popping it.</summary>
+        internal bool PopBackStackOf(Fragment fragment)
+        {
+            var entry = backStack.FirstOrDefault(e => e.Exists(o => o.Op == FragmentTransaction.Op.Add && o.Fragment == fragment));
+            if (entry == null)
+            {
+                return false;
+            }
+            while (backStack.Count > 0)
+            {
+                var top = backStack.Pop();
+                Reverse(top);
+                if (top == entry)
+                {
+                    break;
+                }
+            }
+            return true;
+        }
+
+        private void Reverse(List<(FragmentTransaction.Op Op, Fragment Fragment)> ops)
+        {
             for (int i = ops.Count - 1; i >= 0; i--)
             {
                 var (op, fragment) = ops[i];
@@ -65,7 +87,6 @@ namespace AndroidX.Fragment.App
                     Attach(fragment, fragment.Id, fragment.Tag);
                 }
             }
-            return true;
         }
 
         internal void Enqueue(FragmentTransaction transaction)
@@ -212,12 +233,6 @@ namespace AndroidX.Fragment.App
         }
 
         public int CommitAllowingStateLoss() => Commit();
-
-        public void CommitNow()
-        {
-            Check();
-            manager.Run(this);
-        }
 
         private void Check()
         {
