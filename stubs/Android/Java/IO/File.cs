@@ -1,5 +1,4 @@
 // Stand-in for the Android platform (Mono.Android): java.io.File, a path on the device's storage.
-using System.IO;
 
 namespace Java.IO
 {
