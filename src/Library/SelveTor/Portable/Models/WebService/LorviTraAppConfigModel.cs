@@ -1,3 +1,5 @@
+using Library.SelveTor.Portable.Models.WebService.AppConfig;
+
 namespace Library.SelveTor.Portable.Models.WebService
 {
     /// <summary>
@@ -10,6 +12,12 @@ namespace Library.SelveTor.Portable.Models.WebService
         public LorviTraGeneralSettings LorviTraGeneralSettings { get; set; }
 
         public PennyBlackSettings PennyBlackSettings { get; set; }
+
+        public AppAdverts AppAdverts { get; set; }
+
+        public AppPromotions AppPromotions { get; set; }
+
+        public AppUpdateSettings AppUpdateSettings { get; set; }
     }
 
     public class LorviTraGeneralSettings
