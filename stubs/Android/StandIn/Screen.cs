@@ -39,6 +39,7 @@ namespace StandIn
         {
             Layers.Remove(layer);
             Layers.Add(layer);
+            layer.Root?.DispatchAttached();
         }
 
         public static void Hide(Layer layer) => Layers.Remove(layer);

@@ -451,15 +451,34 @@ namespace Android.Views
 
         public virtual bool OnKeyPreIme(Keycode keyCode, KeyEvent e) => false;
 
-        /// <summary>Called by the stand-in when the view is put into a window's tree.</summary>
+        public bool IsAttachedToWindow { get; private set; }
+
+        /// <summary>The view joins a window's tree (an activity's content, a dialog or popup shown).</summary>
         internal void DispatchAttached()
         {
+            if (IsAttachedToWindow)
+            {
+                return;
+            }
+            IsAttachedToWindow = true;
             OnAttachedToWindow();
             if (this is ViewGroup g)
             {
                 for (int i = 0; i < g.ChildCount; i++)
                 {
                     g.GetChildAt(i).DispatchAttached();
+                }
+            }
+        }
+
+        internal void DispatchDetached()
+        {
+            IsAttachedToWindow = false;
+            if (this is ViewGroup g)
+            {
+                for (int i = 0; i < g.ChildCount; i++)
+                {
+                    g.GetChildAt(i).DispatchDetached();
                 }
             }
         }

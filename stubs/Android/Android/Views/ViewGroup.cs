@@ -67,6 +67,15 @@ namespace Android.Views
             child.LayoutParameters = Fit(lp);
             Children.Insert(index < 0 || index > Children.Count ? Children.Count : index, child);
             child.Parent = this;
+            if (IsAttachedToWindow)
+            {
+                child.DispatchAttached();
+            }
+            else if (Id == Android.Resource.Id.Content && Parent == null)
+            {
+                // An activity's content frame: its window is attached after the activity has resumed.
+                StandIn.MainLoop.Post(DispatchAttached);
+            }
         }
 
         public virtual void RemoveView(View child)
@@ -74,6 +83,7 @@ namespace Android.Views
             if (Children.Remove(child))
             {
                 child.Parent = null;
+                child.DispatchDetached();
             }
         }
 
@@ -82,6 +92,7 @@ namespace Android.Views
             foreach (var c in Children)
             {
                 c.Parent = null;
+                c.DispatchDetached();
             }
             Children.Clear();
         }
