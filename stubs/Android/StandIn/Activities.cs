@@ -36,7 +36,7 @@ namespace StandIn
             Screen.Reset();
         }
 
-        public static void Start(Activity from, Intent intent, int requestCode, object resultWho)
+        public static void Start(Activity from, Intent intent, int requestCode)
         {
             if (intent?.ComponentType == null)
             {
@@ -47,10 +47,10 @@ namespace StandIn
             {
                 throw new ActivityNotFoundException("Unable to find explicit activity class " + intent.ComponentType.FullName);
             }
-            MainLoop.Post(() => Launch(from, intent, requestCode, resultWho));
+            MainLoop.Post(() => Launch(from, intent, requestCode));
         }
 
-        private static void Launch(Activity from, Intent intent, int requestCode, object resultWho)
+        private static void Launch(Activity from, Intent intent, int requestCode)
         {
             var flags = intent.Flags;
             var type = intent.ComponentType;
@@ -96,7 +96,6 @@ namespace StandIn
                 if (requestCode >= 0)
                 {
                     activity.ResultTo = from;
-                    activity.ResultWho = resultWho;
                     activity.RequestCode = requestCode;
                 }
                 Stack.Add(activity);
@@ -202,17 +201,9 @@ namespace StandIn
                 int code = activity.RequestCode;
                 var result = activity.ResultCode;
                 var data = activity.ResultData;
-                var who = activity.ResultWho;
                 to.PendingResults.Add(() =>
                 {
-                    if (who is AndroidX.Fragment.App.Fragment fragment)
-                    {
-                        fragment.DeliverResult(code, result, data);
-                    }
-                    else
-                    {
-                        to.DeliverResult(code, result, data);
-                    }
+                    to.DeliverResult(code, result, data);
                 });
             }
             return true;
@@ -333,7 +324,7 @@ namespace StandIn
                 intent.PutExtra(kv.Key, kv.Value);
             }
             BringToFront();
-            Start(null, intent, -1, null);
+            Start(null, intent, -1);
         }
     }
 }

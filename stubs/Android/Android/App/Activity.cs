@@ -15,7 +15,6 @@ namespace Android.App
 
         internal Stage State = Stage.New;
         internal Activity ResultTo;
-        internal object ResultWho;
         internal int RequestCode = -1;
         internal Result ResultCode = Result.Canceled;
         internal Intent ResultData;
@@ -121,7 +120,7 @@ namespace Android.App
             ResultData = data;
         }
 
-        public virtual void StartActivityForResult(Intent intent, int requestCode) => StandIn.Activities.Start(this, intent, requestCode, null);
+        public virtual void StartActivityForResult(Intent intent, int requestCode) => StandIn.Activities.Start(this, intent, requestCode);
 
         public void RequestPermissions(string[] permissions, int requestCode) =>
             StandIn.Activities.RequestPermissions(permissions, (p, g) => OnRequestPermissionsResult(requestCode, p, g));

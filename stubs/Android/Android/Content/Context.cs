@@ -53,7 +53,7 @@ namespace Android.Content
 
         public virtual Java.Lang.Object GetSystemService(string name) => StandIn.SystemServices.Get(this, name);
 
-        public virtual void StartActivity(Intent intent) => StandIn.Activities.Start(this as Activity, intent, -1, null);
+        public virtual void StartActivity(Intent intent) => StandIn.Activities.Start(this as Activity, intent, -1);
 
         public virtual ComponentName StartService(Intent service)
         {

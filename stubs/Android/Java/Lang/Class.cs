@@ -14,8 +14,6 @@ namespace Java.Lang
         /// <summary>The .NET type this class stands for.</summary>
         public Type Type { get; }
 
-        public string Name => TypeName;
-
         public string TypeName => JavaName(Type);
 
         public static Class FromType(Type type) => type == null ? null : new Class(type);

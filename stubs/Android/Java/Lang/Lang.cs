@@ -1,5 +1,7 @@
 // Stand-in for the Android platform (Mono.Android): java.lang's runnables, threads, exceptions and boxed values.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
 namespace Java.Lang
@@ -74,11 +76,16 @@ namespace Java.Lang
         public IllegalArgumentException(string message, System.Exception inner) : base(message, inner) { }
     }
 
-    public interface ICharSequence : Android.Runtime.IJavaObject
+    /// <summary>Enumerates its characters, as the binding's ICharSequence does (LINQ works on it).</summary>
+    public interface ICharSequence : Android.Runtime.IJavaObject, IEnumerable<char>
     {
         int Length();
 
         char CharAt(int index);
+
+        IEnumerator<char> IEnumerable<char>.GetEnumerator() => ToString().GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => ToString().GetEnumerator();
     }
 
     [Android.Runtime.Register("java/lang/String")]
@@ -97,7 +104,5 @@ namespace Java.Lang
         public override bool Equals(object obj) => obj is String s && s.value == value;
 
         public override int GetHashCode() => value.GetHashCode();
-
-        public static implicit operator String(string value) => value == null ? null : new String(value);
     }
 }

@@ -11,8 +11,6 @@ namespace Java.Lang
 
         public IntPtr Handle => IntPtr.Zero;
 
-        public Class Class => Class.FromType(GetType());
-
         public void Dispose()
         {
             Dispose(true);

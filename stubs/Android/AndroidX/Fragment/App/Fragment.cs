@@ -1,9 +1,7 @@
 // Stand-in for AndroidX Fragment: Fragment, moved through its lifecycle by its FragmentManager as its host moves
 // (attach/create, view into the container, start, resume, and back down).
 using System;
-using Android.App;
 using Android.Content;
-using Android.Content.PM;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
@@ -61,15 +59,6 @@ namespace AndroidX.Fragment.App
 
         internal Context RequireContext() => RequireActivity();
 
-        public string GetString(int resId) => Resources.GetString(resId);
-
-        public void StartActivity(Intent intent) => RequireActivity().StartActivity(intent);
-
-        public void StartActivityForResult(Intent intent, int requestCode) => StandIn.Activities.Start(RequireActivity(), intent, requestCode, this);
-
-        public void RequestPermissions(string[] permissions, int requestCode) =>
-            StandIn.Activities.RequestPermissions(permissions, (p, g) => OnRequestPermissionsResult(requestCode, p, g));
-
         public ActivityResultLauncher RegisterForActivityResult(ActivityResultContract contract, IActivityResultCallback callback) =>
             new ActivityResultLauncher(contract, callback);
 
@@ -82,11 +71,7 @@ namespace AndroidX.Fragment.App
         public virtual void OnStop() { }
         public virtual void OnDestroyView() { }
         public virtual void OnDestroy() { }
-        public virtual void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data) { }
-        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
         public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
-
-        internal void DeliverResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
 
         /// <summary>Moves the fragment one step at a time to the target state, children following.</summary>
         internal void MoveTo(int target)
