@@ -27,8 +27,7 @@ namespace SelveTor.Droid.Dialogs
             if (dialog == null)
             {
                 dialog = new Dialog(activity);
-                dialog.RequestWindowFeature((int)WindowFeatures.NoTitle);
-                dialog.SetContentView(Resource.Layout.dialog_loading);
+                dialog.SetContentView(LayoutInflater.From(activity).Inflate(Resource.Layout.dialog_loading, null));
                 dialog.SetCancelable(false);
                 dialog.SetCanceledOnTouchOutside(false);
                 dialog.Window?.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));

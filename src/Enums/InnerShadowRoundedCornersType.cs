@@ -8,6 +8,7 @@ namespace SelveTor.Droid.Enums
         None,
         Top,
         Bottom,
-        All
+        All,
+        NoRounded = None
     }
 }

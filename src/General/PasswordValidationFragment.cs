@@ -66,7 +66,7 @@ namespace SelveTor.Droid.General
         /// Called by LiveData with each new validation result. Other payload types are ignored, so
         /// the ticks keep their last state.
         /// </summary>
-        public void OnChanged(Object p0)
+        public void OnChanged(Java.Lang.Object p0)
         {
             if (p0 is PasswordValidationResult)
             {

@@ -10,6 +10,8 @@ using System;
 using System.IO;
 using static Android.Media.ExifInterface;
 using Exception = System.Exception;
+using Orientation = Android.Media.Orientation;
+using Stream = System.IO.Stream;
 
 namespace SelveTor.Droid.HelperUI
 {

@@ -18,7 +18,7 @@ namespace SelveTor.Droid.General.Filters
             }
             else
             {
-                return new String(string.Empty);
+                return new Java.Lang.String(string.Empty);
             }
         }
 

@@ -93,6 +93,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string cancel = "Cancel";
         public const string cancel_collection = "Cancel collection";
         public const string cancelled = "Cancelled";
+        public const string cannot_open_or_share_created_ = "Cannot open or share the created file.";
         public const string certificate_error = "Certificate error";
         public const string change_confirmed = "Change confirmed";
         public const string change_cookie_consent = "Change cookie consent";
