@@ -159,10 +159,17 @@ namespace Android.App
             OnResume();
             State = Stage.Resumed;
             LifecycleChanged();
+            window?.DecorView.DispatchAttached();
         }
         internal void PerformPause() { OnPause(); State = Stage.Paused; LifecycleChanged(); }
         internal void PerformStop() { OnStop(); State = Stage.Stopped; LifecycleChanged(); }
-        internal void PerformDestroy() { OnDestroy(); State = Stage.Destroyed; LifecycleChanged(); }
+        internal void PerformDestroy()
+        {
+            OnDestroy();
+            State = Stage.Destroyed;
+            LifecycleChanged();
+            window?.DecorView.DispatchDetached();
+        }
         internal void DeliverResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
 
         /// <summary>Lets AndroidX's activities move their Lifecycle and their fragments with the activity.</summary>

@@ -122,6 +122,7 @@ namespace Android.App
             }
             IsShowing = false;
             StandIn.Screen.Hide(Layer);
+            window?.DecorView.DispatchDetached();
             OnStop();
             onDismiss?.OnDismiss(this);
             DismissEvent?.Invoke(this, EventArgs.Empty);
