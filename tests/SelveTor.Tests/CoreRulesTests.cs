@@ -70,11 +70,11 @@ namespace SelveTor.Tests
     }
 
     /// <summary>
-    /// The keychain on the stand-in device's storage; in the "Device" collection, as it sets the
+    /// The keychain and preferences on the stand-in device's storage; in the "Device" collection, as it sets the
     /// device's data folder.
     /// </summary>
     [Collection("Device")]
-    public class KeychainTests
+    public class DeviceStorageTests
     {
 
         [Theory]
@@ -105,6 +105,35 @@ namespace SelveTor.Tests
             LoginTokenHelper.ClearAllTokenKeys(keyChain);
             Assert.Null(keyChain.GetKeyChainValue(EncryptionStringResources.Bearer).Key);
             Assert.Null(LoginTokenHelper.GetAnonToken(keyChain, AnonTokenType.TrackingEvents));
+        }
+
+        [Theory]
+        [InlineData("KeepMeLoggedIn", false)]
+        [InlineData("AgreedTnC", false)]
+        [InlineData("OnboardingFirstInstall", true)]
+        [InlineData("IsFirstAppInstall", true)]
+        [InlineData("EpopLocationFirstLoad", true)]
+        [InlineData("Post_16_2", true)]
+        [InlineData("HasUserJustRegistered", 0)]
+        [InlineData("DeviceNotificationsReminder", "0")]
+        [InlineData("HasInstallationId", false)]
+        public void Preferences_defaults_of_a_fresh_install(string name, object expected)
+        {
+            UseFreshDevice();
+            var context = Android.App.Application.Context;
+            object actual = name switch
+            {
+                "KeepMeLoggedIn" => PreferencesHelper.GetKeepMeLoggedIn(context),
+                "AgreedTnC" => PreferencesHelper.GetAgreedTnC(context),
+                "OnboardingFirstInstall" => PreferencesHelper.GetOnboardingFirstInstall(),
+                "IsFirstAppInstall" => PreferencesHelper.GetIsFirstAppInstall(),
+                "EpopLocationFirstLoad" => PreferencesHelper.GetEpopLocationFirstLoad(),
+                "Post_16_2" => PreferencesHelper.GetPost_16_2(),
+                "HasUserJustRegistered" => PreferencesHelper.GetHasUserJustRegistered(),
+                "DeviceNotificationsReminder" => PreferencesHelper.GetDeviceNotificationsReminder(),
+                _ => PreferencesHelper.HasInstallationId()
+            };
+            Assert.Equal(expected, actual);
         }
 
         private static void UseFreshDevice()
