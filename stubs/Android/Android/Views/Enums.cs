@@ -34,6 +34,17 @@ namespace Android.Views
     [Flags]
     public enum SystemUiFlags { Visible = 0, LightStatusBar = 8192 }
 
+    [Flags]
+    public enum StatusBarVisibility { Visible = 0 }
+
+    [Flags]
+    public enum WindowInsetsControllerAppearance { LightStatusBars = 8, LightNavigationBars = 16 }
+
+    public interface IWindowInsetsController
+    {
+        void SetSystemBarsAppearance(int appearance, int mask);
+    }
+
     public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4, Scroll = 8 }
 
     public enum KeyEventActions { Down = 0, Up = 1 }
@@ -45,6 +56,8 @@ namespace Android.Views
         public WindowManagerLayoutParams() : base(MatchParent, MatchParent) { }
 
         public int WindowAnimations { get; set; }
+
+        public int X { get; set; }
     }
 }
 

@@ -146,6 +146,12 @@ namespace Android.Views
 
         public Android.Animation.StateListAnimator StateListAnimator { get; set; }
 
+        public StatusBarVisibility SystemUiVisibility { get; set; }
+
+        public IWindowInsetsController WindowInsetsController => insets ??= new InsetsController();
+
+        private InsetsController insets;
+
         public Drawable Background { get; set; }
 
         public ColorStateList BackgroundTintList { get; set; }
@@ -485,6 +491,14 @@ namespace Android.Views
 
         private sealed class Token : Java.Lang.Object, Android.OS.IBinder
         {
+        }
+
+        /// <summary>Keeps the system bars' appearance flags (the status bar is not drawn).</summary>
+        private sealed class InsetsController : Java.Lang.Object, IWindowInsetsController
+        {
+            public int Appearance { get; private set; }
+
+            public void SetSystemBarsAppearance(int appearance, int mask) => Appearance = (Appearance & ~mask) | (appearance & mask);
         }
 
         public sealed class LongClickEventArgs : EventArgs

@@ -71,10 +71,10 @@ namespace Android.Views
             {
                 child.DispatchAttached();
             }
-            else if (Id == Android.Resource.Id.Content && Parent == null)
+            else if (Id == Android.Resource.Id.Content)
             {
-                // An activity's content frame: its window is attached after the activity has resumed.
-                StandIn.MainLoop.Post(DispatchAttached);
+                // A window's content frame: the window is attached after the activity has resumed.
+                StandIn.MainLoop.Post(RootView.DispatchAttached);
             }
         }
 
