@@ -45,7 +45,7 @@ using SelveTor.Droid.HelperGeneral;
 using SelveTor.Droid.HelperUI;
 using SelveTor.Droid.JourneyAnonymous;
 using SelveTor.Droid.JourneyLogin;
-using SelveTor.Droid.JourneyMyAccount.ViewModels.MyAccountDetails;
+using SelveTor.Droid.JourneyMyAccount.ViewModels;
 using SelveTor.Droid.JourneyMyHistory;
 using SelveTor.Droid.JourneyOnboarding;
 using SelveTor.Droid.JourneyPennyBlack;

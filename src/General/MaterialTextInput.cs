@@ -22,9 +22,12 @@ namespace SelveTor.Droid.General
         /// <summary>
         /// The state last set by SetValid or SetInvalid; a new field counts as valid.
         /// </summary>
-        public bool IsValid { get; private set; } = true;
+        public bool IsValid { get; set; } = true;
 
-        public string Value => Input?.Text;
+        /// <summary>
+        /// The field's text, trimmed; follows the widget as it changes, and may be set apart from it.
+        /// </summary>
+        public string Value { get; set; }
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -36,7 +39,12 @@ namespace SelveTor.Droid.General
 
             if (Input != null)
             {
-                Input.TextChanged += (s, e) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Value)));
+                Value = Input.Text?.Trim();
+                Input.TextChanged += (s, e) =>
+                {
+                    Value = Input.Text?.Trim();
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Value)));
+                };
                 if (action != null)
                     Input.FocusChange += (s, e) => { if (e.HasFocus) action(); };
             }

@@ -30,6 +30,13 @@ namespace SelveTor.Droid.General
         private ImageView iv_noSpace_tick;
         private IPasswordValidationViewModelContent viewModel;
 
+        public override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            viewModel = new ViewModelProvider(RequireActivity()).Get(Java.Lang.Class.FromType(typeof(T))) as IPasswordValidationViewModelContent;
+            viewModel?.Content.GetValidationResult().Observe(this, this);
+        }
+
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             // With no view model there is nothing to render, so no view is created. In that case

@@ -248,7 +248,7 @@ namespace SelveTor.Droid.JourneyMyAccount
                         // The first address marked primary is used; if none is marked, this is
                         // null.
                         primaryUserAddressModel = userAddressModels.Where(x => x.IsPrimary).FirstOrDefault();
-                        adapter.UpdateAddressArray(userAddressModels, recyclerview);
+                        adapter.UpdateTable(userAddressModels, recyclerview);
                     }
 
                     await GetDeliveryPreferenceAsync();
@@ -585,7 +585,7 @@ namespace SelveTor.Droid.JourneyMyAccount
                         {
                             FontHelper.SetStyle(this, FindViewById<TextviewPrimary>(Resource.Id.textview_DeliveryPreference_Heading), StringResource.your_preferences, FontSizeType.Twentyfour, FontFaceType.Bold, ColorHelper.BlackHex232323);
                             FontHelper.SetStyle(this, FindViewById<TextviewPrimary>(Resource.Id.textview_DeliveryPreference_SubHeading), StringResource.manage_preferences_you_ve_set_up, FontSizeType.Sixteen, FontFaceType.Regular, ColorHelper.RMGreyHex51515E);
-                            deliveryPreferencesAdapter.UpdateDeliveryPreferenceArray(deliveryPreferenceModelsList);
+                            deliveryPreferencesAdapter.UpdateTable(deliveryPreferenceModelsList, recyclerViewDeliveryPreferences);
 
                             // Toggling Gone then Visible inside a posted callback makes the list
                             // run a fresh layout pass after the adapter has its new items, rather

@@ -514,6 +514,14 @@ namespace SelveTor.Droid.JourneyMyAccount
             // typed.
             _picker_safeplace.Threshold = 0;
             _picker_safeplace.SetAdapter(arrayAdapter);
+            if (DeliveryPreferenceHelper.IsPreferenceSet(_deliveryPreferenceModel))
+            {
+                _picker_safeplace.SetText(_deliveryPreferenceModel.Value, false);
+                outline_safeplace_description.Input.Text = _deliveryPreferenceModel.Description;
+                _input_safeplace_instructions.Input.Text = _deliveryPreferenceModel.Instruction;
+            }
+            SetVisibilityOfViewsBySafeplaceType(_picker_safeplace.Text);
+            SetVisibility(_ll_root_safeplace, ViewStates.Visible);
         }
 
         private async Task SaveDeliveryPreference()

@@ -99,6 +99,13 @@ namespace SelveTor.Droid.Registration.Views
             this.isRegistration = isRegistration;
         }
 
+        public override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            viewModel = new ViewModelProvider(RequireActivity()).Get(Java.Lang.Class.FromType(typeof(T))) as IAdressSearchableViewModelContent;
+            viewModel?.Content.GetAddressData().Observe(this, this);
+        }
+
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             // With no view model set, no view is created and all fields below stay null. Every

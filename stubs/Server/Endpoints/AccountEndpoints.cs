@@ -264,9 +264,9 @@ namespace SelveTor.StandInServer.Endpoints
         }
 
         /// <summary>
-        /// An address outside the served postcodes is refused. An edited address loses its delivery
-        /// point (it must be picked from the lookup to get one), and the delivery preferences tied to
-        /// the old address are dropped when the address changes.
+        /// An address outside the served postcodes is refused. Lines edited by hand lose the delivery
+        /// point (only a looked-up address has one), and preferences tied to the old delivery point
+        /// are dropped when it changes.
         /// </summary>
         private static IResult UpdateAddress(ServerState state, JsonObject user, JsonObject body, string id)
         {
@@ -279,17 +279,22 @@ namespace SelveTor.StandInServer.Endpoints
             {
                 return Error(400, "E1400", "Sorry, we don't deliver to this postcode. Please enter a different address.");
             }
+            if (body["AddressEdited"]?.GetValue<bool>() == true)
+            {
+                body["Dps"] = string.Empty;
+                body["DpsFlag"] = string.Empty;
+            }
+            if (Text(body, "Dps") != Text(address, "Dps"))
+            {
+                user["DeliveryPreferences"] = new JsonArray();
+            }
             foreach (string key in new[] { "DisplayName", "FlatName", "PropertyName", "PropertyNumber", "Street", "City", "County", "PostCode", "Country", "Dps", "DpsFlag" })
             {
                 address[key] = (Text(body, key) ?? string.Empty).Trim();
             }
             address["Latitude"] = body["Latitude"]?.DeepClone() ?? 0;
             address["Longitude"] = body["Longitude"]?.DeepClone() ?? 0;
-            if (body["AddressEdited"]?.GetValue<bool>() == true)
-            {
-                user["DeliveryPreferences"] = new JsonArray();
-            }
-            return Results.Json(new JsonObject { ["accessToken"] = IssueAccessToken(state, user), ["Address"] = address.DeepClone() });
+            return Results.Json(new JsonObject { ["Address"] = address.DeepClone() });
         }
 
         private static IResult GetPreferences(JsonObject user)
