@@ -548,6 +548,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string upgrade_to_sunday_delivery = "Upgrade to Sunday delivery";
         public const string use_of_accessibility = "Use of accessibility";
         public const string use_of_safeplace_terms_and_ = "Use of safeplace terms and.";
+        public const string use_your_biometrics_to_log_in_next_time = "Use your fingerprint or face to log in next time.";
         public const string verify = "Verify";
         public const string verify_postcode = "Verify postcode";
         public const string view_delivery_preferences_title = "View delivery preferences";
@@ -577,6 +578,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string what_is_your_customer_service_point = "What is your customer service point?";
         public const string what_would_you_like_to_do_ = "What would you like to do?";
         public const string whats_happens_if_you_cant_deliver_my_mail = "What happens if you can't deliver my mail";
+        public const string when_a_safeplace_is_saved_we_will_leave_ = "When a safeplace is saved, we will leave items that do not need a signature there if you are not in. Items left in your safeplace are your responsibility.";
         public const string when_an_accessibility_requirement_is_saved_we_will_attempt_to_deliver_ = "When an accessibility requirement is saved we will attempt to deliver.";
         public const string when_attempting_delivery_to_your_address_after_knocking_ = "When attempting delivery to your address after knocking.";
         public const string when_attempting_delivery_to_your_address_we_will_knock_more_loudly_ = "When attempting delivery to your address we will knock more loudly.";
