@@ -7,6 +7,7 @@ namespace Library.SelveTor.Portable.SharedResources
     public static class StringResource
     {
         public const string account_deleted = "Account deleted";
+        public const string agree = "Agree";
         public const string continue_as_guest = "Continue as guest";
         public const string Select_items_to_delete = "Select items to delete";
         public const string _250_pound_amazon_voucher = "£250 voucher";
@@ -138,6 +139,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string counterfeit_stamp_scanner = "Counterfeit stamp scanner";
         public const string country = "Country";
         public const string county = "County";
+        public const string create_account = "Create account";
         public const string current_password = "Current password";
         public const string daily_quota_reached = "Daily quota reached";
         public const string daily_view_count_ = "You have reached your daily view count. Log in or register to watch more.";
@@ -183,6 +185,8 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string eg_shed_is_green_door_is_unlocked_ = "e.g. Shed is green, door is unlocked";
         public const string eg_xh545554533GB = "e.g. XH545554533GB";
         public const string email = "Email";
+        public const string email_me_news_and_offers = "Email me news and offers";
+        public const string email_us = "Email us";
         public const string enable_biometrics = "Enable biometrics";
         public const string enjoying_our_app = "Enjoying our app?";
         public const string enter_a_different_address = "Enter a different address";
@@ -236,6 +240,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string guest_users_have_limited_item_tracks_ = "Guest users have limited item tracks per day. Log in or register to track more.";
         public const string having_trouble = "Having trouble?";
         public const string help_and_support = "Help and support";
+        public const string help_registering_for_the_app = "Help registering for the app";
         public const string here = "here";
         public const string hm_passport_office_ = "HM Passport Office";
         public const string hold_the_camera_about_ = "Hold the camera about.";
@@ -244,6 +249,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string how_can_i_update_it = "How can I update it?";
         public const string how_do_i_submit_a_claim = "How do I submit a claim?";
         public const string how_was_your_delivery = "How was your delivery?";
+        public const string i_agree_to_the_app_terms_of_use_ = "I agree to the App terms of use and App privacy policy.";
         public const string i_am_receiving = "I am receiving";
         public const string i_am_sending = "I am sending";
         public const string i_lost_the_something_for_you_card = "I lost the Something for you card";
@@ -354,6 +360,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string permissions_denied = "Permissions denied";
         public const string personal_details = "Personal details";
         public const string personalised_tracking = "Personalised tracking";
+        public const string please_agree_to_the_terms_to_continue = "Please agree to the terms to continue";
         public const string please_be_aware_that_labels = "Please be aware that labels";
         public const string please_be_aware_that_your_collection_postcode_ = "Please be aware that your collection postcode.";
         public const string please_enable_camera_permission = "Please enable camera permission";
@@ -378,6 +385,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string please_select_the_required_information = "Please select the required information";
         public const string please_select_your_cookie_preferences = "Please select your cookie preferences";
         public const string please_update_your_address_using_ = "Please update your address using.";
+        public const string post_me_news_and_offers = "Post me news and offers";
         public const string post_office_drop_off_charge = "Post office drop off charge";
         public const string post_office_r = "Post Office®";
         public const string postbox = "Postbox";
@@ -454,6 +462,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string send_all_your_items_onboarding_android = "Send all your items from one place";
         public const string send_an_item = "Send an item";
         public const string send_similar_item = "Send similar item";
+        public const string send_us_an_email_and_we_ll_help_you_register = "Send us an email and we'll help you register.";
         public const string service_used = "Service used";
         public const string set_biometrics = "Set biometrics";
         public const string set_delivery_preferences_title = "Set delivery preferences";
@@ -493,6 +502,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string success = "Success";
         public const string sunday = "Sunday";
         public const string sundays = "Sundays";
+        public const string support_email_address = "app.help@selvetor.example";
         public const string sustainability = "Sustainability";
         public const string switch_to_parcelforce_to_track_this_item = "Switch to Parcelforce to track this item";
         public const string taking_pictures_with_your_phone = "Taking pictures with your phone";
@@ -502,6 +512,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string tell_us_when_youve_ = "Tell us when you've.";
         public const string tell_us_your_delivery_preferences = "Tell us your delivery preferences";
         public const string terms_and_conditions = "Terms and conditions";
+        public const string text_me_news_and_offers = "Text me news and offers";
         public const string thanks = "Thanks";
         public const string thanks_for_trying_ = "Thanks for trying";
         public const string the_delivery_office_holding_ = "The delivery office holding.";
@@ -522,6 +533,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string to_change_it_choose_another_ = "To change it choose another.";
         public const string to_collect_your_item_from_a_post_office_ = "To collect your item from a post office.";
         public const string to_collect_your_parcel_from_your_ = "To collect your parcel from your.";
+        public const string to_continue_please_agree_to_our_ = "To continue, please agree to our App terms of use and App privacy policy.";
         public const string to_help_us_deliver_your_items = "To help us deliver your items";
         public const string to_improve_your_account_security_ = "To improve your account security.";
         public const string to_update_it_you_need_to_update_your_default_ = "To update it you need to update your default.";

@@ -172,6 +172,7 @@ namespace Library.SelveTor.Portable.Tealium
         public static TealiumViewType Redelivery_TrackingReferenceError => View();
         public static TealiumViewType Redelivery_WhenToDeliver => View();
         public static TealiumViewType Redelivery_WhereToDeliver => View();
+        public static TealiumViewType Registration => View();
         public static TealiumViewType ScanYourBarcodedStamp => View();
         public static TealiumViewType ScanYourBarcodedStampAddVideoMessageError => View();
         public static TealiumViewType ScanYourBarcodedStampError => View();
