@@ -1,7 +1,6 @@
 using System;
 using Android.OS;
 using Library.SelveTor.Portable.Models.Login;
-using Library.SelveTor.Portable.Models.LookUps;
 using Library.SelveTor.Portable.Models.MyAccount;
 using Library.SelveTor.Portable.Network.HelperNetwork;
 using Library.SelveTor.Portable.SharedResources;

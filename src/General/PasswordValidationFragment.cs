@@ -13,6 +13,7 @@ using Library.SelveTor.Shared.Registration;
 using SelveTor.Droid.HelperUI;
 using SelveTor.Droid.Registration.ViewModels;
 using SelveTor.Droid.Registration.ViewModels.LiveDataModels;
+using Portable = Library.SelveTor.Portable;
 
 namespace SelveTor.Droid.General
 {

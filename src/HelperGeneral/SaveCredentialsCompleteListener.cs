@@ -2,6 +2,7 @@ using Android.App;
 using Android.Content;
 using Android.Gms.Common.Apis;
 using Android.Gms.Tasks;
+using Task = Android.Gms.Tasks.Task;
 
 namespace SelveTor.Droid.HelperGeneral
 {

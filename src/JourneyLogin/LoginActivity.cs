@@ -5,7 +5,6 @@ using Library.SelveTor.Portable.Interfaces;
 using Library.SelveTor.Portable.Models.Login;
 using Library.SelveTor.Portable.Network;
 using Library.SelveTor.Portable.Network.HttpClientRequest.WithoutClientRequestBase;
-using Library.SelveTor.Portable.Network.ServicesModel.BaseServicesModel;
 using Library.SelveTor.Portable.SharedResources;
 using Library.SelveTor.Portable.Utils;
 using Library.SelveTor.Portable.Tealium;
@@ -719,7 +718,7 @@ namespace SelveTor.Droid.JourneyLogin
             /// <summary>
             /// Any failure that cannot be resolved is ignored, leaving the fields for manual entry.
             /// </summary>
-            public void OnComplete(Task task)
+            public void OnComplete(Android.Gms.Tasks.Task task)
             {
 
                 if (task.IsSuccessful && task.Result != null)

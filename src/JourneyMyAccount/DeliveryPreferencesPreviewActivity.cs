@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Views;
 using SelveTor.Droid.Base;
-using SelveTor.Droid.Helper.Attributes;
 using SelveTor.Droid.JourneyMyAccount;
 using SelveTor.Droid.CustomWidgets;
 using SelveTor.Droid.HelperUI;
@@ -12,7 +11,6 @@ using Library.SelveTor.Portable.Tealium;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.ViewPager2.Widget;
 using System;
-using SelveTor.Droid.RecycleView.Decorator;
 using Android.Content.PM;
 using SelveTor.Droid.HelperGeneral;
 using Library.SelveTor.Portable.Network;
@@ -23,16 +21,13 @@ using Library.SelveTor.Shared.Helper;
 using AndroidX.RecyclerView.Widget;
 using Library.SelveTor.Portable;
 using Library.SelveTor.Portable.Enums;
-using Library.SelveTor.Portable.LocationService;
 using Library.SelveTor.Portable.SharedResources;
 using SelveTor.Droid.Activities;
 using SelveTor.Droid.Enums;
-using SelveTor.Droid.RecycleView.Decorator;
 using SelveTor.Droid.HelperUI;
 using SelveTor.Droid.RecycleView.Adapter;
 using Library.SelveTor.Shared.Helper;
 using Library.SelveTor.Shared.Models;
-using SlideMenuLayout;
 using SelveTor.Droid.JourneyMyAccount;
 
 namespace SelveTor.Droid.JourneyMyAccount

@@ -22,6 +22,7 @@ using Library.SelveTor.Shared.Helper;
 using Library.SelveTor.Shared.LorviTra;
 using Library.SelveTor.Shared.Tealium;
 using System;
+using Portable = Library.SelveTor.Portable;
 
 namespace SelveTor.Droid.JourneyMyAccount
 {

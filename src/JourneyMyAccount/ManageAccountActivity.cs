@@ -23,16 +23,15 @@ using Library.SelveTor.Portable.Network.HttpClientRequest;
 using Library.SelveTor.Portable.Network.Model.MyAccount.Response;
 using Library.SelveTor.Portable.SharedResources;
 using Library.SelveTor.Portable.Tealium;
-using Library.SelveTor.Shared.Dependency;
 using Library.SelveTor.Shared.Helper;
 using Library.SelveTor.Shared.MyAccount;
-using Library.SelveTor.Shared.Services;
 using Library.SelveTor.Shared.Tealium;
 using Microsoft.Maui.ApplicationModel;
 using System.Collections.Generic;
 using System.Linq;
 using Library.SelveTor.Shared.LorviTra;
 using System;
+using Portable = Library.SelveTor.Portable;
 
 namespace SelveTor.Droid.JourneyMyAccount
 {

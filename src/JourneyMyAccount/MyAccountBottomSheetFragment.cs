@@ -8,7 +8,6 @@ using Library.SelveTor.Portable.Enums;
 using Library.SelveTor.Portable.SharedResources;
 using Library.SelveTor.Shared.Helper;
 using SelveTor.Droid.Activities;
-using SelveTor.Droid.Helper;
 using SelveTor.Droid.HelperGeneral;
 using SelveTor.Droid.HelperUI;
 using SelveTor.Droid.Enums;

@@ -23,7 +23,6 @@ using Library.SelveTor.Shared.Registration;
 using Library.SelveTor.Shared.LorviTra;
 using SelveTor.Droid.CustomWidgets;
 using SelveTor.Droid.Dialogs;
-using SelveTor.Droid.Extensions;
 using SelveTor.Droid.General.Validators;
 using SelveTor.Droid.HelperGeneral;
 using SelveTor.Droid.HelperUI;
