@@ -184,3 +184,34 @@ namespace Android.Graphics
         }
     }
 }
+
+namespace Android.Graphics
+{
+    /// <summary>Decodes a picked image (a file or the app's own content URI) into a Bitmap.</summary>
+    public static class ImageDecoder
+    {
+        public static Source CreateSource(Content.ContentResolver cr, Net.Uri uri) => new(cr, uri);
+
+        public static Bitmap DecodeBitmap(Source src)
+        {
+            using var stream = src.Resolver.OpenInputStream(src.Uri);
+            using var bytes = new System.IO.MemoryStream();
+            stream.CopyTo(bytes);
+            var data = bytes.ToArray();
+            return BitmapFactory.DecodeByteArray(data, 0, data.Length) ?? throw new System.IO.IOException("Unable to decode " + src.Uri);
+        }
+
+        public sealed class Source : Java.Lang.Object
+        {
+            internal Source(Content.ContentResolver resolver, Net.Uri uri)
+            {
+                Resolver = resolver;
+                Uri = uri;
+            }
+
+            internal Content.ContentResolver Resolver { get; }
+
+            internal Net.Uri Uri { get; }
+        }
+    }
+}

@@ -110,7 +110,9 @@ namespace Android.Widget
 
         public bool SingleLine { get; private set; }
 
-        public Drawable[] CompoundDrawables { get; private set; } = new Drawable[4];
+        private Drawable[] compoundDrawables = new Drawable[4];
+
+        public Drawable[] GetCompoundDrawables() => compoundDrawables;
 
         public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
 
@@ -222,7 +224,7 @@ namespace Android.Widget
 
         public void SetRawInputType(InputTypes type) => InputType = type;
 
-        public void SetCompoundDrawables(Drawable left, Drawable top, Drawable right, Drawable bottom) => CompoundDrawables = new[] { left, top, right, bottom };
+        public void SetCompoundDrawables(Drawable left, Drawable top, Drawable right, Drawable bottom) => compoundDrawables = new[] { left, top, right, bottom };
 
         public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) => SetCompoundDrawables(left, top, right, bottom);
 

@@ -38,6 +38,8 @@ namespace Google.Android.Material.Button
 
         public ColorStateList StrokeColor { get; set; }
 
+        public ColorStateList RippleColor { get; set; }
+
         public void SetIconResource(int iconResourceId) => Icon = iconResourceId == 0 ? null : Resources.GetDrawable(iconResourceId, null);
     }
 }
