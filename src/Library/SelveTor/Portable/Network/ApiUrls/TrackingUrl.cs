@@ -35,5 +35,9 @@ namespace Library.SelveTor.Portable.Network.ApiUrls
             return BaseUrl.Page($"tracking/v1/hmpo/pan/{Escape(panNumber)}/events")
                 + (string.IsNullOrWhiteSpace(postcode) ? string.Empty : "?postcode=" + Escape(postcode));
         }
+
+        public static string GetPushSubscription(string mailPieceId) => BaseUrl.Page($"tracking/v1/subscriptions/push/{Escape(mailPieceId)}");
+
+        public static string GetUpdatesSubscription(string userId, string mailPieceId) => BaseUrl.Page($"tracking/v1/subscriptions/users/{Escape(userId)}/{Escape(mailPieceId)}");
     }
 }
