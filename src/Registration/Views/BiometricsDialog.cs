@@ -24,7 +24,7 @@ namespace SelveTor.Droid.Registration.Views
 
         public override Android.App.Dialog OnCreateDialog(Bundle savedInstanceState)
         {
-            return new AndroidX.AppCompat.App.AlertDialog.Builder(RequireContext())
+            return new AndroidX.AppCompat.App.AlertDialog.Builder(Activity)
                 .SetTitle(StringResource.log_in_with_biometrics)
                 .SetMessage(StringResource.use_your_biometrics_to_log_in_next_time)
                 .SetPositiveButton(StringResource.enable_biometrics, (s, e) => Continue(true))

@@ -36,7 +36,7 @@ namespace SelveTor.Droid.Registration.Views
 
             var close = view.FindViewById<TextviewPrimary>(Resource.Id.tv_registration_result_close);
             close.Visibility = error.ErrorCanClose ? ViewStates.Visible : ViewStates.Gone;
-            close.SetTextLink(StringResource.close, ColorHelper.RedHexD40918, ColorHelper.WarmRedHexB70D12, () => ParentFragmentManager.BeginTransaction().Remove(this).Commit());
+            close.SetTextLink(StringResource.close, ColorHelper.RedHexD40918, ColorHelper.WarmRedHexB70D12, () => Activity.SupportFragmentManager.BeginTransaction().Remove(this).Commit());
 
             view.FindViewById<TextviewPrimary>(Resource.Id.tv_registration_result_support).SetTextLink(StringResource.contact_us, ColorHelper.RedHexD40918, ColorHelper.WarmRedHexB70D12,
                 () => (Activity as IRegResultFragmentsNavigation)?.NavigateToSupport());
