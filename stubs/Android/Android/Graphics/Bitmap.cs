@@ -139,8 +139,6 @@ namespace Android.Graphics
         public sealed class CompressFormat : Java.Lang.Object
         {
             public static readonly CompressFormat Jpeg = new();
-
-            public static readonly CompressFormat Png = new();
         }
     }
 

@@ -15,9 +15,9 @@ namespace Android.Graphics
 
         public string Source { get; private set; }
 
+        /// <summary>Fonts are placeholders: the typeface only remembers its asset path.</summary>
         public TypefaceStyle Style { get; private set; }
 
-        /// <summary>Fonts are placeholders: the typeface only remembers its asset path.</summary>
         public static Typeface CreateFromAsset(Content.Res.AssetManager mgr, string path) => new() { Source = path };
 
         public static Typeface Create(Typeface family, TypefaceStyle style) => new() { Source = family?.Source, Style = style };
@@ -192,8 +192,6 @@ namespace Android.Graphics
         private float[] v = { 1, 0, 0, 0, 1, 0, 0, 0, 1 };
 
         public void GetValues(float[] values) => Array.Copy(v, values, 9);
-
-        public void SetValues(float[] values) => v = (float[])values.Clone();
 
         public void Reset() => v = new float[] { 1, 0, 0, 0, 1, 0, 0, 0, 1 };
 

@@ -75,13 +75,6 @@ namespace Android.Text
         public SpannableString(ICharSequence source) : base(source) { }
     }
 
-    public class SpannedString : SpannableStringInternal
-    {
-        public SpannedString(string source) : base(source) { }
-
-        public SpannedString(ICharSequence source) : base(source) { }
-    }
-
     public class SpannableStringBuilder : SpannableStringInternal, IEditable
     {
         public SpannableStringBuilder() : base(string.Empty) { }

@@ -20,9 +20,7 @@ namespace Android.Views
         private bool enabled = true;
         private bool focused;
         private IOnClickListener clickListener;
-        private IOnLongClickListener longClickListener;
         private IOnTouchListener touchListener;
-        private IOnFocusChangeListener focusListener;
         private readonly List<IOnLayoutChangeListener> layoutListeners = new();
         private ViewTreeObserver observer;
 
@@ -68,21 +66,6 @@ namespace Android.Views
             set => visibility = value;
         }
 
-        public bool IsShown
-        {
-            get
-            {
-                for (View v = this; v != null; v = v.Parent as View)
-                {
-                    if (v.visibility != ViewStates.Visible)
-                    {
-                        return false;
-                    }
-                }
-                return true;
-            }
-        }
-
         public virtual bool Enabled
         {
             get => enabled;
@@ -99,8 +82,6 @@ namespace Android.Views
 
         public virtual bool Selected { get; set; }
 
-        public bool Activated { get; set; }
-
         public bool Pressed { get; set; }
 
         public float Alpha { get; set; } = 1f;
@@ -108,8 +89,6 @@ namespace Android.Views
         public float Elevation { get; set; }
 
         public float TranslationX { get; set; }
-
-        public float TranslationY { get; set; }
 
         public float ScaleX { get; set; } = 1f;
 
@@ -119,7 +98,7 @@ namespace Android.Views
 
         public float GetX() => Left + TranslationX;
 
-        public float GetY() => Top + TranslationY;
+        public float GetY() => Top;
 
         public void SetX(float x) => TranslationX = x - Left;
 
@@ -176,9 +155,7 @@ namespace Android.Views
 
         public int MinimumHeight { get; private set; }
 
-        public int MinimumWidth { get; private set; }
-
-        public int PaddingLeft { get; private set; }
+                public int PaddingLeft { get; private set; }
 
         public int PaddingTop { get; private set; }
 
@@ -217,8 +194,6 @@ namespace Android.Views
         public void SetBackground(Drawable d) => Background = d;
 
         public void SetMinimumHeight(int h) => MinimumHeight = h;
-
-        public void SetMinimumWidth(int w) => MinimumWidth = w;
 
         public virtual void SetPadding(int left, int top, int right, int bottom)
         {
@@ -293,15 +268,7 @@ namespace Android.Views
             Clickable = true;
         }
 
-        public void SetOnLongClickListener(IOnLongClickListener l)
-        {
-            longClickListener = l;
-            LongClickable = true;
-        }
-
         public void SetOnTouchListener(IOnTouchListener l) => touchListener = l;
-
-        public void SetOnFocusChangeListener(IOnFocusChangeListener l) => focusListener = l;
 
         public void AddOnLayoutChangeListener(IOnLayoutChangeListener l) => layoutListeners.Add(l);
 
@@ -310,7 +277,7 @@ namespace Android.Views
         /// <summary>Whether a tap on this view does anything (the device taps only such views).</summary>
         public bool HasClickHandlers => Click != null || clickListener != null || Touch != null || touchListener != null;
 
-        public bool HasLongClickHandlers => LongClick != null || longClickListener != null;
+        public bool HasLongClickHandlers => LongClick != null;
 
         public virtual bool PerformClick()
         {
@@ -337,10 +304,6 @@ namespace Android.Views
             if (!enabled)
             {
                 return false;
-            }
-            if (longClickListener != null && longClickListener.OnLongClick(this))
-            {
-                return true;
             }
             if (LongClick != null)
             {
@@ -412,7 +375,6 @@ namespace Android.Views
         {
             focused = value;
             OnFocusChanged(value);
-            focusListener?.OnFocusChange(this, value);
             FocusChange?.Invoke(this, new FocusChangeEventArgs(value));
         }
 
@@ -428,10 +390,6 @@ namespace Android.Views
 
         public void SendAccessibilityEvent(Accessibility.EventTypes eventType) { }
 
-        public void SetAccessibilityDelegate(AccessibilityDelegate d) => AccessibilityDelegateInstance = d;
-
-        internal AccessibilityDelegate AccessibilityDelegateInstance { get; private set; }
-
         public virtual void OnInitializeAccessibilityNodeInfo(Accessibility.AccessibilityNodeInfo info) { }
 
         public void StartAnimation(Android.Views.Animations.Animation animation)
@@ -439,8 +397,6 @@ namespace Android.Views
             Animation = animation;
             animation?.RunOn(this);
         }
-
-        public void ClearAnimation() => Animation = null;
 
         public ViewPropertyAnimator Animate() => new ViewPropertyAnimator(this);
 
@@ -533,19 +489,9 @@ namespace Android.Views
             void OnClick(View v);
         }
 
-        public interface IOnLongClickListener
-        {
-            bool OnLongClick(View v);
-        }
-
         public interface IOnTouchListener
         {
             bool OnTouch(View v, MotionEvent e);
-        }
-
-        public interface IOnFocusChangeListener
-        {
-            void OnFocusChange(View v, bool hasFocus);
         }
 
         public interface IOnLayoutChangeListener

@@ -24,8 +24,6 @@ namespace Android.Views
 
         public View GetChildAt(int index) => index >= 0 && index < Children.Count ? Children[index] : null;
 
-        public int IndexOfChild(View child) => Children.IndexOf(child);
-
         /// <summary>The layout params an inflated child of this group gets (GenerateLayoutParams(attrs) on Android).</summary>
         internal virtual LayoutParams CreateLayoutParams(int width, int height, IAttributeSet attrs) => new MarginLayoutParams(width, height);
 

@@ -11,8 +11,6 @@ namespace Android.Views
         private EventHandler globalLayout;
         private bool posted;
 
-        public bool IsAlive => true;
-
         public event EventHandler GlobalLayout
         {
             add

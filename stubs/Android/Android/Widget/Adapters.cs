@@ -137,13 +137,7 @@ namespace Android.Widget
 
         public int Threshold { get; set; } = 2;
 
-        public bool IsPopupShowing { get; private set; }
-
         public void SetText(string text, bool filter) => Text = text;
-
-        public void ShowDropDown() => IsPopupShowing = adapter != null;
-
-        public void DismissDropDown() => IsPopupShowing = false;
 
         public void SetListSelection(int position) => listSelection = position;
 
@@ -158,7 +152,6 @@ namespace Android.Widget
             var row = adapter.GetView(position, null, new FrameLayout(Context));
             string text = adapter is ArrayAdapter a ? a.ItemText(position) : (row as TextView)?.Text;
             Text = text;
-            IsPopupShowing = false;
             OnItemClickListener?.OnItemClick(null, row, position, position);
         }
     }

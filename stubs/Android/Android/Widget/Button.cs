@@ -25,7 +25,6 @@ namespace Android.Widget
     public abstract class CompoundButton : Button
     {
         private bool isChecked;
-        private IOnCheckedChangeListener listener;
         private bool broadcasting;
 
         protected CompoundButton(Context context) : base(context) { }
@@ -58,7 +57,6 @@ namespace Android.Widget
                 broadcasting = true;
                 try
                 {
-                    listener?.OnCheckedChanged(this, value);
                     CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
                 }
                 finally
@@ -70,13 +68,7 @@ namespace Android.Widget
 
         public ColorStateList ButtonTintList { get; set; }
 
-        public Drawable ButtonDrawable { get; private set; }
-
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
-
-        public void SetOnCheckedChangeListener(IOnCheckedChangeListener l) => listener = l;
-
-        public void SetButtonDrawable(Drawable d) => ButtonDrawable = d;
 
         public virtual void Toggle() => Checked = !Checked;
 
@@ -89,11 +81,6 @@ namespace Android.Widget
             Toggle();
             base.PerformClick();
             return true;
-        }
-
-        public interface IOnCheckedChangeListener
-        {
-            void OnCheckedChanged(CompoundButton buttonView, bool isChecked);
         }
 
         public class CheckedChangeEventArgs : EventArgs

@@ -32,11 +32,7 @@ namespace Android.Widget
 
         public Matrix ImageMatrix { get; set; } = new();
 
-        public ColorStateList ImageTintList { get; set; }
-
         public ColorFilter ColorFilter { get; private set; }
-
-        public ScaleType GetScaleType() => scaleType;
 
         private ScaleType scaleType = ScaleType.FitCenter;
 
@@ -101,8 +97,5 @@ namespace Android.Widget
 
         public int Max { get; set; } = 100;
 
-        public bool Indeterminate { get; set; } = true;
-
-        public ColorStateList IndeterminateTintList { get; set; }
     }
 }

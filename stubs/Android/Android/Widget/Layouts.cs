@@ -67,16 +67,5 @@ namespace Android.Widget
         protected ScrollView(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
-
-        public bool FullScroll(FocusSearchDirection direction)
-        {
-            ScrollTo(0, direction == FocusSearchDirection.Up ? 0 : Math.Max(0, Height));
-            return true;
-        }
     }
-}
-
-namespace Android.Views
-{
-    public enum FocusSearchDirection { Backward = 1, Forward = 2, Left = 17, Up = 33, Right = 66, Down = 130 }
 }

@@ -21,7 +21,6 @@ namespace Android.Widget
         private ICharSequence text = new SpannableString(string.Empty);
         private IInputFilter[] filters = new IInputFilter[0];
         private readonly List<ITextWatcher> watchers = new();
-        private IOnEditorActionListener editorActionListener;
 
         public TextView(Context context) : base(context) { }
 
@@ -166,15 +165,9 @@ namespace Android.Widget
 
         public IInputFilter[] GetFilters() => filters;
 
-        public void SetOnEditorActionListener(IOnEditorActionListener l) => editorActionListener = l;
-
         /// <summary>The keyboard's action key (Done, Next, Go ...): the listener, then the EditorAction handlers.</summary>
         public bool OnEditorAction(ImeAction actionCode)
         {
-            if (editorActionListener != null && editorActionListener.OnEditorAction(this, actionCode, null))
-            {
-                return true;
-            }
             if (EditorAction != null)
             {
                 var e = new EditorActionEventArgs(true, actionCode, null);
@@ -201,8 +194,6 @@ namespace Android.Widget
         public void SetHighlightColor(Color color) { }
 
         public void SetTextSize(ComplexUnitType unit, float size) => textSize = TypedValue.ApplyDimension(unit, size, Resources.DisplayMetrics);
-
-        public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf == null ? Typeface.Create(null, style) : tf.Style == style ? tf : Typeface.Create(tf, style);
 
         public void SetGravity(GravityFlags gravity) => Gravity = gravity;
 
@@ -235,11 +226,6 @@ namespace Android.Widget
         }
 
         public enum BufferType { Normal = 0, Spannable = 1, Editable = 2 }
-
-        public interface IOnEditorActionListener
-        {
-            bool OnEditorAction(TextView v, ImeAction actionId, KeyEvent e);
-        }
 
         public class EditorActionEventArgs : EventArgs
         {
@@ -279,8 +265,6 @@ namespace Android.Widget
                 InputType = InputTypes.ClassText;
             }
         }
-
-        public IEditable EditableText => TextFormatted as IEditable;
 
         public int SelectionStart { get; private set; }
 

@@ -17,17 +17,5 @@ namespace Android.Content.Res
         public int DefaultColor => colors.Length > 0 ? colors[colors.Length - 1] : 0;
 
         public static ColorStateList ValueOf(Color color) => new(new[] { new int[0] }, new int[] { color.ToArgb() });
-
-        public int GetColorForState(int[] stateSet, int defaultColor)
-        {
-            for (int i = 0; i < states.Length; i++)
-            {
-                if (System.Array.TrueForAll(states[i], s => System.Array.IndexOf(stateSet ?? new int[0], s) >= 0))
-                {
-                    return colors[i];
-                }
-            }
-            return defaultColor;
-        }
     }
 }

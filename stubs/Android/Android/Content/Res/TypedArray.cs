@@ -55,8 +55,6 @@ namespace Android.Content.Res
             return StandIn.Values.HasEnum(attrNames[index], v) ? StandIn.Values.EnumValue(attrNames[index], v) : defValue;
         }
 
-        public int GetInteger(int index, int defValue) => GetInt(index, defValue);
-
         public int GetColor(int index, int defValue) => HasValue(index) ? StandIn.Values.ParseColor(values[index]) : defValue;
 
         public float GetDimension(int index, float defValue) => HasValue(index) ? StandIn.Values.ParseDimension(values[index]) : defValue;

@@ -16,15 +16,4 @@ namespace AndroidX.AppCompat.Widget
 
         protected AppCompatTextView(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
-
-    public class AppCompatImageView : ImageView
-    {
-        public AppCompatImageView(Context context) : base(context) { }
-
-        public AppCompatImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
-        public AppCompatImageView(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
-
-        protected AppCompatImageView(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
-    }
 }

@@ -15,11 +15,5 @@ namespace AndroidX.CardView.Widget
         public CardView(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
 
         protected CardView(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-        public float Radius { get; set; }
-
-        public float CardElevation { get; set; }
-
-        public void SetCardBackgroundColor(int color) { }
     }
 }

@@ -26,13 +26,7 @@ namespace AndroidX.RecyclerView.Widget
 
         public int FindFirstVisibleItemPosition() => ItemCount == 0 ? RecyclerView.NoPosition : Math.Min(RecyclerView?.ScrolledTo ?? 0, ItemCount - 1);
 
-        public int FindFirstCompletelyVisibleItemPosition() => FindFirstVisibleItemPosition();
-
         public int FindLastVisibleItemPosition() => ItemCount - 1;
-
-        public int FindLastCompletelyVisibleItemPosition() => ItemCount - 1;
-
-        public void ScrollToPositionWithOffset(int position, int offset) => ScrollToPosition(position);
     }
 
     public class LinearSmoothScroller : RecyclerView.SmoothScroller
@@ -72,10 +66,6 @@ namespace AndroidX.RecyclerView.Widget
         public DividerItemDecoration(Context context, int orientation) { Orientation = orientation; }
 
         public int Orientation { get; }
-
-        public Drawable Drawable { get; private set; }
-
-        public void SetDrawable(Drawable drawable) => Drawable = drawable;
     }
 
     /// <summary>The device's swipe on a row of an attached list calls the callback's OnSwiped when it allows that direction.</summary>
@@ -85,8 +75,6 @@ namespace AndroidX.RecyclerView.Widget
         public const int Right = 8;
         public const int Up = 1;
         public const int Down = 2;
-        public const int ActionStateIdle = 0;
-        public const int ActionStateSwipe = 1;
 
         private readonly Callback callback;
 

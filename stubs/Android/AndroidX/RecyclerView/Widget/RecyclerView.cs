@@ -34,8 +34,6 @@ namespace AndroidX.RecyclerView.Widget
 
         public bool NestedScrollingEnabled { get; set; } = true;
 
-        public bool HasFixedSize { get; private set; }
-
         public int ScrollState { get; private set; }
 
         /// <summary>The position the list was last scrolled to.</summary>
@@ -49,8 +47,6 @@ namespace AndroidX.RecyclerView.Widget
         internal Func<View, bool> Shows { get; set; }
 
         internal override bool ShowsChild(View child) => Shows?.Invoke(child) ?? true;
-
-        public void SetHasFixedSize(bool hasFixedSize) => HasFixedSize = hasFixedSize;
 
         public Adapter GetAdapter() => adapter;
 
@@ -84,8 +80,6 @@ namespace AndroidX.RecyclerView.Widget
         public void AddOnScrollListener(OnScrollListener listener) => scrollListeners.Add(listener);
 
         public void RemoveOnScrollListener(OnScrollListener listener) => scrollListeners.Remove(listener);
-
-        public void ClearOnScrollListeners() => scrollListeners.Clear();
 
         public void AddOnItemTouchListener(IOnItemTouchListener listener) => touchListeners.Add(listener);
 
@@ -189,20 +183,6 @@ namespace AndroidX.RecyclerView.Widget
             Renumber();
         }
 
-        internal void ItemMoved(int from, int to)
-        {
-            if (from < 0 || from >= holders.Count || to < 0 || to >= holders.Count)
-            {
-                return;
-            }
-            var h = holders[from];
-            holders.RemoveAt(from);
-            holders.Insert(to, h);
-            RemoveView(h.ItemView);
-            AddView(h.ItemView, to);
-            Renumber();
-        }
-
         private void RemoveAt(int index)
         {
             var h = holders[index];
@@ -299,8 +279,6 @@ namespace AndroidX.RecyclerView.Widget
 
             public void NotifyItemRangeRemoved(int positionStart, int itemCount) => attached.ToList().ForEach(r => r.ItemsRemoved(positionStart, itemCount));
 
-            public void NotifyItemMoved(int fromPosition, int toPosition) => attached.ToList().ForEach(r => r.ItemMoved(fromPosition, toPosition));
-
             internal void Recycled(ViewHolder holder) => OnViewRecycled(holder);
         }
 
@@ -330,10 +308,6 @@ namespace AndroidX.RecyclerView.Widget
             public int AbsoluteAdapterPosition => Position;
 
             public int LayoutPosition => Position;
-
-            public bool IsRecyclable { get; private set; } = true;
-
-            public void SetIsRecyclable(bool recyclable) => IsRecyclable = recyclable;
 
             internal void Unbind()
             {

@@ -115,8 +115,6 @@ namespace AndroidX.ViewPager2.Widget
 
         public void RegisterOnPageChangeCallback(OnPageChangeCallback callback) => callbacks.Add(callback);
 
-        public void UnregisterOnPageChangeCallback(OnPageChangeCallback callback) => callbacks.Remove(callback);
-
         public void SetPageTransformer(IPageTransformer transformer) => this.transformer = transformer;
 
         public void AddItemDecoration(RecyclerView.Widget.RecyclerView.ItemDecoration decor) => inner.AddItemDecoration(decor);
