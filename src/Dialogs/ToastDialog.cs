@@ -12,10 +12,10 @@ using SelveTor.Droid.CustomWidgets;
 using SelveTor.Droid.HelperGeneral;
 using SelveTor.Droid.HelperUI;
 using static SelveTor.Droid.HelperGeneral.SwipeGestureRecogniser;
-using Enums = Library.SelveTor.Portable.Enums;
 
 namespace SelveTor.Droid.Dialogs
 {
+    using Enums = Library.SelveTor.Portable.Enums;
     public class ToastDialog : ToastDialogBase, ISwipeGestureRecogniser, View.IOnTouchListener
     {
         private AlertDialog _dialogToast;

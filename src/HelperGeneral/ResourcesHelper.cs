@@ -16,7 +16,7 @@ namespace SelveTor.Droid.HelperGeneral
             return new Color(ContextCompat.GetColor(context, resourceId));
         }
 
-        public static ColorStateList GetColorStateList(Context context, int resourceId)
+        public static ColorStateList GetColorStateList(this Context context, int resourceId)
         {
             return ContextCompat.GetColorStateList(context, resourceId);
         }
@@ -29,7 +29,7 @@ namespace SelveTor.Droid.HelperGeneral
             return context.Resources.GetDimension(resourceId);
         }
 
-        public static Drawable GetDrawable(Context context, int resourceId)
+        public static Drawable GetDrawable(this Context context, int resourceId)
         {
             return ContextCompat.GetDrawable(context, resourceId);
         }

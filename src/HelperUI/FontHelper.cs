@@ -10,7 +10,6 @@ using Library.SelveTor.Shared.Helper;
 using SelveTor.Droid.General.Filters;
 using SelveTor.Droid.HelperGeneral;
 using System.Linq;
-using static Library.SelveTor.Portable.Constants;
 using CustomWidgetsConsts = SelveTor.Droid.CustomWidgets.Consts;
 
 namespace SelveTor.Droid.HelperUI

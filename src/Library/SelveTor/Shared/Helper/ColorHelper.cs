@@ -1,6 +1,6 @@
 using Android.App;
 using Android.Graphics;
-using _Microsoft.Android.Resource.Designer;
+using SelveTor.Droid;
 using SelveTor.Droid.HelperGeneral;
 
 namespace Library.SelveTor.Shared.Helper

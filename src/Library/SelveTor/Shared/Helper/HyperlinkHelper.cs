@@ -27,5 +27,7 @@ namespace Library.SelveTor.Shared.Helper
                 url = url
             };
         }
+
+        public static HyperlinkHelper Create(string text, string linkText, string url) => Create(text, linkText, null, url);
     }
 }
