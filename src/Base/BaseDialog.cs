@@ -5,7 +5,6 @@ using Android.Views;
 
 using SelveTor.Droid.HelperGeneral;
 using SelveTor.Droid.HelperUI;
-using Library.SelveTor.Portable.ApplicationContants;
 using Library.SelveTor.Shared.Helper;
 
 namespace SelveTor.Droid.Base

@@ -19,7 +19,6 @@ using SelveTor.Droid.JourneySendAnItem;
 using SelveTor.Droid.JourneyServicesNearYou;
 using SelveTor.Droid.JourneyTrackAnItem;
 
-using Library.SelveTor.Portable.ApplicationContants;
 using Library.SelveTor.Portable.Enums;
 using Library.SelveTor.Portable.SharedResources;
 using Library.SelveTor.Portable.Tealium;

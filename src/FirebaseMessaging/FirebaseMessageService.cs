@@ -17,7 +17,6 @@ using System;
 using System.Collections.Generic;
 using SelveTor.Droid.Fragments;
 using Android.Widget;
-using static Library.SelveTor.Portable.Enums.MdaEnums;
 using Library.SelveTor.Shared.FirstTimeUseHelper;
 
 namespace SelveTor.Droid.FirebaseMessaging
