@@ -34,6 +34,8 @@ namespace Android.Graphics.Drawables
 
         public virtual Drawable Mutate() => this;
 
+        public virtual void Draw(Canvas canvas) { }
+
         public virtual ConstantState GetConstantState() => null;
 
         public abstract class ConstantState : Java.Lang.Object
