@@ -32,7 +32,7 @@ namespace StandIn
             }
         }
 
-        /// <summary>The manifest's package, read from AndroidManifest.xml beside the app when it is there.</summary>
+        /// <summary>The manifest's package, from the AndroidManifest.xml the build copies beside the app.</summary>
         public static string PackageName
         {
             get => packageName ??= ReadPackageName() ?? "com.standin.app";
@@ -68,15 +68,8 @@ namespace StandIn
 
         private static string ReadPackageName()
         {
-            foreach (var candidate in new[] { "AndroidManifest.xml", Path.Combine("Properties", "AndroidManifest.xml") })
-            {
-                var file = Path.Combine(ResourceIds.AppDirectory, candidate);
-                if (File.Exists(file))
-                {
-                    return (string)XDocument.Load(file).Root?.Attribute("package");
-                }
-            }
-            return null;
+            var file = Path.Combine(ResourceIds.AppDirectory, "AndroidManifest.xml");
+            return File.Exists(file) ? (string)XDocument.Load(file).Root?.Attribute("package") : null;
         }
     }
 }
