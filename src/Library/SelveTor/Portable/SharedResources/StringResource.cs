@@ -487,7 +487,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string sorry_we_dont_have_that_postcode_ = "Sorry we don't have that postcode.";
         public const string sorry_we_dont_have_that_postcode_link = "Enter your address manually";
         public const string sorry_weve_not_been_able_to_read_your_ = "Sorry we've not been able to read your.";
-        public const string sorry_you_currently_cannot_ = "Sorry, you currently cannot book any more redeliveries";
+        public const string sorry_you_currently_cannot_ = "Sorry, you currently cannot";
         public const string stamp_scanner = "Stamp scanner";
         public const string stamp_upgrade = "Stamp upgrade";
         public const string stamps = "Stamps";
