@@ -80,13 +80,13 @@ namespace AndroidX.RecyclerView.Widget
 
         public ItemTouchHelper(Callback callback) { this.callback = callback; }
 
-        internal static System.Collections.Generic.Dictionary<RecyclerView, ItemTouchHelper> Attached { get; } = new();
+        internal static System.Runtime.CompilerServices.ConditionalWeakTable<RecyclerView, ItemTouchHelper> Attached { get; } = new();
 
         public void AttachToRecyclerView(RecyclerView recyclerView)
         {
             if (recyclerView != null)
             {
-                Attached[recyclerView] = this;
+                Attached.AddOrUpdate(recyclerView, this);
                 recyclerView.AddItemDecoration(this);
             }
         }
