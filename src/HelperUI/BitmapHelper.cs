@@ -18,12 +18,12 @@ namespace SelveTor.Droid.HelperUI
     /// <summary>
     /// Bitmap creation, rotation and down-sampling helpers.
     /// </summary>
-    public class BitmapHelper
+    public static class BitmapHelper
     {
         /// <summary>
         /// A view not yet laid out has zero width or height, which makes CreateBitmap throw.
         /// </summary>
-        public static Bitmap CreateBitmapFromView(View view)
+        public static Bitmap CreateBitmapFromView(this View view)
         {
             if (view == null)
                 return null;

@@ -111,7 +111,7 @@ namespace SelveTor.Droid.HelperUI
         /// <summary>
         /// JPEG at quality 100 drops transparency; null input returns null.
         /// </summary>
-        public static byte[] ConvertBitmapToByteArray(Bitmap bitmap)
+        public static byte[] ConvertBitmapToByteArray(this Bitmap bitmap)
         {
             byte[] byteArray;
             if (bitmap != null)

@@ -21,12 +21,17 @@ namespace SelveTor.StandInServer.Endpoints
             app.MapGet("/tracking/v1/mailpieces/{id}/events", (HttpContext ctx, string id, string postcode) => Locked(() => Events(ctx, id.ToUpperInvariant(), postcode)));
             app.MapGet("/tracking/v1/mailpieces/{id}/signature", (HttpContext ctx, string id) => Locked(() => Proof(ctx, id.ToUpperInvariant(), "Signature")));
             app.MapGet("/tracking/v1/mailpieces/{id}/safeplace", (HttpContext ctx, string id) => Locked(() => Proof(ctx, id.ToUpperInvariant(), "SafePlace")));
-            app.MapGet("/tracking/v1/hmpo/pan/{pan}/validate", (string pan) => Locked(() => ValidatePan(pan)));
+            app.MapGet("/tracking/v1/hmpo/pan/{pan}/validate", (HttpContext ctx, string pan) => Locked(() => ValidatePan(ctx, pan)));
             app.MapGet("/tracking/v1/hmpo/pan/{pan}/events", (HttpContext ctx, string pan, string postcode) => Locked(() => Documents(ctx, pan, postcode)));
             app.MapGet("/tracking/v1/mailpieces/history", (HttpContext ctx, int? limit) => Locked(() => History(ctx, limit ?? 30)));
             app.MapDelete("/tracking/v1/mailpieces/history", (HttpContext ctx, string mailPieceIds) => Locked(() => Delete(ctx, mailPieceIds)));
             app.MapGet("/tracking/v1/mailpieces/summary", (HttpContext ctx, string jwt) => Locked(() => Summary(ctx, jwt)));
             app.MapGet("/tracking/v1/mailpieces/pending", (HttpContext ctx) => Locked(() => Pending(ctx)));
+            app.MapPut("/tracking/v1/mailpieces/history/{id}/alias", (HttpContext ctx, string id, JsonObject body) => Locked(() => Alias(ctx, id.ToUpperInvariant(), body)));
+            app.MapPost("/tracking/v1/subscriptions/push/{id}", (HttpContext ctx, string id) => Locked(() => Subscribe(ctx, "push", null, id.ToUpperInvariant(), true)));
+            app.MapDelete("/tracking/v1/subscriptions/push/{id}", (HttpContext ctx, string id) => Locked(() => Subscribe(ctx, "push", null, id.ToUpperInvariant(), false)));
+            app.MapPost("/tracking/v1/subscriptions/users/{userId}/{id}", (HttpContext ctx, string userId, string id) => Locked(() => Subscribe(ctx, "updates", userId, id.ToUpperInvariant(), true)));
+            app.MapDelete("/tracking/v1/subscriptions/users/{userId}/{id}", (HttpContext ctx, string userId, string id) => Locked(() => Subscribe(ctx, "updates", userId, id.ToUpperInvariant(), false)));
             app.MapGet("/tracking/v1/senderlogos/{name}", (string name) => Locked(() => SenderLogo(name)));
             app.MapPost("/anon/v1/token", (JsonObject body) => Locked(() => GuestToken(body)));
         }
@@ -58,7 +63,50 @@ namespace SelveTor.StandInServer.Endpoints
                 : null;
         }
 
-        private bool IsGuest(HttpContext ctx) => AccountOf(ctx) == null;
+        /// <summary>The device of a valid guest token, or null.</summary>
+        private string GuestDeviceOf(HttpContext ctx)
+        {
+            var token = BearerOf(ctx);
+            var entry = token == null ? null : Store("guestTokens")[token];
+            return entry != null && DateTime.Parse(entry["Expires"].GetValue<string>(), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind) > DateTime.UtcNow
+                ? entry["Device"].GetValue<string>()
+                : null;
+        }
+
+        /// <summary>
+        /// Callers are signed in or hold a guest token; a guest may look up DailyTrackLimit different
+        /// items a day, after which the answer is 401 (the app offers to log in).
+        /// </summary>
+        private IResult Unauthorised(HttpContext ctx, string id)
+        {
+            if (AccountOf(ctx) != null)
+            {
+                return null;
+            }
+            var device = GuestDeviceOf(ctx);
+            if (device == null)
+            {
+                return Error(401, "401", "Unauthorised");
+            }
+            if (id == null)
+            {
+                return null;
+            }
+            var key = DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "|" + device;
+            if (Store("guestItemsToday")[key] is not JsonArray items)
+            {
+                Store("guestItemsToday")[key] = items = new JsonArray();
+            }
+            if (!items.Any(x => x.GetValue<string>() == id))
+            {
+                if (items.Count >= Tracking["guests"]["DailyTrackLimit"].GetValue<int>())
+                {
+                    return Error(401, "401", Tracking["guests"]["TrackLimitMessage"].GetValue<string>());
+                }
+                items.Add(id);
+            }
+            return null;
+        }
 
         private JsonObject Store(string name)
         {
@@ -82,13 +130,13 @@ namespace SelveTor.StandInServer.Endpoints
 
         private IResult Events(HttpContext ctx, string id, string postcode)
         {
-            var failure = NoTracking(id);
+            var failure = Unauthorised(ctx, id) ?? NoTracking(id);
             if (failure != null)
             {
                 return failure;
             }
             var piece = state.Data["mailPieces"][id].AsObject();
-            var caller = BearerOf(ctx) ?? "guest";
+            var caller = BearerOf(ctx);
             var verified = Store("verified");
             if (!string.IsNullOrWhiteSpace(postcode))
             {
@@ -106,7 +154,7 @@ namespace SelveTor.StandInServer.Endpoints
                     attempts[key] = ++used;
                     var left = limit - used;
                     var message = left == 0 ? rules["Blocked"] : left == 1 ? rules["LastWrong"] : rules["Wrong"];
-                    return Error(400, rules["ErrorCode"].GetValue<string>(), string.Format(message.GetValue<string>(), left));
+                    return Error(left == 0 ? 429 : 400, rules["ErrorCode"].GetValue<string>(), string.Format(message.GetValue<string>(), left));
                 }
                 verified[caller + "|" + id] = true;
             }
@@ -230,7 +278,12 @@ namespace SelveTor.StandInServer.Endpoints
             {
                 return Error(404, "E1149", "There is no proof of delivery for this item.");
             }
-            if (IsGuest(ctx) && Store("verified")[(BearerOf(ctx) ?? "guest") + "|" + id] == null)
+            var unauthorised = Unauthorised(ctx, null);
+            if (unauthorised != null)
+            {
+                return unauthorised;
+            }
+            if (AccountOf(ctx) == null && Store("verified")[BearerOf(ctx) + "|" + id] == null)
             {
                 return Error(403, "E1148", "Verify the postcode to see the proof of delivery.");
             }
@@ -311,21 +364,69 @@ namespace SelveTor.StandInServer.Endpoints
             return Results.Json(new JsonObject { ["Mailpieces"] = Dates(pending[account]?.DeepClone() ?? new JsonArray()) });
         }
 
+        private IResult Alias(HttpContext ctx, string id, JsonObject body)
+        {
+            var account = AccountOf(ctx);
+            if (account == null)
+            {
+                return Error(401, "401", "Unauthorised");
+            }
+            var alias = body?["Alias"]?.GetValue<string>() ?? "";
+            var history = HistoryOf(account);
+            if (history.FirstOrDefault(x => x["MailPieceId"].GetValue<string>() == id) is not JsonObject item)
+            {
+                history.Insert(0, item = new JsonObject { ["MailPieceId"] = id });
+            }
+            item["Alias"] = alias;
+            return Results.Json(new JsonObject { ["MailPieces"] = new JsonArray(item.DeepClone()) });
+        }
+
+        /// <summary>Push messages by account, delivery updates by user id.</summary>
+        private IResult Subscribe(HttpContext ctx, string kind, string userId, string id, bool subscribe)
+        {
+            var account = AccountOf(ctx);
+            if (account == null)
+            {
+                return Error(401, "401", "Unauthorised");
+            }
+            var store = (Store("subscriptions")[kind] ??= new JsonObject()).AsObject();
+            var owner = userId ?? account;
+            if (store[owner] is not JsonArray ids)
+            {
+                store[owner] = ids = new JsonArray();
+            }
+            var existing = ids.FirstOrDefault(x => x.GetValue<string>() == id);
+            if (subscribe && existing == null)
+            {
+                ids.Add(id);
+            }
+            else if (!subscribe && existing != null)
+            {
+                ids.Remove(existing);
+            }
+            return Results.Json(new JsonObject { ["MailPieceId"] = id, ["Subscribed"] = subscribe });
+        }
+
         private IResult SenderLogo(string name)
         {
             var logo = Tracking["senders"][name];
             return logo == null ? Results.NotFound() : Results.Bytes(Convert.FromBase64String(logo.GetValue<string>()), "image/png");
         }
 
-        private IResult ValidatePan(string pan)
+        private IResult ValidatePan(HttpContext ctx, string pan)
         {
-            return Tracking["documents"][pan] == null
+            return Unauthorised(ctx, null) ?? (Tracking["documents"][pan] == null
                 ? Error(404, "E1671", "We don't recognise this application number.")
-                : Results.Json(new JsonObject { ["PanNumber"] = pan });
+                : Results.Json(new JsonObject { ["PanNumber"] = pan }));
         }
 
         private IResult Documents(HttpContext ctx, string pan, string postcode)
         {
+            var unauthorised = Unauthorised(ctx, null);
+            if (unauthorised != null)
+            {
+                return unauthorised;
+            }
             var application = Tracking["documents"][pan];
             if (application == null)
             {
@@ -365,7 +466,8 @@ namespace SelveTor.StandInServer.Endpoints
             }
             counts[key] = used + 1;
             var token = Guid.NewGuid().ToString("N");
-            Store("guestTokens")[token] = device;
+            var lifetime = rules["TokenLifetimeSeconds"].GetValue<int>();
+            Store("guestTokens")[token] = new JsonObject { ["Device"] = device, ["Expires"] = DateTime.UtcNow.AddSeconds(lifetime).ToString("o") };
             return Results.Json(new JsonObject { ["AccessToken"] = token, ["ExpiresIn"] = rules["TokenLifetimeSeconds"].DeepClone() });
         }
     }

@@ -32,6 +32,20 @@ namespace Library.SelveTor.Shared.Helper
 			return dateTime.ToString("dddd d__ MMMM, hh:mm", CultureInfo.InvariantCulture).Replace("__", GetDaySuffix(dateTime)) + " " + dateTime.ToString("tt", CultureInfo.InvariantCulture).ToLower();
 		}
 
+		/// <summary>
+		/// A date written by the API or by the device ("2024-05-03T14:30:00") as "3 May 2024, 2:30pm";
+		/// text that is not a date is returned as it is.
+		/// </summary>
+		public static string FormatDateAndTime(this string dateTime)
+		{
+			if (!DateTime.TryParse(dateTime, CultureInfo.CurrentCulture, DateTimeStyles.None, out var parsed)
+				&& !DateTime.TryParse(dateTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed))
+			{
+				return dateTime;
+			}
+			return parsed.ToString("d MMMM yyyy, h:mm", CultureInfo.InvariantCulture) + parsed.ToString("tt", CultureInfo.InvariantCulture).ToLower();
+		}
+
 		public static string LongDateWithoutDaySuffix(DateTime dateTime)
 		{
 			// Twelve-hour time without zero padding, for example "03 May 2024 2:30 pm".

@@ -26,6 +26,11 @@ namespace Library.SelveTor.Portable.Network.ApiUrls
 
         public static string DeleteHistory(string mailPieceIds) => BaseUrl.Page("tracking/v1/mailpieces/history?mailPieceIds=" + Escape(mailPieceIds));
 
+        public static string GetAlias(string mailPieceId) => BaseUrl.Page($"tracking/v1/mailpieces/history/{Escape(mailPieceId)}/alias");
+
+        /// <summary>The web page with the map of the delivery round.</summary>
+        public static string GetLiveTracking(string mailPieceId) => BaseUrl.Page($"tracking/live/{Escape(mailPieceId)}");
+
         public static string GetSummary(string jwt) => BaseUrl.Page("tracking/v1/mailpieces/summary?jwt=" + Escape(jwt));
 
         public static string GetHmpoValidate(string panNumber) => BaseUrl.Page($"tracking/v1/hmpo/pan/{Escape(panNumber)}/validate");

@@ -35,7 +35,8 @@ namespace Library.SelveTor.Portable.Network.HelperNetwork
 
         /// <summary>
         /// A JSON request: client id and secret headers only when set, and the access token
-        /// (default scheme "Bearer") when the user is inside the logged-in area.
+        /// (default scheme "Bearer") when there is one: the user's, or a guest token a connection
+        /// manager put on a guest's request.
         /// </summary>
         public static HttpRequestMessage CreateRequest(HttpMethod method, string url, HttpHelperModel model, object body = null)
         {
@@ -49,7 +50,7 @@ namespace Library.SelveTor.Portable.Network.HelperNetwork
             {
                 request.Headers.Add(ClientSecretHeader, model.XIbmClientSecret);
             }
-            if (model != null && model.IsInsideLoggedInArea && !string.IsNullOrEmpty(model.AccessToken))
+            if (!string.IsNullOrEmpty(model?.AccessToken))
             {
                 request.Headers.Authorization = new AuthenticationHeaderValue(string.IsNullOrEmpty(model.TokenType) ? "Bearer" : model.TokenType, model.AccessToken);
             }

@@ -7,7 +7,7 @@ using Library.SelveTor.Portable.Network.ApiUrls;
 
 namespace Library.SelveTor.Portable.Network.HttpClientRequest
 {
-    /// <summary>The signed-in user's tracked items: the latest ones, or deleting some.</summary>
+    /// <summary>The signed-in user's tracked items: the latest ones, naming one, or deleting some.</summary>
     public class HttpClientRequestTrackingHistory : HttpClientRequestBase<TrackingHistoryApiModel>
     {
         public HttpClientRequestTrackingHistory(INetworkAndHttpClient<TrackingHistoryApiModel> caller, HttpHelperModel helperModel) : base(caller, helperModel)
@@ -17,6 +17,12 @@ namespace Library.SelveTor.Portable.Network.HttpClientRequest
         public Task StartRequestHistory(int numberOfItems)
         {
             return SendAsync(HttpMethod.Get, TrackingUrl.GetHistory(numberOfItems));
+        }
+
+        /// <summary>Names the item in the user's list; an empty alias removes the name.</summary>
+        public Task StartRequestAlias(string mailPieceId, string alias)
+        {
+            return SendAsync(HttpMethod.Put, TrackingUrl.GetAlias(mailPieceId), new { Alias = alias });
         }
 
         /// <summary>mailPieceIds: comma separated, as the answer's DeletedReferenceNumber.</summary>
