@@ -131,7 +131,7 @@ namespace StandIn
             }
             if (activity.State == Activity.Stage.Stopped)
             {
-                activity.PerformRestart();
+                activity.PerformStart();
             }
             activity.PerformNewIntent(intent);
             activity.PerformResume();
@@ -181,7 +181,7 @@ namespace StandIn
             {
                 if (top.State == Activity.Stage.Stopped)
                 {
-                    top.PerformRestart();
+                    top.PerformStart();
                 }
                 top.PerformResume();
             }
@@ -255,7 +255,7 @@ namespace StandIn
             InBackground = false;
             if (Top is Activity top)
             {
-                top.PerformRestart();
+                top.PerformStart();
                 top.PerformResume();
             }
         }

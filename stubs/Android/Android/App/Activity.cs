@@ -45,7 +45,6 @@ namespace Android.App
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
-        protected virtual void OnRestart() { }
         protected virtual void OnResume() { }
         protected virtual void OnPause() { }
         protected virtual void OnStop() { }
@@ -145,9 +144,8 @@ namespace Android.App
             }
         }
 
-        internal void PerformCreate() { State = Stage.Created; OnCreate(null); }
+        internal void PerformCreate() { State = Stage.Created; OnCreate(null); LifecycleChanged(); }
         internal void PerformStart() { OnStart(); State = Stage.Started; StandIn.Activities.SetVisible(true); LifecycleChanged(); }
-        internal void PerformRestart() { OnRestart(); PerformStart(); }
         internal void PerformNewIntent(Intent intent) => OnNewIntent(intent);
         internal void PerformResume()
         {
