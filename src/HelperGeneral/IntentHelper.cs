@@ -7,7 +7,7 @@ namespace SelveTor.Droid.HelperGeneral
     /// </summary>
     public static class IntentHelper
     {
-        public static bool ContainsKey(Intent intent, string key)
+        public static bool ContainsKey(this Intent intent, string key)
         {
             return intent != null && intent.HasExtra(key);
         }

@@ -47,6 +47,13 @@ namespace SelveTor.Droid.HelperUI
         }
 
         /// <summary>
+        /// Regular face; what is not given keeps a default (paragraph size, dark text) and a null
+        /// text keeps the view's own.
+        /// </summary>
+        public static void SetStyle(Context context, TextView textview, string text = null, FontSizeType fontSize = FontSizeType.Paragraph, Color? textColor = null)
+            => SetStyle(context, textview, text ?? textview?.Text, fontSize, FontFaceType.Regular, textColor ?? ColorHelper.BlackHex2A2A2D);
+
+        /// <summary>
         /// Regular face; the two marked parts of the text are emphasised.
         /// </summary>
         public static void SetStyle(Context context, CustomWidgets.TextviewPrimary textview, string text, FontSizeType fontSize, Color color, string setColorText = null, string setBoldText = null)

@@ -35,6 +35,7 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
+using ApiUrls = Library.SelveTor.Portable.Network.ApiUrls;
 
 namespace SelveTor.Droid.JourneyLogin
 {

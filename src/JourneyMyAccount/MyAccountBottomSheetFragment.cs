@@ -76,19 +76,19 @@ namespace SelveTor.Droid.JourneyMyAccount
 			button_close.Text = StringResource.close;
 			// SetStyle is given the text as well, so the Text assignment above is overwritten by
 			// the same string.
-			FontHelper.SetStyle(view.Context, button_close, StringResource.close, FontSizeType.Label, bold: FontFaceType.Medium, fontColor: ColorHelper.RedHexD40918);
+			FontHelper.SetStyle(view.Context, button_close, StringResource.close, FontSizeType.Label, typeface: FontFaceType.Medium, color: ColorHelper.RedHexD40918);
 
 			button_close.ContentDescription = AccessibilityResource.close;
 
 			button_close.Click += BtnCloseClick;
 
 			tv_title = (CustomWidgets.TextviewPrimary)view.FindViewById(Resource.Id.tv_order);
-			FontHelper.SetStyle(view.Context, tv_title, StringResource.terms_and_conditions, FontSizeType.Heading2, bold: FontFaceType.Semibold, fontColor: ColorHelper.BlackHex2A2A2D);
+			FontHelper.SetStyle(view.Context, tv_title, StringResource.terms_and_conditions, FontSizeType.Heading2, typeface: FontFaceType.Semibold, color: ColorHelper.BlackHex2A2A2D);
 
 			tv_body = (CustomWidgets.TextviewPrimary)view.FindViewById(Resource.Id.tv_body);
 			// The title and body are styled with default strings first; the branches below replace
 			// only the text, keeping this font styling.
-			FontHelper.SetStyle(view.Context, tv_body, StringResource.returning_a_covid19_home_test_kit, FontSizeType.Label, bold: FontFaceType.Medium, fontColor: ColorHelper.BlackHex2A2A2D);
+			FontHelper.SetStyle(view.Context, tv_body, StringResource.returning_a_covid19_home_test_kit, FontSizeType.Label, typeface: FontFaceType.Medium, color: ColorHelper.BlackHex2A2A2D);
 
 			if(isTermsAndConditions)
 			{

@@ -152,7 +152,7 @@ namespace SelveTor.Droid.JourneyMyAccount
                 var apiResponseLiveData = data as ApiResponseLiveData;
                 if (apiResponseLiveData != null && apiResponseLiveData.IsSuccess)
                 {
-                    TooltipDialog.Show<string>(this, StringResource.saved, StringResource.your_contact_numbers_have_, null);
+                    TooltipDialog.Show(this, StringResource.saved, StringResource.your_contact_numbers_have_, null);
                 }
                 else
                 {

@@ -97,8 +97,8 @@ namespace SelveTor.Droid.JourneyMyAccount
                 ColorHelper.RedHexD40918,
                 ColorHelper.WarmRedHexB70D12,
                 RecoverPassword,
-                fontSize: FontSizeType.Ratio1point125,
-                underline: true, bold: true);
+                size: FontSizeType.Ratio1point125,
+                isUnderlined: true, isBoldFontFace: true);
             imageviewForgotPassword = view.FindViewById<ImageView>(Resource.Id.imageviewForgotPassword);
             imageviewForgotPassword.Click += onImageViewForgotPasswordClicked;
 

@@ -25,6 +25,7 @@ using SelveTor.Droid.Dialogs;
 using SelveTor.Droid.General;
 using SelveTor.Droid.HelperGeneral;
 using SelveTor.Droid.HelperUI;
+using Validators = SelveTor.Droid.General.Validators;
 
 namespace SelveTor.Droid.JourneyMyAccount
 {
@@ -285,7 +286,7 @@ namespace SelveTor.Droid.JourneyMyAccount
                         ColorHelper.RedHexD40918,
                         ColorHelper.WarmRedHexB70D12,
                         ShowDeleteConfirmationDialog,
-                        underlineText: true, bold: true);
+                        isUnderlined: true, isBoldFontFace: true);
                     optionalLayoutDeleteSafePlace.Visibility = ViewStates.Visible;
                 }
                 else

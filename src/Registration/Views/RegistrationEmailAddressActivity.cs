@@ -114,7 +114,7 @@ namespace SelveTor.Droid.Registration.Views
                 .Commit();
 
             steps = new[] { Resource.Id.ll_registration_email, Resource.Id.ll_registration_password, Resource.Id.ll_registration_name,
-                Resource.Id.container_registration_address, Resource.Id.ll_registration_terms }.Select(id => FindViewById(id)).ToArray();
+                Resource.Id.container_registration_address, Resource.Id.ll_registration_terms }.Select(id => FindViewById<View>(id)).ToArray();
             ShowStep(0);
         }
 

@@ -218,6 +218,7 @@ namespace Library.SelveTor.Portable.Tealium
         public TealiumEventType ChangeConsentPreferencesEvent => Event();
         public TealiumEventType ClearEvent => Event();
         public TealiumEventType ClickEvent => Event();
+        public TealiumEventType ChooseYourSafeplaceEvent => Event();
         public TealiumEventType CloseChangePasswordEvent => Event();
         public TealiumEventType CloseEvent => Event();
         public TealiumEventType ConfirmYourEmailEvent => Event();
@@ -317,6 +318,7 @@ namespace Library.SelveTor.Portable.Tealium
         public TealiumEventType TryAgainInternetConnectionDroppedEvent => Event();
         public TealiumEventType TryAnotherStampEvent => Event();
         public TealiumEventType UpdateEvent => Event();
+        public TealiumEventType UseOfSafeplaceTermsAndConditionEvent => Event();
         public TealiumEventType VerifyEmptyPostcodeEvent => Event();
         public TealiumEventType VerifyEvent => Event();
         public TealiumEventType VerifyFirstAttemptEvent => Event();
@@ -359,6 +361,10 @@ namespace Library.SelveTor.Portable.Tealium
         public TealiumEventType AddInstructionsEvent(string safeplace, int instructionsLength) => Event(new() { { "safeplace", safeplace }, { "instructions_length", instructionsLength.ToString() } });
 
         public TealiumEventType SelectAReasonEvent(string reasonCode) => Event(new() { { "reason_code", reasonCode } });
+
+        public TealiumEventType SelectASafeplaceEvent(string safeplace) => Event(new() { { "safeplace", safeplace } });
+
+        public TealiumEventType ChooseASafeplaceEvent(string safeplace) => Event(new() { { "safeplace", safeplace } });
 
         public TealiumEventType StatusEvent(string status) => Event(new() { { "status", status } });
 

@@ -41,11 +41,16 @@ namespace Library.SelveTor.Shared.Tealium
             return Task.CompletedTask;
         }
 
-        public static void TrackEvent(Application application, TealiumEventType tealiumEvent)
+        public static void TrackEvent(Application application, TealiumEventType tealiumEvent, Dictionary<string, string> data = null)
         {
             if (tealiumEvent != null)
             {
-                TealiumGlobalVariables.Instance.Tealium.TrackEvent(tealiumEvent.EventName, Data(tealiumEvent.PageName, tealiumEvent.Data));
+                var eventData = Data(tealiumEvent.PageName, tealiumEvent.Data);
+                foreach (var item in data ?? new Dictionary<string, string>())
+                {
+                    eventData[item.Key] = item.Value;
+                }
+                TealiumGlobalVariables.Instance.Tealium.TrackEvent(tealiumEvent.EventName, eventData);
             }
         }
 
