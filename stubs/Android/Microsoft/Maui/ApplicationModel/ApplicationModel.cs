@@ -1,5 +1,7 @@
 // Stand-in for MAUI Essentials (Microsoft.Maui.ApplicationModel) on the stand-in device: main thread, app info, browser.
 using System;
+using System.IO;
+using System.Xml.Linq;
 using System.Threading.Tasks;
 using StandIn;
 
@@ -23,17 +25,26 @@ namespace Microsoft.Maui.ApplicationModel
         }
     }
 
+    /// <summary>The app's identity from its AndroidManifest.xml (copied beside the app by the build).</summary>
     public static class AppInfo
     {
-        public static string PackageName => "com.selvetor.droid";
+        private static string versionName;
+
+        public static string PackageName => StandIn.Device.PackageName;
 
         public static string Name => "SelveTor";
 
-        public static string VersionString => "16.6.0";
+        public static string VersionString => versionName ??= ReadVersionName() ?? "1.0.0";
 
         public static Version Version => new(VersionString);
 
         public static string BuildString => "1";
+
+        private static string ReadVersionName()
+        {
+            var file = Path.Combine(ResourceIds.AppDirectory, "AndroidManifest.xml");
+            return File.Exists(file) ? (string)XDocument.Load(file).Root?.Attribute(XName.Get("versionName", "http://schemas.android.com/apk/res/android")) : null;
+        }
     }
 
     public enum BrowserLaunchMode
