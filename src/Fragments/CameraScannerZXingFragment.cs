@@ -55,7 +55,7 @@ namespace SelveTor.Droid.Fragments
             }
         }
 
-        private void HandleScanResult(Result result)
+        private void HandleScanResult(ZXing.Result result)
         {
             // A null result is passed on as null text. Nothing happens when no listener is set.
             iCameraScannerResult?.BarcodeResult(result?.Text);

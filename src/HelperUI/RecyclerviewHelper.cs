@@ -7,7 +7,7 @@ using AndroidX.RecyclerView.Widget;
 
 namespace SelveTor.Droid.HelperUI
 {
-    internal class RecyclerviewHelper
+    internal static class RecyclerviewHelper
     {
         /// <summary>
         /// Smooth scroller that ends with the target item centred vertically instead of at an edge.
@@ -56,7 +56,7 @@ namespace SelveTor.Droid.HelperUI
         /// <summary>
         /// Returns null when the view is not a direct child of a RecyclerView.
         /// </summary>
-        public static int? GetAdapterPosition(View inflatedView)
+        public static int? GetAdapterPosition(this View inflatedView)
         {
             if (inflatedView?.Parent is RecyclerView parentRecycler)
             {

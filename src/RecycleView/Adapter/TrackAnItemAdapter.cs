@@ -38,6 +38,7 @@ using Library.CameraScanner.Droid.Helper;
 using Android.Graphics;
 using Java.Lang;
 using Exception = System.Exception;
+using Action = System.Action;
 
 namespace SelveTor.Droid.RecycleView.Adapter
 {

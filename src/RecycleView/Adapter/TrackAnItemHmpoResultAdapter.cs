@@ -18,7 +18,7 @@ using SelveTor.Droid.RecycleView.ViewHolder;
 using Library.SelveTor.Portable.Models.WebService;
 using Library.SelveTor.Portable.SharedResources;
 using Library.SelveTor.Portable.Utils;
-using static Android.Web.WebSettings;
+using static Android.Webkit.WebSettings;
 using Library.SelveTor.Portable.Utils.MonkeyCache;
 using ZXing.Mobile;
 using ZXing.PDF417.Internal;

@@ -48,7 +48,7 @@ namespace Library.SelveTor.Portable.Utils
         /// <summary>
         /// Trademark signs the server sends escaped or as entities become the signs themselves.
         /// </summary>
-        public static string ReplaceUnicodeTrademarks(string text)
+        public static string ReplaceUnicodeTrademarks(this string text)
         {
             return text?.Replace("\\u00AE", "®").Replace("\\u00ae", "®").Replace("&reg;", "®")
                 .Replace("\\u2122", "™").Replace("&trade;", "™");
