@@ -384,6 +384,14 @@ namespace SelveTor.Droid.Base
             UpdateFirebase();
         }
 
+        /// <summary>
+        /// A dialog with the given title and message whose OK runs onPositiveButtonClick.
+        /// </summary>
+        protected void ShowCustomTitleErrorMessageBox(string title, string message, Action onPositiveButtonClick = null)
+        {
+            TooltipDialog.ShowOkDialog(this, title, message, onPositiveButtonClick);
+        }
+
         protected void InvalidDataAlert(ScrollView scrollview, EditText editText, NetworkError model)
         {
             InvalidDataAlert(scrollview, new[] { editText }, null, model);

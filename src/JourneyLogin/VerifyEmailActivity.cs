@@ -57,7 +57,7 @@ namespace SelveTor.Droid.JourneyLogin
             FontHelper.SetStyle(this, FindViewById<Android.Widget.TextView>(Resource.Id.txt_sub), StringResource.to_improve_your_account_security_, FontSizeType.Extral, FontFaceType.Regular, ColorHelper.BlackHex2A2A2D);
             FontHelper.SetStyle(this, FindViewById<Android.Widget.TextView>(Resource.Id.txt_desc), string.Format(StringResource.we_ve_sent_an_email_to_, email_to_verify), FontSizeType.Extral, FontFaceType.Regular, ColorHelper.BlackHex2A2A2D);
             FontHelper.SetStyle(this, FindViewById<Android.Widget.TextView>(Resource.Id.txt_15min), StringResource.it_may_take_up_to_15_minutes_for_the_email_to_arrive_, FontSizeType.Extral, FontFaceType.Regular, ColorHelper.BlackHex2A2A2D);
-            FindViewById<Android.Widget.TextView>(Resource.Id.txt_trouble).SetTextLink(StringResource.having_trouble, ColorHelper.RedHexD40918, ColorHelper.WarmRedHexB70D12, OpenHavingTroubleHelp, null, true, true);
+            FindViewById<TextviewPrimary>(Resource.Id.txt_trouble).SetTextLink(StringResource.having_trouble, ColorHelper.RedHexD40918, ColorHelper.WarmRedHexB70D12, OpenHavingTroubleHelp, null, true, true);
         }
 
         private void OpenHavingTroubleHelp()
