@@ -12,6 +12,7 @@ using AndroidX.RecyclerView.Widget;
 using Library.SelveTor.Portable.Enums;
 using Library.SelveTor.Portable.Interfaces;
 using Library.SelveTor.Portable.Models.Login;
+using Library.SelveTor.Portable.Models.TrackAnItem;
 using Library.SelveTor.Portable.Models.WebService;
 using Library.SelveTor.Portable.Network.ApiUrls;
 using Library.SelveTor.Portable.Network.HttpClientRequest;

@@ -6,6 +6,7 @@ using AndroidX.RecyclerView.Widget;
 using Google.Android.Material.TextField;
 using Library.SelveTor.Portable.SharedResources;
 using SelveTor.Droid.CustomWidgets;
+using SelveTor.Droid.General;
 using SelveTor.Droid.General.Validators;
 using SelveTor.Droid.HelperUI;
 

@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using Library.SelveTor.Portable.Models.TrackAnItem;
 
 namespace Library.SelveTor.Portable.Models.WebService
 {
@@ -10,16 +10,5 @@ namespace Library.SelveTor.Portable.Models.WebService
     {
         public MailPieces MailPieces { get; set; }
         public IntegrationFooter IntegrationFooter { get; set; }
-    }
-
-    public class IntegrationFooter
-    {
-        public List<IntegrationFooterMessage> Warnings { get; set; } = new List<IntegrationFooterMessage>();
-    }
-
-    public class IntegrationFooterMessage
-    {
-        public string WarningCode { get; set; }
-        public string WarningDescription { get; set; }
     }
 }
