@@ -379,7 +379,7 @@ namespace SelveTor.Droid.Activities
                     // The anonymous flag is sent only when the user is a guest and the edge server
                     // setting is enabled. A guest with that setting off is sent as a non-anonymous
                     // request.
-                    await _connectionManager.StartRequestStampValidate(barcode, anon: LoginTokenHelper.IsAnonymousUser && CyberSecurityEdgeServerSetting.IsEnabled);
+                    await _connectionManager.StartRequestStampValidate(barcode, protectedJourney: LoginTokenHelper.IsAnonymousUser && CyberSecurityEdgeServerSetting.IsEnabled);
                 }
                 else
                 {

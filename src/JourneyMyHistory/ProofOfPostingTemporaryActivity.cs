@@ -240,14 +240,14 @@ namespace SelveTor.Droid.JourneyMyHistory
                 if (TrackingHelper.IsFirstOrSecondClass(model))
                 {
                     Intent intent1st2ndClass = new Intent(this, typeof(TrackAnItemSqlResultActivity));
-                    intent1st2ndClass.PutExtra(TrackAnItemActivity.KeyTrackingNumber, _mailPieceId);
+                    intent1st2ndClass.PutExtra(TrackAnItemSqlResultActivity.KeyTrackingNumber, _mailPieceId);
                     TransitionHelper.StartActivityForResult(this, intent1st2ndClass, TrackAnItemResultResultCode);
                 }
                 else
                 {
                     Intent intent = new Intent(this, typeof(TrackAnItemSqlResultActivity));
-                    intent.PutExtra(TrackAnItemActivity.KeyTrackingNumber, _mailPieceId);
-                    intent.PutExtra(TrackAnItemActivity.KeyMessage, model.Message);
+                    intent.PutExtra(TrackAnItemSqlResultActivity.KeyTrackingNumber, _mailPieceId);
+                    intent.PutExtra(TrackAnItemSqlResultActivity.KeyMessage, model.Message);
                     TransitionHelper.StartActivityForResult(this, intent, TrackAnItemResultResultCode);
                 }
             }
