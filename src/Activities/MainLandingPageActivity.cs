@@ -14,7 +14,8 @@ using SelveTor.Droid.JourneyLogin;
 namespace SelveTor.Droid.Activities
 {
     /// <summary>
-    /// The first screen when no login can be kept: log in, register, or continue as a guest.
+    /// The first screen when no login can be kept: log in, register, or continue as a guest, each
+    /// once the terms are agreed (the start routes home only with them agreed).
     /// A session that ended (SendUserToLoginPage) goes straight on to the login page, and a
     /// deleted account (ShowAccountDeletionDialog) is confirmed once.
     /// </summary>
@@ -34,13 +35,13 @@ namespace SelveTor.Droid.Activities
 
             var login = FindViewById<ButtonPrimary>(Resource.Id.btn_login);
             login.Text = StringResource.log_in;
-            login.Click += (s, e) => TransitionHelper.StartActivity<LoginActivity>(this);
+            login.Click += (s, e) => new AnonTnCService(this, () => TransitionHelper.StartActivity<LoginActivity>(this)).CheckAgreedTnC();
             var register = FindViewById<ButtonSecondary>(Resource.Id.btn_register);
             register.Text = StringResource.register;
             register.Click += (s, e) => new RegisterTnCService(this).CheckAgreedTnC();
             var guest = FindViewById<ButtonTransparent>(Resource.Id.btn_continue_as_guest);
             guest.Text = StringResource.continue_as_guest;
-            guest.Click += (s, e) => TransitionHelper.StartActivity<GuestMainMenuActivity>(this, FooterViewType.GuestHome);
+            guest.Click += (s, e) => new AnonTnCService(this, () => TransitionHelper.StartActivity<GuestMainMenuActivity>(this, FooterViewType.GuestHome)).CheckAgreedTnC();
         }
 
         protected override void OnResume()
