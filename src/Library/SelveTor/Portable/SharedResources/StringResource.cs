@@ -15,6 +15,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string a_confirmation_email_has_been_sent_to = "A confirmation email has been sent to";
         public const string a_nearby_address = "A nearby address";
         public const string a_nearby_address_unavailable = "A nearby address unavailable";
+        public const string a_supplement_of_blank_was_paid_ = "A supplement of {0} was paid for this item";
         public const string about_app_file_name = "about_app.html";
         public const string accessibility = "Accessibility";
         public const string accessibility_and_legal = "Accessibility and legal";
@@ -26,6 +27,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string add_instructions = "Add instructions";
         public const string add_proof_of_posting = "Add proof of posting";
         public const string add_to_calendar = "Add to calendar";
+        public const string added_blank = "Added {0}";
         public const string address = "Address";
         public const string address_and_delivery_preferences = "Address and delivery preferences";
         public const string address_copied_to_clipboard = "Address copied to clipboard";
@@ -555,6 +557,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string unserviced_postcode = "Unserviced postcode";
         public const string unsuccessful_login = "Unsuccessful login";
         public const string untracked_service = "Untracked service";
+        public const string up_to_blank = "Up to {0}";
         public const string update = "Update";
         public const string update_address = "Update address";
         public const string upgrade_to_sunday_delivery = "Upgrade to Sunday delivery";
@@ -602,6 +605,10 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string without_you_having_to_ask_ = "Without you having to ask.";
         public const string without_you_having_to_ask_we_ll_tell_you_ = "Without you having to ask we'll tell you.";
         public const string would_you_like_to_try_again_ = "Would you like to try again?";
+        public const string x_collection = "{0} collection";
+        public const string x_collections = "{0} collections";
+        public const string x_item = "{0} item";
+        public const string x_items = "{0} items";
         public const string yes = "Yes";
         public const string you_are_being_rerouted_as_ = "You are being rerouted as.";
         public const string you_are_opting_out_of_deliver_to_safeplace_ = "You are opting out of deliver to safeplace.";

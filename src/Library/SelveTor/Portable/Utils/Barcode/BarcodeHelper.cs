@@ -1,0 +1,21 @@
+using System.Linq;
+
+namespace Library.SelveTor.Portable.Utils.Barcode
+{
+    public static class BarcodeHelper
+    {
+        /// <summary>
+        /// The data of a label's 2D barcode: its fields (split by control characters such as the
+        /// group separator) trimmed and joined with '|'; null when there is no barcode.
+        /// </summary>
+        public static string GetDataFrom2DBarcode(string label2DBarcode)
+        {
+            if (string.IsNullOrWhiteSpace(label2DBarcode))
+            {
+                return null;
+            }
+            var fields = new string(label2DBarcode.Select(c => char.IsControl(c) ? '\u001d' : c).ToArray()).Split('\u001d');
+            return string.Join("|", fields.Select(x => x.Trim()).Where(x => x.Length > 0));
+        }
+    }
+}
