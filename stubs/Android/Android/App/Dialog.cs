@@ -65,6 +65,8 @@ namespace Android.App
             return window?.DecorView.FindViewById<T>(id);
         }
 
+        public void SetTitle(string title) => Layer.Title = title;
+
         public virtual void SetCancelable(bool flag)
         {
             cancelable = flag;

@@ -1,5 +1,5 @@
-// Stand-in for the Android platform: android.content.ContentResolver, which opens file:// URIs and the app's own
-// FileProvider content:// URIs from the device's storage.
+// Stand-in for the Android platform: android.content.ContentResolver (file:// and the app's own FileProvider content://
+// URIs from the device's storage), IntentSender and the clipboard.
 using System.IO;
 
 namespace Android.Content
@@ -24,6 +24,16 @@ namespace Android.Content
                 throw new Java.IO.FileNotFoundException("No content provider: " + uri);
             }
             return File.OpenRead(path);
+        }
+    }
+
+    public sealed class IntentSender : Java.Lang.Object
+    {
+        private IntentSender() { }
+
+        public class SendIntentException : Java.Lang.Exception
+        {
+            public SendIntentException(string message) : base(message) { }
         }
     }
 

@@ -15,6 +15,7 @@ namespace Android.OS
         M = 23,
         N = 24,
         P = 28,
+        Q = 29,
         R = 30,
         S = 31,
         Tiramisu = 33,

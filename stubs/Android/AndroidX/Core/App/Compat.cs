@@ -40,6 +40,15 @@ namespace AndroidX.Core.App
 
             public Builder SetColor(int argb) => this;
 
+            /// <summary>The notification shows the texts of its custom view.</summary>
+            public Builder SetCustomContentView(Android.Widget.RemoteViews contentView)
+            {
+                notification.Text = string.Join(" - ", contentView.Texts);
+                return this;
+            }
+
+            public Builder SetCustomBigContentView(Android.Widget.RemoteViews contentView) => this;
+
             public Builder SetContentIntent(PendingIntent intent)
             {
                 notification.ContentIntent = intent;
