@@ -11,7 +11,6 @@ using FFImageLoading.Work;
 using Library.SelveTor.Portable.Models.WebService.AppConfig;
 using Library.SelveTor.Portable.Utils;
 using Library.SelveTor.Shared.Helper;
-using DRAROLIO.Droid;
 using SelveTor.Droid.HelperUI;
 using SelveTor.Droid.RecycleView.ViewHolder;
 
