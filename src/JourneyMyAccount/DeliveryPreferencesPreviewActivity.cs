@@ -183,9 +183,9 @@ namespace SelveTor.Droid.JourneyMyAccount
             // Coming from the help page, the flag is cleared and the address screen is brought
             // forward, reusing an existing instance, so the next visit to the preview does not
             // redirect again.
-            if(ShowMeHowItWorksActivity.NavigatedFromTheHelpPage)
+            if(HelpAndSupportActivity.NavigatedFromTheHelpPage)
             {
-                ShowMeHowItWorksActivity.NavigatedFromTheHelpPage = false;
+                HelpAndSupportActivity.NavigatedFromTheHelpPage = false;
 
                 TransitionHelper.StartActivityClearSingleTop<MyAccountAddressActivity>(this, FooterViewType.None, TransitionAnimationType.None);
             }

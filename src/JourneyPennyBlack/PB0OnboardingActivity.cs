@@ -138,9 +138,9 @@ namespace SelveTor.Droid.JourneyPennyBlack
             // When the carousel was opened from the help page, the entry screen is brought forward
             // with the Help footer. The flag is reset so later visits from elsewhere skip this
             // path.
-            if (ShowMeHowItWorksActivity.NavigatedFromTheHelpPage)
+            if (HelpAndSupportActivity.NavigatedFromTheHelpPage)
             {
-                ShowMeHowItWorksActivity.NavigatedFromTheHelpPage = false; // Reset state
+                HelpAndSupportActivity.NavigatedFromTheHelpPage = false; // Reset state
                 TransitionHelper.StartActivityClearSingleTop<PB0BarcodedStampActivity>(this, FooterViewType.Help, TransitionAnimationType.None);
             }
             this.Finish();

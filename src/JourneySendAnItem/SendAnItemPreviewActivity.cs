@@ -147,9 +147,9 @@ namespace SelveTor.Droid.JourneySendAnItem
         {
             // When the guide was opened from the help page, returning goes back to a fresh send
             // screen instead; the flag is reset so this happens once.
-            if(ShowMeHowItWorksActivity.NavigatedFromTheHelpPage)
+            if(HelpAndSupportActivity.NavigatedFromTheHelpPage)
             {
-                ShowMeHowItWorksActivity.NavigatedFromTheHelpPage = false;
+                HelpAndSupportActivity.NavigatedFromTheHelpPage = false;
                 TransitionHelper.StartActivityClearSingleTop<SendAnItemActivity>(this, FooterViewType.MoreInformation);
             }                
                    

@@ -180,11 +180,11 @@ namespace SelveTor.Droid.JourneyTrackAnItem
         /// </summary>
         private void StartClick(object sender, EventArgs e)
         {
-            if (ShowMeHowItWorksActivity.NavigatedFromTheHelpPage)
+            if (HelpAndSupportActivity.NavigatedFromTheHelpPage)
             {
                 // The flag is cleared before navigating, so a later visit that does not come from
                 // help just closes the screen.
-                ShowMeHowItWorksActivity.NavigatedFromTheHelpPage = false;
+                HelpAndSupportActivity.NavigatedFromTheHelpPage = false;
                 TransitionHelper.StartActivityClearSingleTop<TrackAnItemActivity>(this, FooterViewType.Journey, TransitionAnimationType.None);
             }
             Finish();
