@@ -471,6 +471,7 @@ namespace SelveTor.Droid.Activities
 
             var minHeight = (int)ResourcesHelper.GetDimension(Android.App.Application.Context, Resource.Dimension.height_csp_minimum_height);
             linear_layout_csp?.SetMinimumHeight(minHeight);
+            GetCustomerExperienceCenterOpeningHours();
         }
 
         private void SlideMenuLayout_Touch(object sender, Android.Views.View.TouchEventArgs e)

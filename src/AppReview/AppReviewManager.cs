@@ -3,8 +3,6 @@ using Android.Content;
 using Android.Net;
 using Library.SelveTor.Portable.Enums;
 using Library.SelveTor.Portable.Models.SqlLite;
-using Library.SelveTor.Portable.ServiceInterfaces;
-using Library.SelveTor.Portable.Services.WebService;
 using Library.SelveTor.Portable.Utils;
 using Library.SelveTor.Shared.SqlLite;
 using SelveTor.Droid.Enums;
@@ -15,7 +13,8 @@ using Xamarin.Google.Android.Play.Core.Tasks;
 using System;
 using System.Timers;
 using Autofac;
-using Library.SelveTor.Portable.Helper;
+using Task = Xamarin.Google.Android.Play.Core.Tasks.Task;
+using Timer = System.Timers.Timer;
 
 namespace SelveTor.Droid.AppReview
 {

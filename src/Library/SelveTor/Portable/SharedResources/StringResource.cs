@@ -103,6 +103,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string change_delivery_option = "Change delivery option";
         public const string change_delivery_options = "Change delivery options";
         public const string change_permission_settings = "Change permission settings";
+        public const string check_a_stamp_is_genuine = "Check a stamp is genuine";
         public const string choose_a_safeplace = "Choose a safeplace";
         public const string choose_an_available_date_and_location = "Choose an available date and location";
         public const string choose_from_the_available_options = "Choose from the available options";
@@ -138,6 +139,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string continue_ = "Continue";
         public const string continue_and_dont_show_again = "Continue and don't show again";
         public const string continue_editing = "Continue editing";
+        public const string cookie_policy = "Cookie policy";
         public const string counterfeit_stamp_scanner = "Counterfeit stamp scanner";
         public const string country = "Country";
         public const string county = "County";
@@ -304,6 +306,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string manage_preferences_you_ve_set_up = "Manage preferences you've set up";
         public const string marketing_preferences = "Marketing preferences";
         public const string maybe_later = "Maybe later";
+        public const string message_centre = "Message centre";
         public const string missed_your_delivery = "Missed your delivery?";
         public const string mobile = "Mobile";
         public const string more = "More";
@@ -333,6 +336,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string not_going_to_be_in_change_ = "Not going to be in? Change your delivery";
         public const string not_now = "Not now";
         public const string not_provided = "Not provided";
+        public const string notifications = "Notifications";
         public const string now_tell_us_where_you_found_him_ = "Now tell us where you found him.";
         public const string number_of_items = "Number of items";
         public const string oh_no_something_seems_ = "Oh no something seems.";
@@ -357,6 +361,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string parcelshop = "Parcelshop";
         public const string password = "Password";
         public const string pay_a_fee = "Pay a fee";
+        public const string pay_a_fee_to_receive_your_item = "Pay a fee to receive your item";
         public const string pay_fee_now = "Pay fee now";
         public const string permission_request = "Permission request";
         public const string permissions_denied = "Permissions denied";
@@ -471,6 +476,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string set_your_preferred_safeplace_android = "Set your preferred safeplace";
         public const string set_your_safeplace = "Set your safeplace";
         public const string settings = "Settings";
+        public const string settings_feedback_and_legal = "Settings, feedback and legal";
         public const string show_me_how_it_works = "Show me how it works";
         public const string signature = "Signature";
         public const string signed_for_by = "Signed for by";
@@ -616,6 +622,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string you_can_add_a_video_ = "You can add a video.";
         public const string you_have_2_attempts_left = "You have 2 attempts left";
         public const string you_have_n_redelivery_bookings_remaining_today = "You have {0} redelivery booking{1} remaining today";
+        public const string you_have_no_messages = "You have no messages";
         public const string you_have_used_all_n_of_your_redelivery_bookings_today_ = "You have used all {0} of your redelivery bookings today. Log in or register to book more.";
         public const string you_have_used_all_of_your_attempts_today = "You have used all of your attempts today";
         public const string you_have_used_all_of_your_guest_ = "You have used all of your guest attempts today.";

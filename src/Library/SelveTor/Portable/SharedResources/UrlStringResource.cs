@@ -11,9 +11,12 @@ namespace Library.SelveTor.Portable.SharedResources
         public static string app_download => BaseUrl.Page("app/download");
         public static string app_feedback => BaseUrl.Page("feedback/app");
         public static string barcoded_stamps_feedback => BaseUrl.Page("feedback/barcoded-stamps");
+        public static string app_privacy_policy => BaseUrl.Page("legal/privacy");
+        public static string app_terms_of_use => BaseUrl.Page("legal/terms-of-use");
         public static string bring_right_id => BaseUrl.Page("help/acceptable-id");
         public static string cancel_collection_charge => BaseUrl.Page("help/cancel-collection-charge");
         public static string contact_us => BaseUrl.Page("help/contact-us");
+        public static string cookie_policy => BaseUrl.Page("legal/cookies");
         public static string faq_I_need_help_with_my_redelivery => BaseUrl.Page("help/faq/redelivery");
         public static string faq_hmpo_ukvi_support => BaseUrl.Page("help/faq/hmpo-ukvi-support");
         public static string faq_how_do_I_submit_a_claim => BaseUrl.Page("help/faq/submit-a-claim");
