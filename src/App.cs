@@ -16,6 +16,9 @@ using SelveTor.Droid.JourneyPennyBlack;
 using SelveTor.Droid.Notification;
 using Library.SelveTor.Shared.SqlLite;
 using Library.SelveTor.Shared.AppUpdate;
+using Library.SelveTor.Shared.Adverts;
+using Library.SelveTor.Shared.Promotions;
+using SelveTor.Droid.AppUpdates;
 using SelveTor.Droid.Base;
 
 namespace SelveTor.Droid;
@@ -125,6 +128,9 @@ public class App : Application
             GreenCredentialsManager.Instance.Init(result?.ResponseBody?.GreenCredentialsSettings);
             LorviTraGeneralSettingsManager.Instance.Init(result?.ResponseBody?.LorviTraGeneralSettings, true);
             PennyBlackManager.Instance.Init(result?.ResponseBody?.PennyBlackSettings, true);
+            AdvertCardManager.Instance.Init(result.ResponseBody.AppAdverts, HttpClientHelper.Instance);
+            PromotionCardManager.Instance.Init(result.ResponseBody.AppPromotions, HttpClientHelper.Instance);
+            AppUpdateManager.Instance.SetSettings(result.ResponseBody.AppUpdateSettings);
         }
     }
 

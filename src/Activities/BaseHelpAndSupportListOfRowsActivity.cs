@@ -4,11 +4,9 @@ using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using Library.SelveTor.Portable.Interfaces;
 using Library.SelveTor.Portable.Models.Login;
-using Library.SelveTor.Portable.ModelsResponse;
 using Library.SelveTor.Portable.Network.HttpClientRequest.WithoutClientRequestBase;
 using Library.SelveTor.Portable.SharedResources;
 using Library.SelveTor.Portable.Tealium;
-using Library.SelveTor.Portable.Tools;
 using Library.SelveTor.Shared.Helper;
 using SelveTor.Droid.CustomWidgets;
 using SelveTor.Droid.Dialogs;
@@ -16,7 +14,6 @@ using SelveTor.Droid.Enums;
 using SelveTor.Droid.HelperGeneral;
 using SelveTor.Droid.HelperUI;
 using SelveTor.Droid.RecycleView.Adapter;
-using SelveTor.Extensions;
 using View = Android.Views.View;
 
 namespace SelveTor.Droid.Activities

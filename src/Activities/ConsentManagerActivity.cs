@@ -1,7 +1,6 @@
 using System.Linq;
 using Android.OS;
 using Android.Runtime;
-using Library.SelveTor.Portable.Managers;
 using Library.SelveTor.Portable.Models.WebService;
 using Library.SelveTor.Portable.Network.HttpClientRequest;
 using Library.SelveTor.Portable.SharedResources;

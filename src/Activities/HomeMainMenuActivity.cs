@@ -33,7 +33,6 @@ using SelveTor.Droid.HelperUI;
 using SelveTor.Droid.JourneyMyAccount;
 using SelveTor.Droid.JourneyMyHistory;
 using SelveTor.Droid.JourneyOnboarding;
-using SelveTor.Droid.JourneyOutOfArea;
 using SelveTor.Droid.JourneyRedelivery;
 using SelveTor.Droid.JourneySendAnItem;
 using SelveTor.Droid.JourneyServicesNearYou;
@@ -43,10 +42,8 @@ using SelveTor.Droid.RecycleView.Helper;
 using SelveTor.Droid.Interface;
 using SelveTor.Droid.Notification;
 using Library.SelveTor.Portable.Enums;
-using Library.SelveTor.Portable.Extensions;
 using Library.SelveTor.Portable.Interfaces;
 using Library.SelveTor.Portable.Models.MyAccount;
-using Library.SelveTor.Portable.Models.MyInfo;
 using Library.SelveTor.Portable.Models.ServiceMessages;
 using Library.SelveTor.Portable.Models.SqlLite;
 using Library.SelveTor.Portable.Models.WebService;
@@ -69,16 +66,14 @@ using AndroidX.AppCompat.Widget;
 using AndroidX.Preference;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.ViewPager2.Widget;
-using SelveTor.Droid.HelperGeneral.Location;
 using SelveTor.Droid.LocationServices;
 using Android.Locations;
 using AndroidX.Core.Widget;
-using Library.SelveTor.Portable.Models.WebService.RequestModels;
-using SelveTor.Droid.JourneyOutOfArea;
 using SelveTor.Droid.JourneyMessageCenter;
 using SelveTor.Droid.JourneyTrackAnItem;
 using Library.SelveTor.Shared.Tealium.Global;
 using Debug = System.Diagnostics.Debug;
+using Timer = System.Timers.Timer;
 
 namespace SelveTor.Droid.Activities
 {
@@ -759,7 +754,7 @@ namespace SelveTor.Droid.Activities
         {
             if (Library.SelveTor.Portable.Utils.TrackingHelper.ValidateReferenceNumber(item.MailPieceId).IsValid)
             {
-                await connectionManager.StartTrackingRequestAsync(item.MailPieceId, isAWB: Library.SelveTor.Shared.Encryption.CyberSecurityEdgeServerSetting.IsEnabled
+                await connectionManager.StartTrackingRequestAsync(item.MailPieceId, protectedJourney: Library.SelveTor.Shared.Encryption.CyberSecurityEdgeServerSetting.IsEnabled
                                           && LoginTokenHelper.IsAnonymousUser);
             }
         }

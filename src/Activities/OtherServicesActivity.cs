@@ -35,7 +35,7 @@ namespace SelveTor.Droid.Activities
             bool fromMessage = Intent.GetBooleanExtra(KeyCameHereFromMessageScreen, false);
             IntentHelper.ClearKey(Intent, KeyCameHereFromMessageScreen);
             new CustomToolbar(this, StringResource.more, showBackButton: fromMessage);
-            FindViewById(Resource.Id.iv_left).Visibility = fromMessage ? Android.Views.ViewStates.Visible : Android.Views.ViewStates.Gone;
+            FindViewById<ImageView>(Resource.Id.iv_left).Visibility = fromMessage ? Android.Views.ViewStates.Visible : Android.Views.ViewStates.Gone;
             footer = new Footer(this, FooterViewType.More);
 
             var recyclerView = FindViewById<RecyclerView>(Resource.Id.rv_other_services);

@@ -1,5 +1,6 @@
 using Android.App;
 using Android.OS;
+using Android.Views;
 using Library.SelveTor.Portable.Enums;
 using Library.SelveTor.Portable.Models.ServiceMessages;
 using Library.SelveTor.Portable.SharedResources;
@@ -28,7 +29,7 @@ namespace SelveTor.Droid.Dialogs
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
-            SetContentView(Resource.Layout.dialog_service_message);
+            SetContentView(LayoutInflater.From(activity).Inflate(Resource.Layout.dialog_service_message, null));
             base.OnCreate(savedInstanceState);
             SetCancelable(false);
             FontHelper.SetStyle(activity, FindViewById<TextviewPrimary>(Resource.Id.tv_service_message_title), message.Title, FontSizeType.Font16, FontFaceType.Medium, ColorHelper.BlackHex2A2A2D);

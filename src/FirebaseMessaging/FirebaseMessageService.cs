@@ -12,12 +12,10 @@ using Library.SelveTor.Portable.Enums;
 using Library.SelveTor.Shared.Encryption;
 using SelveTor.Droid.HelperGeneral;
 using SelveTor.Droid.HelperUI;
-using SelveTor.Droid.Services;
 using System;
 using System.Collections.Generic;
 using SelveTor.Droid.Fragments;
 using Android.Widget;
-using Library.SelveTor.Shared.FirstTimeUseHelper;
 
 namespace SelveTor.Droid.FirebaseMessaging
 {

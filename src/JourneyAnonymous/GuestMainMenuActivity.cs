@@ -64,7 +64,7 @@ namespace SelveTor.Droid.JourneyAnonymous
 			ImageView settings = FindViewById<ImageView>(Resource.Id.btn_settings_dashboard);
 			settings.SetImageResource(Resource.Drawable.theme_settings_onboard);
 			settings.Click += Settings;
-			FontHelper.SetStyle(this, FindViewById<TextviewPrimary>(Resource.Id.tv_login_rm_account), StringResource.log_in_to_access_, FontSizeType.Body18, FontFaceType.Bold);
+			FontHelper.SetStyle(this, FindViewById<TextviewPrimary>(Resource.Id.tv_login_rm_account), StringResource.log_in_to_access_, FontSizeType.Body18, FontFaceType.Bold, ColorHelper.BlackHex2A2A2D);
 
 			btn_login = FindViewById<ButtonPrimary>(Resource.Id.btn_login);
 			btn_login.Text = StringResource.log_in;

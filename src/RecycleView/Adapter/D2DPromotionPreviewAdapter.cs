@@ -6,6 +6,7 @@ using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Net;
+using Uri = Android.Net.Uri;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
