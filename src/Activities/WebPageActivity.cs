@@ -1,8 +1,10 @@
 using Android.OS;
 using Android.Webkit;
 using SelveTor.Droid.Base;
+using SelveTor.Droid.Enums;
 using SelveTor.Droid.General;
 using SelveTor.Droid.HelperGeneral;
+using SelveTor.Droid.HelperUI;
 
 namespace SelveTor.Droid.Activities
 {
@@ -22,7 +24,7 @@ namespace SelveTor.Droid.Activities
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.activity_web_page);
-            new CustomToolbar(this, PageTitle, showCloseButton: true);
+            new CustomToolbar(this, PageTitle, onAccountBackPressedAction: () => TransitionHelper.Finish(this, TransitionAnimationType.SlideUpDown), showCloseButton: true);
             webView = FindViewById<WebView>(Resource.Id.web_view);
             webView.SetWebViewClient(new WebViewClient());
             webView.LoadUrl(LinkHelper.AppendUrlParameters(PageUrl));
