@@ -11,6 +11,7 @@ using SelveTor.Droid.HelperGeneral;
 using SelveTor.Droid.WebChromeClients;
 using SelveTor.Droid.WebViewClients;
 using Library.SelveTor.Portable.Network;
+using ApiUrls = Library.SelveTor.Portable.Network.ApiUrls;
 using Library.SelveTor.Portable.Tealium;
 
 namespace SelveTor.Droid.Activities

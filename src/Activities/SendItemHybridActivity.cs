@@ -9,6 +9,7 @@ using Android.Views;
 using Android.Webkit;
 using Library.SelveTor.Portable.Models.WebService;
 using Library.SelveTor.Portable.Network;
+using ApiUrls = Library.SelveTor.Portable.Network.ApiUrls;
 using Library.SelveTor.Portable.Tealium;
 using Library.SelveTor.Portable.Utils;
 using Library.SelveTor.Shared.Encryption;

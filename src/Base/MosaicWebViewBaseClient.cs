@@ -2,6 +2,7 @@ using Android.App;
 using SelveTor.Droid.Dialogs;
 using SelveTor.Droid.Enums;
 using SelveTor.Droid.HelperGeneral;
+using SelveTor.Droid.HelperUI;
 using Library.SelveTor.Portable.Enums;
 using Library.SelveTor.Portable.SharedResources;
 using System;

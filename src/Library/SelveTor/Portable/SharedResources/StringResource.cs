@@ -75,6 +75,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string barcode_scanning = "Barcode scanning";
         public const string barcoded_stamps = "Barcoded stamps";
         public const string barcoded_stamps_feedback = "Barcoded stamps feedback";
+        public const string basket = "Basket";
         public const string before_9_am = "Before 9am";
         public const string biometrics_credentials = "Biometrics credentials";
         public const string biometrics_not_set = "Biometrics not set";

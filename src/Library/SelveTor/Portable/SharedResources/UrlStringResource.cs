@@ -17,6 +17,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public static string cancel_collection_charge => BaseUrl.Page("help/cancel-collection-charge");
         public static string contact_us => BaseUrl.Page("help/contact-us");
         public static string cookie_policy => BaseUrl.Page("legal/cookies");
+        public static string delivery_feedback => BaseUrl.Page("feedback/delivery");
         public static string faq_I_need_help_with_my_redelivery => BaseUrl.Page("help/faq/redelivery");
         public static string faq_hmpo_ukvi_support => BaseUrl.Page("help/faq/hmpo-ukvi-support");
         public static string faq_how_do_I_submit_a_claim => BaseUrl.Page("help/faq/submit-a-claim");
@@ -28,8 +29,10 @@ namespace Library.SelveTor.Portable.SharedResources
         public static string marketing_preferences => BaseUrl.Page("account/marketing-preferences");
         public static string my_account => BaseUrl.Page("account");
         public static string parcel_force_track => BaseUrl.Page("parcelforce/track/");
+        public static string return_an_item => BaseUrl.Page("returns");
         public static string safeplace => BaseUrl.Page("help/safeplace");
         public static string selvetor_personal_redirection => BaseUrl.Page("personal/redirection");
         public static string selvetor_redirection => BaseUrl.Page("redirection");
+        public static string tracking_survey => BaseUrl.Page("feedback/tracking");
     }
 }

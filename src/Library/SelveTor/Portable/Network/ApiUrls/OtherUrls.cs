@@ -5,11 +5,19 @@ namespace Library.SelveTor.Portable.Network.ApiUrls
     /// </summary>
     public static class HybridJourneysUrl
     {
-        public static string SendItemUrl() => BaseUrl.Page("hybrid/send");
+        /// <summary>The journey's first step; callers add "&amp;format=..." to pick the item's format.</summary>
+        public static string SendItemUrl() => BaseUrl.Page("hybrid/send/youritem?channel=app");
 
         public static string MyBasketUrl() => BaseUrl.Page("hybrid/basket");
 
         public static string BookCollectionUrl() => BaseUrl.Page("hybrid/collection");
+
+        /// <summary>The user's collections, or one of them.</summary>
+        public static string ViewCollectionsUrl(string collectionId) => string.IsNullOrWhiteSpace(collectionId)
+            ? BaseUrl.Page("hybrid/collections")
+            : BaseUrl.Page("hybrid/collections/" + System.Uri.EscapeDataString(collectionId.Trim()));
+
+        public static string PayAFeeUrl() => BaseUrl.Page("hybrid/pay-a-fee");
     }
 
     public static class ResetPasswordUrl
