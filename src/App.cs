@@ -4,6 +4,7 @@ using Android.Runtime;
 using Akamai;
 using Autofac;
 using Library.SelveTor.Portable.Network;
+using ApiUrls = Library.SelveTor.Portable.Network.ApiUrls;
 using Library.SelveTor.Portable.Network.HttpClientRequest;
 using Library.SelveTor.Shared.Helper;
 using Library.SelveTor.Shared.LorviTra;
