@@ -181,6 +181,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string download = "Download";
         public const string drop_off_your_letter_at_a_postbox = "Drop off your letter at a postbox";
         public const string e_g_n14an = "e.g. N1 4AN";
+        public const string earlier_than_ = "Earlier than {0}";
         public const string edit = "Edit";
         public const string edit_safeplace = "Edit safeplace";
         public const string editing_address = "Editing address";
@@ -274,6 +275,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string items_returns_and_well_collect = "Items, returns and we'll collect";
         public const string keep_collection = "Keep collection";
         public const string knock_louder = "Knock louder";
+        public const string large_letter = "Large letter";
         public const string last_name = "Last name";
         public const string latest_service_updates = "Latest service updates";
         public const string leave = "Leave";
@@ -284,6 +286,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string let_us_know_what_you_think = "Let us know what you think.";
         public const string let_us_know_where_youd_like_your_parcels_left_guest_android = "Let us know where you'd like your parcels left";
         public const string let_us_know_where_youd_like_your_parcels_left_onboarding_android = "Let us know where you'd like your parcels left";
+        public const string letter = "Letter";
         public const string live_tracking = "Live tracking";
         public const string load_more_tracked_items = "Load more tracked items";
         public const string local_post_office_r = "Local Post Office®";
@@ -316,6 +319,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string more_time_required = "More time required";
         public const string moving_home_redirect_your_mail = "Moving home? Redirect your mail";
         public const string my_item_hasnt_arrived_ = "My item hasn't arrived yet";
+        public const string n_miles = "{0} miles";
         public const string n_redelivery_bookings_remaining_today_ = "You have {0} redelivery booking{1} remaining today. Log in or register to book more.";
         public const string name_on_card = "Name on card";
         public const string nearest_customer_service_ = "Your nearest customer service point to {0}";
@@ -357,6 +361,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string original_address = "Original address";
         public const string other = "Other";
         public const string paper_receipts = "Paper receipts";
+        public const string parcel = "Parcel";
         public const string parcel_postbox_or_locker = "Parcel postbox or locker";
         public const string parcelforce = "Parcelforce";
         public const string parcelshop = "Parcelshop";
@@ -481,6 +486,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string show_me_how_it_works = "Show me how it works";
         public const string signature = "Signature";
         public const string signed_for_by = "Signed for by";
+        public const string signed_for_item = "Signed for item";
         public const string simply_tell_us_the_size_guest_android = "Simply tell us the size of your item";
         public const string something_for_you = "Something for you";
         public const string something_went_wrong_ = "Something went wrong. Please try again.";
@@ -497,6 +503,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string sorry_we_dont_have_that_postcode_link = "Enter your address manually";
         public const string sorry_weve_not_been_able_to_read_your_ = "Sorry we've not been able to read your.";
         public const string sorry_you_currently_cannot_ = "Sorry, you currently cannot";
+        public const string special_delivery_item = "Special Delivery Guaranteed® item";
         public const string stamp_scanner = "Stamp scanner";
         public const string stamp_upgrade = "Stamp upgrade";
         public const string stamps = "Stamps";
@@ -582,9 +589,11 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string wait_longer = "Wait longer";
         public const string want_to_give_your_item_ = "Want to give your item.";
         public const string we_can_collect_from_your_doorstep_android = "We can collect from your doorstep";
+        public const string we_can_deliver_your_item_to_another_address_in_ = "We can deliver your item to another address in {0}, for example to a neighbour or your workplace.";
         public const string we_cant_seem_to_find_your_barcoded_stamp = "We can't seem to find your barcoded stamp";
         public const string we_dont_seem_to_recognize_this_tracking_code_ = "We don't seem to recognize this tracking code.";
         public const string we_have_by_far_the_lowest_reported_carbon_footprint_ = "We have by far the lowest reported carbon footprint per parcel of any major UK delivery company.";
+        public const string we_ll_deliver_your_item_to_your_address_on_the_day_ = "We'll deliver your item to your address on the day you've chosen.";
         public const string we_think_your_password_has_changed_ = "We think your password has changed.";
         public const string we_ve_already_got_a_request_ = "We've already got a request.";
         public const string we_ve_sent_an_email_to_ = "We've sent an email to {0}. Please follow the link in it to confirm your email address.";

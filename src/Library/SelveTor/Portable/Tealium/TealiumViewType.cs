@@ -51,6 +51,21 @@ namespace Library.SelveTor.Portable.Tealium
             return new Dictionary<string, string> { { "page_error_message", message ?? string.Empty }, { "page_error_type", errorType } };
         }
 
+        /// <summary>
+        /// The conversion recorded with the redelivery confirmation: the option chosen and how
+        /// many items, of which types.
+        /// </summary>
+        public static Dictionary<string, string> GetRedeliveryConfirmationConversionProduct(global::Library.SelveTor.Portable.Models.WebService.RedeliveryModel model)
+        {
+            return new Dictionary<string, string>
+            {
+                { "product_name", StringResource.redelivery },
+                { "product_option", model?.RedeliveryWhereType.ToString() ?? string.Empty },
+                { "product_quantity", model?.NumberOfItems ?? string.Empty },
+                { "product_category", string.Join(",", model?.ItemTypeNameList ?? new List<string>()) }
+            };
+        }
+
         public override string ToString() => PageName;
 
         public static TealiumViewType Accessibility => View();

@@ -53,11 +53,12 @@ namespace Library.SelveTor.Shared.SqlLite
 
         public int GetRemainingUsages() => Math.Max(TotalUsagesPerToken - Today().UsedCount, 0);
 
-        public void DecreaseUsageCounter()
+        public int DecreaseUsageCounter()
         {
             var row = Today();
             row.UsedCount++;
             Save(row);
+            return GetRemainingUsages();
         }
 
         public void SetNoRemainingUsages()

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace Library.SelveTor.Portable.Utils.Barcode
 {
@@ -16,6 +17,15 @@ namespace Library.SelveTor.Portable.Utils.Barcode
             }
             var fields = new string(label2DBarcode.Select(c => char.IsControl(c) ? '\u001d' : c).ToArray()).Split('\u001d');
             return string.Join("|", fields.Select(x => x.Trim()).Where(x => x.Length > 0));
+        }
+
+        /// <summary>
+        /// True when the whole text is a tracked item's number as its 1D barcode carries it: two
+        /// letters, nine digits, two letters (AB123456785GB), with nothing before or after.
+        /// </summary>
+        public static bool IsValid1DBarcode(string barcode)
+        {
+            return barcode != null && Regex.IsMatch(barcode.Trim(), "^[A-Za-z]{2}[0-9]{9}[A-Za-z]{2}$");
         }
     }
 }
