@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Library.SelveTor.Portable.Models.WebService
 {
     /// <summary>
@@ -15,6 +17,12 @@ namespace Library.SelveTor.Portable.Models.WebService
         public OfficeLocationDetails LocationDetails { get; set; }
 
         public OfficeAddress Address { get; set; }
+
+        /// <summary>One entry per open day ("Monday" ... "Sunday"), times "HH:mm"; a missing day is closed.</summary>
+        public List<OfficeOpeningHours> OpeningHours { get; set; }
+
+        /// <summary>Postboxes: the last collection of each day ("HH:mm"); a missing day has none.</summary>
+        public List<OfficeCollectionTime> CollectionTimes { get; set; }
 
         /// <summary>Two offices are the same when their id, or else their type, name and postcode, match.</summary>
         public override bool Equals(object obj)
@@ -61,5 +69,18 @@ namespace Library.SelveTor.Portable.Models.WebService
     {
         public double Latitude { get; set; }
         public double Longitude { get; set; }
+    }
+
+    public class OfficeOpeningHours
+    {
+        public string Day { get; set; }
+        public string From { get; set; }
+        public string To { get; set; }
+    }
+
+    public class OfficeCollectionTime
+    {
+        public string Day { get; set; }
+        public string Time { get; set; }
     }
 }
