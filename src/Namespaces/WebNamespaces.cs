@@ -3,4 +3,5 @@
 namespace Library.SelveTor.Portable.Models.LookUps { }
 namespace Library.SelveTor.Portable.Tools { }
 namespace SelveTor.Droid.Dialogs.DeliveryFeedback { }
+namespace SelveTor.Droid.InnerShadow { }
 namespace SelveTor.Droid.Resources { }
