@@ -41,8 +41,8 @@ namespace StandIn
         /// <summary>How the next biometric prompt is answered.</summary>
         public static BiometricAnswer Biometrics { get; set; } = BiometricAnswer.Success;
 
-        /// <summary>The camera reads a barcode: the scanner that is analysing gets it. False when none is.</summary>
-        public static bool Scan(string text) => ZXing.Net.Mobile.Platforms.Android.ZXingScannerFragment.Deliver(text);
+        /// <summary>The camera reads a barcode or text: the barcode scanner that is analysing gets it, else the running text reader. False when neither runs.</summary>
+        public static bool Scan(string text) => ZXing.Net.Mobile.Platforms.Android.ZXingScannerFragment.Deliver(text) || Android.Gms.Vision.CameraSource.Deliver(text);
 
         /// <summary>A push message arrives with these data pairs. False when the app has no messaging service.</summary>
         public static bool Push(IDictionary<string, string> data) => Firebase.Messaging.FirebaseMessagingService.Deliver(data);
