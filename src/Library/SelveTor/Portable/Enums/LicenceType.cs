@@ -1,10 +1,10 @@
 namespace Library.SelveTor.Portable.Enums
 {
     /// <summary>
-    /// Licences shown in the app.
+    /// Content ids the media API serves embedded digital messages under (not a licence check).
     /// </summary>
-    public enum LicenceType
+    public static class LicenceType
     {
-        SightsAndSounds
+        public const int SightsAndSounds = 1;
     }
 }

@@ -1,6 +1,5 @@
 using System.Globalization;
 using Library.SelveTor.Portable.Enums;
-using Library.SelveTor.Portable.Helper;
 using Library.SelveTor.Portable.Models.HttpHelper;
 using Library.SelveTor.Portable.Models.Login;
 using Library.SelveTor.Portable.Network;

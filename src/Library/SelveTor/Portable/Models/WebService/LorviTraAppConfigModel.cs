@@ -47,6 +47,18 @@ namespace Library.SelveTor.Portable.Models.WebService
     public class PennyBlackSettings
     {
         public UpgradeToSundayDeliveryOption UpgradeToSundayDeliveryOption { get; set; }
+
+        public AddVideoMessageOption AddVideoMessageOption { get; set; }
+
+        /// <summary>The AR special stamps' messages by the name of the stamp's image.</summary>
+        public System.Collections.Generic.Dictionary<string, ApiARStampVideo> ARStampVideos { get; set; }
+    }
+
+    public class AddVideoMessageOption
+    {
+        public bool IsActive { get; set; }
+
+        public string Text { get; set; }
     }
 
     public class UpgradeToSundayDeliveryOption

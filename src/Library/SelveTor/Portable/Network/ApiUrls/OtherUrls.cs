@@ -25,12 +25,12 @@ namespace Library.SelveTor.Portable.Network.ApiUrls
         public static string GetUrl() => BaseUrl.Page("account/reset-password");
     }
 
-    public static class PennyBlackUrl
+    public static partial class PennyBlackUrl
     {
         public static string GetStampEnhancementUrl() => BaseUrl.Page("stamps/enhancement");
     }
 
-    public static class StampsUrl
+    public static partial class StampsUrl
     {
         public static string GetShopUrl() => BaseUrl.Page("stamps/shop");
     }

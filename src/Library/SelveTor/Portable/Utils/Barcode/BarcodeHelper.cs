@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using Library.SelveTor.Portable.Utils.PennyBlack;
 
 namespace Library.SelveTor.Portable.Utils.Barcode
 {
@@ -26,6 +27,15 @@ namespace Library.SelveTor.Portable.Utils.Barcode
         public static bool IsValid1DBarcode(string barcode)
         {
             return barcode != null && Regex.IsMatch(barcode.Trim(), "^[A-Za-z]{2}[0-9]{9}[A-Za-z]{2}$");
+        }
+
+        /// <summary>
+        /// True when the scanned text has the layout of a stamp's 2D barcode (any information type),
+        /// so it is worth sending to the stamp check.
+        /// </summary>
+        public static bool IsStampFormatValid(string barcode)
+        {
+            return PBBarcodeHelper.GetDataFromBarcode(barcode) != null;
         }
     }
 }
