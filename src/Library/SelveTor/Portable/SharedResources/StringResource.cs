@@ -21,6 +21,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string accessibility_and_legal = "Accessibility and legal";
         public const string accessibility_needs = "Accessibility needs";
         public const string account = "Account";
+        public const string add_a_new_paper_receipt = "Add a new paper receipt";
         public const string add_a_video_message = "Add a video message";
         public const string add_a_video_message_for_your_recipient_or_upgrade_your_stamp_ = "Add a video message for your recipient or upgrade your stamp.";
         public const string add_a_video_to_ = "Add a video to.";
@@ -36,6 +37,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string all_of_the_purchases_you_have_made_ = "All of the purchases you have made.";
         public const string all_selected = "All selected";
         public const string all_slots_may_be_booked_on_our_busiest_days_ = "All slots may be booked on our busiest days.";
+        public const string all_your_certificates_in_one_place = "All your certificates in one place";
         public const string all_your_items = "All your items";
         public const string almost_there = "Almost there";
         public const string already_got_your_ = "Already got your";
@@ -50,6 +52,8 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string are_you_sending_or_ = "Are you sending or receiving?";
         public const string are_you_sure_you_want_to_cancel_your_collection = "Are you sure you want to cancel your collection?";
         public const string are_you_sure_you_want_to_delete_all_ = "Are you sure you want to delete all items?";
+        public const string are_you_sure_you_want_to_delete_this_proof_of_posting = "Are you sure you want to delete this proof of posting?";
+        public const string are_you_sure_you_want_to_delete_this_receipt = "Are you sure you want to delete this receipt?";
         public const string are_you_sure_you_want_to_delete_this_redelivery = "Are you sure you want to delete this redelivery?";
         public const string are_you_sure_you_want_to_delete_your_redelivery_history = "Are you sure you want to delete your redelivery history?";
         public const string are_you_sure_you_want_to_leave_redelivery_journey = "Are you sure you want to leave the redelivery journey?";
@@ -232,6 +236,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string for_some_parcels_ = "For some parcels";
         public const string forgotten_password = "Forgotten password";
         public const string fragment_if_you_have_a_dog_ = "Fragment if you have a dog.";
+        public const string get_a_free_certificate_of_posting_ = "Get a free certificate of posting for the items you send with a label bought in the app.";
         public const string get_directions = "Get directions";
         public const string get_help_when_you_need_it = "Get help when you need it";
         public const string get_instant_delivery_notifications = "Get instant delivery notifications";
@@ -274,6 +279,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string items_are_held_for_a_maxium_of_18_ = "Items are held for a maximum of 18.";
         public const string items_returns_and_well_collect = "Items, returns and we'll collect";
         public const string keep_collection = "Keep collection";
+        public const string keep_your_paper_receipts_ = "Keep photos of your paper receipts here, so you have them to hand if you need proof of posting.";
         public const string knock_louder = "Knock louder";
         public const string large_letter = "Large letter";
         public const string last_name = "Last name";
@@ -322,6 +328,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string n_miles = "{0} miles";
         public const string n_redelivery_bookings_remaining_today_ = "You have {0} redelivery booking{1} remaining today. Log in or register to book more.";
         public const string name_on_card = "Name on card";
+        public const string name_your_receipt = "Name your receipt";
         public const string nearest_customer_service_ = "Your nearest customer service point to {0}";
         public const string need_help_with_booking_a_redelivery = "Need help with booking a redelivery?";
         public const string need_more_time_to_answer_the_door = "Need more time to answer the door?";
@@ -350,6 +357,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string oops = "Oops";
         public const string oops_something_went_wrong_please_check_your_internet_connection = "Oops, something went wrong. Please check your internet connection.";
         public const string open = "Open";
+        public const string open_a_certificate_to_see_ = "Open a certificate to see when and where your item was posted, and track it from there.";
         public const string open_now = "Open now";
         public const string open_pdf_file = "Open PDF file";
         public const string opening_hours = "opening{0}hours";
@@ -358,6 +366,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string opt_out = "Opt out";
         public const string or_print_yourself_ = "Or print yourself";
         public const string or_you_can_collect = "Or you can collect";
+        public const string order_details = "Order details";
         public const string original_address = "Original address";
         public const string other = "Other";
         public const string paper_receipts = "Paper receipts";
@@ -377,6 +386,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string please_be_aware_that_labels = "Please be aware that labels";
         public const string please_be_aware_that_your_collection_postcode_ = "Please be aware that your collection postcode.";
         public const string please_enable_camera_permission = "Please enable camera permission";
+        public const string please_enter_a_name_for_your_receipt = "Please enter a name for your receipt";
         public const string please_enter_a_tracking_code = "Please enter a tracking code";
         public const string please_enter_a_valid_email_address = "Please enter a valid email address";
         public const string please_enter_a_valid_tracking_number = "Please enter a valid tracking number";
@@ -404,9 +414,11 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string postbox = "Postbox";
         public const string postbox_late_collection = "Postbox late collection";
         public const string postcode = "Postcode";
+        public const string posted_blank = "Posted {0}";
         public const string preferences_saved = "Preferences saved";
         public const string proof_of_delivery = "Proof of delivery";
         public const string proof_of_posting = "Proof of posting";
+        public const string proof_of_posting_for_your_items = "Proof of posting for your items";
         public const string property_name = "Property name";
         public const string property_number = "Property number";
         public const string purchase_history = "Purchase history";
@@ -431,6 +443,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string requested_day = "Requested day";
         public const string requested_option = "Requested option";
         public const string required_fields = "* Required fields";
+        public const string retake_photo = "Retake photo";
         public const string return_an_item = "Return an item";
         public const string returning_a_covid19_home_test_kit = "Returning a COVID-19 home test kit";
         public const string safeplace = "Safeplace";
@@ -546,6 +559,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string this_may_not_always_be_the_closest_selvetor_office_ = "This may not always be the closest SelveTor office.";
         public const string this_will_remove_your_safeplace_ = "This will remove your safeplace.";
         public const string title = "Title";
+        public const string to = "To";
         public const string to_change_it_choose_another_ = "To change it choose another.";
         public const string to_collect_your_item_from_a_post_office_ = "To collect your item from a post office.";
         public const string to_collect_your_parcel_from_your_ = "To collect your parcel from your.";
@@ -560,6 +574,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string track_an_item = "Track an item";
         public const string track_another_item = "Track another item";
         public const string track_this_item = "Track this item";
+        public const string track_what_you_have_sent = "Track what you have sent";
         public const string tracking_code = "Tracking code";
         public const string tracking_number = "Tracking number";
         public const string try_again = "Try again";
@@ -630,9 +645,12 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string you_are_opting_out_of_deliver_to_safeplace_ = "You are opting out of deliver to safeplace.";
         public const string you_are_requesting_a_refund_for_1_item = "You are requesting a refund for 1 item";
         public const string you_can_add_a_video_ = "You can add a video.";
+        public const string you_can_drop_off_your_item_ = "You can drop off your item at a Post Office or a parcel postbox near you.";
         public const string you_have_2_attempts_left = "You have 2 attempts left";
         public const string you_have_n_redelivery_bookings_remaining_today = "You have {0} redelivery booking{1} remaining today";
         public const string you_have_no_messages = "You have no messages";
+        public const string you_have_no_paper_receipts_ = "You have no paper receipts saved.";
+        public const string you_have_no_proof_of_posting_yet = "You have no proof of posting yet.";
         public const string you_have_used_all_n_of_your_redelivery_bookings_today_ = "You have used all {0} of your redelivery bookings today. Log in or register to book more.";
         public const string you_have_used_all_of_your_attempts_today = "You have used all of your attempts today";
         public const string you_have_used_all_of_your_guest_ = "You have used all of your guest attempts today.";
@@ -647,10 +665,12 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string your_address_has_been_updated_if_you_had_delivery_preferences_ = "Your address has been updated if you had delivery preferences.";
         public const string your_address_has_been_updated_unfortunately_delivery_preferences_ = "Your address has been updated unfortunately delivery preferences.";
         public const string your_all_up_to_date = "You're all up to date";
+        public const string your_certificates_are_kept_ = "Your certificates are kept in Proof of posting and in the details of each order in your purchase history.";
         public const string your_chosen_date_is = "Your chosen date is";
         public const string your_chosen_delivery_address_is = "Your chosen delivery address is";
         public const string your_chosen_safeplace_should_ = "Your chosen safeplace should.";
         public const string your_chosen_safeplace_should_be_a_ = "Your chosen safeplace should be a.";
+        public const string your_collection_has_been_cancelled = "Your collection has been cancelled.";
         public const string your_contact_numbers_have_ = "Your contact numbers have.";
         public const string your_current_password_does_not_match_our_records = "Your current password does not match our records";
         public const string your_customer_service_point = "Your customer service point";
@@ -663,6 +683,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string your_delivery_preferences_will_expire_ = "Your delivery preferences will expire on {0}.";
         public const string your_estimated_delivery_window_is_0 = " Your estimated delivery window is {0}.";
         public const string your_image_has_been_deleted = "Your image has been deleted";
+        public const string your_image_has_been_saved = "Your image has been saved";
         public const string your_item = "Your item";
         public const string your_item_was_delivered_on = "Your item was delivered on";
         public const string your_new_password_matches_ = "Your new password matches.";
@@ -674,6 +695,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string your_phone_might_not_support_pdf_ = "Your phone might not support PDF.";
         public const string your_preferences = "Your preferences";
         public const string your_preferences_will_expire_soon = "Your preferences will expire soon";
+        public const string your_proof_of_posting_certificates_ = "Your proof of posting certificates for the items you have sent.";
         public const string youre_all_set_ = "You're all set";
         public const string youre_all_set_stick_ = "You're all set stick.";
         public const string youve_scanned_a_something_for_you_card = "You've scanned a Something for you card";

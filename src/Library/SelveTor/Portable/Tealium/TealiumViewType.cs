@@ -152,11 +152,16 @@ namespace Library.SelveTor.Portable.Tealium
         public static TealiumViewType PersonalDetails => View();
         public static TealiumViewType PersonalDetailsError => View();
         public static TealiumViewType ProofOfPosting_FinalCertificate => View();
+        public static TealiumViewType ProofOfPosting_LandingPage => View();
         public static TealiumViewType ProofOfPosting_PendingCertificate => View();
+        public static TealiumViewType ProofOfPostingPreviewPageOne => View();
+        public static TealiumViewType ProofOfPostingPreviewPageThree => View();
+        public static TealiumViewType ProofOfPostingPreviewPageTwo => View();
         public static TealiumViewTypePurchaseHistoryOrderDetails PurchaseHistory => View<TealiumViewTypePurchaseHistoryOrderDetails>();
         public static TealiumViewType PurchaseHistoryCameraConsent => View();
         public static TealiumViewType PurchaseHistoryCancelCollectionDialog => View();
         public static TealiumViewType PurchaseHistoryInternetErrorDialog => View();
+        public static TealiumViewTypePurchaseHistoryOrderDetails PurchaseHistoryOrderDetails => View<TealiumViewTypePurchaseHistoryOrderDetails>();
         public static TealiumViewType PurchaseHistoryOtherErrorDialog => View();
         public static TealiumViewType PurchaseHistoryReceiptDeletedDialog => View();
         public static TealiumViewType PurchaseHistoryRequestRefund => View();

@@ -21,6 +21,9 @@ namespace Library.SelveTor.Portable.Network.ApiUrls
 
         public static string Refunds() => BaseUrl.Page("sendanitem/v1/refunds");
 
+        /// <summary>The web page that amends the collection booked with an order.</summary>
+        public static string AmendCollection(string transactionId) => BaseUrl.Page("hybrid/collection/amend?transactionId=" + Escape(transactionId));
+
         public static string CancelCollection(string collectionId) => BaseUrl.Page($"collections/v1/{Escape(collectionId)}/cancel");
 
         public static string ProofsOfPostageHistory() => BaseUrl.Page("proofofposting/v1/history");
