@@ -44,7 +44,7 @@ namespace SelveTor.Droid.JourneyMyHistory
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.activity_postage_receipts_result);
 
-            photoPath = (Intent.GetParcelableExtra(Intent.ExtraStream) as Android.Net.Uri)?.Path;
+            photoPath = (Intent.GetParcelableExtra(Android.Content.Intent.ExtraStream) as Android.Net.Uri)?.Path;
             if (IntentHelper.ContainsKey(Intent, ModelIdKey))
             {
                 receipt = sqlMyProofsOfPosting.GetItem(Intent.GetIntExtra(ModelIdKey, 0));

@@ -162,7 +162,7 @@ namespace SelveTor.Droid.JourneyMyHistory
         {
             // Clears the activities above the landing page so Back does not return to this
             // certificate.
-            TransitionHelper.StartActivityClearSingleTop<ProofOfPostageLandingPageActivity>(this, transitionAnimationType: TransitionAnimationType.None);
+            TransitionHelper.StartActivityClearSingleTop<ProofOfPostageLandingPageActivity>(this, animType: TransitionAnimationType.None);
         }
 
         public override void OnBackClicked()

@@ -3,6 +3,7 @@ using System.Linq;
 using Android.App;
 using Android.Content;
 using AndroidX.Fragment.App;
+using Library.SelveTor.Portable.Enums;
 using Library.SelveTor.Portable.Models.WebService;
 using Library.SelveTor.Portable.SharedResources;
 using Library.SelveTor.Portable.Tealium;

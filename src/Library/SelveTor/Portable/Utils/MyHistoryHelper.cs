@@ -57,17 +57,18 @@ namespace Library.SelveTor.Portable.Utils
         }
 
         /// <summary>
-        /// The format and weight band, e.g. "Small parcel • Up to 2kg".
+        /// The first package's format and weight band, e.g. "Small parcel • Up to 2kg".
         /// </summary>
         public static string GetWeightAndFormat(Shipment shipment)
         {
+            var package = shipment?.Packages?.FirstOrDefault();
             var parts = new List<string>();
-            string format = SendAnItemHelper.FormatPackageFormatIdentifier(shipment?.PackageFormatIdentifier);
+            string format = SendAnItemHelper.FormatPackageFormatIdentifier(package?.PackageFormatIdentifier);
             if (!string.IsNullOrWhiteSpace(format))
             {
                 parts.Add(format);
             }
-            int grams = shipment?.WeightInGrams ?? 0;
+            int grams = package?.WeightInGrams ?? 0;
             if (grams > 0)
             {
                 string weight = grams >= 1000 && grams % 1000 == 0 ? grams / 1000 + "kg" : grams >= 1000 ? (grams / 1000m).ToString("0.##", CultureInfo.InvariantCulture) + "kg" : grams + "g";

@@ -45,8 +45,6 @@ namespace Library.SelveTor.Portable.Models.WebService
         public string ShipmentIdentifier { get; set; }
         public string ShippingServiceIdentifier { get; set; }
         public string ShippingServiceName { get; set; }
-        public string PackageFormatIdentifier { get; set; }
-        public int WeightInGrams { get; set; }
         public decimal Compensation { get; set; }
         public decimal Supplement { get; set; }
         /// <summary>
@@ -81,6 +79,8 @@ namespace Library.SelveTor.Portable.Models.WebService
     {
         public string TrackingNumber { get; set; }
         public string IndiciaId { get; set; }
+        public string PackageFormatIdentifier { get; set; }
+        public int WeightInGrams { get; set; }
     }
 
     public class ShipmentContact
