@@ -37,6 +37,7 @@ using SelveTor.Droid.General;
 using SelveTor.Droid.HelperGeneral;
 using SelveTor.Droid.HelperUI;
 using Google.Android.Material.Snackbar;
+using Portable = Library.SelveTor.Portable;
 
 namespace SelveTor.Droid.Activities
 {

@@ -8,7 +8,6 @@ using Android.Runtime;
 using Android.Widget;
 using Google.Android.Material.Snackbar;
 using Library.CameraScanner.Droid.Interface;
-using Library.SelveTor.Portable.Exceptions;
 using Library.SelveTor.Portable.Interfaces;
 using Library.SelveTor.Portable.Models.Login;
 using Library.SelveTor.Portable.Models.WebService;
@@ -51,6 +50,45 @@ namespace SelveTor.Droid.JourneyPennyBlack
         private bool isWholesalePBBarcodeStamp;
 
         public override Library.SelveTor.Portable.Tealium.TealiumViewType ViewToTrackOnRender => null;
+
+        /// <summary>
+        /// The scanner under a toolbar whose info button explains what to scan. A guest who has
+        /// watched the day's allowance of stamp videos is offered log in or register instead.
+        /// </summary>
+        protected override async void OnCreate(Android.OS.Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            SetContentView(Resource.Layout.pb1_camera_layout);
+            new CustomToolbar(this, StringResource.scan_your_stamp, null, ShowTooltip);
+
+            if (LoginTokenHelper.IsAnonymousUser)
+            {
+                FindViewById(Resource.Id.footer).Visibility = Android.Views.ViewStates.Gone;
+                guestFooter = new GuestFooter(this, thisViewType);
+                if ((await (await AnonArStampCountDatabase.Instance).GetTodayCountAsync() ?? 0) >= AnonArStampCountDatabase.DailyViewLimit)
+                {
+                    var alert = new TooltipDialog(this, StringResource.you_have_used_all_of_your_guest_, StringResource.guest_users_have_limited_attempts_per_day_);
+                    alert.AddPositiveButton(this, StringResource.log_in, GoToLoginAndFinish);
+                    alert.AddNegativeButton(this, StringResource.register, CheckAgreedTnCAndFinish);
+                    alert.Show();
+                    return;
+                }
+            }
+            else
+            {
+                FindViewById(Resource.Id.guest_footer).Visibility = Android.Views.ViewStates.Gone;
+                footer = new Footer(this, thisViewType);
+            }
+
+            if (AndroidX.Core.Content.ContextCompat.CheckSelfPermission(this, Manifest.Permission.Camera) == Permission.Granted)
+            {
+                LoadFragment();
+            }
+            else
+            {
+                RequestCameraPermission();
+            }
+        }
 
         private void RequestCameraPermission()
         {

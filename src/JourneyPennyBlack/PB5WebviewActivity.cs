@@ -8,25 +8,18 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Library.SelveTor.Portable.Extensions;
 using Library.SelveTor.Portable.Network;
-using Library.SelveTor.Portable.SharedClasses;
 using Library.SelveTor.Portable.SharedResources;
 using Library.SelveTor.Portable.Tealium;
 using Library.SelveTor.Portable.Utils;
 using Library.SelveTor.Shared.Encryption;
 using Library.SelveTor.Shared.Helper;
-using Library.SelveTor.Shared.HelperGeneral;
 using Library.SelveTor.Shared.PennyBlack;
 using SelveTor.Droid.Activities;
 using SelveTor.Droid.Base;
-using SelveTor.Droid.Callbacks;
 using SelveTor.Droid.HelperGeneral;
-using SelveTor.Droid.HelperSettings;
 using SelveTor.Droid.HelperUI;
-using SelveTor.Droid.JourneyShop;
 using SelveTor.Droid.WebViewClients;
-using PlatformActions = Library.SelveTor.Portable.SharedClasses.Actions;
 
 namespace SelveTor.Droid.JourneyPennyBlack;
 
@@ -63,8 +56,8 @@ public class PB5WebviewActivity : WebViewBaseActivity, IJavascriptBackNavEventHa
     {
 	    return new PennyBlackWebViewClient(this, loadingDialog,
 		    string.IsNullOrEmpty(_buyBarcodeStampUrl) ?
-			    Enums.PennyBlackWebViewClientType.PB5WebviewActivityUpgrade :
-			    Enums.PennyBlackWebViewClientType.PB5WebviewActivityShop
+			    Enums.PennyBlackWebViewClientType.StampUpgrade :
+			    Enums.PennyBlackWebViewClientType.SelveTorShop
 	    );
     }
 

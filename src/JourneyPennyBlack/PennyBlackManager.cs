@@ -1,6 +1,5 @@
 using System.Net.Http;
 using Library.SelveTor.Shared.Encryption;
-using Library.SelveTor.Shared.HelperGeneral;
 using Library.SelveTor.Shared.PennyBlack;
 using SelveTor.Droid.HelperGeneral;
 

@@ -53,8 +53,8 @@ namespace SelveTor.Droid.ArImages.ViewModels
             // read finishes.
             Task.Run(async () => { await CheckAnonDailyCountAsync(); });
             VideoCompletePopupVersion = LoginTokenHelper.IsAnonymousUser
-                ? VideoCompletePopupVersion.Anonymous
-                : VideoCompletePopupVersion.Login;
+                ? VideoCompletePopupVersion.Anon
+                : VideoCompletePopupVersion.LoggedIn;
         }
 
         public LiveData GetApiStatus()

@@ -139,7 +139,7 @@ namespace SelveTor.Droid.ArStamps.Views
 
             var shopBtn = view.FindViewById<ButtonSecondary>(Resource.Id.shopBtn);
             shopBtn.Text = StringResource.browse_stamps_;
-            shopBtn.Click = GoToShop;
+            shopBtn.Click += GoToShop;
         }
 
         /// <summary>
@@ -159,7 +159,7 @@ namespace SelveTor.Droid.ArStamps.Views
 
             var loginBtn = view.FindViewById<ButtonSecondary>(Resource.Id.loginBtn);
             loginBtn.Text = StringResource.log_in;
-            loginBtn.Click = Login;
+            loginBtn.Click += Login;
 
             var signup = view.FindViewById<TextviewPrimary>(Resource.Id.signupRtb);
             signup.SetTextLink(StringResource.register, ColorHelper.RedHexD40918, ColorHelper.WarmRedHexB70D12, Signup);

@@ -6,9 +6,17 @@ namespace Library.SelveTor.Portable.SharedResources
     /// </summary>
     public static class StringResource
     {
+        public const string a_stamp_can_only_be_used_once_ = "A stamp can only be used once.";
         public const string account_deleted = "Account deleted";
         public const string agree = "Agree";
+        public const string bring_special_stamps_to_life_with_your_camera = "Bring special stamps to life with your camera";
+        public const string checked_on_0 = "Checked on {0}";
+        public const string choose_a_video_for_your_recipient_ = "Choose a video for your recipient to watch when they scan your stamp.";
         public const string continue_as_guest = "Continue as guest";
+        public const string it_may_be_counterfeit_ = "It may be counterfeit. Please don't use it to send your item.";
+        public const string point_your_camera_at_an_ar_special_stamp = "Point your camera at an AR special stamp";
+        public const string scan_a_stamps_barcode_to_check_it_is_genuine_ = "Scan the barcode on a stamp to check it is genuine. Keep only one stamp in view.";
+        public const string scan_another_stamp = "Scan another stamp";
         public const string Select_items_to_delete = "Select items to delete";
         public const string _250_pound_amazon_voucher = "£250 voucher";
         public const string _new = " new";
@@ -520,6 +528,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string stamp_scanner = "Stamp scanner";
         public const string stamp_upgrade = "Stamp upgrade";
         public const string stamps = "Stamps";
+        public const string stamps_and_collectibles_from_our_shop = "Stamps and collectibles from our shop";
         public const string standing = "Standing";
         public const string start_by_scanning_your_ = "Start by scanning your.";
         public const string start_typing_postcode_or_address = "Start typing postcode or address";
@@ -544,6 +553,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string text_me_news_and_offers = "Text me news and offers";
         public const string thanks = "Thanks";
         public const string thanks_for_trying_ = "Thanks for trying";
+        public const string the_barcode_matches_one_of_our_stamps_ = "The barcode matches one of our stamps.";
         public const string the_delivery_office_holding_ = "The delivery office holding.";
         public const string the_maximum_number_of_postcode_attempts = "the maximum number of postcode attempts";
         public const string the_reference_number_you_ve_ = "The reference number you've entered belongs to our partner carrier.";
@@ -557,6 +567,8 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string this_is_the_back_of_a_something_for_you_card = "This is the back of a Something for you card";
         public const string this_link_takes_you_out_ = "This link takes you out.";
         public const string this_may_not_always_be_the_closest_selvetor_office_ = "This may not always be the closest SelveTor office.";
+        public const string this_stamp_has_already_been_used = "This stamp has already been used";
+        public const string this_stamp_is_genuine = "This stamp is genuine";
         public const string this_will_remove_your_safeplace_ = "This will remove your safeplace.";
         public const string title = "Title";
         public const string to = "To";
@@ -603,9 +615,12 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string view_your_previously_ = "View your previously";
         public const string wait_longer = "Wait longer";
         public const string want_to_give_your_item_ = "Want to give your item.";
+        public const string watch_or_add_a_video_message = "Watch or add a video message";
         public const string we_can_collect_from_your_doorstep_android = "We can collect from your doorstep";
         public const string we_can_deliver_your_item_to_another_address_in_ = "We can deliver your item to another address in {0}, for example to a neighbour or your workplace.";
         public const string we_cant_seem_to_find_your_barcoded_stamp = "We can't seem to find your barcoded stamp";
+        public const string we_couldnt_check_this_stamp = "We couldn't check this stamp";
+        public const string we_dont_recognise_this_stamp = "We don't recognise this stamp";
         public const string we_dont_seem_to_recognize_this_tracking_code_ = "We don't seem to recognize this tracking code.";
         public const string we_have_by_far_the_lowest_reported_carbon_footprint_ = "We have by far the lowest reported carbon footprint per parcel of any major UK delivery company.";
         public const string we_ll_deliver_your_item_to_your_address_on_the_day_ = "We'll deliver your item to your address on the day you've chosen.";
@@ -646,6 +661,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string you_are_requesting_a_refund_for_1_item = "You are requesting a refund for 1 item";
         public const string you_can_add_a_video_ = "You can add a video.";
         public const string you_can_drop_off_your_item_ = "You can drop off your item at a Post Office or a parcel postbox near you.";
+        public const string you_have_0_guest_views_left_today = "You have {0} guest views left today.";
         public const string you_have_2_attempts_left = "You have 2 attempts left";
         public const string you_have_n_redelivery_bookings_remaining_today = "You have {0} redelivery booking{1} remaining today";
         public const string you_have_no_messages = "You have no messages";
@@ -696,6 +712,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string your_preferences = "Your preferences";
         public const string your_preferences_will_expire_soon = "Your preferences will expire soon";
         public const string your_proof_of_posting_certificates_ = "Your proof of posting certificates for the items you have sent.";
+        public const string your_video_message_has_been_added_ = "Your video message has been added to your stamp.";
         public const string youre_all_set_ = "You're all set";
         public const string youre_all_set_stick_ = "You're all set stick.";
         public const string youve_scanned_a_something_for_you_card = "You've scanned a Something for you card";

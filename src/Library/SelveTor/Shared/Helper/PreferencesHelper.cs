@@ -135,6 +135,8 @@ namespace Library.SelveTor.Shared.Helper
 
         public static bool GetHasUserSeenCounterfeitStampsDialog(Context context) => GetBool(HasUserSeenCounterfeitStampsDialog, false, context);
 
+        public static void SetHasUserSeenCounterfeitStampsDialog(Context context, bool value) => SetBool(HasUserSeenCounterfeitStampsDialog, value, context);
+
         public static void SetIsNearByAddress(Context context, bool value) => SetBool(IsNearByAddress, value, context);
 
         public static bool GetDeliveryPreferenceSafeplaceRenewflag(Context context) => GetBool(DeliveryPreferenceSafeplaceRenewflag, false, context);
