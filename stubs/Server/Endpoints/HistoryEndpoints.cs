@@ -1,8 +1,11 @@
 // Stand-in for the purchase history back end: orders by page, shipment labels (PDF) and QR codes (PNG),
 // refunds, collection cancelling, proof-of-posting history and certificates (PDF), computed from
-// data.json ("history") and from what earlier requests stored (refunds, cancelled collections).
+// data.json ("history") and from what earlier requests stored (refunds, cancelled collections), and the
+// web page that moves an order's collection to another day.
 using System.Globalization;
 using System.IO.Compression;
+using System.Net;
+using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -33,6 +36,85 @@ namespace SelveTor.StandInServer.Endpoints
             app.MapGet("/proofofposting/v1/history", (HttpContext ctx) => Signed(ctx, email => Results.Json(new JsonArray(Postings(email).Select(Entry).ToArray()))));
             app.MapGet("/proofofposting/v1/epop/{id}", (HttpContext ctx, string id) => Signed(ctx, email => Certificate(email, id, null)));
             app.MapPost("/proofofposting/v1/epop/{id}", (HttpContext ctx, string id, JsonObject body) => Signed(ctx, email => Certificate(email, id, Text(body, "Barcode2DData") ?? string.Empty)));
+            app.MapGet("/hybrid/collection/amend", (HttpContext ctx, string transactionId, string s) => Page(ctx, s, (email, key) => AmendPage(email, key, transactionId)));
+            app.MapGet("/hybrid/collection/amend/{id}", (HttpContext ctx, string id, string date, string s) => Page(ctx, s, (email, key) => Amend(email, id, date)));
+        }
+
+        /// <summary>
+        /// A web page for the user of the app's X-Hybrid-Token (an access token) on the first load; its
+        /// links carry a page session key (s) instead, as a followed link sends no header.
+        /// </summary>
+        private IResult Page(HttpContext ctx, string key, Func<string, string, IResult> page)
+        {
+            lock (state.Lock)
+            {
+                var sessions = (History["pageSessions"] ??= new JsonObject()).AsObject();
+                string email = key != null ? Text(sessions, key) : null;
+                var token = email == null ? state.Data["tokens"]?[ctx.Request.Headers["X-Hybrid-Token"].ToString()] : null;
+                if (token != null && DateTime.Parse(Text(token, "Expires"), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind).ToUniversalTime() > DateTime.UtcNow)
+                {
+                    email = Text(token, "Email").ToLowerInvariant();
+                    key = Convert.ToHexString(RandomNumberGenerator.GetBytes(12));
+                    sessions[key] = email;
+                }
+                return email == null ? Html("Please log in", P("Log in to the app to change your collection."), 401) : page(email, key);
+            }
+        }
+
+        /// <summary>The order's collections that can still change, each with the next five weekdays to move it to.</summary>
+        private IResult AmendPage(string email, string key, string transactionId)
+        {
+            var order = Orders(email).FirstOrDefault(t => Text(t, "TransactionIdentifier") == transactionId);
+            var collections = (order?["Collections"] as JsonArray)?.OfType<JsonObject>().Where(CanChange).ToList() ?? new List<JsonObject>();
+            if (collections.Count == 0)
+            {
+                return Html("Amend collection", P("There is no collection on this order that can be changed."), 404);
+            }
+            var html = new StringBuilder();
+            foreach (var c in collections)
+            {
+                html.Append(P($"Collection {Text(c, "CollectionId")} on {CollectionDate(c).ToString("dddd d MMMM", CultureInfo.InvariantCulture)}"));
+                var day = DateTime.Today;
+                for (int n = 0; n < 5;)
+                {
+                    day = day.AddDays(1);
+                    if (day.DayOfWeek != DayOfWeek.Saturday && day.DayOfWeek != DayOfWeek.Sunday && day != CollectionDate(c).Date)
+                    {
+                        n++;
+                        html.Append(A(day.ToString("dddd d MMMM", CultureInfo.InvariantCulture), $"/hybrid/collection/amend/{Text(c, "CollectionId")}?date={day:yyyy-MM-dd}&s={key}"));
+                    }
+                }
+            }
+            return Html("Amend collection", html.ToString());
+        }
+
+        private IResult Amend(string email, string id, string date)
+        {
+            var collection = Collections(email).FirstOrDefault(c => Text(c, "CollectionId") == id);
+            if (collection == null || !CanChange(collection))
+            {
+                return Html("Amend collection", P("This collection can no longer be changed."), 409);
+            }
+            if (!DateTime.TryParseExact(date, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var day) || day <= DateTime.Today || day.DayOfWeek is DayOfWeek.Saturday or DayOfWeek.Sunday)
+            {
+                return Html("Amend collection", P("Please choose a weekday after today."), 400);
+            }
+            collection["CollectionDateTime"] = day.Add(CollectionDate(collection).TimeOfDay).ToString("s");
+            return Html("Collection amended", P($"We'll collect on {day.ToString("dddd d MMMM", CultureInfo.InvariantCulture)}."));
+        }
+
+        private static bool CanChange(JsonObject collection) =>
+            !FinalCollectionStatuses.Contains(Text(collection, "CollectionStatus")) && DateTime.Now < CollectionDate(collection).Date;
+
+        private static string P(string text) => "<p>" + WebUtility.HtmlEncode(text) + "</p>";
+
+        private static string A(string text, string href) => $"<p><a href=\"{WebUtility.HtmlEncode(href)}\">{WebUtility.HtmlEncode(text)}</a></p>";
+
+        private static IResult Html(string title, string body, int status = 200)
+        {
+            string t = WebUtility.HtmlEncode(title);
+            return Results.Content($"<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>{t}</title></head><body><h1>{t}</h1>{body}</body></html>",
+                "text/html; charset=utf-8", Encoding.UTF8, status);
         }
 
         /// <summary>Answers for the account the bearer token was issued to; 401 without a valid one.</summary>
@@ -193,7 +275,7 @@ namespace SelveTor.StandInServer.Endpoints
             {
                 return Error(404, "E0404", "We couldn't find this collection.");
             }
-            if (FinalCollectionStatuses.Contains(Text(collection, "CollectionStatus")) || DateTime.Now >= CollectionDate(collection).Date)
+            if (!CanChange(collection))
             {
                 return Error(409, "E0409", "This collection can no longer be cancelled.");
             }
