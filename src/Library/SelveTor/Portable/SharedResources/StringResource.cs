@@ -128,9 +128,11 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string closed = "Closed";
         public const string closed_now = "Closed now";
         public const string closes_soon = "Closes soon";
+        public const string closes_x = "Closes {0}";
         public const string collect_from_delivery_office = "Collect from delivery office";
         public const string collect_from_post_office_r = "Collect from Post Office®";
         public const string collect_your_parcel = "Collect your parcel";
+        public const string collected_today = "Collected today";
         public const string collecting_on_saturdays = "Collecting on Saturdays";
         public const string collecting_on_sundays = "Collecting on Sundays";
         public const string collecting_today = "Collecting today";
@@ -139,6 +141,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string collection = "Collection";
         public const string collection_cancelled = "Collection cancelled";
         public const string collection_times = "Collection times";
+        public const string collection_times_may_change_ = "Collection times may change at short notice";
         public const string compensation_up_to = "Compensation up to";
         public const string confirm = "Confirm";
         public const string confirm_change = "Confirm change";
@@ -290,6 +293,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string keep_your_paper_receipts_ = "Keep photos of your paper receipts here, so you have them to hand if you need proof of posting.";
         public const string knock_louder = "Knock louder";
         public const string large_letter = "Large letter";
+        public const string last_collection_x = "Last collection {0}";
         public const string last_name = "Last name";
         public const string latest_service_updates = "Latest service updates";
         public const string leave = "Leave";
@@ -346,7 +350,9 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string new_password = "New password";
         public const string newly_added = "Newly added";
         public const string next = "Next";
+        public const string next_collection_x = "Next collection {0}";
         public const string no = "No";
+        public const string no_collection_today = "No collection today";
         public const string no_internet_detected_please_ = "No internet detected. Please check your connection.";
         public const string no_locations_found = "No locations found";
         public const string no_options_are_currently_available_for_ = "No options are currently available for.";
@@ -371,6 +377,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string opening_hours = "opening{0}hours";
         public const string opening_hours_ = "opening hours";
         public const string opening_times = "Opening times";
+        public const string opens_x = "Opens {0}";
         public const string opt_out = "Opt out";
         public const string or_print_yourself_ = "Or print yourself";
         public const string or_you_can_collect = "Or you can collect";
@@ -477,6 +484,8 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string sceneform_unavailable_arcore_not_installed = "Please install the AR services";
         public const string sceneform_unavailable_device_not_compatible = "This device does not support AR";
         public const string sceneform_unavailable_sdk_too_old = "Please update this app";
+        public const string search = "Search";
+        public const string search_this_area = "Search this area";
         public const string see_accepted_proof_of_id = "See accepted proof of ID";
         public const string see_regular_opening_hours = "See regular opening hours";
         public const string see_whats_new = "See what's new";
@@ -582,6 +591,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string to_view_proof_of_delivery_please_ = "To view proof of delivery please.";
         public const string today_ = " (today)";
         public const string token_is_invalid = "Token is invalid";
+        public const string tomorrow = "tomorrow";
         public const string track = "Track";
         public const string track_an_item = "Track an item";
         public const string track_another_item = "Track another item";
@@ -602,6 +612,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string update = "Update";
         public const string update_address = "Update address";
         public const string upgrade_to_sunday_delivery = "Upgrade to Sunday delivery";
+        public const string use_my_location = "Use my location";
         public const string use_of_accessibility = "Use of accessibility";
         public const string use_of_safeplace_terms_and_ = "Use of safeplace terms and.";
         public const string use_your_biometrics_to_log_in_next_time = "Use your fingerprint or face to log in next time.";

@@ -388,6 +388,9 @@ namespace Library.SelveTor.Portable.Tealium
 
         public TealiumEventType StatusEvent(string status) => Event(new() { { "status", status } });
 
+        /// <summary>The applied filter: its location type and the times chosen.</summary>
+        public TealiumEventType FiltersEvent(Library.SelveTor.Portable.Models.ServicesNearYou.ServicesNearYouFilterModel filter) => Event(new() { { "filters", Library.SelveTor.Portable.Utils.JsonHelper.Serialize(filter) } });
+
         public TealiumEventType FullItemsLoadedEvent() => Event();
 
         public TealiumEventType LoadMoreTrackedItemsEvent() => Event();
