@@ -154,6 +154,10 @@ namespace Google.AR.Sceneform
             }
         }
 
+        public override void Resume() => Session?.Resume();
+
+        public override void Pause() => Session?.Pause();
+
         public override void Destroy()
         {
             Live.Remove(this);

@@ -1,5 +1,5 @@
-// Stand-in for ExoPlayer (Com.Google.Android.Exoplayer2): a player that "plays" its media at once and reports it
-// ended (recorded in Played).
+// Stand-in for ExoPlayer (Com.Google.Android.Exoplayer2): a prepared player that plays when ready runs through
+// buffering and ready to ended on the main loop (after VideoLengthMillis of the device's time); Played records it.
 using System.Collections.Generic;
 using Android.Content;
 
@@ -19,7 +19,19 @@ namespace Com.Google.Android.Exoplayer2
         public static MediaItem FromUri(global::Android.Net.Uri uri) => new(uri?.ToString());
     }
 
-    public class SimpleExoPlayer : Java.Lang.Object
+    public interface IPlayerListener
+    {
+        void OnPlaybackStateChanged(int playbackState);
+    }
+
+    public interface IPlayer
+    {
+        bool PlayWhenReady { get; set; }
+
+        int PlaybackState { get; }
+    }
+
+    public class SimpleExoPlayer : Java.Lang.Object, IPlayer
     {
         public const int StateIdle = 1;
         public const int StateBuffering = 2;
@@ -29,42 +41,103 @@ namespace Com.Google.Android.Exoplayer2
         /// <summary>Every media the stand-in's players played to the end.</summary>
         public static List<string> Played { get; } = new();
 
+        private readonly List<IPlayerListener> listeners = new();
+        private bool playWhenReady;
+
         public SimpleExoPlayer(Context context) { }
+
+        /// <summary>How long every video plays, in the device's time.</summary>
+        public static long VideoLengthMillis { get; set; }
 
         public MediaItem MediaItem { get; private set; }
 
         public int PlaybackState { get; private set; } = StateIdle;
 
-        public bool PlayWhenReady { get; set; }
+        public bool PlayWhenReady
+        {
+            get => playWhenReady;
+            set
+            {
+                playWhenReady = value;
+                if (value && PlaybackState == StateReady)
+                {
+                    Play();
+                }
+            }
+        }
 
-        public float Volume { get; set; } = 1f;
+        public bool IsPlaying { get; private set; }
 
-        public bool IsPlaying => false;
+        public void AddListener(IPlayerListener listener) => listeners.Add(listener);
+
+        public void RemoveListener(IPlayerListener listener) => listeners.Remove(listener);
 
         public void SetMediaItem(MediaItem mediaItem) => MediaItem = mediaItem;
 
         public void Prepare()
         {
-            PlaybackState = StateReady;
-            if (PlayWhenReady)
+            if (MediaItem == null)
             {
-                Play();
+                return;
             }
+            SetState(StateBuffering);
+            StandIn.MainLoop.Post(() =>
+            {
+                if (PlaybackState == StateBuffering)
+                {
+                    SetState(StateReady);
+                    if (playWhenReady)
+                    {
+                        Play();
+                    }
+                }
+            }, 0, this);
         }
 
         public void Play()
         {
-            if (MediaItem != null)
+            playWhenReady = true;
+            if (PlaybackState != StateReady || IsPlaying)
             {
+                return;
+            }
+            IsPlaying = true;
+            StandIn.MainLoop.Post(() =>
+            {
+                if (!IsPlaying)
+                {
+                    return;
+                }
+                IsPlaying = false;
                 Played.Add(MediaItem.Uri);
                 StandIn.Screen.AddLine("video", "played " + MediaItem.Uri);
-            }
-            PlaybackState = StateEnded;
+                SetState(StateEnded);
+            }, VideoLengthMillis, this);
         }
 
-        public void Stop() => PlaybackState = StateIdle;
+        public void Stop()
+        {
+            IsPlaying = false;
+            StandIn.MainLoop.Remove(this);
+            SetState(StateIdle);
+        }
 
-        public void Release() => PlaybackState = StateIdle;
+        public void Release()
+        {
+            IsPlaying = false;
+            StandIn.MainLoop.Remove(this);
+            PlaybackState = StateIdle;
+            listeners.Clear();
+        }
+
+        private void SetState(int state)
+        {
+            PlaybackState = state;
+            foreach (var l in listeners.ToArray())
+            {
+                l.OnPlaybackStateChanged(state);
+            }
+        }
 
         public class Builder : Java.Lang.Object
         {
