@@ -5,7 +5,6 @@ using System;
 using Library.SelveTor.Portable.Interfaces;
 using SelveTor.Droid.ConnectionManager;
 using SelveTor.Droid.Dialogs;
-using SelveTor.Droid.Controls;
 using Library.SelveTor.Portable.Models.Login;
 using Library.SelveTor.Portable.SharedResources;
 using Library.SelveTor.Portable.Tealium;

@@ -18,7 +18,6 @@ using SelveTor.Droid.HelperUI;
 using SelveTor.Droid.RecycleView.Adapter;
 using Android.Text.Method;
 using SelveTor.Droid.Activities;
-using SelveTor.Droid.JourneyReport;
 using Android.Util;
 
 namespace SelveTor.Droid.JourneyMyHistory

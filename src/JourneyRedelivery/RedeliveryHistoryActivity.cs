@@ -7,7 +7,6 @@ using SelveTor.Droid.Enums;
 using SelveTor.Droid.General;
 using SelveTor.Droid.HelperUI;
 using SelveTor.Droid.JourneyRedelivery.Inflight;
-using SelveTor.Droid.JourneyTrack;
 using SelveTor.Droid.RecycleView.Adapter;
 using Library.SelveTor.Portable.Models.RedeliveryInflight;
 using Library.SelveTor.Portable.Models.SqlLite;

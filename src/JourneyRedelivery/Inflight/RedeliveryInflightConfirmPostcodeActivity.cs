@@ -23,7 +23,6 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
     using Library.SelveTor.Portable.SharedResources;
     using Library.SelveTor.Portable.Utils;
     using Library.SelveTor.Shared.Encryption;
-    using Library.SelveTor.Shared.Enums;
     using Library.SelveTor.Shared.Helper;
 
     using SelveTor.Droid.Base;

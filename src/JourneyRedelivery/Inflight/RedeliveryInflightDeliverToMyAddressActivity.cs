@@ -4,7 +4,6 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using Library.SelveTor.Portable.Enums;
-using Library.SelveTor.Portable.Extensions;
 using Library.SelveTor.Portable.Models.RedeliveryInflight;
 using Library.SelveTor.Portable.Models.WebService;
 using Library.SelveTor.Portable.SharedResources;

@@ -4,8 +4,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Library.SelveTor.Portable.Enums;
-using Library.SelveTor.Portable.Events;
-using Library.SelveTor.Portable.Extensions;
 using Library.SelveTor.Portable.SharedResources;
 using Library.SelveTor.Portable.Tealium;
 using Library.SelveTor.Shared.Encryption;

@@ -19,7 +19,6 @@ using Library.SelveTor.Portable.Tealium;
 using Library.SelveTor.Portable.Utils;
 using Library.SelveTor.Shared.Tealium;
 using System.Threading.Tasks;
-using Library.SelveTor.Portable.Utils.DataManager;
 
 namespace SelveTor.Droid.JourneyRedelivery.Redelivery
 {

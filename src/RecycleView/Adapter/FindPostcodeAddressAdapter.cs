@@ -15,7 +15,6 @@ using SelveTor.Droid.Interface;
 using SelveTor.Droid.RecycleView.Adapter.Base;
 using SelveTor.Droid.RecycleView.ViewHolder;
 using Library.SelveTor.Shared.Helper;
-using Library.SelveTor.Shared.Helpers;
 using Android.Views.InputMethods;
 
 namespace SelveTor.Droid.RecycleView.Adapter
