@@ -371,7 +371,7 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
                 : StringResource.deliver_to_another_address);
 
             TransitionHelper.StartActivityForResult(this, findAddressIntent,
-                333, footerType: FooterViewType.Undefined, animationType: TransitionAnimationType.None);
+                333, viewType: FooterViewType.Undefined, animType: TransitionAnimationType.None);
         }
         /// <summary>
         /// Validation runs first so the email field shows its error state even when no address has

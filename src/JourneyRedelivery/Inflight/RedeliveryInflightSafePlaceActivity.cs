@@ -173,7 +173,7 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
             _text_input_layout_safeplace_description.ErrorEnabled = true;
             _text_input_layout_safeplace_description_error = _text_input_layout_safeplace_description.FindViewById<TextView>(Resource.Id.txtError);
             outline_safeplace_description = new OutlineEditField(_text_input_layout_safeplace_description.FindViewById<OutlineEditTextPrimary>(Resource.Id.etoutline_safeplace_description), new StringNotEmptyValidator());
-            outline_safeplace_description.Input.SetLineStyle(StringResource.description_of_safeplace_hint, multiline: false, activeLine: true, hintTextsize: 16);
+            outline_safeplace_description.Input.SetLineStyle(StringResource.description_of_safeplace_hint, isMultiLine: false, textSize: 16);
             outline_safeplace_description.Input.SetHintTextColor(ColorHelper.PlaceholderHintGreyHexC1C6C8);
             outline_safeplace_description.Input.EditorAction += EditorAction;
             outline_safeplace_description.Input.TextChanged += InputSafeplaceDescription_TextChanged;
@@ -188,7 +188,7 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
             FontHelper.SetStyle(this, txtAddInstructions, StringResource.add_instructions, FontSizeType.Standard, color: ColorHelper.BlackHex2A2A2D);
             TextInputLayout txtinput_safeplace_instruction = FindViewById<TextInputLayout>(Resource.Id.txtinput_safeplace_instruction);
             Instruction = new OutlineEditField(txtinput_safeplace_instruction.FindViewById<OutlineEditTextPrimary>(Resource.Id.etoutline_safeplace_instruction), new StringNotEmptyValidator());
-            Instruction.Input.SetLineStyle(StringResource.eg_shed_is_green_door_is_unlocked_, multiline: false, activeLine: true, hintTextsize: 16);
+            Instruction.Input.SetLineStyle(StringResource.eg_shed_is_green_door_is_unlocked_, isMultiLine: false, textSize: 16);
             Instruction.Input.SetHintTextColor(ColorHelper.PlaceholderHintGreyHexC1C6C8);
             Instruction.Input.EditorAction += EditorAction;
             Instruction.Input.FocusChange += Instruction_FocusChange;
@@ -307,11 +307,11 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
             {
                 if (LoginTokenHelper.IsAnonymousUser)
                 {
-                    TealiumHelper.TrackEvent(this.Application, TealiumViewType.AnonRedeliveryInflight_ChooseASafeplace.AddInstructionsEvent, null);
+                    TealiumHelper.TrackEvent(this.Application, TealiumViewType.AnonRedeliveryInflight_ChooseASafeplace.AddInstructionsEvent(dropdown_safeplace.Text, Instruction.Value?.Length ?? 0), null);
                 }
                 else
                 {
-                    TealiumHelper.TrackEvent(this.Application, TealiumViewType.RedeliveryInflight_ChooseASafeplace.AddInstructionsEvent, null);
+                    TealiumHelper.TrackEvent(this.Application, TealiumViewType.RedeliveryInflight_ChooseASafeplace.AddInstructionsEvent(dropdown_safeplace.Text, Instruction.Value?.Length ?? 0), null);
                 }
             }
         }

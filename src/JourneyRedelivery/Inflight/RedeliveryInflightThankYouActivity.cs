@@ -435,11 +435,11 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
                 tv_dog_awareness.SetTextLink(html,
                                              ColorHelper.BlackHex2A2A2D,
                                              ColorHelper.RedHexD40918,
-                                             hyperlink: new HyperlinkHelper[]{ hyperlink},
+                                             linkArray: new HyperlinkHelper[]{ hyperlink},
                                              fontSize : FontSizeType.Medium,
-                                             imgIconTag : imageTag,
-                                             imgResoureId : Resource.Drawable.open_in_a_new_window,
-                                             openExternalUrlAction: () =>
+                                             tagForImage : imageTag,
+                                             imageId : Resource.Drawable.open_in_a_new_window,
+                                             imageAction: () =>
                 {
                     // Open external link.
                     LinkHelper.OpenUrl(this, UrlStringResource.find_out_more_about_dog_awareness);

@@ -13,13 +13,14 @@ using Library.SelveTor.Portable.Tealium;
 using Library.SelveTor.Portable.Utils;
 using Library.SelveTor.Shared.Helper;
 using static Android.Views.View;
-using Accessibility = SelveTor.Droid.Accessibility.TalkBackHelper;
 using R = SelveTor.Droid.Resource;
 using Library.SelveTor.Portable.Enums;
 using Library.SelveTor.Portable.Models.WebService;
 
 namespace SelveTor.Droid.JourneyRedelivery.Redelivery
 {
+    using Accessibility = SelveTor.Droid.Accessibility.TalkBackHelper;
+
     /// <summary>
     /// AdjustPan keeps the focused view on screen when the soft keyboard opens, without resizing
     /// the layout.

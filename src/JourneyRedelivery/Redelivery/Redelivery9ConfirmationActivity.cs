@@ -186,7 +186,7 @@ namespace SelveTor.Droid.JourneyRedelivery.Redelivery
 			textview_dog_awareness_note.SetTextLink($"{firstString}{imageTag}", ColorHelper.BlackHex2A2A2D, ColorHelper.RedHexD40918, new[] { hyperlinkDog }, tagForImage: imageTag, imageId: Resource.Drawable.icon_external_link_16, imageAction: () =>
 			{
 				LinkHelper.OpenUrl(this, UrlStringResource.find_out_more_about_dog_awareness);
-			}, fontSizeType: FontSizeType.medium);
+			}, fontSize: FontSizeType.medium);
 
 			button_book_another_redelivery = FindViewById<ButtonPrimary>(Resource.Id.button_book_another_redelivery);
 			button_book_another_redelivery.Text = StringResource.book_another_redelivery;

@@ -117,9 +117,11 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string change_delivery_options = "Change delivery options";
         public const string change_permission_settings = "Change permission settings";
         public const string check_a_stamp_is_genuine = "Check a stamp is genuine";
+        public const string choose_a_day_and_where_we_should_redeliver_it_ = "Choose a day, and whether we should redeliver to your address, a nearby address or a Post Office®.";
         public const string choose_a_safeplace = "Choose a safeplace";
         public const string choose_an_available_date_and_location = "Choose an available date and location";
         public const string choose_from_the_available_options = "Choose from the available options";
+        public const string choose_where_to_collect_your_item = "Choose where to collect your item";
         public const string chosen_delivery_date = "Chosen delivery date";
         public const string chosen_redelivery_option = "Chosen redelivery option";
         public const string city_or_town = "City or town";
@@ -494,6 +496,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string select_all = "Select all";
         public const string select_this_location = "Select this location";
         public const string select_title = "Select title";
+        public const string select_your_address = "Select your address";
         public const string selected = "Selected";
         public const string selvetor = "SelveTor";
         public const string selvetor_certificate_of_posting_ = "SelveTor certificate of posting {0}";
@@ -556,7 +559,9 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string taking_steps_to_zero = "Taking steps to zero";
         public const string tell_us_about_your_accessibility_needs = "Tell us about your accessibility needs";
         public const string tell_us_the_size_of_your_item_android = "Tell us the size of your item";
+        public const string tell_us_when_and_where = "Tell us when and where";
         public const string tell_us_when_youve_ = "Tell us when you've.";
+        public const string tell_us_which_neighbour_we_should_try_ = "Tell us which neighbour we should try. They must live in your postcode area.";
         public const string tell_us_your_delivery_preferences = "Tell us your delivery preferences";
         public const string terms_and_conditions = "Terms and conditions";
         public const string text_me_news_and_offers = "Text me news and offers";
@@ -601,6 +606,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string tracking_number = "Tracking number";
         public const string try_again = "Try again";
         public const string try_another_stamp = "Try another stamp";
+        public const string try_my_neighbour = "Try my neighbour";
         public const string unable_to_confirm_the_status_of_your__item = "Unable to confirm the status of your item";
         public const string unable_to_save_pdf_file = "Unable to save PDF file";
         public const string unfortunately_delivery_preferences_are_not_currently_available_ = "Unfortunately delivery preferences are not currently available.";
@@ -648,6 +654,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string what_is_acceptable_as_a_safeplace = "What is acceptable as a safeplace?";
         public const string what_is_acceptable_as_proof_of_id = "What is acceptable as proof of ID?";
         public const string what_is_your_customer_service_point = "What is your customer service point?";
+        public const string what_type_of_item_is_it = "What type of item is it?";
         public const string what_would_you_like_to_do_ = "What would you like to do?";
         public const string whats_happens_if_you_cant_deliver_my_mail = "What happens if you can't deliver my mail";
         public const string when_a_safeplace_is_saved_we_will_leave_ = "When a safeplace is saved, we will leave items that do not need a signature there if you are not in. Items left in your safeplace are your responsibility.";
@@ -673,11 +680,14 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string you_can_add_a_video_ = "You can add a video.";
         public const string you_can_drop_off_your_item_ = "You can drop off your item at a Post Office or a parcel postbox near you.";
         public const string you_have_0_guest_views_left_today = "You have {0} guest views left today.";
+        public const string you_can_collect_your_item_from_ = "You can also collect your item from the office shown on your card. Bring the card and proof of ID.";
         public const string you_have_2_attempts_left = "You have 2 attempts left";
         public const string you_have_n_redelivery_bookings_remaining_today = "You have {0} redelivery booking{1} remaining today";
+        public const string you_have_n_searches_left = "You have {0} searches left";
         public const string you_have_no_messages = "You have no messages";
         public const string you_have_no_paper_receipts_ = "You have no paper receipts saved.";
         public const string you_have_no_proof_of_posting_yet = "You have no proof of posting yet.";
+        public const string you_have_no_searches_left_ = "You have no searches left. Please try again later.";
         public const string you_have_used_all_n_of_your_redelivery_bookings_today_ = "You have used all {0} of your redelivery bookings today. Log in or register to book more.";
         public const string you_have_used_all_of_your_attempts_today = "You have used all of your attempts today";
         public const string you_have_used_all_of_your_guest_ = "You have used all of your guest attempts today.";

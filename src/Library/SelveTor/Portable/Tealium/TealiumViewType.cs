@@ -78,6 +78,7 @@ namespace Library.SelveTor.Portable.Tealium
         public static TealiumViewType AnonRedeliveryInflight_BookARedelivery_ThankYou => View();
         public static TealiumViewType AnonRedeliveryInflight_ChooseASafeplace => View();
         public static TealiumViewType AnonRedeliveryInflight_ChooseASafeplace_ThankYou => View();
+        public static TealiumViewType AnonRedeliveryInflight_ChooseAnOffice => View();
         public static TealiumViewType AnonRedeliveryInflight_CollectFromDeliveryOffice => View();
         public static TealiumViewType AnonRedeliveryInflight_CollectFromPostOffice_ThankYou => View();
         public static TealiumViewType AnonRedeliveryInflight_CollectYourParcel_ThankYou => View();
@@ -89,6 +90,7 @@ namespace Library.SelveTor.Portable.Tealium
         public static TealiumViewType AnonRedeliveryInflight_DisplayOptions => View();
         public static TealiumViewType AnonRedeliveryInflight_DisplayOptions_AlreadySubmitted => View();
         public static TealiumViewType AnonRedeliveryInflight_PostcodeCheck => View();
+        public static TealiumViewType AnonRedeliveryInflight_TryMyNeighbour => View();
         public static TealiumViewType AnonRedeliveryInflight_TryMyNeighbour_ThankYou => View();
         public static TealiumViewType Anon_PromoPage => View();
         public static TealiumViewType Anon_TrackAnItemResultAliasOverlay => View();
@@ -110,6 +112,7 @@ namespace Library.SelveTor.Portable.Tealium
         public static TealiumViewType CounterfeitStampChecker => View();
         public static TealiumViewType CounterfeitStampCheckerBarcodeNotFound => View();
         public static TealiumViewType CounterfeitStampCheckerBarcodeScanErrorDialog => View();
+        public static TealiumViewType FindAPostcodeOrAddress => View();
         public static TealiumViewType CustomerServicePoint => View();
         public static TealiumViewType DeleteAccount => View();
         public static TealiumViewType DeleteAccountAuthentication => View();
@@ -172,6 +175,7 @@ namespace Library.SelveTor.Portable.Tealium
         public static TealiumViewType RedeliveryInflight_BookARedelivery_ThankYou => View();
         public static TealiumViewType RedeliveryInflight_ChooseASafeplace => View();
         public static TealiumViewType RedeliveryInflight_ChooseASafeplace_ThankYou => View();
+        public static TealiumViewType RedeliveryInflight_ChooseAnOffice => View();
         public static TealiumViewType RedeliveryInflight_CollectFromDeliveryOffice => View();
         public static TealiumViewType RedeliveryInflight_CollectFromPostOffice_ThankYou => View();
         public static TealiumViewType RedeliveryInflight_CollectYourParcel_ThankYou => View();
@@ -182,11 +186,13 @@ namespace Library.SelveTor.Portable.Tealium
         public static TealiumViewType RedeliveryInflight_DeliverToMyAddress_ThankYou => View();
         public static TealiumViewType RedeliveryInflight_DisplayOptions_AlreadySubmitted => View();
         public static TealiumViewType RedeliveryInflight_PostcodeCheck => View();
+        public static TealiumViewType RedeliveryInflight_TryMyNeighbour => View();
         public static TealiumViewType RedeliveryInflight_TryMyNeighbour_ThankYou => View();
         public static TealiumViewType Redelivery_AddressOnCard => View();
         public static TealiumViewType Redelivery_Confirmation => View();
         public static TealiumViewType Redelivery_History => View();
         public static TealiumViewType Redelivery_MultiItemOption => View();
+        public static TealiumViewType Redelivery_ItemDetails => View();
         public static TealiumViewType Redelivery_OrderSummary => View();
         public static TealiumViewType Redelivery_PostOfficeAddress => View();
         public static TealiumViewType Redelivery_TrackingReferenceError => View();

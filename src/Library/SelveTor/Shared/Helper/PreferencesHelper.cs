@@ -139,6 +139,8 @@ namespace Library.SelveTor.Shared.Helper
 
         public static void SetIsNearByAddress(Context context, bool value) => SetBool(IsNearByAddress, value, context);
 
+        public static bool GetIsNearByAddress(Context context) => GetBool(IsNearByAddress, false, context);
+
         public static bool GetDeliveryPreferenceSafeplaceRenewflag(Context context) => GetBool(DeliveryPreferenceSafeplaceRenewflag, false, context);
 
         public static void SetDeliveryPreferenceSafeplaceRenewflag(Context context, bool value) => SetBool(DeliveryPreferenceSafeplaceRenewflag, value, context);
