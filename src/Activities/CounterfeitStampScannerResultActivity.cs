@@ -39,12 +39,12 @@ namespace SelveTor.Droid.Activities
 
             if (LoginTokenHelper.IsAnonymousUser)
             {
-                FindViewById(Resource.Id.footer).Visibility = ViewStates.Gone;
+                FindViewById<View>(Resource.Id.footer).Visibility = ViewStates.Gone;
                 guestFooter = new GuestFooter(this, thisViewType);
             }
             else
             {
-                FindViewById(Resource.Id.guest_footer).Visibility = ViewStates.Gone;
+                FindViewById<View>(Resource.Id.guest_footer).Visibility = ViewStates.Gone;
                 footer = new Footer(this, thisViewType);
             }
 

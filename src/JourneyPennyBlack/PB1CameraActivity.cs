@@ -31,6 +31,7 @@ using SelveTor.Droid.JourneyLogin;
 using System;
 using System.Threading.Tasks;
 using SelveTor.Droid.Activities;
+using Stream = Android.Media.Stream;
 
 namespace SelveTor.Droid.JourneyPennyBlack
 {
@@ -63,7 +64,7 @@ namespace SelveTor.Droid.JourneyPennyBlack
 
             if (LoginTokenHelper.IsAnonymousUser)
             {
-                FindViewById(Resource.Id.footer).Visibility = Android.Views.ViewStates.Gone;
+                FindViewById<Android.Views.View>(Resource.Id.footer).Visibility = Android.Views.ViewStates.Gone;
                 guestFooter = new GuestFooter(this, thisViewType);
                 if ((await (await AnonArStampCountDatabase.Instance).GetTodayCountAsync() ?? 0) >= AnonArStampCountDatabase.DailyViewLimit)
                 {
@@ -76,7 +77,7 @@ namespace SelveTor.Droid.JourneyPennyBlack
             }
             else
             {
-                FindViewById(Resource.Id.guest_footer).Visibility = Android.Views.ViewStates.Gone;
+                FindViewById<Android.Views.View>(Resource.Id.guest_footer).Visibility = Android.Views.ViewStates.Gone;
                 footer = new Footer(this, thisViewType);
             }
 

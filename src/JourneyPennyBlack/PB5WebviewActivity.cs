@@ -20,6 +20,7 @@ using SelveTor.Droid.Base;
 using SelveTor.Droid.HelperGeneral;
 using SelveTor.Droid.HelperUI;
 using SelveTor.Droid.WebViewClients;
+using ApiUrls = Library.SelveTor.Portable.Network.ApiUrls;
 
 namespace SelveTor.Droid.JourneyPennyBlack;
 

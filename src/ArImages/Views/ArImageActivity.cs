@@ -26,6 +26,7 @@ using SelveTor.Droid.Base;
 using SelveTor.Droid.CustomWidgets;
 using SelveTor.Droid.Dialogs;
 using SelveTor.Droid.General;
+using SelveTor.Droid.HelperUI;
 using SelveTor.Droid.Registration.ViewModels.LiveDataModels;
 
 namespace SelveTor.Droid.ArImages.Views
