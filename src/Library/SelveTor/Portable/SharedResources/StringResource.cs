@@ -217,6 +217,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string enter_the_details_on_the_card = "Enter the details on the card";
         public const string enter_your_email = "Enter your email";
         public const string enter_your_password_to_delete = "Enter your password to delete";
+        public const string enter_your_tracking_number = "Enter your tracking number";
         public const string enter_your_tracking_number_optional = "Enter your tracking number (optional)";
         public const string error = "Error";
         public const string expected_delivery_date = "Expected delivery date";
@@ -554,6 +555,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string sundays = "Sundays";
         public const string support_email_address = "app.help@selvetor.example";
         public const string sustainability = "Sustainability";
+        public const string swipe_left_to_open_or_delete = "Swipe left to open or delete";
         public const string switch_to_parcelforce_to_track_this_item = "Switch to Parcelforce to track this item";
         public const string taking_pictures_with_your_phone = "Taking pictures with your phone";
         public const string taking_steps_to_zero = "Taking steps to zero";
