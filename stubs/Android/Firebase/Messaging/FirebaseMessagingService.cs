@@ -21,6 +21,16 @@ namespace Firebase.Messaging
         public string MessageId { get; } = Guid.NewGuid().ToString("N");
     }
 
+    public sealed class FirebaseMessaging : Java.Lang.Object
+    {
+        public static FirebaseMessaging Instance { get; } = new();
+
+        /// <summary>This device's registration token (one per run of the stand-in device).</summary>
+        public static string Token { get; set; } = "standin-fcm-" + Guid.NewGuid().ToString("N");
+
+        public Android.Gms.Tasks.Task GetToken() => Android.Gms.Tasks.StandInTask.FromResult(new Java.Lang.String(Token));
+    }
+
     public class FirebaseMessagingService : Service
     {
         public const string MessagingEvent = "com.google.firebase.MESSAGING_EVENT";
