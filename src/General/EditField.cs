@@ -31,7 +31,21 @@ namespace SelveTor.Droid.General
             Input = input;
             this.validator = validator;
             if (Input != null)
-                Input.TextChanged += (s, e) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Value)));
+                Input.TextChanged += Input_TextChanged;
+        }
+
+        /// <summary>
+        /// Detaches from the edit text so the view no longer holds this field.
+        /// </summary>
+        public void FreeMemoryLeaks()
+        {
+            if (Input != null)
+                Input.TextChanged -= Input_TextChanged;
+        }
+
+        private void Input_TextChanged(object sender, Android.Text.TextChangedEventArgs e)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Value)));
         }
     }
 

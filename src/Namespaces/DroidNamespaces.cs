@@ -1,4 +1,3 @@
-// Namespaces that first-commit files of the shared screens and dialogs import although the app's source
-// uses none of their types; they are declared so those imports resolve.
-namespace SelveTor.Extensions { }
+// A namespace the QR code dialog imports although the app's source uses none of its types; it is
+// declared so the import resolves.
 namespace Shared.Helper { }
