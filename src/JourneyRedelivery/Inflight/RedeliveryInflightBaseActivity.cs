@@ -18,6 +18,7 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
     using Library.SelveTor.Shared.SqlLite;
     using Library.SelveTor.Shared.Tealium;
     using SelveTor.Droid.JourneyTrackAnItem;
+    using SelveTor.Droid.JourneyAnonymous;
     using System;
     using Android.Widget;
     using Android.Content;

@@ -34,6 +34,7 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
     using SelveTor.Droid.HelperGeneral;
     using SelveTor.Droid.HelperUI;
     using SelveTor.Droid.JourneyTrackAnItem;
+    using SelveTor.Droid.JourneyAnonymous;
 
     using Library.SelveTor.Portable.Tealium;
 

@@ -10,7 +10,6 @@ using Library.SelveTor.Portable.Enums;
 using Library.SelveTor.Portable.Interfaces;
 using Library.SelveTor.Portable.Interfaces.Redelivery;
 using Library.SelveTor.Portable.Models.RedeliveryInflight;
-using Library.SelveTor.Portable.Models.ServicesNearYou;
 using Library.SelveTor.Portable.Models.WebService;
 using Library.SelveTor.Portable.SharedResources;
 using Library.SelveTor.Portable.Tealium;
@@ -23,6 +22,7 @@ using SelveTor.Droid.General;
 using SelveTor.Droid.General.Validators;
 using SelveTor.Droid.HelperGeneral;
 using SelveTor.Droid.HelperUI;
+using SelveTor.Droid.JourneyServicesNearYou;
 using SelveTor.Droid.RecycleView.Adapter;
 
 namespace SelveTor.Droid.JourneyRedelivery.Inflight
