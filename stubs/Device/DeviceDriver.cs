@@ -105,6 +105,21 @@ namespace SelveTor.Device
                     return WithView(Arg(0), v => Input.Select(v, int.Parse(Arg(1) ?? "0")) ? null : "nothing to select");
                 case "swipe":
                     return WithView(Arg(0), v => Input.Swipe(v, Arg(1) ?? "left") ? null : "nothing to swipe");
+                case "scroll":
+                    return WithView(Arg(0), v =>
+                    {
+                        switch (v)
+                        {
+                            case AndroidX.RecyclerView.Widget.RecyclerView list:
+                                list.SmoothScrollToPosition((list.GetAdapter()?.ItemCount ?? 1) - 1);
+                                return null;
+                            case AndroidX.Core.Widget.NestedScrollView scroll:
+                                scroll.ScrollToNotifying(0, int.MaxValue / 2);
+                                return null;
+                            default:
+                                return "not a scrolling view";
+                        }
+                    });
                 case "back":
                     Activities.Back();
                     return null;
