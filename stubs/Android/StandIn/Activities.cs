@@ -283,17 +283,30 @@ namespace StandIn
             MainLoop.Post(() => answer(permissions, results));
         }
 
-        /// <summary>An implicit intent: a web page opens in the browser, other apps the device has are shown as a line;
-        /// an intent for an app the device does not have (a store, a pinned package) is not found.</summary>
-        private static void OpenElsewhere(Intent intent)
+        /// <summary>Which app opens an intent: the app itself for its own activities; for an implicit intent, the browser
+        /// for web pages and the phone's other apps for the rest. A store link or a pinned package the device lacks: none.</summary>
+        internal static ComponentName Resolve(Intent intent)
         {
-            string data = intent?.Data?.ToString();
+            if (intent?.ComponentType != null)
+            {
+                return typeof(Activity).IsAssignableFrom(intent.ComponentType) ? new ComponentName(Device.PackageName, intent.ComponentType.FullName) : null;
+            }
             string scheme = intent?.Data?.Scheme;
             if (intent == null || (intent.Package != null && intent.Package != Device.PackageName) || scheme == "market")
             {
-                throw new ActivityNotFoundException("No Activity found to handle " + intent?.Action + " " + data);
+                return null;
             }
-            if (intent.Action == Intent.ActionView && (scheme == "http" || scheme == "https"))
+            return new ComponentName(scheme == "http" || scheme == "https" ? "browser" : "android", intent.Action);
+        }
+
+        private static void OpenElsewhere(Intent intent)
+        {
+            if (Resolve(intent) == null)
+            {
+                throw new ActivityNotFoundException("No Activity found to handle " + intent?.Action + " " + intent?.Data);
+            }
+            string data = intent.Data?.ToString();
+            if (intent.Action == Intent.ActionView && Resolve(intent).PackageName == "browser")
             {
                 Screen.AddLine("browser", data);
             }

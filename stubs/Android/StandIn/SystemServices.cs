@@ -19,7 +19,7 @@ namespace StandIn
             [Context.InputMethodService] = "Android.Views.InputMethods.InputMethodManager",
             [Context.LayoutInflaterService] = "Android.Views.LayoutInflater",
             [Context.NotificationService] = "Android.App.NotificationManager",
-            ["location"] = "Android.Locations.LocationManager",
+            [Context.LocationService] = "Android.Locations.LocationManager",
         };
 
         private static readonly Dictionary<string, Java.Lang.Object> Instances = new();

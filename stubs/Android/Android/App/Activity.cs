@@ -109,6 +109,8 @@ namespace Android.App
 
         public T FindViewById<T>(int id) where T : View => window?.DecorView.FindViewById<T>(id);
 
+        public View FindViewById(int id) => window?.DecorView.FindViewById(id);
+
         public virtual void Finish() => StandIn.Activities.Finish(this);
 
         public void SetResult([GeneratedEnum] Result resultCode) => SetResult(resultCode, null);

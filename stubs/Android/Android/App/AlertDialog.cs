@@ -62,6 +62,30 @@ namespace Android.App
 
     public class AlertDialog : Dialog
     {
-        protected AlertDialog(Context context) : base(context) { }
+        private readonly AlertParams p;
+
+        private AlertDialog(Context context, AlertParams p) : base(context)
+        {
+            this.p = p;
+            Layer.Kind = "alert";
+        }
+
+        protected override void OnCreate(Android.OS.Bundle savedInstanceState) => p.Apply(this);
+
+        public class Builder : Java.Lang.Object
+        {
+            private readonly Context context;
+            private readonly AlertParams p = new();
+
+            public Builder(Context context) { this.context = context; }
+
+            public Builder SetView(View view)
+            {
+                p.View = view;
+                return this;
+            }
+
+            public AlertDialog Create() => new AlertDialog(context, p);
+        }
     }
 }

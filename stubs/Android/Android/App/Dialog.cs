@@ -59,6 +59,15 @@ namespace Android.App
             Content.AddView(view);
         }
 
+        public void SetContentView(int layoutResID)
+        {
+            while (Content.ChildCount > 0)
+            {
+                Content.RemoveView(Content.GetChildAt(0));
+            }
+            LayoutInflater.From(Context).Inflate(layoutResID, Content, true);
+        }
+
         public T FindViewById<T>(int id) where T : View
         {
             EnsureCreated();

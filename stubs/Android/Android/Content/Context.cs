@@ -17,6 +17,7 @@ namespace Android.Content
         public const string ConnectivityService = "connectivity";
         public const string InputMethodService = "input_method";
         public const string LayoutInflaterService = "layout_inflater";
+        public const string LocationService = "location";
         public const string NotificationService = "notification";
 
         protected Context() { }
@@ -49,6 +50,9 @@ namespace Android.Content
         public string GetString(int resId) => Resources.GetString(resId);
 
         public Android.Content.Res.TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs) =>
+            Android.Content.Res.TypedArray.Obtain(set, attrs);
+
+        public Android.Content.Res.TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) =>
             Android.Content.Res.TypedArray.Obtain(set, attrs);
 
         public virtual Java.Lang.Object GetSystemService(string name) => StandIn.SystemServices.Get(this, name);

@@ -48,6 +48,9 @@ namespace Android.Content
             return chooser;
         }
 
+        /// <summary>The app's own activity, or, for an implicit intent, what the device would open it with (null if nothing).</summary>
+        public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm) => StandIn.Activities.Resolve(this);
+
         public Intent SetAction(string action)
         {
             Action = action;

@@ -51,7 +51,21 @@ namespace Android.Widget
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
+
+            /// <summary>Each rule's anchor (-1, true, for the parent rules; 0 clears the rule).</summary>
+            internal System.Collections.Generic.Dictionary<LayoutRules, int> Rules { get; } = new();
+
+            public void AddRule(LayoutRules verb) => AddRule(verb, -1);
+
+            public void AddRule(LayoutRules verb, int subject) => Rules[verb] = subject;
         }
+    }
+
+    public enum LayoutRules
+    {
+        AlignParentTop = 10,
+        AlignParentBottom = 12,
+        AlignParentEnd = 21,
     }
 
     public class ScrollView : FrameLayout

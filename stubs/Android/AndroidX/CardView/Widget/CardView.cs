@@ -15,5 +15,7 @@ namespace AndroidX.CardView.Widget
         public CardView(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
 
         protected CardView(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public Android.Content.Res.ColorStateList CardBackgroundColor { get; set; }
     }
 }

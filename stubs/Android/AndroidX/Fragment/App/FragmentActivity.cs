@@ -17,7 +17,7 @@ namespace AndroidX.Fragment.App
         /// <summary>Back pops the fragment back stack first.</summary>
         internal override void BackFallback()
         {
-            if (fragments?.PopBackStack() != true)
+            if (fragments?.PopBackStackImmediate() != true)
             {
                 base.BackFallback();
             }

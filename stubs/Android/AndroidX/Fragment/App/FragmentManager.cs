@@ -41,8 +41,8 @@ namespace AndroidX.Fragment.App
             return any;
         }
 
-        /// <summary>Back pops the last back-stack transaction (reversed) before the activity sees it.</summary>
-        internal bool PopBackStack()
+        /// <summary>Pops the last back-stack transaction (reversed); Back does it before the activity sees it.</summary>
+        public bool PopBackStackImmediate()
         {
             ExecutePendingTransactions();
             if (backStack.Count == 0)
