@@ -334,7 +334,7 @@ namespace SelveTor.Droid.Activities
             if (!receivedScan)
             {
                 receivedScan = true;
-                new ToneGenerator(Stream.Ring, 100).StartTone(Tone.PropBeep);
+                new ToneGenerator(Android.Media.Stream.Ring, 100).StartTone(Tone.PropBeep);
                 // A blank decode still consumes the single scan but leaves resultString unset, so
                 // leaving reports a cancel.
                 if (!string.IsNullOrWhiteSpace(barcode))
