@@ -14,6 +14,7 @@ using Library.SelveTor.Portable.Tealium;
 using Library.SelveTor.Portable.Utils;
 using Library.SelveTor.Shared.Encryption;
 using SelveTor.Droid.Base;
+using SelveTor.Droid.Enums;
 using SelveTor.Droid.ConnectionManager;
 using SelveTor.Droid.CustomWidgets;
 using SelveTor.Droid.General;

@@ -94,8 +94,8 @@ namespace Library.SelveTor.Portable.Tealium
         public static TealiumViewType AnonRedeliveryInflight_TryMyNeighbour_ThankYou => View();
         public static TealiumViewType Anon_PromoPage => View();
         public static TealiumViewType Anon_TrackAnItemResultAliasOverlay => View();
-        public static TealiumViewType Anon_TrackAnItemResultHidePod => View();
-        public static TealiumViewType Anon_TrackAnItemResultShowPod => View();
+        public static TealiumViewType Anon_TrackAnItemResultHidePod => View<TealiumViewTypeAnonTrackAnItemResult>();
+        public static TealiumViewType Anon_TrackAnItemResultShowPod => View<TealiumViewTypeAnonTrackAnItemResult>();
         public static TealiumViewType Anon_TrackAnItemResultVerifyPostcode => View();
         public static TealiumViewType Anon_TrackAnItemResultVerifyPostcodeErrorState => View();
         public static TealiumViewType Anon_TrackAnItemResultVerifyPostcodeServerErrorDialog => View();

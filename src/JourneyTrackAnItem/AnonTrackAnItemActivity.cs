@@ -28,9 +28,8 @@ using SelveTor.Droid.General;
 using SelveTor.Droid.General.Validators;
 using SelveTor.Droid.HelperGeneral;
 using SelveTor.Droid.HelperUI;
-using SelveTor.Droid.JourneyTrackAnItem;
 
-namespace SelveTor.Droid.JourneyAnonymous
+namespace SelveTor.Droid.JourneyTrackAnItem
 {
     /// <summary>
     /// Tracking for guests: a tracking number (typed, scanned or read from a receipt) is tracked
