@@ -1,5 +1,4 @@
 // Stand-in for android.media: EXIF orientation of pictures (the stand-in's files carry none) and the beep tone.
-using System.IO;
 
 namespace Android.Media
 {
@@ -20,7 +19,7 @@ namespace Android.Media
     {
         public const string TagOrientation = "Orientation";
 
-        public ExifInterface(Stream inputStream) { }
+        public ExifInterface(System.IO.Stream inputStream) { }
 
         public ExifInterface(string filename) { }
 
