@@ -179,7 +179,15 @@ namespace Android.Gms.Maps
             ShowInfoWindow(null);
         }
 
-        public void SetContentDescription(string description) => ContentDescription = description;
+        /// <summary>As on Android, the description is the map view's.</summary>
+        public void SetContentDescription(string description)
+        {
+            ContentDescription = description;
+            if (Fragment?.MapView != null)
+            {
+                Fragment.MapView.ContentDescription = description;
+            }
+        }
 
         public void SetPadding(int left, int top, int right, int bottom)
         {
@@ -351,7 +359,7 @@ namespace Android.Gms.Maps
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            MapView = new MapView(inflater?.Context ?? Activity) { Map = Map };
+            MapView = new MapView(inflater?.Context ?? Activity) { Map = Map, ContentDescription = Map.ContentDescription };
             return MapView;
         }
 
