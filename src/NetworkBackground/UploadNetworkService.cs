@@ -58,7 +58,7 @@ namespace SelveTor.Droid.NetworkBackground
             string token = PreferenceManager.GetDefaultSharedPreferences(this).GetString(FirebaseMessageService.NewFirebaseMessagingToken, null);
             if (string.IsNullOrEmpty(token))
             {
-                FirebaseMessaging.Instance.GetToken().AddOnCompleteListener(this);
+                Firebase.Messaging.FirebaseMessaging.Instance.GetToken().AddOnCompleteListener(this);
             }
             else
             {

@@ -106,4 +106,9 @@ namespace Google.Android.Material.Internal
 
         public bool Checked { get; set; }
     }
+
+    public static class ViewUtils
+    {
+        public static float DpToPx(Context context, int dp) => dp * context.Resources.DisplayMetrics.Density;
+    }
 }
