@@ -68,7 +68,10 @@ namespace SelveTor.Device
             }
             MainLoop.RunUntilIdle(2000);
             StandIn.Device.Reset();
-            server?.DisposeAsync().AsTask().Wait();
+            if (server != null)
+            {
+                Task.Run(() => server.DisposeAsync().AsTask()).Wait();
+            }
         }
 
         /// <summary>Runs one command line (see Program.Usage) and returns the screen after it.</summary>
@@ -79,8 +82,16 @@ namespace SelveTor.Device
             {
                 return Screen();
             }
-            string error = Run(args[0].ToLowerInvariant(), args.Skip(1).ToList());
-            MainLoop.RunUntilIdle();
+            string error;
+            try
+            {
+                error = Run(args[0].ToLowerInvariant(), args.Skip(1).ToList());
+                MainLoop.RunUntilIdle();
+            }
+            catch (Exception e) when (e is not OutOfMemoryException)
+            {
+                error = "the app crashed: " + e;
+            }
             return (error == null ? "" : "! " + error + "\n") + Screen();
         }
 
@@ -202,10 +213,10 @@ namespace SelveTor.Device
                 return "tap what?";
             }
             var layer = ScreenPrinter.TopLayer();
-            var button = layer?.Buttons.FirstOrDefault(b => string.Equals(b.Text, target, StringComparison.OrdinalIgnoreCase));
-            if (button.Value.Tap != null && !longTap)
+            var button = layer?.Buttons.FirstOrDefault(b => string.Equals(b.Text, target, StringComparison.OrdinalIgnoreCase)).Tap;
+            if (button != null && !longTap)
             {
-                button.Value.Tap();
+                button();
                 return null;
             }
             var view = Find(target);
