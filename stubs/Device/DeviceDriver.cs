@@ -56,7 +56,7 @@ namespace SelveTor.Device
             var launcher = AppAssembly.GetTypes().First(t =>
                 t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             Activities.StartFromOutside(launcher);
-            MainLoop.RunUntilIdle();
+            device.Settle();
             return device;
         }
 
@@ -86,13 +86,30 @@ namespace SelveTor.Device
             try
             {
                 error = Run(args[0].ToLowerInvariant(), args.Skip(1).ToList());
-                MainLoop.RunUntilIdle();
             }
             catch (Exception e) when (e is not OutOfMemoryException)
             {
                 error = "the app crashed: " + e;
             }
+            Settle();
             return (error == null ? "" : "! " + error + "\n") + Screen();
+        }
+
+        /// <summary>Runs the main loop until nothing is due; a crash on the way is shown as a screen line.</summary>
+        private void Settle()
+        {
+            while (true)
+            {
+                try
+                {
+                    MainLoop.RunUntilIdle();
+                    return;
+                }
+                catch (Exception e) when (e is not OutOfMemoryException)
+                {
+                    StandIn.Screen.AddLine("crash", e.ToString());
+                }
+            }
         }
 
         private string Run(string command, List<string> a)

@@ -1,6 +1,29 @@
 namespace SelveTor.Tests
 {
+    /// <summary>
+    /// The start: App and the launcher route a fresh install to the landing page, and a kept login to home.
+    /// </summary>
     public class StartTests
     {
+        [Fact]
+        public void Fresh_install_opens_the_landing_page()
+        {
+            using var phone = Phone.Start();
+
+            Assert.Contains("=== MainLandingPageActivity ===", phone.Screen);
+            Assert.Contains("#btn_login \"Log in\"", phone.Screen);
+            Assert.Contains("#btn_register \"Register\"", phone.Screen);
+            Assert.Contains("#btn_continue_as_guest \"Continue as guest\"", phone.Screen);
+        }
+
+        [Fact]
+        public void A_kept_login_opens_home_on_the_next_start()
+        {
+            var phone = Phone.Start();
+            phone.LogIn();
+            using var again = phone.Restart();
+
+            Assert.Contains("=== HomeMainMenuActivity ===", again.Screen);
+        }
     }
 }

@@ -13,6 +13,7 @@ namespace Library.SelveTor.Shared.Helper
         private const string AgreedTnC = "AgreedTnC";
         private const string AgreedPrivacyPolicy = "AgreedPrivacyPolicy";
         private const string OnboardingDontShowAgain = "OnboardingDontShowAgain";
+        private const string OnboardingFirstInstall = "OnboardingFirstInstallRecorded";
         private const string InstallationId = "InstallationId";
         private const string DeviceNotificationsReminder = "DeviceNotificationsReminder";
         private const string HasUserJustRegistered = "HasUserJustRegistered";
@@ -65,9 +66,15 @@ namespace Library.SelveTor.Shared.Helper
         public static void ResetAgreedPrivacyPolicy(Context context) => Remove(context, AgreedPrivacyPolicy);
 
         /// <summary>
-        /// True until the onboarding has been finished once, i.e. on a fresh install.
+        /// True on the first launch of an install, when nothing is stored yet; the launch is recorded, so
+        /// later launches are not first.
         /// </summary>
-        public static bool GetOnboardingFirstInstall() => !GetBool(OnboardingDontShowAgain, false);
+        public static bool GetOnboardingFirstInstall()
+        {
+            bool first = !GetBool(OnboardingFirstInstall, false);
+            SetBool(OnboardingFirstInstall, true);
+            return first;
+        }
 
         public static bool GetOnboardingDontShowAgain() => GetBool(OnboardingDontShowAgain, false);
 
