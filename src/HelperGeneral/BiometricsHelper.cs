@@ -62,7 +62,7 @@ namespace SelveTor.Droid.HelperGeneral
             // and registration flows go home.
             if (IsDontShowAgain(activity))
             {
-                if (biometricsType == BiometricsActivity.BiometricsType.LoginNotTicked)
+                if (biometricsType == BiometricsActivity.BiometricsType.LoginNotTicked || biometricsType == BiometricsActivity.BiometricsType.Home)
                 {
                     return;
                 }
