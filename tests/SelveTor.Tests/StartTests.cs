@@ -23,7 +23,8 @@ namespace SelveTor.Tests
             phone.LogIn();
             using var again = phone.Restart();
 
-            Assert.Contains("=== HomeMainMenuActivity ===", again.Screen);
+            Assert.Contains("=== OnboardingActivity ===", again.Screen);
+            Assert.Contains("=== HomeMainMenuActivity ===", again.Do("tap btn_close"));
         }
     }
 }
