@@ -12,7 +12,7 @@ namespace SelveTor.Tests
     /// </summary>
     public sealed class Phone : IDisposable
     {
-        private static readonly string[] AppSide = { "SelveTor.Droid", "Android.Stubs", "SelveTor.Device" };
+        private static readonly string[] AppSide = { "SelveTor.Droid", "Android.Stubs", "SelveTor.Device", "SQLite-net" };
 
         private readonly AssemblyLoadContext process;
         private readonly object driver;
