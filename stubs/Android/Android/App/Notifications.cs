@@ -43,7 +43,7 @@ namespace Android.App
         /// <summary>The words the notification shows (its title and text).</summary>
         internal string Text { get; set; }
 
-        public PendingIntent ContentIntent { get; internal set; }
+        internal PendingIntent ContentIntent { get; set; }
 
         internal bool AutoCancel { get; set; }
     }

@@ -92,15 +92,9 @@ namespace Android.Content
 
     public sealed class ComponentName : Java.Lang.Object
     {
-        public ComponentName(string pkg, string cls)
-        {
-            PackageName = pkg;
-            ClassName = cls;
-        }
+        public ComponentName(string pkg, string cls) { PackageName = pkg; }
 
         public string PackageName { get; }
-
-        public string ClassName { get; }
     }
 
     public enum FileCreationMode

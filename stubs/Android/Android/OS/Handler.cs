@@ -20,12 +20,6 @@ namespace Android.OS
     {
         public Handler(Looper looper) { }
 
-        public bool Post(Action action)
-        {
-            StandIn.MainLoop.Post(action, 0, this);
-            return true;
-        }
-
         public bool PostDelayed(Action action, long delayMillis)
         {
             StandIn.MainLoop.Post(action, delayMillis, this);

@@ -18,8 +18,6 @@ namespace Android.OS
             }
             return new ParcelFileDescriptor(file.Path);
         }
-
-        public void Close() { }
     }
 
     [System.Flags]
