@@ -91,9 +91,11 @@ namespace ModernHttpClient
             {
                 request.Headers.CacheControl = new System.Net.Http.Headers.CacheControlHeaderValue { NoCache = true, NoStore = true };
             }
-            // The answer is read in full off the main thread and the task completed there: with no synchronization
-            // context on that thread, the HttpClient's own continuations run inline and the app's await is posted to
-            // the main loop before the loop stops waiting for this request.
+            // The answer is read in full off the main thread and the task is completed THERE: on a thread without a
+            // synchronization context the HttpClient's ConfigureAwait(false) continuations run inline, so the app's
+            // await is posted to the main loop during TrySetResult. (Completed on the main loop instead, those
+            // continuations hop to the thread pool and the loop can stop before the app's await is queued.) The
+            // request stops counting as pending only after a short grace, through the main loop, behind what it posted.
             var done = new TaskCompletionSource<HttpResponseMessage>();
             MainLoop.BeginExternal();
             _ = Task.Run(async () =>
@@ -116,7 +118,14 @@ namespace ModernHttpClient
                     done.TrySetException(e);
                 }
                 await Task.Delay(20).ConfigureAwait(false);
-                MainLoop.EndExternal();
+                if (MainLoop.Thread != null)
+                {
+                    MainLoop.Post(MainLoop.EndExternal);
+                }
+                else
+                {
+                    MainLoop.EndExternal();
+                }
             });
             return done.Task;
         }
