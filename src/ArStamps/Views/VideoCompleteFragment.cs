@@ -176,7 +176,7 @@ namespace SelveTor.Droid.ArStamps.Views
             var text1 = view.FindViewById<TextviewPrimary>(Resource.Id.text1);
             text1.Text = StringResource.daily_view_count_;
 
-            var loginBtn = view.FindViewById<ButtonPrimary>(Resource.Id.loginBtn);
+            var loginBtn = ll_anon_complete.FindViewById<ButtonPrimary>(Resource.Id.loginBtn);
             loginBtn.Text = StringResource.log_in;
             loginBtn.Click += Login;
 

@@ -127,8 +127,8 @@ namespace SelveTor.StandInServer.Endpoints
         };
 
         /// <summary>
-        /// The stamp's video, with EditOption for the sender who added it; a stamp with no video
-        /// answers 404 with the default video.
+        /// The stamp's video, with EditOption for the sender who added it; a stamp with no video (or
+        /// none read) answers 404 with the default video.
         /// </summary>
         private IResult Search(HttpContext ctx, string barcode)
         {
@@ -138,11 +138,7 @@ namespace SelveTor.StandInServer.Endpoints
                 return failure;
             }
             var match = Parse(barcode);
-            if (!match.Success)
-            {
-                return Error(400, "E0P1", "This is not a barcoded stamp.");
-            }
-            var added = Store("stampMedia")[match.Value];
+            var added = match.Success ? Store("stampMedia")[match.Value] : null;
             var media = added == null ? Stamps["media"].AsArray().First(m => m["IsDefault"].GetValue<bool>()) : MediaById(Text(added, "MediaId"));
             var answer = Media(ctx, media);
             answer.Remove("IsDefault");

@@ -269,7 +269,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string here = "here";
         public const string hm_passport_office_ = "HM Passport Office";
         public const string hold_the_camera_about_ = "Hold the camera about.";
-        public const string hold_your_device_around_15cm_ = "Hold your device around 15cm.";
+        public const string hold_your_device_around_15cm_ = "Hold your device around 15cm from the stamp";
         public const string home = "Home";
         public const string how_can_i_update_it = "How can I update it?";
         public const string how_do_i_submit_a_claim = "How do I submit a claim?";
@@ -414,7 +414,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string please_enter_your_password = "Please enter your password";
         public const string please_enter_your_postcode_if_you_ = "Please enter your postcode if you.";
         public const string please_enter_your_postcode_to_see_available_ = "Please enter your postcode to see available.";
-        public const string please_make_sure_only_one_stamp_barcode_is_visible_ = "Please make sure only one stamp barcode is visible.";
+        public const string please_make_sure_only_one_stamp_barcode_is_visible_ = "Please make sure only one stamp barcode is visible";
         public const string please_make_sure_the_stamp_barcode_is_fully_visible = "Please make sure the stamp barcode is fully visible";
         public const string please_make_sure_your_device_has_ = "Please make sure your device has.";
         public const string please_make_sure_your_safeplace_ = "Please make sure your safeplace.";
