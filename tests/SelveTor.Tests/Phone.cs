@@ -12,7 +12,7 @@ namespace SelveTor.Tests
     /// </summary>
     public sealed class Phone : IDisposable
     {
-        private static readonly string[] AppSide = { "SelveTor.Droid", "Android.Stubs", "SelveTor.Device", "SQLite-net" };
+        private static readonly string[] Shared = { "SelveTor.StandInServer", "SelveTor.Tests", "xunit", "Microsoft.", "System." };
 
         private readonly AssemblyLoadContext process;
         private readonly object driver;
@@ -86,7 +86,8 @@ namespace SelveTor.Tests
             }
         }
 
-        /// <summary>Loads the app, the platform and the device afresh; the rest (framework, server) is shared.</summary>
+        /// <summary>Loads the app, the platform, the device and their libraries afresh; the framework, the tests and the
+        /// server are shared.</summary>
         private sealed class AppProcess : AssemblyLoadContext
         {
             public AppProcess() : base("phone", isCollectible: true) { }
@@ -94,9 +95,7 @@ namespace SelveTor.Tests
             protected override Assembly Load(AssemblyName name)
             {
                 string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
-                bool appSide = AppSide.Contains(name.Name) || (File.Exists(path) && !Default.Assemblies.Any(a => a.GetName().Name == name.Name)
-                    && !name.Name.StartsWith("SelveTor.StandInServer") && !name.Name.StartsWith("xunit") && !name.Name.StartsWith("Microsoft."));
-                return appSide && File.Exists(path) ? LoadFromAssemblyPath(path) : null;
+                return File.Exists(path) && !Shared.Any(name.Name.StartsWith) ? LoadFromAssemblyPath(path) : null;
             }
         }
     }

@@ -25,6 +25,9 @@ namespace StandIn
         /// <summary>The device's virtual time in milliseconds since start; it moves on with <see cref="Wait"/>.</summary>
         public static long Now { get; private set; }
 
+        /// <summary>How long (real time) nothing must arrive before the loop counts as idle.</summary>
+        public static int QuietMillis { get; set; } = 40;
+
         /// <summary>The device's thread, which runs the queue.</summary>
         public static Thread Thread { get; private set; }
 
@@ -91,6 +94,7 @@ namespace StandIn
         public static void RunUntilIdle(int realTimeoutMillis = 30000)
         {
             var deadline = DateTime.UtcNow.AddMilliseconds(realTimeoutMillis);
+            bool quiet = false;
             while (true)
             {
                 Item next = null;
@@ -112,11 +116,20 @@ namespace StandIn
                         Monitor.Wait(Gate, 50);
                         continue;
                     }
+                    else if (!quiet && DateTime.UtcNow < deadline)
+                    {
+                        // Work the app started on other threads (Task.Run, a task's continuation) posts back a
+                        // moment later: the loop is idle only once nothing arrives for a short while.
+                        quiet = true;
+                        Monitor.Wait(Gate, QuietMillis);
+                        continue;
+                    }
                     else
                     {
                         return;
                     }
                 }
+                quiet = false;
                 next.Action();
             }
         }
