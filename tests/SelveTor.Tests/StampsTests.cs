@@ -1,0 +1,72 @@
+namespace SelveTor.Tests
+{
+    /// <summary>
+    /// Stamps on the phone: the guests' stamps page, a barcoded stamp's Sunday upgrade, the stamp
+    /// checker and an AR special stamp's message.
+    /// </summary>
+    public class StampsTests
+    {
+        private static string[] GuestStamps(params string[] then) =>
+            new[] { "tap \"Continue as guest\"", "tap Agree", "tap \"Accept all\"", "tap btn_close", "tap btn_service_message_close",
+                "tap btn_service_message_close", "tap \"Stamps\"" }.Concat(then).ToArray();
+
+        [Fact]
+        public void Guest_stamps_page_lists_the_stamp_journeys()
+        {
+            using var phone = Phone.Start();
+            var screen = phone.Do(GuestStamps());
+
+            Assert.Contains("=== StampsPageActivity ===", screen);
+            Assert.Contains("#tv_title \"Scan a barcoded stamp\"", screen);
+            Assert.Contains("#tv_title \"AR special stamps\"", screen);
+            Assert.Contains("#tv_title \"Counterfeit stamp scanner\"", screen);
+            Assert.Contains("#tv_title \"Browse stamps\"", screen);
+        }
+
+        [Fact]
+        public void Sender_upgrades_a_scanned_service_stamp_to_sunday_delivery()
+        {
+            using var phone = Phone.Start();
+            phone.LogIn();
+            var screen = phone.Do("start PB0BarcodedStampActivity", "tap btn_scan", "scan JGB 62 SD1 000000000301");
+            Assert.Contains("Are you sending or receiving?", screen);
+
+            screen = phone.Do("tap \"I am sending\"", "tap btn_upgrade_to_sunday_delivery");
+            Assert.Contains("=== PB5WebviewActivity ===", screen);
+            Assert.Contains("/stamps/upgrade?barcode=JGB62SD1000000000301", screen);
+
+            screen = phone.Do($"link {phone.Server.BaseUrl}/stamps/upgrade/payment/thankyou?barcode=JGB62SD1000000000301");
+            Assert.Contains("title=\"Thank you\"", screen);
+            lock (phone.Server.State.Lock)
+            {
+                Assert.Equal("ann@example.com", phone.Server.State.Data["stamps"]["upgrades"]["JGB62SD1000000000301"]["Email"].GetValue<string>());
+            }
+            Assert.Contains("=== BarcodedStampUpgradeActivity ===", phone.Do("back"));
+        }
+
+        [Fact]
+        public void Guest_checks_a_genuine_stamp_and_an_unreadable_one()
+        {
+            using var phone = Phone.Start();
+            var screen = phone.Do(GuestStamps("tap \"Counterfeit stamp scanner\"", "tap Continue", "scan JGB 61 2ND 000000000201"));
+
+            Assert.Contains("=== CounterfeitStampScannerResultActivity ===", screen);
+            Assert.Contains("#tv_result_title \"This stamp is genuine\"", screen);
+
+            screen = phone.Do("tap btn_scan_another_stamp", "scan HELLO");
+            Assert.Contains("=== CounterfeitStampScannerActivity ===", screen);
+            Assert.Contains("Please make sure the stamp barcode is fully visible", screen);
+        }
+
+        [Fact]
+        public void Guest_watches_an_ar_special_stamp()
+        {
+            using var phone = Phone.Start();
+            var screen = phone.Do(GuestStamps("tap \"AR special stamps\"", "ar-image transformers_optimus", "wait 600"));
+
+            Assert.Contains("[video] played " + phone.Server.BaseUrl + "/media/v1/edm/AR1/manifest(format=mpd-time-cmaf)", screen);
+            Assert.Contains("#closeBtn \"Try another stamp\"", screen);
+            Assert.Contains("#loginBtn \"Log in\"", screen);
+        }
+    }
+}
