@@ -44,8 +44,8 @@ namespace SelveTor.StandInServer.Endpoints
             }
         }
 
-        private static IResult Error(int status, string code, string message) =>
-            Results.Json(new JsonObject { ["ErrorCode"] = code, ["Message"] = message }, statusCode: status);
+        private static IResult Error(int status, string code, string message, string title = null) =>
+            Results.Json(new JsonObject { ["ErrorCode"] = code, ["Title"] = title, ["Message"] = message }, statusCode: status);
 
         private static string BearerOf(HttpContext ctx)
         {
@@ -147,14 +147,14 @@ namespace SelveTor.StandInServer.Endpoints
                 var used = attempts[key]?.GetValue<int>() ?? 0;
                 if (used >= limit)
                 {
-                    return Error(429, rules["ErrorCode"].GetValue<string>(), rules["Blocked"].GetValue<string>());
+                    return Error(429, rules["ErrorCode"].GetValue<string>(), rules["Blocked"].GetValue<string>(), rules["Title"].GetValue<string>());
                 }
                 if (Normalise(postcode) != Normalise(piece["Postcode"].GetValue<string>()))
                 {
                     attempts[key] = ++used;
                     var left = limit - used;
                     var message = left == 0 ? rules["Blocked"] : left == 1 ? rules["LastWrong"] : rules["Wrong"];
-                    return Error(left == 0 ? 429 : 400, rules["ErrorCode"].GetValue<string>(), string.Format(message.GetValue<string>(), left));
+                    return Error(left == 0 ? 429 : 400, rules["ErrorCode"].GetValue<string>(), string.Format(message.GetValue<string>(), left), rules["Title"].GetValue<string>());
                 }
                 verified[caller + "|" + id] = true;
             }
