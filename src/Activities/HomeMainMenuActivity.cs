@@ -736,8 +736,8 @@ namespace SelveTor.Droid.Activities
             if (existingCard != null)
             {
                 verticalCards.Remove(existingCard);
-                verticalAdapter.Update(verticalCards);
-                verticalAdapter.NotifyDataSetChanged();
+                verticalAdapter?.Update(verticalCards);
+                verticalAdapter?.NotifyDataSetChanged();
             }
         }
 
