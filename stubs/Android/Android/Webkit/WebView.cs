@@ -155,9 +155,13 @@ namespace Android.Webkit
 
         public void ClearCache(bool includeDiskFiles) { }
 
-        /// <summary>The user taps a link in the page: the client may take it over, otherwise the page loads.</summary>
+        /// <summary>The user taps a link in the page (relative to it or absolute): the client may take it over, otherwise the page loads.</summary>
         public void FollowLink(string url)
         {
+            if (Url != null && Uri.TryCreate(Url, UriKind.Absolute, out var page) && !Uri.TryCreate(url, UriKind.Absolute, out _))
+            {
+                url = new Uri(page, url).ToString();
+            }
             hitTestResult = new HitTestResult(HitTestResult.SrcAnchorType, url);
             if (WebViewClient?.ShouldOverrideUrlLoading(this, new WebResourceRequest(url, null, gesture: true)) == true)
             {
