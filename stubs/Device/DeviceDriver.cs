@@ -165,6 +165,9 @@ namespace SelveTor.Device
                     return Sensors.ArImage(Arg(0)) ? null : "no AR view knows that image";
                 case "tap-marker":
                     return Sensors.TapMarker(int.Parse(Arg(0) ?? "1")) ? null : "no such marker";
+                case "map-move":
+                    return Sensors.MoveMap(double.Parse(Arg(0), System.Globalization.CultureInfo.InvariantCulture), double.Parse(Arg(1), System.Globalization.CultureInfo.InvariantCulture),
+                        Arg(2) == null ? null : float.Parse(Arg(2), System.Globalization.CultureInfo.InvariantCulture)) ? null : "no map is shown";
                 case "tap-notification":
                     return Notifications.Tap(int.Parse(Arg(0) ?? "1") - 1) ? null : "no such notification";
                 case "biometrics":

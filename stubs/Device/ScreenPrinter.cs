@@ -89,6 +89,13 @@ namespace SelveTor.Device
                 sb.Append(' ', depth * 2).AppendLine(line);
                 depth++;
             }
+            if (view is Android.Gms.Maps.MapView map && map.Map != null)
+            {
+                foreach (var mapLine in map.Map.ScreenLines())
+                {
+                    sb.Append(' ', depth * 2).AppendLine(mapLine);
+                }
+            }
             if (view is ViewGroup group && view is not Android.Webkit.WebView)
             {
                 foreach (var child in Input.ShownChildren(group))

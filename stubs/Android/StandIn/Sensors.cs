@@ -50,6 +50,15 @@ namespace StandIn
         /// <summary>The AR camera sees the named image. False when no AR view with a session knows it.</summary>
         public static bool ArImage(string name) => Google.AR.Sceneform.ArSceneView.Live.ToList().Count(v => v.See(name)) > 0;
 
+        /// <summary>The user drags (and with a zoom, pinches) the newest map to centre on a point. False when no map is shown.</summary>
+        public static bool MoveMap(double latitude, double longitude, float? zoom)
+        {
+            var map = Android.Gms.Maps.GoogleMap.Shown.LastOrDefault();
+            var target = new Android.Gms.Maps.Model.LatLng(latitude, longitude);
+            map?.MoveCamera(zoom.HasValue ? Android.Gms.Maps.CameraUpdateFactory.NewLatLngZoom(target, zoom.Value) : Android.Gms.Maps.CameraUpdateFactory.NewLatLng(target));
+            return map != null;
+        }
+
         /// <summary>The user taps marker n (from 1, in the order the newest map lists them). False when there is none.</summary>
         public static bool TapMarker(int number)
         {

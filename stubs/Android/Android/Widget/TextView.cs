@@ -40,6 +40,10 @@ namespace Android.Widget
                 InputType = it.Contains("Password") ? InputTypes.ClassText | InputTypes.TextVariationPassword
                     : it.Contains("phone") ? InputTypes.ClassPhone : it.Contains("number") ? InputTypes.ClassNumber : InputTypes.ClassText;
             }
+            if (attrs.Android("imeOptions") is string ime && Enum.TryParse<Android.Views.InputMethods.ImeAction>(ime.Replace("action", string.Empty), true, out var action))
+            {
+                ImeOptions = action;
+            }
         }
 
         public TextView(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
