@@ -24,7 +24,7 @@ namespace Library.SelveTor.Portable.Models.WebService
     {
         public string Name { get; set; }
 
-        public string Address { get; set; }
+        public string Address1 { get; set; }
 
         public string Town { get; set; }
 
