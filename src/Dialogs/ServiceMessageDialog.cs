@@ -16,15 +16,26 @@ namespace SelveTor.Droid.Dialogs
     /// <summary>
     /// A service message over the page it is meant for, with its buttons (a button with an
     /// address opens it). However it is closed, the message counts as read and does not pop up
-    /// again; the message centre keeps it.
+    /// again; the message centre keeps it. A message already on a screen is not shown on it twice.
     /// </summary>
     public class ServiceMessageDialog : BaseDialog
     {
+        private static readonly List<ServiceMessageDialog> Shown = new List<ServiceMessageDialog>();
         private readonly ServiceMessage message;
 
         public ServiceMessageDialog(Activity activity, ServiceMessage message) : base(activity)
         {
             this.message = message;
+        }
+
+        public override void Show()
+        {
+            Shown.RemoveAll(d => !d.IsShowing || d.activity.IsDestroyed);
+            if (!Shown.Any(d => d.activity == activity && d.message.ServiceMessageId == message.ServiceMessageId))
+            {
+                Shown.Add(this);
+                base.Show();
+            }
         }
 
         protected override void OnCreate(Bundle savedInstanceState)
