@@ -42,6 +42,6 @@ namespace Library.SelveTor.Portable.Network.ApiUrls
 
     public static class MyTrackedItemsUrl
     {
-        public static string GetLoggedInProtectedPendingItemsUrl() => BaseUrl.Page("mailpieces/v3/pending");
+        public static string GetLoggedInProtectedPendingItemsUrl() => BaseUrl.Page("tracking/v1/mailpieces/pending");
     }
 }
