@@ -124,7 +124,7 @@ namespace SelveTor.Device
                 case "longtap":
                     return Tap(Arg(0), true);
                 case "type":
-                    return WithView(Arg(0), v => { if (v is TextView t) { Input.Type(t, Arg(1) ?? ""); return null; } return "not a text field"; });
+                    return WithView(Arg(0), v => { if (v is TextView t) { Input.Type(t, string.Join(" ", a.Skip(1))); return null; } return "not a text field"; });
                 case "action":
                     return WithView(Arg(0), v => v is TextView t && Input.PressAction(t) ? null : "no action");
                 case "check":
