@@ -34,6 +34,58 @@ namespace SelveTor.Tests
         private static string[] FindAddress(string postcode, string firstLine) =>
             new[] { "tap btn_find_address", $"type tie_find_postcode \"{postcode}\"", "tap btn_find_postcode_address", $"tap \"{firstLine}\"", "tap ll_find_postcode_result" };
 
+        private static string SignedIn(Phone phone, params string[] then)
+        {
+            phone.LogIn();
+            return phone.Do(new[] { "tap \"Accept all\"", "tap btn_close", "tap btn_service_message_close", "tap btn_service_message_close" }.Concat(then).ToArray());
+        }
+
+        [Fact]
+        public void Menu_shows_the_guide_once_then_the_cards_and_the_tooltip_links()
+        {
+            using var phone = Phone.Start();
+            var screen = SignedIn(phone, "tap \"Missed your delivery?\"");
+            Assert.Contains("=== RedeliveryPreviewActivity ===", screen);
+            Assert.Contains("\"Received a Something for you card?\"", screen);
+
+            screen = phone.Do("tap btn_next", "wait 1000", "tap btn_next", "tap image_view_intro_layout_link");
+            Assert.Contains("\"Or you can collect\"", screen);
+            Assert.Contains("[browser] ", screen);
+            Assert.Contains("/help/manage-deliveries", screen);
+
+            screen = phone.Do("tap \"Get started\"");
+            Assert.Contains("=== RedeliveryActivity ===", screen);
+            Assert.Contains("#tv_title \"Redelivery history\"", screen);
+            screen = phone.Do("tap iv_right", "tap tv_hint_lost_card");
+            Assert.Contains("#tv_hint_seconds \"What is a Something for you card?\"", screen);
+            Assert.Contains("/help/redelivery/lost-card", screen);
+
+            screen = phone.Do("tap btn_ok", "back", "tap \"Missed your delivery?\"");
+            Assert.Contains("=== RedeliveryActivity ===", screen);
+        }
+
+        [Fact]
+        public void History_lists_a_booking_and_deletes_it()
+        {
+            using var phone = Phone.Start();
+            var screen = SignedIn(phone, "tap \"Missed your delivery?\"", "tap btn_close", "tap \"Book a redelivery\"", "tap ll_rdo_btn_no", "tap ll_rdo_btn_tracking_no",
+                "type tie_name \"Ann Example\"", "select ac_spr_date_on_card 0", "tap button_continue", "type tie_lp_deliveryAddress_address \"TE1 1ST\"",
+                "tap tv_list_item", "tap \"12 High Street,Testford, TE1 1ST\"", "tap btn_registration_address_search", "check cb_item_letter",
+                "type tie_item_number AB123456785GB", "tap button_next", "tap button_next", "tap button_next");
+            Assert.Contains("#editTextEmail \"ann@example.com\"", screen);
+
+            screen = phone.Do("tap buttonPrimaryConfirmRedelivery", "tap \"Redelivery history\"");
+            Assert.Contains("=== RedeliveryHistoryActivity ===", screen);
+            Assert.Contains("\"Redelivery reference: RD10000001\"", screen);
+            Assert.Contains("\"Reference number: AB123456785GB\"", screen);
+
+            screen = phone.Do("tap btn_history_delete", "tap Delete");
+            Assert.Contains("=== RedeliveryActivity ===", screen);
+            screen = phone.Do("tap \"Redelivery history\"");
+            Assert.DoesNotContain("RD10000001", screen);
+            Assert.Contains("--- dialog", screen);
+        }
+
         [Fact]
         public void Guest_books_a_card_redelivery_to_a_post_office()
         {
