@@ -17,7 +17,8 @@ namespace Library.SelveTor.Portable.Network.HttpClientRequest.WithoutClientReque
 
         /// <summary>
         /// A new access token for the stored refresh token; on success it is handed to
-        /// onRefreshed (which saves it) before the response is returned.
+        /// onRefreshed (which saves it) before the response is returned. A refused refresh token
+        /// is a failed response, not an exception: the caller then treats the user as logged out.
         /// </summary>
         public async Task<ApiResponse<RefreshTokenResultModel>> RefreshAccessToken(Action<RefreshTokenResultModel> onRefreshed)
         {
@@ -25,7 +26,15 @@ namespace Library.SelveTor.Portable.Network.HttpClientRequest.WithoutClientReque
             {
                 return new ApiResponse<RefreshTokenResultModel>().SetFailResult("No refresh token");
             }
-            var response = await SendAsync<RefreshTokenResultModel>(HttpMethod.Post, RefreshUrl, new { HelperModel.RefreshToken });
+            ApiResponse<RefreshTokenResultModel> response;
+            try
+            {
+                response = await SendAsync<RefreshTokenResultModel>(HttpMethod.Post, RefreshUrl, new { HelperModel.RefreshToken });
+            }
+            catch (UnauthorisedException e)
+            {
+                return new ApiResponse<RefreshTokenResultModel>().SetFailResult(e.Message, null, 401);
+            }
             if (response.IsSuccess && response.ResponseBody != null)
             {
                 onRefreshed?.Invoke(response.ResponseBody);
