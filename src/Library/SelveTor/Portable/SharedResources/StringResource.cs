@@ -102,8 +102,8 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string buy_a_postage_ = "Buy a postage";
         public const string buy_postage_in_minutes = "Buy postage in minutes";
         public const string by_continuing_you_are_accepting_our = "By continuing you are accepting our";
-        public const string by_continuing_you_are_accepting_our_delivery_ = "By continuing you are accepting our delivery preferences terms.";
-        public const string by_updating_extending_delivery_preferences_ = "By updating or extending your delivery preferences, you accept our terms.";
+        public const string by_continuing_you_are_accepting_our_delivery_ = "By continuing you are accepting our Delivery preferences terms.";
+        public const string by_updating_extending_delivery_preferences_ = "By updating or extending your delivery preferences, you accept our Delivery preferences terms.";
         public const string camera = "Camera";
         public const string camera_hardware_is_missing = "Camera hardware is missing";
         public const string cancel = "Cancel";
