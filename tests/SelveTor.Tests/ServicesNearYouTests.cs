@@ -105,6 +105,7 @@ namespace SelveTor.Tests
             screen = phone.Do("tap linearLayoutCsp");
             Assert.Contains("=== ServicesNearYouResultActivity ===", screen);
             Assert.Contains("#tv_toolbar_title \"Your customer service point\"", screen);
+            Assert.Contains("#tv_address \"1 Station Road\\nTestford\\nTE1 2AB\"", screen);
             Assert.Contains("#tv_times \"Monday: 8am - 6pm\\n", screen);
             Assert.Contains("#tv_what \"What is your customer service point?\"", screen);
 
