@@ -247,7 +247,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string flat_name_property_name_property_number = "Flat name, property name or property number";
         public const string for_example_in_most_cases_ = "For example in most cases.";
         public const string for_example_inside_a_bin_is_never_ = "For example inside a bin is never.";
-        public const string for_some_parcels_ = "For some parcels";
+        public const string for_some_parcels_ = "For some parcels a charge applies when you cancel a collection. Find out more here.";
         public const string forgotten_password = "Forgotten password";
         public const string fragment_if_you_have_a_dog_ = "Fragment if you have a dog.";
         public const string get_a_free_certificate_of_posting_ = "Get a free certificate of posting for the items you send with a label bought in the app.";
@@ -401,8 +401,8 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string personal_details = "Personal details";
         public const string personalised_tracking = "Personalised tracking";
         public const string please_agree_to_the_terms_to_continue = "Please agree to the terms to continue";
-        public const string please_be_aware_that_labels = "Please be aware that labels";
-        public const string please_be_aware_that_your_collection_postcode_ = "Please be aware that your collection postcode.";
+        public const string please_be_aware_that_labels = "Please be aware that labels can no longer be used once you have requested a refund.";
+        public const string please_be_aware_that_your_collection_postcode_ = "Please be aware that your collection postcode must match the postcode on your label. If you chose Bring my label, we will bring your label with us.";
         public const string please_enable_camera_permission = "Please enable camera permission";
         public const string please_enter_a_name_for_your_receipt = "Please enter a name for your receipt";
         public const string please_enter_a_tracking_code = "Please enter a tracking code";
@@ -455,7 +455,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string redirect_your_mail = "Redirect your mail";
         public const string reference_number = "Reference number";
         public const string refund_requested = "Refund requested";
-        public const string refund_requested_your_refund_will_ = "Refund requested your refund will.";
+        public const string refund_requested_your_refund_will_ = "Refund requested. Your refund will be paid to the card you used within 5 working days.";
         public const string register = "Register";
         public const string request_refund = "Request refund";
         public const string requested_day = "Requested day";
@@ -694,10 +694,10 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string you_have_used_all_of_your_attempts_today = "You have used all of your attempts today";
         public const string you_have_used_all_of_your_guest_ = "You have used all of your guest attempts today.";
         public const string you_have_used_all_of_your_redeliverys_ = "You have used all {0} of your redeliveries today";
-        public const string you_havent_purchased_ = "You haven't purchased";
+        public const string you_havent_purchased_ = "You haven't purchased anything in the app yet.";
         public const string you_read_that_right_android = "You read that right";
         public const string you_scanned_a_barcoded_stamp = "You scanned a barcoded stamp";
-        public const string you_will_still_ = "You will still";
+        public const string you_will_still_ = "You will still be able to post your item at a Post Office or a postbox.";
         public const string youll_have_the_choice_to_ = "You'll have the choice to.";
         public const string your_account_has_been_deleted = "Your account has been deleted.";
         public const string your_address_has_been_updated = "Your address has been updated";
