@@ -220,7 +220,7 @@ namespace SelveTor.StandInServer.Endpoints
                 ["LastEventCode"] = summary["LastEventCode"]?.DeepClone(),
                 ["LastEventDateTime"] = last?["EventDateTime"]?.DeepClone(),
                 ["Summary"] = summary,
-                ["EstimatedDelivery"] = Dates(piece["EstimatedDelivery"]?.DeepClone()),
+                ["EstimatedDelivery"] = Dates(piece["EstimatedDelivery"]?.DeepClone()) ?? new JsonObject(),
                 ["Links"] = links,
                 ["DeliveryInfo"] = new JsonObject { ["EnableEDWMap"] = piece["EnableEDWMap"]?.GetValue<bool>() ?? false }
             };
