@@ -223,9 +223,10 @@ namespace SelveTor.Tests
             var screen = phone.Do(Guest(InFlight(2)).Concat(FindAddress("SW1A 1AB", "10 The Mall"))
                 .Concat(new[] { "type et_confirm_email guest@example.com", "tap button_confirm_and_book" }).ToArray());
             Assert.Contains("\"Sorry this address isn't in your postcode.\"", screen);
+            Assert.Contains("another address in M1,", phone.Do("tap OK", "back", "wait 1000", "tap btn_continue"));
             Assert.Null(LastRequest(phone));
 
-            screen = phone.Do(new[] { "tap OK", "back", "wait 1000", "tap btn_continue" }.Concat(FindAddress("M1 1AF", "20 Portland Street"))
+            screen = phone.Do(FindAddress("M1 2AD", "7 Whitworth Street")
                 .Concat(new[] { "type et_confirm_email guest@example.com", "tap button_confirm_and_book" }).ToArray());
             Assert.Contains("=== RedeliveryInflightThankYouActivity ===", screen);
             Assert.Equal("anotherAddressInflight", (string)LastRequest(phone)["OptionDetails"]["OptionType"]);

@@ -91,11 +91,11 @@ namespace SelveTor.StandInServer.Endpoints
 
         private static string Squash(string postcode) => Regex.Replace(postcode ?? string.Empty, "\\s", string.Empty).ToUpperInvariant();
 
-        /// <summary>"M1 1AE" gives the sector "M11": the outward code and the inward code's first digit.</summary>
-        private static string Sector(string postcode)
+        /// <summary>"M1 1AE" gives the postcode area the app names to the user, the outward code "M1".</summary>
+        private static string Outward(string postcode)
         {
             string p = Squash(postcode);
-            return p.Length > 3 ? p[..^2] : p;
+            return p.Length > 3 ? p[..^3] : p;
         }
 
         private static bool IsPostcode(string postcode) =>
@@ -343,14 +343,14 @@ namespace SelveTor.StandInServer.Endpoints
             return Results.Json(new JsonObject { ["MailPieceId"] = id });
         }
 
-        /// <summary>A neighbour is in the same postcode sector.</summary>
+        /// <summary>A neighbour (or another address) is in the same postcode area.</summary>
         private IResult Neighbour(string postcode, string neighbourPostcode)
         {
             if (!IsPostcode(postcode) || !IsPostcode(neighbourPostcode))
             {
                 return Error("UnknownPostcode");
             }
-            return Results.Json(new JsonObject { ["Matches"] = Sector(postcode) == Sector(neighbourPostcode) });
+            return Results.Json(new JsonObject { ["Matches"] = Outward(postcode) == Outward(neighbourPostcode) });
         }
 
         private IEnumerable<JsonNode> AddressBook() =>
