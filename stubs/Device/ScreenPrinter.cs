@@ -96,7 +96,14 @@ namespace SelveTor.Device
                     sb.Append(' ', depth * 2).AppendLine(mapLine);
                 }
             }
-            if (view is ViewGroup group && view is not Android.Webkit.WebView)
+            if (view is Android.Webkit.WebView web)
+            {
+                foreach (var (text, href, isLink) in web.Links())
+                {
+                    sb.Append(' ', depth * 2).AppendLine(href == null ? $"\"{text}\"" : isLink ? $"link \"{text}\" {href}" : $"button \"{text}\" {href}");
+                }
+            }
+            else if (view is ViewGroup group)
             {
                 foreach (var child in Input.ShownChildren(group))
                 {

@@ -148,6 +148,7 @@ namespace SelveTor.StandInServer.Endpoints
             {
                 ["Format"] = Text(chosen, "Name"),
                 ["Service"] = Text(s, "Name"),
+                ["ServiceId"] = Text(s, "Id"),
                 ["Price"] = s["Price"].GetValue<decimal>()
             });
             return Results.Redirect("/hybrid/basket");
@@ -192,8 +193,20 @@ namespace SelveTor.StandInServer.Endpoints
             foreach (var item in basket)
             {
                 var copy = item.DeepClone().AsObject();
-                copy["TrackingNumber"] = $"SE{(orders.Count + 1) * 1000 + items.Count + 1:D8}GB";
+                string number = TrackingNumber((orders.Count + 1) * 1000 + items.Count + 1);
+                copy["TrackingNumber"] = number;
                 items.Add(copy);
+                state.Data["mailPieces"][number] = new JsonObject
+                {
+                    ["Postcode"] = string.Empty,
+                    ["Summary"] = new JsonObject
+                    {
+                        ["ProductId"] = Text(item, "ServiceId"), ["ProductName"] = Text(item, "Service"), ["StatusDescription"] = "We're expecting it",
+                        ["StatusCategory"] = "Expecting it", ["SummaryLine"] = "The sender has told us your item is coming.",
+                        ["LastEventCode"] = "EVPRE", ["LastEventName"] = "Sender preparing item"
+                    },
+                    ["Events"] = new JsonArray(new JsonObject { ["EventCode"] = "EVPRE", ["EventName"] = "Sender preparing item", ["EventDateTime"] = DateTime.Now.ToString("'today-0T'HH:mm") })
+                };
             }
             orders.Add(new JsonObject { ["Reference"] = reference, ["Owner"] = session.Key, ["Total"] = Total(basket), ["Items"] = items });
             basket.Clear();
@@ -346,6 +359,15 @@ namespace SelveTor.StandInServer.Endpoints
 
         private JsonNode Format(string id) => Web["formats"].AsArray()
             .FirstOrDefault(f => string.Equals(Text(f, "Id"), id?.Trim(), StringComparison.OrdinalIgnoreCase));
+
+        /// <summary>A tracked item number: "SE", eight digits and their check digit, "GB".</summary>
+        private static string TrackingNumber(int serial)
+        {
+            string digits = serial.ToString("D8");
+            int[] weights = { 8, 6, 4, 2, 3, 5, 9, 7 };
+            int check = 11 - digits.Select((d, i) => (d - '0') * weights[i]).Sum() % 11;
+            return $"SE{digits}{(check == 10 ? 0 : check == 11 ? 5 : check)}GB";
+        }
 
         private static List<DateTime> WorkingDays()
         {

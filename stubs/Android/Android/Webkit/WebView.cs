@@ -155,12 +155,23 @@ namespace Android.Webkit
 
         public void ClearCache(bool includeDiskFiles) { }
 
-        /// <summary>The user taps a link in the page (relative to it or absolute): the client may take it over, otherwise the page loads.</summary>
+        /// <summary>
+        /// The user taps a link in the page, given by its text or its address (relative to the page, as
+        /// the browser resolves it): the client may take it over, otherwise the page loads.
+        /// </summary>
         public void FollowLink(string url)
         {
-            if (Url != null && Uri.TryCreate(Url, UriKind.Absolute, out var page) && !Uri.TryCreate(url, UriKind.Absolute, out _))
+            var named = Links().FirstOrDefault(l => l.Href != null && l.Text == url);
+            var call = Regex.Match(named.Href ?? string.Empty, @"^(\w+)\.(\w+)\('(.*)'\)$");
+            if (!named.IsLink && call.Success)
             {
-                url = new Uri(page, url).ToString();
+                PostMessage(call.Groups[3].Value, call.Groups[2].Value, call.Groups[1].Value);
+                return;
+            }
+            url = named.Href ?? url;
+            if (Uri.TryCreate(Url, UriKind.Absolute, out var page) && Uri.TryCreate(page, url, out var resolved))
+            {
+                url = resolved.ToString();
             }
             hitTestResult = new HitTestResult(HitTestResult.SrcAnchorType, url);
             if (WebViewClient?.ShouldOverrideUrlLoading(this, new WebResourceRequest(url, null, gesture: true)) == true)
@@ -169,6 +180,12 @@ namespace Android.Webkit
             }
             Navigate(url, null, true, false);
         }
+
+        /// <summary>What the page shows, in order: paragraphs (text only), links (text, href), buttons (text, onclick script).</summary>
+        public IEnumerable<(string Text, string Href, bool IsLink)> Links() => Html == null ? Enumerable.Empty<(string, string, bool)>()
+            : Regex.Matches(Html, "<(a|button) [^>]*(?:href|onclick)=\"([^\"]*)\"[^>]*>(.*?)</\\1>|<p>([^<]*)</p>", RegexOptions.IgnoreCase | RegexOptions.Singleline)
+                .Select(m => m.Groups[4].Success ? (WebUtility.HtmlDecode(m.Groups[4].Value.Trim()), null, false)
+                    : (WebUtility.HtmlDecode(m.Groups[3].Value.Trim()), WebUtility.HtmlDecode(m.Groups[2].Value), m.Groups[1].Value == "a"));
 
         /// <summary>A link of the page opens a new window (target=_blank, window.open): the chrome client decides.</summary>
         public bool OpenWindow(string url)
