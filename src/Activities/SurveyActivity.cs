@@ -6,15 +6,14 @@ using Library.SelveTor.Portable.Tealium;
 namespace SelveTor.Droid.Activities
 {
     /// <summary>
-    /// The feedback survey of the account menu.
+    /// The feedback survey of the account menu and of journey links: the app feedback survey under
+    /// the menu's title.
     /// </summary>
     [Activity(ScreenOrientation = ScreenOrientation.Portrait)]
-    public class SurveyActivity : WebPageActivity
+    public class SurveyActivity : AppFeedbackSurveyActivity
     {
         public override TealiumViewType ViewToTrackOnRender => TealiumViewType.More_LeaveFeedback;
 
-        protected override string PageTitle => StringResource.feedback;
-
-        protected override string PageUrl => UrlStringResource.app_feedback;
+        protected override string ToolBarTitle => StringResource.feedback;
     }
 }

@@ -33,6 +33,9 @@ namespace SelveTor.Droid.Activities
 
         protected virtual bool JavaScriptEnabled => false;
 
+        /// <summary>Pages shown over a journey close with a close button instead of the back arrow.</summary>
+        protected virtual bool ShowCloseButton => false;
+
         protected abstract string SetWebViewUrl();
 
         protected virtual string SetToolBarTitle() => ToolBarTitle;
@@ -62,7 +65,7 @@ namespace SelveTor.Droid.Activities
             SetContentView(Resource.Layout.activity_webview_base);
 
             bool showBasket = Intent.GetBooleanExtra(KeySetBasketIcon, false);
-            toolbar = new CustomToolbar(this, SetToolBarTitle(), onRightClick: showBasket ? MyBasketClick : null);
+            toolbar = new CustomToolbar(this, SetToolBarTitle(), onRightClick: showBasket ? MyBasketClick : null, showCloseButton: ShowCloseButton);
             if (showBasket)
             {
                 toolbar.iv_right.SetImageResource(Resource.Drawable.icn_basket);
