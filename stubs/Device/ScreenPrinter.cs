@@ -100,7 +100,7 @@ namespace SelveTor.Device
             {
                 foreach (var (text, href, isLink) in web.Links())
                 {
-                    sb.Append(' ', depth * 2).AppendLine(href == null ? $"\"{text}\"" : isLink ? $"link \"{text}\" {href}" : $"button \"{text}\" {href}");
+                    sb.Append(' ', depth * 2).AppendLine(href == null ? $"\"{text}\"" : text == "form" ? "form " + href : isLink ? $"link \"{text}\" {href}" : $"button \"{text}\" {href}");
                 }
             }
             else if (view is ViewGroup group)

@@ -328,13 +328,20 @@ namespace StandIn
             }
         }
 
-        /// <summary>Opens an activity from outside the app (the launcher, a link, another app), with extras.</summary>
+        /// <summary>Opens an activity from outside the app (the launcher, a link, another app), with extras; "data" is the link.</summary>
         public static void StartFromOutside(Type activityType, IDictionary<string, string> extras = null)
         {
             var intent = new Intent(Application.Context, activityType).AddFlags(ActivityFlags.NewTask);
             foreach (var kv in extras ?? new Dictionary<string, string>())
             {
-                intent.PutExtra(kv.Key, kv.Value);
+                if (kv.Key == "data")
+                {
+                    intent.SetData(Android.Net.Uri.Parse(kv.Value));
+                }
+                else
+                {
+                    intent.PutExtra(kv.Key, kv.Value);
+                }
             }
             BringToFront();
             Start(null, intent, -1);

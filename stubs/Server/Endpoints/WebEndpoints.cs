@@ -42,6 +42,7 @@ namespace SelveTor.StandInServer.Endpoints
             app.MapGet("/hybrid/basket/add", (HttpContext ctx, string format, string service) => Locked(() => AddToBasket(ctx, format, service)));
             app.MapGet("/hybrid/payment", (HttpContext ctx) => Locked(() => Payment(ctx)));
             app.MapGet("/hybrid/payment/thankyou", (HttpContext ctx) => Locked(() => Pay(ctx)));
+            app.MapGet("/hybrid/labels/{reference}.pdf", (HttpContext ctx, string reference) => Locked(() => Labels(ctx, reference)));
             app.MapGet("/hybrid/collection", (HttpContext ctx) => Locked(() => BookCollection(ctx)));
             app.MapGet("/hybrid/collection/book", (HttpContext ctx, string date) => Locked(() => Book(ctx, date)));
             app.MapGet("/hybrid/collections", (HttpContext ctx) => Locked(() => Collections(ctx, null)));
@@ -216,8 +217,21 @@ namespace SelveTor.StandInServer.Endpoints
                 html.Append(P($"{Text(item, "Format")}, {Text(item, "Service")}: {Text(item, "TrackingNumber")}"))
                     .Append(Event("Track this item", "TrackAnItem_" + Text(item, "TrackingNumber")));
             }
-            html.Append(Event("Send another item", "CloseJourneyCompleteStart")).Append(Event("Back to home", "CloseJourneyCompleteHome"));
+            html.Append(A("Print your labels", $"/hybrid/labels/{reference}.pdf")).Append(A("Questions? Email us", $"mailto:orders@selvetor.example?subject={reference}"))
+                .Append(Event("Send another item", "CloseJourneyCompleteStart")).Append(Event("Back to home", "CloseJourneyCompleteHome"));
             return Html("Thank you", html.ToString());
+        }
+
+        /// <summary>An order's labels, one line per item, for its owner only.</summary>
+        private IResult Labels(HttpContext ctx, string reference)
+        {
+            var order = Store("orders", new JsonArray()).AsArray().FirstOrDefault(o => Text(o, "Reference") == reference && Text(o, "Owner") == Session(ctx).Key);
+            if (order == null)
+            {
+                return Html("Labels not found", P($"We can't find order {reference}."), 404);
+            }
+            var lines = order["Items"].AsArray().Select(i => $"({Text(i, "Service")} {Text(i, "TrackingNumber")}) Tj T*");
+            return Results.Bytes(Encoding.ASCII.GetBytes($"%PDF-1.4\n% labels of {reference}\nBT {string.Join(" ", lines)} ET\n%%EOF\n"), "application/pdf");
         }
 
         /// <summary>Collections are for signed-in users, on the next five working days.</summary>
@@ -284,7 +298,8 @@ namespace SelveTor.StandInServer.Endpoints
             Session(ctx);
             if (string.IsNullOrWhiteSpace(reference))
             {
-                return Html("Pay a fee", P("Enter the reference on the card we left."));
+                return Html("Pay a fee", P("Enter the reference on the card we left.")
+                    + "<form action=\"/hybrid/pay-a-fee\"><input name=\"reference\"><button type=\"submit\">Find the fee</button></form>");
             }
             var fee = Web["fees"][reference.Trim().ToUpperInvariant()];
             if (fee == null)

@@ -181,10 +181,15 @@ namespace Android.Webkit
             Navigate(url, null, true, false);
         }
 
-        /// <summary>What the page shows, in order: paragraphs (text only), links (text, href), buttons (text, onclick script).</summary>
+        /// <summary>
+        /// What the page shows, in order: paragraphs (text only), links (text, href), buttons (text, onclick script)
+        /// and one-field forms ("form", the address a submit loads, up to the value).
+        /// </summary>
         public IEnumerable<(string Text, string Href, bool IsLink)> Links() => Html == null ? Enumerable.Empty<(string, string, bool)>()
-            : Regex.Matches(Html, "<(a|button) [^>]*(?:href|onclick)=\"([^\"]*)\"[^>]*>(.*?)</\\1>|<p>([^<]*)</p>", RegexOptions.IgnoreCase | RegexOptions.Singleline)
+            : Regex.Matches(Html, "<(a|button) [^>]*(?:href|onclick)=\"([^\"]*)\"[^>]*>(.*?)</\\1>|<p>([^<]*)</p>|<form [^>]*action=\"([^\"]*)\"[^>]*>\\s*<input [^>]*name=\"([^\"]*)\"",
+                    RegexOptions.IgnoreCase | RegexOptions.Singleline)
                 .Select(m => m.Groups[4].Success ? (WebUtility.HtmlDecode(m.Groups[4].Value.Trim()), null, false)
+                    : m.Groups[5].Success ? ("form", WebUtility.HtmlDecode(m.Groups[5].Value) + "?" + m.Groups[6].Value + "=", true)
                     : (WebUtility.HtmlDecode(m.Groups[3].Value.Trim()), WebUtility.HtmlDecode(m.Groups[2].Value), m.Groups[1].Value == "a"));
 
         /// <summary>A link of the page opens a new window (target=_blank, window.open): the chrome client decides.</summary>
