@@ -50,6 +50,25 @@ namespace SelveTor.Tests
         }
 
         [Theory]
+        [InlineData(false, 1, null, true, true)]
+        [InlineData(true, 1, null, true, false)]
+        [InlineData(true, 2, null, true, true)]
+        [InlineData(true, 1, "Booked", true, true)]
+        [InlineData(true, 1, "Cancelled", true, false)]
+        [InlineData(false, 1, null, false, false)]
+        public void Order_card_offers_proof_of_posting(bool expired, int shipments, string collectionStatus, bool inHistory, bool offered)
+        {
+            var shipment = Shipment("TT100410045GB", expired);
+            var transaction = new Transaction
+            {
+                Shipments = Enumerable.Repeat(shipment, shipments).ToList(),
+                Collections = collectionStatus == null ? new List<Collection>() : new List<Collection> { new Collection { CollectionStatus = collectionStatus } }
+            };
+            var entry = inHistory ? new ProofsOfPostageHistoryEntryModel { MailPieceId = "TT100410045GB" } : null;
+            Assert.Equal(offered, MyHistoryHelper.ShowProofOfPostingCtaForTransaction(0, entry, null, transaction, shipment));
+        }
+
+        [Theory]
         [InlineData(false, false, 3.35, true, false, true)]
         [InlineData(true, false, 3.35, false, false, false)]
         [InlineData(false, true, 3.35, false, true, true)]

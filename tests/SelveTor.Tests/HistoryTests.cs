@@ -9,7 +9,7 @@ namespace SelveTor.Tests
     /// </summary>
     public class HistoryTests
     {
-        /// <summary>Signs in, closes what home shows over itself once, and opens Purchase history from the account menu.</summary>
+        /// <summary>Signs in, closes what home shows over itself once, and opens Purchase history from the account slide-out menu.</summary>
         private static string History(Phone phone)
         {
             var screen = phone.LogIn();
@@ -18,7 +18,7 @@ namespace SelveTor.Tests
             {
                 screen = screen.Contains(shown) ? phone.Do("tap " + tap) : screen;
             }
-            return phone.Do(screen.Contains("\"Purchase history\"") ? new[] { "tap \"Purchase history\"" } : new[] { "tap linear_layout_footer_more", "tap Account", "tap \"Purchase history\"" });
+            return phone.Do(screen.Contains("\"Purchase history\"") ? new[] { "tap \"Purchase history\"" } : new[] { "tap accountIcon", "tap \"Purchase history\"" });
         }
 
         private static string Pdf(Phone phone, string name) => Encoding.Latin1.GetString(File.ReadAllBytes(Path.Combine(phone.DataDirectory, "external", "cache", name)));

@@ -150,11 +150,14 @@ namespace Library.SelveTor.Portable.Utils
             !TransactionHasMaxButtons(buttonCount) && LabelShipments(transaction).Any() && !HasValidCollection(transaction);
 
         /// <summary>
-        /// Offered for the first shipment when its certificate is on the phone or in the history.
+        /// Offered for the first shipment when its certificate is on the phone or in the history, as
+        /// the order details offer it: not for an expired label that is the order's only item with no
+        /// collection booked.
         /// </summary>
         public static bool ShowProofOfPostingCtaForTransaction(int buttonCount, ProofsOfPostageHistoryEntryModel proofOfPosting, ProofsOfPostageModel tempProofOfPostage, Transaction transaction, Shipment shipment) =>
             !TransactionHasMaxButtons(buttonCount) && (proofOfPosting != null || tempProofOfPostage?.PdfBytes != null)
-            && !IsIneligibleForEpop(shipment) && !IsShipmentRefunded(shipment, out _);
+            && !IsIneligibleForEpop(shipment) && !IsShipmentRefunded(shipment, out _)
+            && !(IsLabelExpiered(shipment) && transaction?.Shipments?.Count == 1 && transaction.Collections != null && !HasValidCollection(transaction));
 
         public static bool ShowSendSimilarItemCtaForTransaction(int buttonCount, Transaction transaction, Shipment shipment) =>
             !TransactionHasMaxButtons(buttonCount) && shipment != null && !IsShipmentRefunded(shipment, out _);
