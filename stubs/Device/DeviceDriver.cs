@@ -95,6 +95,21 @@ namespace SelveTor.Device
             return (error == null ? "" : "! " + error + "\n") + Screen();
         }
 
+        /// <summary>
+        /// Lets time pass on the device's clock and on the real one: the app's own timers and delays
+        /// (System.Timers, Task.Delay) run on the real clock.
+        /// </summary>
+        private static void Wait(long millis)
+        {
+            var end = DateTime.UtcNow.AddMilliseconds(millis);
+            MainLoop.Wait(millis);
+            for (var left = end - DateTime.UtcNow; left > TimeSpan.Zero; left = end - DateTime.UtcNow)
+            {
+                Thread.Sleep(left < TimeSpan.FromMilliseconds(50) ? left : TimeSpan.FromMilliseconds(50));
+                MainLoop.RunUntilIdle();
+            }
+        }
+
         /// <summary>Runs the main loop until nothing is due; a crash on the way is shown as a screen line.</summary>
         private void Settle()
         {
@@ -152,7 +167,7 @@ namespace SelveTor.Device
                     Activities.Back();
                     return null;
                 case "wait":
-                    MainLoop.Wait(long.Parse(Arg(0) ?? "1000"));
+                    Wait(long.Parse(Arg(0) ?? "1000"));
                     return null;
                 case "scan":
                     return Sensors.Scan(string.Join(" ", a)) ? null : "no scanner is open";
