@@ -24,10 +24,24 @@ namespace SelveTor.Droid.General
         /// </summary>
         public bool IsValid { get; set; } = true;
 
+        private string value;
+
         /// <summary>
-        /// The field's text, trimmed; follows the widget as it changes, and may be set apart from it.
+        /// The field's text, trimmed; follows the widget as it changes, and a value set here is
+        /// written into the field (a pre-filled or cleaned value shows).
         /// </summary>
-        public string Value { get; set; }
+        public string Value
+        {
+            get => value;
+            set
+            {
+                this.value = value;
+                if (Input != null && Input.Text?.Trim() != value)
+                {
+                    Input.Text = value;
+                }
+            }
+        }
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -39,10 +53,10 @@ namespace SelveTor.Droid.General
 
             if (Input != null)
             {
-                Value = Input.Text?.Trim();
+                value = Input.Text?.Trim();
                 Input.TextChanged += (s, e) =>
                 {
-                    Value = Input.Text?.Trim();
+                    value = Input.Text?.Trim();
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Value)));
                 };
                 if (action != null)
