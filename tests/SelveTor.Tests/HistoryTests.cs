@@ -106,11 +106,11 @@ namespace SelveTor.Tests
         }
 
         [Fact]
-        public void A_refund_is_asked_for_with_a_reason()
+        public void A_refund_is_asked_for_with_a_reason_and_the_order_keeps_its_other_label()
         {
             using var phone = Phone.Start();
             History(phone);
-            var screen = phone.Do("tap \"PAY-5521-0004\"", "tap \"Request refund\"");
+            var screen = phone.Do("tap \"PAY-5521-0003\"", "tap \"Request refund\"");
             Assert.Contains("#button_print_avery_submit \"Request refund\" (disabled)", screen);
 
             screen = phone.Do("tap et_order_refund_reason", "select numberPicker 1", "tap Done");
@@ -118,7 +118,12 @@ namespace SelveTor.Tests
             screen = phone.Do("tap button_print_avery_submit");
             Assert.Contains("#viewTitle \"Refund requested\"", screen);
             Assert.Contains("#tv_status \"Refund requested. Your refund will", screen);
-            Assert.Equal("WRONG_SERVICE", Stored(phone, "transactions/ann@example.com/0/Shipments/0/Payment/Refunds/0/ReasonCode"));
+            Assert.Equal("WRONG_SERVICE", Stored(phone, "transactions/ann@example.com/1/Shipments/1/Payment/Refunds/0/ReasonCode"));
+
+            phone.Do("tap OK", "back", "tap \"View label\"");
+            var pdf = Pdf(phone, "ShippingLabel.pdf");
+            Assert.Contains("Shipment SH-1003-1", pdf);
+            Assert.DoesNotContain("SH-1003-2", pdf);
         }
 
         [Fact]

@@ -186,10 +186,15 @@ namespace SelveTor.StandInServer.Endpoints
                 : DateTime.Parse(value, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>The caller's shipments of the ids (separated by ';'), or the error that stops the answer.</summary>
+        /// <summary>
+        /// The caller's usable shipments of the ids (separated by ';'), or the error that stops the
+        /// answer. Refunded ones are left out (an order's labels are asked for with all its unexpired
+        /// ids), unless nothing else is left.
+        /// </summary>
         private (List<JsonObject> shipments, IResult error) Find(string email, string ids)
         {
             var found = new List<JsonObject>();
+            bool refunded = false;
             foreach (string id in (ids ?? string.Empty).Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
             {
                 var shipment = Shipments(email).FirstOrDefault(s => Text(s, "ShipmentIdentifier") == id);
@@ -197,13 +202,18 @@ namespace SelveTor.StandInServer.Endpoints
                 {
                     return (null, Error(404, "E0404", "We couldn't find this item in your purchases."));
                 }
-                if (IsExpired(shipment) || IsRefunded(shipment))
+                if (IsExpired(shipment))
                 {
                     return (null, Error(409, "E0409", "The label for this item can no longer be used."));
                 }
-                found.Add(shipment);
+                refunded |= IsRefunded(shipment);
+                if (!IsRefunded(shipment))
+                {
+                    found.Add(shipment);
+                }
             }
-            return found.Count == 0 ? (null, Error(400, "E0400", "No item was given.")) : (found, null);
+            return found.Count > 0 ? (found, null)
+                : refunded ? (null, Error(409, "E0409", "The label for this item can no longer be used.")) : (null, Error(400, "E0400", "No item was given."));
         }
 
         private IResult Labels(string email, string ids)
