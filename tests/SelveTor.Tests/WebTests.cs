@@ -144,6 +144,25 @@ namespace SelveTor.Tests
         }
 
         [Fact]
+        public void Account_menu_opens_the_feedback_survey_and_the_legal_pages()
+        {
+            using var phone = Phone.Start();
+            var screen = Home(phone, "tap linear_layout_footer_more", "tap Account", "tap Feedback");
+            Assert.Contains("=== SurveyActivity ===", screen);
+            Assert.Contains("#tv_toolbar_title \"Feedback\"", screen);
+            Assert.Contains("link \"5 out of 5\" /feedback/app/confirmation?rating=5", screen);
+
+            screen = phone.Do("back", "wait 1000", "tap \"Accessibility and legal\"", "tap \"App terms of use\"");
+            Assert.Contains("=== TermsOfUseActivity ===", screen);
+            Assert.Contains("#iv_left desc=\"CloseButton\"", screen);
+            Assert.DoesNotContain("footer", screen);
+
+            screen = phone.Do("tap iv_left", "wait 1000", "tap Accessibility");
+            Assert.Contains("=== AccessibilityActivity ===", screen);
+            Assert.Contains("title=\"Accessibility statement\"", screen);
+        }
+
+        [Fact]
         public void A_collection_booked_in_the_app_opens_from_its_link()
         {
             using var phone = Phone.Start();
@@ -184,18 +203,23 @@ namespace SelveTor.Tests
         }
 
         [Fact]
-        public void Links_to_other_sites_ask_before_leaving_the_app()
+        public void A_guests_shop_page_sends_plain_links_to_the_browser_and_asks_before_other_sites()
         {
             using var phone = Phone.Start();
-            var screen = Home(phone, "tap linear_layout_footer_more", "tap \"Redirect your mail\"", "link \"Redirect mail for yourself\"");
-            Assert.Contains("title=\"Redirect your mail when you move\"", screen);
+            var screen = phone.Do("tap \"Continue as guest\"", "tap Agree", "tap \"Accept all\"", "tap btn_close", "tap btn_service_message_close",
+                "tap btn_service_message_close", "tap Stamps", "tap \"Browse stamps\"");
+            Assert.Contains("=== StampsShopWebViewActivity ===", screen);
+            Assert.DoesNotContain("footer", screen);
 
-            screen = phone.Do("link \"Moving home checklist\"");
+            var own = phone.Server.BaseUrl.Replace("http:", "https:");
+            Assert.Contains("[browser] " + own + "/stamps/shop/barcoded", phone.Do("link \"Barcoded stamps\""));
+
+            screen = phone.Do("link \"Collectors' stamps\"");
             Assert.Contains("\"Leave the SelveTor app\"", screen);
             Assert.DoesNotContain("[browser]", phone.Do("tap Cancel"));
 
-            screen = phone.Do("link \"Moving home checklist\"", "tap Continue");
-            Assert.Contains("[browser] https://moving.example.org/checklist", screen);
+            screen = phone.Do("link \"Collectors' stamps\"", "tap Continue");
+            Assert.Contains("[browser] https://collect.example.org/stamps", screen);
         }
     }
 

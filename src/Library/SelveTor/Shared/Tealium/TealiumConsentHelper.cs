@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Android.App;
 using Android.Content;
 
@@ -67,9 +68,10 @@ namespace Library.SelveTor.Shared.Tealium
             return AppendParameter(url, "cookieConsent", Preferences.GetBoolean(ConsentedToAllKey, false) ? "all" : "selected");
         }
 
+        /// <summary>Each parameter is added once: a URL that has it already keeps its value.</summary>
         private static string AppendParameter(string url, string name, string value)
         {
-            if (string.IsNullOrEmpty(url))
+            if (string.IsNullOrEmpty(url) || Regex.IsMatch(url, "[?&]" + name + "="))
             {
                 return url;
             }
