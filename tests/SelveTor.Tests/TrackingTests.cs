@@ -130,6 +130,21 @@ namespace SelveTor.Tests
         }
 
         [Fact]
+        public void Guest_number_is_tracked_for_the_account_after_logging_in()
+        {
+            using var phone = Phone.Start();
+            phone.Do(Guest("type et_tracking_number PA222222227GB", "tap button_track", "back", "back"));
+            phone.Do("tap btn_login", "type text_input_email_edit ann@example.com", "type text_input_password_edit Passw0rd!",
+                "tap activity_login_button_login", "tap \"Maybe later\"");
+            for (int i = 0; i < 20 && !History(phone).Contains("PA222222227GB"); i++)
+            {
+                Thread.Sleep(100);
+                phone.Do("screen");
+            }
+            Assert.Contains("PA222222227GB", History(phone));
+        }
+
+        [Fact]
         public void Scanned_label_is_tracked_and_read_receipt_fills_the_field()
         {
             using var phone = Phone.Start();

@@ -37,7 +37,7 @@ namespace Library.SelveTor.Portable.Network.ApiUrls
 
     public static partial class TrackingUrl
     {
-        public static string GetProtectedTrackingEvents(string mailPieceId) => BaseUrl.Page($"protected/mailpieces/v3/{System.Uri.EscapeDataString(mailPieceId ?? string.Empty)}/events");
+        public static string GetProtectedTrackingEvents(string mailPieceId) => BaseUrl.Page($"tracking/v1/mailpieces/{System.Uri.EscapeDataString(mailPieceId ?? string.Empty)}/events");
     }
 
     public static class MyTrackedItemsUrl
