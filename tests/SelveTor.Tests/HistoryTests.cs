@@ -127,7 +127,7 @@ namespace SelveTor.Tests
         }
 
         [Fact]
-        public void A_proof_of_posting_message_opens_the_certificate_then_the_list_of_postings()
+        public void A_proof_of_posting_message_opens_the_certificate_then_the_list_of_postings_as_the_guide_does()
         {
             using var phone = Phone.Start();
             History(phone);
@@ -143,16 +143,20 @@ namespace SelveTor.Tests
             screen = phone.Do("tap tv_delete_entry", "tap Delete");
             Assert.Contains("#tv_reference \"IND100310031\"", screen);
             Assert.DoesNotContain("TT100210025GB", screen);
+
+            screen = phone.Do("tap text_view_footer_more", "tap \"Help and support\"", "tap linear_layout_hiw", "tap \"Proof of posting\"", "swipe viewpager left", "swipe viewpager left");
+            Assert.Contains("#text_intro_layout_title \"Track what you have sent\"", screen);
+            Assert.Contains("=== ProofOfPostageLandingPageActivity ===", phone.Do("tap buttonGetStarted"));
         }
 
         [Fact]
-        public void A_paper_receipt_is_photographed_named_kept_and_deleted()
+        public void A_paper_receipt_is_photographed_named_kept_and_deleted_on_the_tab_asked_to_show_first()
         {
             using var phone = Phone.Start();
             string photo = Path.GetTempFileName();
             File.WriteAllBytes(photo, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
             History(phone);
-            var screen = phone.Do("tap \"Paper receipts\"", $"pick {photo}", "tap button_add_new_paper_receipt", "type et_receipt_name \"Birthday card\"", "tap button_save_receipt");
+            var screen = phone.Do("start MyHistoryActivity KeyShowProofOfPostageTabFirst=true", $"pick {photo}", "tap button_add_new_paper_receipt", "type et_receipt_name \"Birthday card\"", "tap button_save_receipt");
             Assert.Contains("#viewMessage \"Your image has been saved\"", screen);
             Assert.Contains("#tv_receipt_name \"Birthday card\"", screen);
             string folder = Path.Combine(phone.DataDirectory, "files", "paper_receipts");

@@ -328,7 +328,7 @@ namespace StandIn
             }
         }
 
-        /// <summary>Opens an activity from outside the app (the launcher, a link, another app), with extras; "data" is the link.</summary>
+        /// <summary>Opens an activity from outside the app (the launcher, a link, another app), with extras (true/false as booleans, like am start --ez); "data" is the link.</summary>
         public static void StartFromOutside(Type activityType, IDictionary<string, string> extras = null)
         {
             var intent = new Intent(Application.Context, activityType).AddFlags(ActivityFlags.NewTask);
@@ -337,6 +337,10 @@ namespace StandIn
                 if (kv.Key == "data")
                 {
                     intent.SetData(Android.Net.Uri.Parse(kv.Value));
+                }
+                else if (bool.TryParse(kv.Value, out bool flag))
+                {
+                    intent.PutExtra(kv.Key, flag);
                 }
                 else
                 {
