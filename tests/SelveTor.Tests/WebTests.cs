@@ -163,11 +163,13 @@ namespace SelveTor.Tests
         }
 
         [Fact]
-        public void A_collection_booked_in_the_app_opens_from_its_link()
+        public void A_collection_booked_in_the_app_opens_from_its_link_and_new_windows_stay_or_ask()
         {
             using var phone = Phone.Start();
             var screen = SendHub(phone, "tap \"Arrange a collection\"");
             var day = Regex.Match(screen, "link \"([^\"]+)\" /hybrid/collection/book").Groups[1].Value;
+            Assert.Contains("title=\"Cancelling a collection\"", phone.Do("link \"Cancelling a collection\""));
+            Assert.Contains("[browser] https://couriers.example.org/compare", phone.Do("back", "link \"Compare couriers\"", "tap Continue"));
 
             screen = phone.Do($"link \"{day}\"");
             Assert.Contains("title=\"Collection CC500001\"", screen);

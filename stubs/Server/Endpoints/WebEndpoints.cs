@@ -247,7 +247,8 @@ namespace SelveTor.StandInServer.Endpoints
             {
                 html.Append(A(day.ToString("dddd d MMMM", CultureInfo.InvariantCulture), "/hybrid/collection/book?date=" + day.ToString("yyyy-MM-dd")));
             }
-            html.Append(A("Your collections", "/hybrid/collections"));
+            html.Append(A("Your collections", "/hybrid/collections")).Append(A("Cancelling a collection", "/help/cancel-collection-charge", true))
+                .Append(A("Compare couriers", "https://couriers.example.org/compare", true));
             return Html("Book a collection", html.ToString());
         }
 
@@ -407,7 +408,8 @@ namespace SelveTor.StandInServer.Endpoints
 
         private static string P(string text) => "<p>" + WebUtility.HtmlEncode(text) + "</p>";
 
-        private static string A(string text, string href) => $"<p><a href=\"{WebUtility.HtmlEncode(href)}\">{WebUtility.HtmlEncode(text)}</a></p>";
+        private static string A(string text, string href, bool newWindow = false) =>
+            $"<p><a href=\"{WebUtility.HtmlEncode(href)}\"{(newWindow ? " target=\"_blank\"" : "")}>{WebUtility.HtmlEncode(text)}</a></p>";
 
         private static string Event(string text, string message) =>
             $"<p><button onclick=\"selveTorEventHandler.postMessage('{WebUtility.HtmlEncode(message)}')\">{WebUtility.HtmlEncode(text)}</button></p>";

@@ -157,7 +157,8 @@ namespace Android.Webkit
 
         /// <summary>
         /// The user taps a link in the page, given by its text or its address (relative to the page, as
-        /// the browser resolves it): the client may take it over, otherwise the page loads.
+        /// the browser resolves it): a target="_blank" link asks for a new window where windows are supported,
+        /// otherwise the client may take it over, or the page loads.
         /// </summary>
         public void FollowLink(string url)
         {
@@ -172,6 +173,11 @@ namespace Android.Webkit
             if (Uri.TryCreate(Url, UriKind.Absolute, out var page) && Uri.TryCreate(page, url, out var resolved))
             {
                 url = resolved.ToString();
+            }
+            if (named.Href != null && Settings.SupportsMultipleWindows && Regex.IsMatch(Html, "<a [^>]*href=\"" + Regex.Escape(WebUtility.HtmlEncode(named.Href)) + "\"[^>]* target=\"_blank\""))
+            {
+                OpenWindow(url);
+                return;
             }
             hitTestResult = new HitTestResult(HitTestResult.SrcAnchorType, url);
             if (WebViewClient?.ShouldOverrideUrlLoading(this, new WebResourceRequest(url, null, gesture: true)) == true)
