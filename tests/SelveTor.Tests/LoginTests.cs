@@ -1,5 +1,6 @@
 using System.Text.Json.Nodes;
 using Library.SelveTor.Shared.Registration;
+using Library.SelveTor.Shared.SqlLite;
 
 namespace SelveTor.Tests
 {
@@ -145,6 +146,24 @@ namespace SelveTor.Tests
             var result = helper.ValidatePassword(password);
             Assert.Equal(met, result);
             Assert.Equal(valid, helper.HasMetAllRules(result));
+        }
+
+        [Theory]
+        [InlineData(1, false, "You have 4 attempts remaining.")]
+        [InlineData(4, false, "You have 1 attempt remaining.")]
+        [InlineData(5, true, "You have 0 attempts remaining.")]
+        public void Failed_logins_count_down_to_a_lock_for_the_day(int failures, bool locked, string left)
+        {
+            StandIn.Device.DataDirectory = Path.Combine(Path.GetTempPath(), "login-rules-" + Guid.NewGuid().ToString("N"));
+            _ = new Android.App.Application();
+            var attempts = new SqlLoginAttempt();
+            for (int i = 0; i < failures; i++)
+            {
+                attempts.SetFailedAttempt(" Jo@Example.com");
+            }
+            Assert.Equal((locked, left), (attempts.IsAccountLocked("jo@example.com"), attempts.GetRemainingAttemptsText("jo@example.com")));
+            attempts.SuccessLoginDeleteModel("JO@example.com");
+            Assert.Equal("You have 5 attempts remaining.", attempts.GetRemainingAttemptsText("jo@example.com"));
         }
 
         internal static T Server<T>(Phone phone, Func<JsonObject, T> read)

@@ -460,7 +460,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string request_refund = "Request refund";
         public const string requested_day = "Requested day";
         public const string requested_option = "Requested option";
-        public const string required_fields = "* Required fields";
+        public const string required_fields = "Required fields";
         public const string retake_photo = "Retake photo";
         public const string return_an_item = "Return an item";
         public const string returning_a_covid19_home_test_kit = "Returning a COVID-19 home test kit";
