@@ -274,6 +274,25 @@ namespace Android.Views
 
         public void RemoveOnLayoutChangeListener(IOnLayoutChangeListener l) => layoutListeners.Remove(l);
 
+        /// <summary>The stand-in's only layout: a view with no size takes the screen's (children too), and its layout-change listeners hear of it.</summary>
+        internal void LayOutUnsized()
+        {
+            if (Width == 0 || Height == 0)
+            {
+                int oldRight = Right, oldBottom = Bottom;
+                Right = Left + Resources.DisplayMetrics.WidthPixels;
+                Bottom = Top + Resources.DisplayMetrics.HeightPixels;
+                foreach (var l in layoutListeners.ToArray())
+                {
+                    l.OnLayoutChange(this, Left, Top, Right, Bottom, Left, Top, oldRight, oldBottom);
+                }
+            }
+            for (int i = 0; this is ViewGroup group && i < group.ChildCount; i++)
+            {
+                group.GetChildAt(i).LayOutUnsized();
+            }
+        }
+
         /// <summary>Whether a tap on this view does anything (the device taps only such views).</summary>
         public bool HasClickHandlers => Click != null || clickListener != null || Touch != null || touchListener != null;
 

@@ -1,5 +1,5 @@
 // Stand-in for AndroidX Fragment: Fragment, moved through its lifecycle by its FragmentManager as its host moves
-// (attach/create, view into the container, start, resume, and back down).
+// (attach/create, view into the container and laid out, start, resume, and back down).
 using System;
 using Android.Content;
 using Android.OS;
@@ -153,6 +153,7 @@ namespace AndroidX.Fragment.App
                 if (container != null && view.Parent == null)
                 {
                     container.AddView(view);
+                    view.LayOutUnsized();
                 }
                 OnViewCreated(view, null);
             }
