@@ -68,7 +68,7 @@ namespace SelveTor.Tests
         }
 
         [Fact]
-        public void Labels_open_as_one_pdf_and_qr_codes_in_the_carousel()
+        public void Labels_open_as_one_pdf_and_qr_codes_in_the_carousel_to_share()
         {
             using var phone = Phone.Start();
             History(phone);
@@ -81,6 +81,7 @@ namespace SelveTor.Tests
             screen = phone.Do("tap \"View QR code\"");
             Assert.Contains("#title_name \"Dan Brown\"", screen);
             Assert.Contains("#title_postcode \"OT5 5PR\"", screen);
+            Assert.Contains("[share] SH-1004-1: SH-1004-1.png", phone.Do("tap imageview_share"));
         }
 
         [Fact]

@@ -88,6 +88,7 @@ namespace AndroidX.Fragment.App
             if (View != null)
             {
                 Dialog.SetContentView(View);
+                View.LayOutUnsized();
             }
         }
 
