@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Threading.Tasks;
 using Library.SelveTor.Portable.Enums;
 using Library.SelveTor.Portable.Interfaces;
+using Library.SelveTor.Portable.Models.HttpHelper;
 using Library.SelveTor.Portable.Models.Login;
 using Library.SelveTor.Portable.Network.HelperNetwork;
 using Library.SelveTor.Portable.Network.HttpClientRequest;
@@ -52,6 +53,39 @@ namespace SelveTor.Droid.ConnectionManager
         {
             var token = LoginTokenHelper.GetAnonToken(new KeyChainHelper(), tokenType);
             return token != null && !string.IsNullOrEmpty(token.Value) && DateTime.Now < token.ExpirationTime;
+        }
+
+        /// <summary>
+        /// Runs the request now, or after a guest's token of that kind has been refreshed.
+        /// </summary>
+        protected async Task RunAsync(AnonTokenType tokenType, Func<Task> request)
+        {
+            queuedTask = null;
+            if (LoginTokenHelper.IsAnonymousUser && !IsTokenValid(tokenType))
+            {
+                queuedTask = () => _ = request();
+                await RefreshTokenAsync(tokenType);
+            }
+            else
+            {
+                await request();
+            }
+        }
+
+        /// <summary>
+        /// A signed-in user's request goes with the client id, a guest's with the guest token of that kind.
+        /// </summary>
+        protected HttpHelperModel CreateHelperModel(string clientId, AnonTokenType tokenType)
+        {
+            if (!LoginTokenHelper.IsAnonymousUser)
+            {
+                return BaseHelper.CreateHttpHelperModel(activity, clientId, null, false);
+            }
+            var httpHelperModel = BaseHelper.CreateHttpHelperModel(activity, AnonClientId, null, false);
+            httpHelperModel.AccessToken = LoginTokenHelper.GetAnonToken(new KeyChainHelper(), tokenType)?.Value;
+            httpHelperModel.TokenType = "Bearer";
+            httpHelperModel.IsInsideLoggedInArea = false;
+            return httpHelperModel;
         }
 
         /// <summary>

@@ -6,7 +6,6 @@ using Library.SelveTor.Portable.Models.HttpHelper;
 using Library.SelveTor.Portable.Models.WebService;
 using Library.SelveTor.Portable.Network.HttpClientRequest;
 using Library.SelveTor.Shared.Encryption;
-using Library.SelveTor.Shared.Helper;
 using SelveTor.Droid.Base;
 
 namespace SelveTor.Droid.ConnectionManager
@@ -60,34 +59,9 @@ namespace SelveTor.Droid.ConnectionManager
             return Start(() => new HttpClientRequestTrackingEvents(activity as INetworkAndHttpClient<TrackingEventsApiModel>, GetHelperModel(AnonTokenType.TrackingEvents, trackingClientId)).StartRequestEvents(referenceNumber), AnonTokenType.TrackingEvents);
         }
 
-        /// <summary>
-        /// Runs the request now, or after a guest's token of that kind has been refreshed.
-        /// </summary>
-        private async Task Start(Func<Task> request, AnonTokenType tokenType = AnonTokenType.AnonRedelieveryOptionsToken)
-        {
-            queuedTask = null;
-            if (LoginTokenHelper.IsAnonymousUser && !IsTokenValid(tokenType))
-            {
-                queuedTask = () => _ = request();
-                await RefreshTokenAsync(tokenType);
-            }
-            else
-            {
-                await request();
-            }
-        }
+        private Task Start(Func<Task> request, AnonTokenType tokenType = AnonTokenType.AnonRedelieveryOptionsToken) => RunAsync(tokenType, request);
 
         private HttpHelperModel GetHelperModel(AnonTokenType tokenType = AnonTokenType.AnonRedelieveryOptionsToken, string clientId = null)
-        {
-            if (!LoginTokenHelper.IsAnonymousUser)
-            {
-                return BaseHelper.CreateHttpHelperModel(activity, clientId ?? redeliveryClientId, null, false);
-            }
-            var httpHelperModel = BaseHelper.CreateHttpHelperModel(activity, AnonClientId, null, false);
-            httpHelperModel.AccessToken = LoginTokenHelper.GetAnonToken(new KeyChainHelper(), tokenType)?.Value;
-            httpHelperModel.TokenType = "Bearer";
-            httpHelperModel.IsInsideLoggedInArea = false;
-            return httpHelperModel;
-        }
+            => CreateHelperModel(clientId ?? redeliveryClientId, tokenType);
     }
 }

@@ -5,8 +5,6 @@ using Library.SelveTor.Portable.Interfaces;
 using Library.SelveTor.Portable.Models.HttpHelper;
 using Library.SelveTor.Portable.Models.WebService;
 using Library.SelveTor.Portable.Network.HttpClientRequest;
-using Library.SelveTor.Shared.Encryption;
-using Library.SelveTor.Shared.Helper;
 using SelveTor.Droid.Base;
 using SelveTor.Droid.JourneyPennyBlack;
 
@@ -44,31 +42,8 @@ namespace SelveTor.Droid.ConnectionManager
             return RunAsync(() => new HttpClientRequestPennyBlackMediaSearch(activity as INetworkAndHttpClient<PennyBlackMediaSearchModel>, GetHelperModel()).StartAddMedia(barcode, mediaId));
         }
 
-        private async Task RunAsync(Func<Task> request)
-        {
-            queuedTask = null;
-            if (LoginTokenHelper.IsAnonymousUser && !IsTokenValid(AnonTokenType.Penny_Black))
-            {
-                queuedTask = () => _ = request();
-                await RefreshTokenAsync(AnonTokenType.Penny_Black);
-            }
-            else
-            {
-                await request();
-            }
-        }
+        private Task RunAsync(Func<Task> request) => RunAsync(AnonTokenType.Penny_Black, request);
 
-        private HttpHelperModel GetHelperModel()
-        {
-            if (!LoginTokenHelper.IsAnonymousUser)
-            {
-                return BaseHelper.CreateHttpHelperModel(activity, pennyBlackClientId, null, false);
-            }
-            var httpHelperModel = BaseHelper.CreateHttpHelperModel(activity, AnonClientId, null, false);
-            httpHelperModel.AccessToken = LoginTokenHelper.GetAnonToken(new KeyChainHelper(), AnonTokenType.Penny_Black)?.Value;
-            httpHelperModel.TokenType = "Bearer";
-            httpHelperModel.IsInsideLoggedInArea = false;
-            return httpHelperModel;
-        }
+        private HttpHelperModel GetHelperModel() => CreateHelperModel(pennyBlackClientId, AnonTokenType.Penny_Black);
     }
 }

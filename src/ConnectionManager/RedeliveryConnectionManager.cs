@@ -6,7 +6,6 @@ using Library.SelveTor.Portable.Models.HttpHelper;
 using Library.SelveTor.Portable.Models.WebService;
 using Library.SelveTor.Portable.Network.HttpClientRequest;
 using Library.SelveTor.Shared.Encryption;
-using Library.SelveTor.Shared.Helper;
 using SelveTor.Droid.Base;
 
 namespace SelveTor.Droid.ConnectionManager
@@ -40,34 +39,8 @@ namespace SelveTor.Droid.ConnectionManager
             return Start(() => new HttpClientRequestRedeliverySchedule(activity as INetworkAndHttpClient<RedeliveryScheduleRequestModel>, GetHelperModel()).StartRequestSchedule(model));
         }
 
-        /// <summary>
-        /// Runs the request now, or after a guest's token has been refreshed.
-        /// </summary>
-        private async Task Start(Func<Task> request)
-        {
-            queuedTask = null;
-            if (LoginTokenHelper.IsAnonymousUser && !IsTokenValid(AnonTokenType.AnonRedilieveryToken))
-            {
-                queuedTask = () => _ = request();
-                await RefreshTokenAsync(AnonTokenType.AnonRedilieveryToken);
-            }
-            else
-            {
-                await request();
-            }
-        }
+        private Task Start(Func<Task> request) => RunAsync(AnonTokenType.AnonRedilieveryToken, request);
 
-        private HttpHelperModel GetHelperModel()
-        {
-            if (!LoginTokenHelper.IsAnonymousUser)
-            {
-                return BaseHelper.CreateHttpHelperModel(activity, redeliveryClientId, null, false);
-            }
-            var httpHelperModel = BaseHelper.CreateHttpHelperModel(activity, AnonClientId, null, false);
-            httpHelperModel.AccessToken = LoginTokenHelper.GetAnonToken(new KeyChainHelper(), AnonTokenType.AnonRedilieveryToken)?.Value;
-            httpHelperModel.TokenType = "Bearer";
-            httpHelperModel.IsInsideLoggedInArea = false;
-            return httpHelperModel;
-        }
+        private HttpHelperModel GetHelperModel() => CreateHelperModel(redeliveryClientId, AnonTokenType.AnonRedilieveryToken);
     }
 }
