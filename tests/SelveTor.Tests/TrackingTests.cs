@@ -86,7 +86,8 @@ namespace SelveTor.Tests
             Assert.Contains("#tv_proofs_title \"Signature\"", screen);
             Assert.Contains("#tv_proofs_text \"J SMITH\"", screen);
             Assert.Contains("#tv_proofs_text \"Porch\"", screen);
-            Assert.Contains("[share] AB123456785GB: AB123456785GB.png", phone.Do("wait 1000", "tap iv_share"));
+            // The card is shared half a second (real time) after its signature page has drawn: during the tap or just after.
+            Assert.Contains("[share] AB123456785GB: AB123456785GB.png", phone.Do("tap iv_share") + phone.Do("wait 1000"));
         }
 
         [Fact]
