@@ -45,6 +45,23 @@ namespace SelveTor.Tests
         }
 
         [Fact]
+        public void Sender_adds_a_video_message_to_a_scanned_stamp()
+        {
+            using var phone = Phone.Start();
+            phone.LogIn();
+            var screen = phone.Do("start PB0BarcodedStampActivity", "tap btn_scan", "scan JGB 62 SD1 000000000301", "tap \"I am sending\"",
+                "tap btn_add_a_video_message", "tap \"Thank you\"");
+            Assert.Contains("#tv_video_description \"Congratulations\"", screen);
+
+            screen = phone.Do("tap btn_add_video");
+            Assert.Contains("\"Your video message has been added to your stamp.\"", screen);
+            lock (phone.Server.State.Lock)
+            {
+                Assert.Equal("ann@example.com", phone.Server.State.Data["stamps"]["stampMedia"]["JGB62SD1000000000301"]["Sender"].GetValue<string>());
+            }
+        }
+
+        [Fact]
         public void Guest_checks_a_genuine_stamp_and_an_unreadable_one()
         {
             using var phone = Phone.Start();

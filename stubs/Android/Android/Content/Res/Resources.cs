@@ -31,7 +31,13 @@ namespace Android.Content.Res
 
         public int GetColor(int id, Theme theme) => StandIn.Values.ParseColor(StandIn.Values.Get("color", NameOf(id, "Color")));
 
-        public ColorStateList GetColorStateList(int id, Theme theme) => ColorStateList.ValueOf(new Color(GetColor(id, theme)));
+        /// <summary>A colour; as on Android, a drawable whose value is a colour (the blank placeholders) also serves.</summary>
+        public ColorStateList GetColorStateList(int id, Theme theme)
+        {
+            var r = StandIn.ResourceIds.Find(id);
+            var drawable = r?.Type == "Drawable" ? StandIn.Values.Get("drawable", r.Value.Name) : null;
+            return ColorStateList.ValueOf(new Color(drawable != null ? StandIn.Values.ParseColor(drawable) : GetColor(id, theme)));
+        }
 
         public float GetDimension(int id) => StandIn.Values.ParseDimension(StandIn.Values.Get("dimen", NameOf(id, "Dimension")));
 
