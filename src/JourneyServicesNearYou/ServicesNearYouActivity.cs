@@ -209,6 +209,7 @@ namespace SelveTor.Droid.JourneyServicesNearYou
                 return;
             }
             TealiumHelper.TrackEvent(Application, TealiumViewType.ServicesNearYou.PostcodeSearchEvent);
+            waitingForLocation = false;
             offset = DefaultOffset;
             Search(postcode, 0, 0, true);
         }

@@ -44,6 +44,16 @@ namespace SelveTor.Tests
         }
 
         [Fact]
+        public void A_postcode_searched_before_the_device_finds_itself_keeps_its_results()
+        {
+            using var phone = Find();
+            phone.Do("type et_postcode \"TE1 1AA\"", "tap button_search");
+            var screen = phone.Do("location 51.6012 -0.3021");
+            Assert.Contains("#tv_name \"Testford Post Office\"", screen);
+            Assert.DoesNotContain("Otherton", screen);
+        }
+
+        [Fact]
         public void The_map_shows_where_the_device_is_and_searches_where_the_user_moves_it()
         {
             using var phone = Find("51.5021 -0.1241");
