@@ -116,6 +116,7 @@ namespace SelveTor.Droid.JourneyServicesNearYou
                 var centre = mapFragment.GetLatLngFromMapCenter();
                 if (centre.Length == 2)
                 {
+                    waitingForLocation = false;
                     offset = DefaultOffset;
                     Search(null, centre[0], centre[1], false);
                 }
