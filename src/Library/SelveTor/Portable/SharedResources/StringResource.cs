@@ -534,7 +534,7 @@ namespace Library.SelveTor.Portable.SharedResources
         public const string sorry_this_feature_is_currently_unavailable_ = "Sorry this feature is currently unavailable.";
         public const string sorry_we_are_unable_to_update_ = "Sorry we are unable to update.";
         public const string sorry_we_dont_have_that_postcode_ = "Sorry we don't have that postcode.";
-        public const string sorry_we_dont_have_that_postcode_link = "Enter your address manually";
+        public static string sorry_we_dont_have_that_postcode_link => Network.ApiUrls.BaseUrl.Page("help/redelivery");
         public const string sorry_weve_not_been_able_to_read_your_ = "Sorry we've not been able to read your.";
         public const string sorry_you_currently_cannot_ = "Sorry, you currently cannot";
         public const string special_delivery_item = "Special Delivery Guaranteed® item";
