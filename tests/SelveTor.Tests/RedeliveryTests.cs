@@ -116,6 +116,18 @@ namespace SelveTor.Tests
         }
 
         [Fact]
+        public void A_postcode_without_redelivery_dates_is_explained_with_a_help_link()
+        {
+            using var phone = Phone.Start();
+            var screen = phone.Do(Guest("tap ll_rdo_btn_yes", "type tie_name \"Jo Bloggs\"", "select ac_spr_date_on_card 2", "tap button_continue",
+                "tap tv_registration_address_manualEntry", "type tie_lp_deliveryAddress_propertyNumber 9", "type tie_lp_deliveryAddress_street \"Nowhere Lane\"",
+                "type tie_lp_deliveryAddress_city Nowhere", "type tie_lp_deliveryAddress_postcode \"ZZ9 9ZZ\"", "tap btn_registration_address_search",
+                "check cb_item_parcel", "tap button_next"));
+            Assert.Contains("#viewMessage \"Sorry we don't have that postcode.\"", screen);
+            Assert.Contains("/help/redelivery?", phone.Do("tap \"More information\""));
+        }
+
+        [Fact]
         public void Guests_are_warned_as_their_daily_bookings_run_out_and_stopped_at_none()
         {
             using var phone = Phone.Start();
