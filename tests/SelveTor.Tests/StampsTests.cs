@@ -24,6 +24,26 @@ namespace SelveTor.Tests
         }
 
         [Fact]
+        public void Guest_learns_how_barcoded_stamps_work_then_scans()
+        {
+            using var phone = Phone.Start();
+            var screen = phone.Do(GuestStamps("tap \"Scan a barcoded stamp\"", "tap \"Show me how it works\"", "tap btnNext", "wait 1100", "tap btnNext"));
+            Assert.Contains("#text_intro_layout_title \"Drop off your letter at a postbox\"", screen);
+
+            Assert.Contains("=== PB1CameraActivity ===", phone.Do("tap \"Get started\""));
+        }
+
+        [Fact]
+        public void Guest_browses_the_stamps_shop()
+        {
+            using var phone = Phone.Start();
+            var screen = phone.Do(GuestStamps("tap \"Browse stamps\""));
+
+            Assert.Contains("=== StampsShopWebViewActivity ===", screen);
+            Assert.Contains("url=" + phone.Server.BaseUrl + "/stamps/shop?", screen);
+        }
+
+        [Fact]
         public void Sender_upgrades_a_scanned_service_stamp_to_sunday_delivery()
         {
             using var phone = Phone.Start();
