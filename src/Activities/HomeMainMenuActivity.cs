@@ -1200,7 +1200,7 @@ namespace SelveTor.Droid.Activities
         /// </summary>
         private void OnTimerElasped(object o, EventArgs e)
         {
-            pushNotificationTimer.Stop();
+            ((Timer)o).Stop();
             RunOnUiThread(() =>
             {
                 ShowNotificationDialog();
