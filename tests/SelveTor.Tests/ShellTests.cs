@@ -90,6 +90,31 @@ namespace SelveTor.Tests
         }
 
         [Fact]
+        public void Mandatory_cookies_only_leaves_the_optional_categories_off()
+        {
+            using var phone = Phone.Start();
+            phone.LogIn();
+            phone.Do("tap \"Accept mandatory only\"", "tap btn_close", "tap btn_service_message_close", "tap btn_service_message_close");
+            var screen = phone.Do("tap accountIcon", "tap \"Change cookie consent\"");
+            Assert.Contains("Switch #switch_category [x] (disabled)", screen);
+            Assert.Equal(2, screen.Split("Switch #switch_category [ ]").Length - 1);
+        }
+
+        [Fact]
+        public void Maybe_later_puts_the_notification_prompt_off_for_a_month()
+        {
+            using var phone = Phone.Start();
+            phone.Do("deny android.permission.POST_NOTIFICATIONS");
+            var screen = Home(phone) + phone.Do("wait 4000");
+            Assert.Contains("#viewTitle \"Get instant delivery notifications\"", screen);
+
+            screen = phone.Do("tap \"Maybe later\"", "tap \"Maybe later\"", "wait 4000");
+            Assert.DoesNotContain("Get instant delivery notifications", screen);
+            var prefs = JsonNode.Parse(File.ReadAllText(Path.Combine(phone.DataDirectory, "shared_prefs", "com.selvetor.droid_preferences.json")));
+            Assert.Equal(DateTime.Today.AddMonths(1), new DateTime(long.Parse(prefs["DeviceNotificationsReminder"].GetValue<string>())).Date);
+        }
+
+        [Fact]
         public void Service_messages_pop_up_until_closed_and_stay_in_the_message_centre()
         {
             var phone = Phone.Start();
