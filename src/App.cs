@@ -33,6 +33,11 @@ public class App : Application
 
     public bool IsAnonomus { get; private set; }
 
+    /// <summary>
+    /// Completed once the first app config request has ended, with the config or without it.
+    /// </summary>
+    public TaskCompletionSource AppConfigSettingsEnded { get; } = new();
+
     public App(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { /* Leave empty */ }
 
     /// <summary>
@@ -58,7 +63,7 @@ public class App : Application
         // notification subscription.
         if (LorviTraAppConfigService.CanRefreshConfigSettings())
         {
-            GetAppConfigSettings();
+            GetAppConfigSettings().ContinueWith(_ => AppConfigSettingsEnded.TrySetResult());
         }
 
         if (RmHostedAppConfigService.CanRefreshConfigSettings())

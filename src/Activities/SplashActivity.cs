@@ -73,6 +73,11 @@ namespace SelveTor.Droid.Activities
 
             bool loggedIn = await KeepMeLoggedInTakeMeToHomeMainMenu(this);
             LoginTokenHelper.IsAnonymousUser = !loggedIn;
+            if (loggedIn)
+            {
+                // Home reads the adverts once, so the app config that App asks for arrives (or fails) first.
+                await ((App)Application).AppConfigSettingsEnded.Task;
+            }
             routed = true;
             if (loggedIn)
             {

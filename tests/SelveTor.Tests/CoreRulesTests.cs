@@ -113,7 +113,7 @@ namespace SelveTor.Tests
         [InlineData("OnboardingFirstInstall", true)]
         [InlineData("IsFirstAppInstall", true)]
         [InlineData("EpopLocationFirstLoad", true)]
-        [InlineData("Post_16_2", true)]
+        [InlineData("Post_16_2", false)]
         [InlineData("HasUserJustRegistered", 0)]
         [InlineData("DeviceNotificationsReminder", "0")]
         [InlineData("HasInstallationId", false)]
@@ -128,7 +128,7 @@ namespace SelveTor.Tests
                 "OnboardingFirstInstall" => PreferencesHelper.GetOnboardingFirstInstall(),
                 "IsFirstAppInstall" => PreferencesHelper.GetIsFirstAppInstall(),
                 "EpopLocationFirstLoad" => PreferencesHelper.GetEpopLocationFirstLoad(),
-                "Post_16_2" => PreferencesHelper.GetPost_16_2(),
+                "Post_16_2" => PreferencesHelper.GetOnboardingFirstInstall() && PreferencesHelper.GetPost_16_2(),
                 "HasUserJustRegistered" => PreferencesHelper.GetHasUserJustRegistered(),
                 "DeviceNotificationsReminder" => PreferencesHelper.GetDeviceNotificationsReminder(),
                 _ => PreferencesHelper.HasInstallationId()

@@ -33,6 +33,7 @@ namespace SelveTor.Tests
             using var again = phone.Restart();
             Assert.Contains("=== HomeMainMenuActivity ===", again.Screen);
             Assert.DoesNotContain("OnboardingActivity", again.Screen);
+            Assert.DoesNotContain("We use cookies", again.Screen);
         }
 
         [Fact]
@@ -50,6 +51,10 @@ namespace SelveTor.Tests
 
             Assert.Contains("=== AnonTrackAnItemActivity ===", phone.Do("tap Track"));
             Assert.Contains("=== GuestModalActivity ===", phone.Do("back", "tap \"Tell us your delivery preferences\""));
+
+            screen = phone.Do("back", "swipe pager left", "swipe pager left", "tap \"Send all your items\"");
+            Assert.Contains("#txt_title \"Send all your items\"", screen);
+            Assert.Contains("#txt_title \"Arrange a collection from your doorstep\"", phone.Do("tap \"Next\""));
         }
 
         [Fact]

@@ -1,7 +1,8 @@
 namespace SelveTor.Tests
 {
     /// <summary>
-    /// The start: App and the launcher route a fresh install to the landing page, and a kept login to home.
+    /// The start: App and the launcher route a fresh install to the landing page, and a kept login to home
+    /// (with the app config's adverts, and the first start's cookie choice kept).
     /// </summary>
     public class StartTests
     {
@@ -21,10 +22,15 @@ namespace SelveTor.Tests
         {
             var phone = Phone.Start();
             phone.LogIn();
+            phone.Do("tap \"Accept all\"");
             using var again = phone.Restart();
 
             Assert.Contains("=== OnboardingActivity ===", again.Screen);
-            Assert.Contains("=== HomeMainMenuActivity ===", again.Do("tap btn_close"));
+            var home = again.Do("tap btn_close");
+            Assert.Contains("=== HomeMainMenuActivity ===", home);
+            Assert.Contains("#tv_card_title \"Track all your items in one place\"", home);
+            Assert.Contains("#tv_card_title \"Set delivery preferences\"", home);
+            Assert.DoesNotContain("We use cookies", home);
         }
     }
 }

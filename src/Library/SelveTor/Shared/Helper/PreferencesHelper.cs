@@ -67,12 +67,16 @@ namespace Library.SelveTor.Shared.Helper
 
         /// <summary>
         /// True on the first launch of an install, when nothing is stored yet; the launch is recorded, so
-        /// later launches are not first.
+        /// later launches are not first. A new install had no version before 16.2, so its 16.2 step is done.
         /// </summary>
         public static bool GetOnboardingFirstInstall()
         {
             bool first = !GetBool(OnboardingFirstInstall, false);
             SetBool(OnboardingFirstInstall, true);
+            if (first)
+            {
+                SetPost_16_2();
+            }
             return first;
         }
 

@@ -109,7 +109,8 @@ namespace AndroidX.RecyclerView.Widget
 
         public virtual void SmoothScrollToPosition(int position) => ScrollBy(position, true);
 
-        /// <summary>The device's scroll or fling to a position: the scroll listeners hear it as a move of one row per position.</summary>
+        /// <summary>The device's scroll or fling to a position: the list (and a pager on it) is there first, then the scroll listeners
+        /// hear it as a move of one row per position.</summary>
         internal void ScrollBy(int position, bool smooth)
         {
             if (adapter == null || adapter.ItemCount == 0)
@@ -124,11 +125,11 @@ namespace AndroidX.RecyclerView.Widget
             {
                 SetScrollState(ScrollStateSettling);
             }
+            Scrolled?.Invoke(position);
             foreach (var l in scrollListeners.ToArray())
             {
                 l.OnScrolled(this, vertical ? 0 : delta, vertical ? delta : 0);
             }
-            Scrolled?.Invoke(position);
             if (smooth)
             {
                 SetScrollState(ScrollStateIdle);

@@ -89,6 +89,7 @@ namespace AndroidX.ViewPager2.Widget
             }
         }
 
+        /// <summary>Selecting a page is told at once; the scroll to it is reported later, from the pager's own scrolling.</summary>
         private void Dispatch(int position, bool smooth)
         {
             foreach (var c in callbacks.ToArray())
@@ -98,19 +99,25 @@ namespace AndroidX.ViewPager2.Widget
                     c.OnPageScrollStateChanged(ScrollStateSettling);
                 }
                 c.OnPageSelected(position);
-                c.OnPageScrolled(position, 0f, 0);
-                if (smooth)
-                {
-                    c.OnPageScrollStateChanged(ScrollStateIdle);
-                }
             }
-            for (int i = 0; transformer != null && i < ItemCount; i++)
+            StandIn.MainLoop.Post(() =>
             {
-                if (inner.FindViewHolderForAdapterPosition(i)?.ItemView is View page)
+                foreach (var c in callbacks.ToArray())
                 {
-                    transformer.TransformPage(page, i - position);
+                    c.OnPageScrolled(position, 0f, 0);
+                    if (smooth)
+                    {
+                        c.OnPageScrollStateChanged(ScrollStateIdle);
+                    }
                 }
-            }
+                for (int i = 0; transformer != null && i < ItemCount; i++)
+                {
+                    if (inner.FindViewHolderForAdapterPosition(i)?.ItemView is View page)
+                    {
+                        transformer.TransformPage(page, i - position);
+                    }
+                }
+            });
         }
 
         public void RegisterOnPageChangeCallback(OnPageChangeCallback callback) => callbacks.Add(callback);
