@@ -30,22 +30,24 @@ namespace SelveTor.Device
 
         /// <summary>
         /// Starts the app on this thread, which becomes the device's main thread. Without apiUrl the stand-in
-        /// server starts in-process on a free port; fresh wipes the device's data folder first.
+        /// server starts in-process on a free port, keeping its state in the data folder; fresh wipes that folder first.
         /// </summary>
         public static DeviceDriver Start(bool fresh = false, string apiUrl = null, string dataDirectory = null)
         {
             var device = new DeviceDriver { DataDirectory = dataDirectory ?? DefaultDataDirectory };
-            if (apiUrl == null)
-            {
-                device.server = Task.Run(() => StandInServer.StandInServer.StartAsync()).GetAwaiter().GetResult();
-                apiUrl = device.server.BaseUrl;
-            }
-            device.ApiUrl = apiUrl;
-            Environment.SetEnvironmentVariable("SELVETOR_API_BASE_URL", apiUrl);
             if (fresh && Directory.Exists(device.DataDirectory))
             {
                 Directory.Delete(device.DataDirectory, true);
             }
+            if (apiUrl == null)
+            {
+                Directory.CreateDirectory(device.DataDirectory);
+                string stateFile = Path.Combine(device.DataDirectory, "server-state.json");
+                device.server = Task.Run(() => StandInServer.StandInServer.StartAsync(stateFile: stateFile)).GetAwaiter().GetResult();
+                apiUrl = device.server.BaseUrl;
+            }
+            device.ApiUrl = apiUrl;
+            Environment.SetEnvironmentVariable("SELVETOR_API_BASE_URL", apiUrl);
             StandIn.Device.Reset();
             StandIn.Device.DataDirectory = device.DataDirectory;
             MainLoop.Attach();
@@ -219,7 +221,7 @@ namespace SelveTor.Device
 
         private static string WithWebView(Action<Android.Webkit.WebView> act)
         {
-            var web = ScreenPrinter.ShownViews().OfType<Android.Webkit.WebView>().LastOrDefault();
+            var web = ScreenPrinter.TouchableViews().OfType<Android.Webkit.WebView>().LastOrDefault();
             if (web == null)
             {
                 return "no web page is shown";
@@ -264,18 +266,25 @@ namespace SelveTor.Device
                 Input.Tap(view);
                 return null;
             }
-            var link = ScreenPrinter.ShownViews().OfType<TextView>().FirstOrDefault(t => Input.TapLink(t, target));
+            var link = ScreenPrinter.TouchableViews().OfType<TextView>().FirstOrDefault(t => Input.TapLink(t, target));
             return link != null ? null : "nothing like " + target + " on the screen";
         }
 
-        /// <summary>A view on the screen by id name (the top layer first), or by its shown text.</summary>
+        /// <summary>A view a touch can reach by id name (the top layer first; id#n: the n-th with that id as the screen
+        /// prints them), or by its shown text.</summary>
         public static View Find(string target)
         {
             if (target == null)
             {
                 return null;
             }
-            var shown = ScreenPrinter.ShownViews().Reverse().ToList();
+            var numbered = System.Text.RegularExpressions.Regex.Match(target, @"^(.+)#(\d+)$");
+            if (numbered.Success)
+            {
+                return ScreenPrinter.TouchableViews().Where(v => ResourceIds.NameOf(v.Id) == numbered.Groups[1].Value)
+                    .ElementAtOrDefault(int.Parse(numbered.Groups[2].Value) - 1);
+            }
+            var shown = ScreenPrinter.TouchableViews().Reverse().ToList();
             return shown.FirstOrDefault(v => ResourceIds.NameOf(v.Id) == target)
                 ?? shown.FirstOrDefault(v => v is TextView t && string.Equals(t.Text?.Trim(), target, StringComparison.OrdinalIgnoreCase))
                 ?? shown.FirstOrDefault(v => v is TextView t && string.IsNullOrEmpty(t.Text) && string.Equals(t.Hint, target, StringComparison.OrdinalIgnoreCase))

@@ -13,15 +13,22 @@ namespace SelveTor.Device
         public static Layer TopLayer() =>
             Screen.Layers.LastOrDefault(l => l.Owner == null || l.Owner == Activities.Top);
 
-        /// <summary>Every view on the screen: the top activity's, then each layer's, in drawing order.</summary>
-        public static IEnumerable<View> ShownViews()
+        /// <summary>The views on the screen a touch can reach, in drawing order: the top activity's, then each layer's;
+        /// with a dialog or sheet open only its views and those over it, as such a window takes the touches.</summary>
+        public static IEnumerable<View> TouchableViews()
         {
             var roots = new List<View>();
             if (Activities.Top?.Window?.DecorView is View decor && !Activities.InBackground)
             {
                 roots.Add(decor);
             }
-            roots.AddRange(Screen.Layers.Where(l => l.Root != null && (l.Owner == null || l.Owner == Activities.Top)).Select(l => l.Root));
+            var layers = Screen.Layers.Where(l => l.Owner == null || l.Owner == Activities.Top).ToList();
+            int modal = layers.FindLastIndex(l => l.Kind is "alert" or "dialog" or "sheet");
+            if (modal >= 0)
+            {
+                roots.Clear();
+            }
+            roots.AddRange(layers.Skip(Math.Max(modal, 0)).Where(l => l.Root != null).Select(l => l.Root));
             return roots.Where(Input.IsOnScreen).SelectMany(Walk);
         }
 

@@ -34,14 +34,28 @@ namespace SelveTor.StandInServer
 
         public static string DefaultDataFile => Path.Combine(AppContext.BaseDirectory, "data.json");
 
-        /// <summary>Starts the server; url "http://127.0.0.1:0" takes a free port.</summary>
-        public static async Task<StandInServer> StartAsync(string url = "http://127.0.0.1:0", string dataFile = null)
+        /// <summary>
+        /// Starts the server; url "http://127.0.0.1:0" takes a free port. With a state file, the server goes on from
+        /// the state kept there (else from the data file) and keeps its state there after each request.
+        /// </summary>
+        public static async Task<StandInServer> StartAsync(string url = "http://127.0.0.1:0", string dataFile = null, string stateFile = null)
         {
             var builder = WebApplication.CreateSlimBuilder();
             builder.Logging.ClearProviders();
             builder.WebHost.UseUrls(url);
             var app = builder.Build();
-            var state = new ServerState(JsonNode.Parse(File.ReadAllText(dataFile ?? DefaultDataFile)).AsObject());
+            var state = new ServerState(JsonNode.Parse(File.ReadAllText(File.Exists(stateFile) ? stateFile : dataFile ?? DefaultDataFile)).AsObject());
+            if (stateFile != null)
+            {
+                app.Use(async (context, next) =>
+                {
+                    await next();
+                    lock (state.Lock)
+                    {
+                        File.WriteAllText(stateFile, state.Data.ToJsonString());
+                    }
+                });
+            }
             foreach (var type in typeof(StandInServer).Assembly.GetTypes()
                 .Where(t => typeof(IEndpoints).IsAssignableFrom(t) && !t.IsInterface && !t.IsAbstract)
                 .OrderBy(t => t.FullName))
@@ -69,7 +83,7 @@ namespace SelveTor.StandInServer
             }
             await using var server = await StartAsync(url, data);
             Console.WriteLine($"stand-in server on {server.BaseUrl}");
-            await Task.Delay(Timeout.Infinite);
+            await server.app.WaitForShutdownAsync();
         }
     }
 

@@ -17,7 +17,7 @@ namespace SelveTor.Tests
         private static string ManageAccount(Phone phone, string email = "ann@example.com")
         {
             phone.LogIn(email);
-            return phone.Do("tap \"Accept all\"", "tap btn_close", "tap More", "tap Account", "tap \"Manage account\"");
+            return phone.Do("tap \"Accept all\"", "tap btn_close", "tap btn_service_message_close", "tap btn_service_message_close", "tap More", "tap Account", "tap \"Manage account\"");
         }
 
         /// <summary>The address screen; it pauses (a real-time delay) before it lists the preferences.</summary>

@@ -47,7 +47,7 @@ namespace SelveTor.Tests
             string first = Keychain(phone, "Bearer");
             Thread.Sleep(1200);
 
-            Assert.Contains("=== AccountActivity ===", phone.Do("tap \"Accept all\"", "tap btn_close", "tap More", "tap Account"));
+            Assert.Contains("=== AccountActivity ===", phone.Do("tap \"Accept all\"", "tap btn_close", "tap btn_service_message_close", "tap btn_service_message_close", "tap More", "tap Account"));
             string refreshed = Keychain(phone, "Bearer");
             Assert.NotEqual(first, refreshed);
             Assert.Equal(2, Server(phone, d => d["tokens"].AsObject().Count(t => t.Value["Email"].ToString() == "ann@example.com")));
@@ -66,7 +66,7 @@ namespace SelveTor.Tests
             Server(phone, d => d["accounts"]["refreshTokens"] = new JsonObject());
             Thread.Sleep(1200);
 
-            var screen = phone.Do("tap \"Accept all\"", "tap btn_close", "tap More");
+            var screen = phone.Do("tap \"Accept all\"", "tap btn_close", "tap btn_service_message_close", "tap btn_service_message_close", "tap More");
             Assert.Contains("=== LoginActivity ===", screen);
             Assert.Null(Keychain(phone, "refresh_token"));
         }
@@ -88,7 +88,7 @@ namespace SelveTor.Tests
         {
             using var phone = Phone.Start();
             phone.Do("tap \"Log in\"", "tap Agree", "type text_input_email_edit ann@example.com", "type text_input_password_edit Passw0rd!", Button,
-                "tap \"Enable biometrics\"", "tap \"Accept all\"", "tap btn_close", "tap More", "tap Account", "tap \"Log out\"", "tap button");
+                "tap \"Enable biometrics\"", "tap \"Accept all\"", "tap btn_close", "tap btn_service_message_close", "tap btn_service_message_close", "tap More", "tap Account", "tap \"Log out\"", "tap button");
             Assert.Equal("Passw0rd!", Keychain(phone, "PasswordAuth"));
 
             var screen = phone.Do("biometrics success", "tap \"Log in\"");
@@ -106,7 +106,7 @@ namespace SelveTor.Tests
             Assert.Contains("TextInputEditText #text_input_password_edit\n", screen);
 
             screen = phone.Do("type text_input_email_edit ann@example.com", "type text_input_password_edit Passw0rd!", Button, "tap \"Maybe later\"",
-                "tap \"Accept all\"", "tap btn_close", "tap More", "tap Account", "tap \"Log out\"", "tap button", "tap \"Log in\"");
+                "tap \"Accept all\"", "tap btn_close", "tap btn_service_message_close", "tap btn_service_message_close", "tap More", "tap Account", "tap \"Log out\"", "tap button", "tap \"Log in\"");
             Assert.Contains("#text_input_email_edit \"ann@example.com\"", screen);
             Assert.Contains("TextInputEditText #text_input_password_edit\n", screen);
         }

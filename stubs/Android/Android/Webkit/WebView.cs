@@ -169,6 +169,10 @@ namespace Android.Webkit
                 PostMessage(call.Groups[3].Value, call.Groups[2].Value, call.Groups[1].Value);
                 return;
             }
+            if (named.Href == null && !url.StartsWith('/') && !Uri.TryCreate(url, UriKind.Absolute, out _))
+            {
+                throw new InvalidOperationException("nothing like " + url + " on the page");
+            }
             url = named.Href ?? url;
             if (Uri.TryCreate(Url, UriKind.Absolute, out var page) && Uri.TryCreate(page, url, out var resolved))
             {
