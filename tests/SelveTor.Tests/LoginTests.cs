@@ -72,6 +72,23 @@ namespace SelveTor.Tests
         }
 
         [Fact]
+        public void An_access_token_that_runs_out_on_an_open_screen_is_refreshed_once_for_the_next_request()
+        {
+            using var phone = Phone.Start();
+            Func<int> issued = () => Server(phone, d => d["tokens"].AsObject().Count(t => t.Value["Email"].ToString() == "ann@example.com"));
+            Server(phone, d => d["accounts"]["accessTokenSeconds"] = 2);
+            phone.LogIn();
+            phone.Do("tap \"Accept all\"", "tap btn_close", "tap More", "tap Account");
+            Server(phone, d => d["accounts"]["accessTokenSeconds"] = 3600);
+            Thread.Sleep(2200);
+            int before = issued();
+
+            Assert.Contains("#tv_name \"Ann Smith\"", phone.Do("tap \"Manage account\""));
+            Assert.Equal(before + 1, issued());
+            Assert.NotNull(Keychain(phone, "refresh_token"));
+        }
+
+        [Fact]
         public void An_unverified_email_is_asked_to_be_verified()
         {
             using var phone = Phone.Start();

@@ -1,11 +1,7 @@
-using System.Net.Http;
 using System.Threading.Tasks;
 using Library.SelveTor.Portable.Interfaces;
 using Library.SelveTor.Portable.Models.HttpHelper;
-using Library.SelveTor.Portable.Models.Login;
-using Library.SelveTor.Portable.Network.ApiUrls;
 using Library.SelveTor.Portable.Network.HttpClientRequest.WithoutClientRequestBase;
-using Library.SelveTor.Portable.Utils;
 
 namespace Library.SelveTor.Portable.Network.HttpClientRequest
 {
@@ -19,19 +15,23 @@ namespace Library.SelveTor.Portable.Network.HttpClientRequest
         {
         }
 
-        public Task StartRequestRefreshToken()
+        /// <summary>
+        /// Shares the refresh in flight with the requests that found the access token run out.
+        /// </summary>
+        public async Task StartRequestRefreshToken()
         {
             if (string.IsNullOrEmpty(HelperModel?.RefreshToken))
             {
                 Caller.TokenExpired();
-                return Task.CompletedTask;
+                return;
             }
-            return SendAsync(HttpMethod.Post, RefreshAccessTokenService.RefreshUrl, new { HelperModel.RefreshToken });
-        }
-
-        protected override async Task HandleSuccessAsync(HttpResponseMessage response)
-        {
-            Caller.TokenRefreshed(JsonHelper.Deserialize<RefreshTokenResultModel>(await response.Content.ReadAsStringAsync()));
+            Caller.StartedNetwork();
+            var response = await new RefreshAccessTokenService(Client, HelperModel).RefreshAccessToken(Caller.TokenRefreshed);
+            if (response.HttpStatusCodeInt == 401)
+            {
+                Caller.UnauthorisedRequest(response.ErrorMessage);
+            }
+            Caller.FinishedNetwork();
         }
     }
 }

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Library.SelveTor.Portable.Interfaces;
 using Library.SelveTor.Portable.Models.HttpHelper;
 using Library.SelveTor.Portable.Network.HelperNetwork;
+using Library.SelveTor.Portable.Network.HttpClientRequest.WithoutClientRequestBase;
 using Library.SelveTor.Portable.Utils;
 
 namespace Library.SelveTor.Portable.Network.HttpClientRequest
@@ -38,6 +39,7 @@ namespace Library.SelveTor.Portable.Network.HttpClientRequest
             Caller?.StartedNetwork();
             try
             {
+                await RefreshAccessTokenService.RefreshExpiredAccessToken(Client, HelperModel);
                 using var request = NetworkRequestHelper.CreateRequest(method, url, HelperModel, body);
                 using var cancellation = new CancellationTokenSource(Timeout);
                 using var response = await Client.SendAsync(request, cancellation.Token);

@@ -39,6 +39,11 @@ namespace Library.SelveTor.Portable.Network.HttpClientRequest.WithoutClientReque
             ReportStatus(ApiCallStatus.Start);
             try
             {
+                // The refresh itself goes out as it is.
+                if (!(this is RefreshAccessTokenService))
+                {
+                    await RefreshAccessTokenService.RefreshExpiredAccessToken(Client, HelperModel);
+                }
                 using var request = NetworkRequestHelper.CreateRequest(method, url, HelperModel, body);
                 using var cancellation = new CancellationTokenSource(Timeout);
                 using var response = await Client.SendAsync(request, cancellation.Token);
