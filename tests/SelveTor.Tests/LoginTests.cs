@@ -78,7 +78,7 @@ namespace SelveTor.Tests
             Func<int> issued = () => Server(phone, d => d["tokens"].AsObject().Count(t => t.Value["Email"].ToString() == "ann@example.com"));
             Server(phone, d => d["accounts"]["accessTokenSeconds"] = 2);
             phone.LogIn();
-            phone.Do("tap \"Accept all\"", "tap btn_close", "tap More", "tap Account");
+            phone.Do("tap \"Accept all\"", "tap btn_close", "tap btn_service_message_close", "tap btn_service_message_close", "tap More", "tap Account");
             Server(phone, d => d["accounts"]["accessTokenSeconds"] = 3600);
             Thread.Sleep(2200);
             int before = issued();
