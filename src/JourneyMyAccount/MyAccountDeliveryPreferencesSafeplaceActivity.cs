@@ -105,8 +105,8 @@ namespace SelveTor.Droid.JourneyMyAccount
             _deliveryPreferenceService.OnApiStatusUpdate += DeliveryPreferenceService_OnApiStatusUpdate;
 
             _ll_root_safeplace = FindViewById<LinearLayout>(Resource.Id.ll_root_safeplace);
-            // The root starts invisible, and nothing shown here makes it visible again. It also
-            // takes touches so it can clear focus and close the keyboard.
+            // The root starts invisible until the safeplace types arrive. It also takes touches so
+            // it can clear focus and close the keyboard.
             _ll_root_safeplace?.Let(it =>
             {
                 SetVisibility(it, ViewStates.Invisible);

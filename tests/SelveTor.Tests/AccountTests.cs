@@ -69,7 +69,7 @@ namespace SelveTor.Tests
             using var phone = Phone.Start();
             ManageAccount(phone);
             Assert.Contains("#inputMobile \"07700900123\"", phone.Do("tap \"Contact numbers\""));
-            Assert.Contains("#textinput_error \"Please enter a valid UK phone.\"", phone.Do("type inputMobile 12ab", "tap saveChanges"));
+            Assert.Contains("#textinput_error \"Please enter a valid UK phone number.\"", phone.Do("type inputMobile 12ab", "tap saveChanges"));
             Assert.Contains("#textinput_error \"Please enter the required information\"", phone.Do("wait 1000", "type inputMobile ", "tap saveChanges"));
 
             var screen = phone.Do("wait 1000", "type inputMobile 07700 900999", "type inputHome 01632960001", "tap saveChanges");
@@ -84,7 +84,7 @@ namespace SelveTor.Tests
             using var phone = Phone.Start();
             ManageAccount(phone);
             var screen = phone.Do("tap Password", "type current_password_textInput Passw0rd!", "type new_password_textInput abc", "tap btn_Save");
-            Assert.Contains("#textinput_error \"Make sure your password contains all.\"", screen);
+            Assert.Contains("#textinput_error \"Make sure your password contains all of the required characters.\"", screen);
 
             screen = phone.Do("wait 1000", "type current_password_textInput Wrong1!x", "type new_password_textInput NewPass1!", "tap btn_Save");
             Assert.Contains("#viewMessage \"Your current password does not match our records\"", screen);
@@ -139,7 +139,7 @@ namespace SelveTor.Tests
             phone.Do("tap btn_registration_address_search");
             Thread.Sleep(300);
             screen = phone.Do("screen");
-            Assert.Contains("#viewMessage \"Your address has been updated unfortunately delivery preferences.\"", screen);
+            Assert.Contains("#viewMessage \"Your address has been updated, but unfortunately delivery preferences are not available at your new address.\"", screen);
             Assert.Contains("#tv_property_name \"Ivy House 14 High Street\"", screen);
             Assert.Equal("1B", User(phone)["Addresses"][0]["Dps"].ToString());
 
@@ -171,6 +171,14 @@ namespace SelveTor.Tests
             Thread.Sleep(300);
             Assert.Contains("#viewTitle \"Delivery preferences deleted\"", phone.Do("screen"));
             Assert.Empty(User(phone)["DeliveryPreferences"].AsArray());
+        }
+
+        [Fact]
+        public void Safe_place_rules_link_explains_what_a_safeplace_is()
+        {
+            using var phone = Phone.Start();
+            Addresses(phone);
+            Assert.Contains("#viewTitle \"What is a safeplace?\"", phone.Do("tap Safeplace", "tap \"Safeplace meets our rules\""));
         }
 
         [Fact]

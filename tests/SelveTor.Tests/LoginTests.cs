@@ -118,7 +118,7 @@ namespace SelveTor.Tests
             var screen = phone.Do("tap Register", "tap Agree", "type tie_registration_email dan@example.com", "tap btn_registration_continue");
             Assert.Contains("#tv_minChar \"At least 8 characters\"", screen);
             screen = phone.Do("wait 1000", "type tie_registration_password short", "tap btn_registration_continue");
-            Assert.Contains("#textinput_error \"Make sure your password contains all.\"", screen);
+            Assert.Contains("#textinput_error \"Make sure your password contains all of the required characters.\"", screen);
 
             screen = phone.Do("wait 1000", "type tie_registration_password Secret12!", "tap btn_registration_continue", "wait 1000",
                 "type tie_registration_first_name Dan", "type tie_registration_last_name Jones", "type tie_registration_mobile 07700900456",

@@ -83,7 +83,7 @@ namespace SelveTor.Tests
             Assert.Contains("=== RedeliveryActivity ===", screen);
             screen = phone.Do("tap \"Redelivery history\"");
             Assert.DoesNotContain("RD10000001", screen);
-            Assert.Contains("--- dialog", screen);
+            Assert.Contains("#viewMessage \"You have no redelivery history yet.\"", screen);
         }
 
         [Fact]

@@ -362,7 +362,7 @@ namespace Library.SelveTor.Portable.Tealium
         public NetworkError ErrorInvalidEmail => Error(StringResource.please_enter_a_valid_email_address);
         public NetworkError ErrorInvalidMobileNumber => Error(StringResource.please_enter_a_valid_uk_phone_);
         public NetworkError ErrorInvalidTrackingNumber => Error(StringResource.please_enter_a_valid_tracking_number);
-        public NetworkError ErrorNoRedeliveryHistory => Error(StringResource.redelivery_history);
+        public NetworkError ErrorNoRedeliveryHistory => Error("You have no redelivery history yet.");
         public NetworkError ErrorParcelForceOnlineTrackingUnavailable => Error(StringResource.online_tracking_is_not_);
         public NetworkError ErrorParcelForceReferenceNumber => Error(StringResource.the_reference_number_you_ve_);
         public NetworkError ErrorPasswordMustContain => Error(StringResource.make_sure_your_password_contains_all_);
