@@ -195,6 +195,8 @@ namespace SelveTor.Tests
             screen = phone.Do("tap \"Save and continue\"");
             Assert.Contains("=== RedeliveryInflightThankYouActivity ===", screen);
             Assert.Contains($"#tracking_number \"{OnItsWay}\"", screen);
+            Assert.Contains("#tv_thank_you_instructions_message \"Gate code 1234\"", screen);
+            Assert.DoesNotContain("#tv_id_text", screen);
             var sent = LastRequest(phone);
             Assert.Equal(("20010", "Behind the bins", "Gate code 1234"), ((string)sent["SafePlaceDetails"]["LocationCode"],
                 (string)sent["SafePlaceDetails"]["LocationText"], (string)sent["SafePlaceDetails"]["AdditionalDetails"]));
@@ -271,6 +273,8 @@ namespace SelveTor.Tests
 
             screen = phone.Do("type et_office_email guest@example.com", "tap button_select_office");
             Assert.Contains("=== RedeliveryInflightThankYouActivity ===", screen);
+            Assert.Contains("#tv_thank_you_value \"Oxford Road Post Office\\n80 Oxford Road", screen);
+            Assert.Contains("#tv_id_text", screen);
             Assert.Equal("Oxford Road Post Office", (string)LastRequest(phone)["Address"]["BuildingName"]);
             Assert.Equal("postOfficeInflight", (string)LastRequest(phone)["OptionDetails"]["OptionType"]);
         }

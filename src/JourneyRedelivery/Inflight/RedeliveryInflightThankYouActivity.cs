@@ -160,19 +160,19 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
             // only in case can pick a fragment but still fall through to the default header.
             if (!string.IsNullOrWhiteSpace(optionType))
             {
-                // Date changes and building/reception options show "available from" and hide the
-                // aim disclaimer. Third-party, other-address and safeplace options show "chosen
+                // Collections from a Post Office or a delivery office show "available from" and hide
+                // the aim disclaimer. Neighbour, other-address and safeplace options show "chosen
                 // delivery date". Everything else, including a missing type, shows the expected
                 // date plus the disclaimer.
-                if (optionType.EndsWith(RedeliveryOptionSuffixType.ChangeChosenDate.ToString(), StringComparison.Ordinal) ||
-                    optionType.EndsWith(RedeliveryOptionSuffixType.BuildingOrReception.ToString(), StringComparison.Ordinal))
+                if (optionType.EndsWith(RedeliveryOptionSuffixType.postOfficeInflight.ToString(), StringComparison.Ordinal) ||
+                    optionType.EndsWith(RedeliveryOptionSuffixType.deliveryOfficeInflight.ToString(), StringComparison.Ordinal))
                 {
                     FontHelper.SetStyle(this, header_description, StringResource.available_from, FontSizeType.Medium, FontFaceType.Regular, ColorHelper.WhiteHexFFFFFF);
                     tv_final_message.Visibility = ViewStates.Gone;
                 }
-                else if (optionType.EndsWith(RedeliveryOptionSuffixType.ThirdPartyReceiver.ToString(), StringComparison.Ordinal) ||
-                         optionType.EndsWith(RedeliveryOptionSuffixType.OtherAddress.ToString(), StringComparison.Ordinal) ||
-                         optionType.EndsWith(RedeliveryOptionSuffixType.ChooseASafeplace.ToString(), StringComparison.Ordinal))
+                else if (optionType.EndsWith(RedeliveryOptionSuffixType.neighbourInflight.ToString(), StringComparison.Ordinal) ||
+                         optionType.EndsWith(RedeliveryOptionSuffixType.anotherAddressInflight.ToString(), StringComparison.Ordinal) ||
+                         optionType.EndsWith(RedeliveryOptionSuffixType.safePlaceInflight.ToString(), StringComparison.Ordinal))
                 {
                     FontHelper.SetStyle(this, header_description, StringResource.chosen_delivery_date, FontSizeType.Medium, FontFaceType.Regular, ColorHelper.WhiteHexFFFFFF);
                 }
@@ -286,18 +286,19 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
         /// </summary>
         private void SetFragments()
         {
-            // A date change, or a missing option type, skips the option fragments and falls
-            // through to the office branch. If there is no office either, only an analytics event
-            // is sent and no fragment is shown.
-            if (!string.IsNullOrWhiteSpace(optionType) && !optionType.EndsWith(RedeliveryOptionSuffixType.ChangeChosenDate.ToString(), StringComparison.OrdinalIgnoreCase))
+            // A collection from an office, or a missing option type, skips the option fragments and
+            // falls through to the office branch. If there is no office either, only an analytics
+            // event is sent and no fragment is shown.
+            if (!string.IsNullOrWhiteSpace(optionType) && !optionType.EndsWith(RedeliveryOptionSuffixType.postOfficeInflight.ToString(), StringComparison.OrdinalIgnoreCase)
+                && !optionType.EndsWith(RedeliveryOptionSuffixType.deliveryOfficeInflight.ToString(), StringComparison.OrdinalIgnoreCase))
             {
-                if (optionType.EndsWith(RedeliveryOptionSuffixType.TryMyNeighbour.ToString(), StringComparison.OrdinalIgnoreCase))
+                if (optionType.EndsWith(RedeliveryOptionSuffixType.neighbourInflight.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
                     Application.TrackView(LoginTokenHelper.IsAnonymousUser == false ? TealiumViewType.RedeliveryInflight_TryMyNeighbour_ThankYou :
                                                                                                 TealiumViewType.AnonRedeliveryInflight_TryMyNeighbour_ThankYou);
                     ShowGeneralFragment();
                 }
-                else if (optionType.EndsWith(RedeliveryOptionSuffixType.ChooseASafeplace.ToString(), StringComparison.OrdinalIgnoreCase))
+                else if (optionType.EndsWith(RedeliveryOptionSuffixType.safePlaceInflight.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
                     Application.TrackView(LoginTokenHelper.IsAnonymousUser == false ? TealiumViewType.RedeliveryInflight_ChooseASafeplace_ThankYou :
                                                                                                 TealiumViewType.AnonRedeliveryInflight_ChooseASafeplace_ThankYou);
@@ -310,19 +311,18 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
 
                     ShowDogAwarenessText();
                 }
-                else if (optionType.EndsWith(RedeliveryOptionSuffixType.OtherAddress.ToString(), StringComparison.OrdinalIgnoreCase))
+                else if (optionType.EndsWith(RedeliveryOptionSuffixType.anotherAddressInflight.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
                     Application.TrackView(LoginTokenHelper.IsAnonymousUser == false ? TealiumViewType.RedeliveryInflight_DeliverToAnotherAddress_ThankYou :
                                                                                                 TealiumViewType.AnonRedeliveryInflight_DeliverToAnotherAddress_ThankYou);
                     ShowGeneralFragment();
                 }
-                else if (optionType.EndsWith(RedeliveryOptionSuffixType.ThirdPartyReceiver.ToString(), StringComparison.OrdinalIgnoreCase) ||
-                         optionType.EndsWith(RedeliveryOptionSuffixType.InflightFutureDeliveryChangeDateTime.ToString(), StringComparison.OrdinalIgnoreCase))
+                else if (optionType.EndsWith(RedeliveryOptionSuffixType.deliveryToMyAddressInflight.ToString(), StringComparison.OrdinalIgnoreCase) ||
+                         optionType.EndsWith(RedeliveryOptionSuffixType.renotifyInflight.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
                     // This branch only tracks a view for the two groups checked. The general
-                    // fragment is added only for a third-party receiver with a non-empty address,
-                    // so the future-delivery change type and the address-less case get no
-                    // fragment.
+                    // fragment is added only for delivery to my address with a non-empty address,
+                    // so a change of delivery date and the address-less case get no fragment.
                     if (RedeliveryInflightProgressModel.Instance.IsRedeliveryOrAdvancedDeliveryGroup)
                     {
                         Application.TrackView(LoginTokenHelper.IsAnonymousUser == false ? TealiumViewType.RedeliveryInflight_BookARedelivery_ThankYou :
@@ -336,9 +336,9 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
 
                     // This check is case-sensitive, unlike the case-insensitive match that led
                     // into this branch.
-                    if (optionType.EndsWith(RedeliveryOptionSuffixType.ThirdPartyReceiver.ToString(), StringComparison.Ordinal) && !string.IsNullOrEmpty(address))
+                    if (optionType.EndsWith(RedeliveryOptionSuffixType.deliveryToMyAddressInflight.ToString(), StringComparison.Ordinal) && !string.IsNullOrEmpty(address))
                     {
-                        // Special case - Redelivery or Advanced Delivery Group - ThirdPartyReceiver + Address. Shows additional message.
+                        // Special case - Redelivery or Advanced Delivery Group - Deliver to my address + Address. Shows additional message.
                         ShowGeneralFragment();
                         tv_final_message.Visibility = ViewStates.Visible;
                         tv_final_message.Text = StringResource.this_is_an_aim_not_a_guarantee; // Display the "aim" text.
@@ -405,9 +405,9 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
             }
             else
             {
-                // This is reached when the option type is empty or a date change and no office was
-                // set. Only the emptiness of the option type is reported, not which of the two
-                // cases it was.
+                // This is reached when the option type is empty or an office collection and no
+                // office was set. Only the emptiness of the option type is reported, not which of
+                // the two cases it was.
                 SentryAnalyticsHelper.TrackEvent(GetType(),
                                                  "Else part: " + (string.IsNullOrEmpty(optionType) ? "OptionType IsNullOrWhiteSpace" : "OptionType NOT IsNullOrWhiteSpace, ") +
                                                  (office == null ? " Office IsNullOrWhiteSpace" : "Office NOT IsNullOrWhiteSpace"));
@@ -416,7 +416,7 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
 
         private void ShowDogAwarenessText()
         {
-            // Fires both from the safeplace branch and from the third-party-with-address branch.
+            // Fires both from the safeplace branch and from the deliver-to-my-address branch.
             // The null check covers a layout that lacks the view.
             if (tv_dog_awareness != null)
             {

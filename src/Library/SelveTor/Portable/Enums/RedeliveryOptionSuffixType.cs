@@ -6,15 +6,8 @@ namespace Library.SelveTor.Portable.Enums
     public enum RedeliveryOptionSuffixType
     {
         BackDoorPorch,
-        BuildingOrReception,
-        ChangeChosenDate,
-        ChooseASafeplace,
         DeliverToAnotherAddress,
         DrivewayOutOfSight,
-        InflightFutureDeliveryChangeDateTime,
-        OtherAddress,
-        ThirdPartyReceiver,
-        TryMyNeighbour,
         anotherAddressInflight,
         deliveryOfficeInflight,
         deliveryToMyAddressInflight,
