@@ -5,13 +5,15 @@ using Android.Content.PM;
 using Library.SelveTor.Portable.SharedResources;
 using Library.SelveTor.Portable.Tealium;
 using Library.SelveTor.Shared.Tealium;
+using SelveTor.Droid.HelperGeneral;
 using SelveTor.Droid.RecycleView.Adapter;
 
 namespace SelveTor.Droid.Activities
 {
     /// <summary>
-    /// App settings: the cookie consent (reopens the consent dialog on its categories) and the
-    /// system's notification settings of the app.
+    /// App settings: the cookie consent (reopens the consent dialog on its categories), the
+    /// system's notification settings of the app and, on a device with biometrics, log-in with
+    /// biometrics.
     /// </summary>
     [Activity(ScreenOrientation = ScreenOrientation.Portrait)]
     public class SettingsActivity : BaseTitleDescriptionListOfRowsActivity
@@ -22,7 +24,7 @@ namespace SelveTor.Droid.Activities
 
         protected override List<RecyclerViewRowTitleDescription> GetRowsDefinition()
         {
-            return new List<RecyclerViewRowTitleDescription>
+            var rows = new List<RecyclerViewRowTitleDescription>
             {
                 new RecyclerViewRowTitleDescription
                 {
@@ -44,6 +46,15 @@ namespace SelveTor.Droid.Activities
                     }
                 }
             };
+            if (new BiometricService(this).HasBiometricsEnrolled())
+            {
+                rows.Add(new RecyclerViewRowTitleDescription
+                {
+                    Title = StringResource.log_in_with_biometrics,
+                    Action = () => BiometricsHelper.AskToUseBiometrics(this, BiometricsActivity.BiometricsType.Settings)
+                });
+            }
+            return rows;
         }
     }
 }

@@ -88,6 +88,11 @@ namespace SelveTor.Droid.HelperGeneral
         {
             Intent intent = new Intent(activity, typeof(BiometricsActivity));
             intent.PutExtra(BiometricsActivity.KeyBiometricsType, biometricsType.ToString());
+            if (biometricsType == BiometricsActivity.BiometricsType.Settings)
+            {
+                TransitionHelper.StartActivityForResult(activity, intent, BiometricsActivity.SettingsResultCode, animType: TransitionAnimationType.Fade);
+                return;
+            }
             TransitionHelper.StartActivity(activity, intent, animType: TransitionAnimationType.Fade);
         }
 

@@ -98,6 +98,21 @@ namespace SelveTor.Tests
         }
 
         [Fact]
+        public void Settings_turns_biometric_log_in_on_and_off()
+        {
+            using var phone = Phone.Start();
+            var prefs = Path.Combine(phone.DataDirectory, "shared_prefs", "com.selvetor.droid_preferences.json");
+            phone.LogIn();
+            var screen = phone.Do("tap \"Accept all\"", "tap btn_close", "tap More", "tap Account", "tap Settings", "tap \"Log in with biometrics\"",
+                "tap \"Enable biometrics\"", "tap OK");
+            Assert.Contains("=== SettingsActivity ===", screen);
+            Assert.True(JsonNode.Parse(File.ReadAllText(prefs))["biometrics_enable_login"].GetValue<bool>());
+
+            Assert.Contains("=== HomeMainMenuActivity ===", phone.Do("tap \"Log in with biometrics\"", "tap \"Maybe later\""));
+            Assert.False(JsonNode.Parse(File.ReadAllText(prefs))["biometrics_enable_login"].GetValue<bool>());
+        }
+
+        [Fact]
         public void Saved_passwords_none_on_a_new_phone_and_the_last_email_is_offered_again()
         {
             using var phone = Phone.Start();
