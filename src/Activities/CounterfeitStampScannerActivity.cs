@@ -81,13 +81,13 @@ namespace SelveTor.Droid.Activities
             if (LoginTokenHelper.IsAnonymousUser)
             {
                 TealiumHelper.TrackView(Application, TealiumViewType.AnonCounterfeitStampChecker);
-                anonFooter.Visibility = ViewStates.Gone;
+                footer.Visibility = ViewStates.Gone;
                 guestFooter = new GuestFooter(this, thisViewType);
             }
             else
             {
                 TealiumHelper.TrackView(Application, TealiumViewType.CounterfeitStampChecker);
-                footer.Visibility = ViewStates.Gone;
+                anonFooter.Visibility = ViewStates.Gone;
                 this.footer = new Base.Footer(this, thisViewType);
             }
 

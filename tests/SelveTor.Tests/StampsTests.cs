@@ -93,6 +93,7 @@ namespace SelveTor.Tests
             screen = phone.Do("tap btn_scan_another_stamp", "scan HELLO");
             Assert.Contains("=== CounterfeitStampScannerActivity ===", screen);
             Assert.Contains("Please make sure the stamp barcode is fully visible", screen);
+            Assert.Contains("LinearLayout #guest_footer", screen);
         }
 
         [Fact]
