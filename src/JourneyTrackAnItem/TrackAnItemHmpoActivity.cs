@@ -62,6 +62,7 @@ namespace SelveTor.Droid.JourneyTrackAnItem
             else
             {
                 FindViewById<LinearLayout>(Resource.Id.ll_rl_layout_guestFooter).Visibility = ViewStates.Gone;
+                FindViewById(Resource.Id.tv_delete).Visibility = ViewStates.Gone;
                 footer = new Footer(this, FooterViewType.TrackAnItem);
             }
 
