@@ -4,6 +4,7 @@ using Android.Content;
 using Android.Content.PM;
 using Library.SelveTor.Portable.SharedResources;
 using Library.SelveTor.Portable.Tealium;
+using Library.SelveTor.Shared.Encryption;
 using Library.SelveTor.Shared.Tealium;
 using SelveTor.Droid.HelperGeneral;
 using SelveTor.Droid.RecycleView.Adapter;
@@ -12,8 +13,8 @@ namespace SelveTor.Droid.Activities
 {
     /// <summary>
     /// App settings: the cookie consent (reopens the consent dialog on its categories), the
-    /// system's notification settings of the app and, on a device with biometrics, log-in with
-    /// biometrics.
+    /// system's notification settings of the app and, for a signed-in user on a device with
+    /// biometrics, log-in with biometrics.
     /// </summary>
     [Activity(ScreenOrientation = ScreenOrientation.Portrait)]
     public class SettingsActivity : BaseTitleDescriptionListOfRowsActivity
@@ -46,7 +47,7 @@ namespace SelveTor.Droid.Activities
                     }
                 }
             };
-            if (new BiometricService(this).HasBiometricsEnrolled())
+            if (!LoginTokenHelper.IsAnonymousUser && new BiometricService(this).HasBiometricsEnrolled())
             {
                 rows.Add(new RecyclerViewRowTitleDescription
                 {
