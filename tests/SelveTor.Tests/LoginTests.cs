@@ -120,7 +120,7 @@ namespace SelveTor.Tests
             using var phone = Phone.Start();
             var prefs = Path.Combine(phone.DataDirectory, "shared_prefs", "com.selvetor.droid_preferences.json");
             phone.LogIn();
-            var screen = phone.Do("tap \"Accept all\"", "tap btn_close", "tap More", "tap Account", "tap Settings", "tap \"Log in with biometrics\"",
+            var screen = phone.Do("tap \"Accept all\"", "tap btn_close", "tap btn_service_message_close", "tap btn_service_message_close", "tap More", "tap Account", "tap Settings", "tap \"Log in with biometrics\"",
                 "tap \"Enable biometrics\"", "tap OK");
             Assert.Contains("=== SettingsActivity ===", screen);
             Assert.True(JsonNode.Parse(File.ReadAllText(prefs))["biometrics_enable_login"].GetValue<bool>());
