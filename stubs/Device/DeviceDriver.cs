@@ -30,7 +30,8 @@ namespace SelveTor.Device
 
         /// <summary>
         /// Starts the app on this thread, which becomes the device's main thread. Without apiUrl the stand-in
-        /// server starts in-process on a free port; fresh wipes the device's data folder first.
+        /// server starts in-process on a free port and the device trusts its certificate; fresh wipes the device's data
+        /// folder first.
         /// </summary>
         public static DeviceDriver Start(bool fresh = false, string apiUrl = null, string dataDirectory = null)
         {
@@ -39,6 +40,7 @@ namespace SelveTor.Device
             {
                 device.server = Task.Run(() => StandInServer.StandInServer.StartAsync()).GetAwaiter().GetResult();
                 apiUrl = device.server.BaseUrl;
+                Environment.SetEnvironmentVariable("SELVETOR_SERVER_CERTIFICATE", device.server.Certificate.ExportCertificatePem());
             }
             device.ApiUrl = apiUrl;
             Environment.SetEnvironmentVariable("SELVETOR_API_BASE_URL", apiUrl);

@@ -1,6 +1,10 @@
 // Stand-in for the app's back end: an ASP.NET Core minimal API on 127.0.0.1, state seeded from data.json.
 // The device and the tests start it in-process on a free port; `dotnet run --project stubs/Server` starts it alone.
+// It serves https with a self-signed certificate made at start, which only the stand-in device trusts.
+using System.Net;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -25,20 +29,31 @@ namespace SelveTor.StandInServer
 
         public string BaseUrl { get; }
 
-        private StandInServer(WebApplication app, ServerState state, string baseUrl)
+        /// <summary>The certificate the server's https answers with, made at start for 127.0.0.1.</summary>
+        public X509Certificate2 Certificate { get; }
+
+        private StandInServer(WebApplication app, ServerState state, string baseUrl, X509Certificate2 certificate)
         {
             this.app = app;
             State = state;
             BaseUrl = baseUrl;
+            Certificate = certificate;
         }
 
         public static string DefaultDataFile => Path.Combine(AppContext.BaseDirectory, "data.json");
 
-        /// <summary>Starts the server; url "http://127.0.0.1:0" takes a free port.</summary>
-        public static async Task<StandInServer> StartAsync(string url = "http://127.0.0.1:0", string dataFile = null)
+        /// <summary>Starts the server; url "https://127.0.0.1:0" takes a free port.</summary>
+        public static async Task<StandInServer> StartAsync(string url = "https://127.0.0.1:0", string dataFile = null)
         {
             var builder = WebApplication.CreateSlimBuilder();
             builder.Logging.ClearProviders();
+            var key = ECDsa.Create(ECCurve.NamedCurves.nistP256);
+            var request = new CertificateRequest("CN=127.0.0.1", key, HashAlgorithmName.SHA256);
+            var names = new SubjectAlternativeNameBuilder();
+            names.AddIpAddress(IPAddress.Loopback);
+            request.CertificateExtensions.Add(names.Build());
+            var certificate = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddMinutes(-5), DateTimeOffset.UtcNow.AddYears(1));
+            builder.WebHost.UseKestrelHttpsConfiguration().ConfigureKestrel(k => k.ConfigureHttpsDefaults(h => h.ServerCertificate = certificate));
             builder.WebHost.UseUrls(url);
             var app = builder.Build();
             var state = new ServerState(JsonNode.Parse(File.ReadAllText(dataFile ?? DefaultDataFile)).AsObject());
@@ -50,7 +65,7 @@ namespace SelveTor.StandInServer
             }
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
-            return new StandInServer(app, state, address.TrimEnd('/'));
+            return new StandInServer(app, state, address.TrimEnd('/'), certificate);
         }
 
         public async ValueTask DisposeAsync()
@@ -61,7 +76,7 @@ namespace SelveTor.StandInServer
 
         public static async Task Main(string[] args)
         {
-            string url = "http://127.0.0.1:5080", data = null;
+            string url = "https://127.0.0.1:5080", data = null;
             for (int i = 0; i < args.Length - 1; i++)
             {
                 if (args[i] == "--urls") url = args[i + 1];

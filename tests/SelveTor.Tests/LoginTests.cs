@@ -20,7 +20,7 @@ namespace SelveTor.Tests
             Assert.Contains("#textinput_error \"Please enter your email\"", screen);
             Assert.Contains("#textinput_error \"Please enter your password\"", screen);
             Assert.Contains("\"Please enter a valid email address\"", phone.Do("wait 1000", "type text_input_email_edit ann@example", "type text_input_password_edit wrong", Button));
-            Assert.Contains("[browser] http://127.0.0.1", phone.Do("tap OK", "tap \"Forgotten password\""));
+            Assert.Contains("[browser] https://127.0.0.1", phone.Do("tap OK", "tap \"Forgotten password\""));
 
             phone.Do("type text_input_email_edit ann@example.com");
             for (int left = 5; left > 0; left--)
@@ -79,7 +79,7 @@ namespace SelveTor.Tests
             Assert.Contains("=== VerifyEmailActivity ===", screen);
             Assert.Contains("#txt_title \"Almost there\"", screen);
             Assert.Contains("\"We've sent an email to ben@example.com. Please follow the link in it to confirm your email address.\"", screen);
-            Assert.Contains("[browser] http://127.0.0.1", phone.Do("tap \"Having trouble?\""));
+            Assert.Contains("[browser] https://127.0.0.1", phone.Do("tap \"Having trouble?\""));
             Assert.Contains("=== LoginActivity ===", phone.Do("tap btn_close"));
         }
 

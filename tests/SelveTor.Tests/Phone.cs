@@ -33,6 +33,7 @@ namespace SelveTor.Tests
             this.ownsServer = ownsServer;
             DataDirectory = dataDirectory;
             process = new AppProcess();
+            Environment.SetEnvironmentVariable("SELVETOR_SERVER_CERTIFICATE", server.Certificate.ExportCertificatePem());
             var type = process.LoadFromAssemblyName(new AssemblyName("SelveTor.Device")).GetType("SelveTor.Device.DeviceDriver");
             driver = type.GetMethod("Start").Invoke(null, new object[] { fresh, server.BaseUrl, dataDirectory });
             run = (Func<string, string>)Delegate.CreateDelegate(typeof(Func<string, string>), driver, "Do");

@@ -150,7 +150,11 @@ namespace SelveTor.Tests
             var screen = Home(phone, "tap linear_layout_footer_more", "tap Account", "tap Feedback");
             Assert.Contains("=== SurveyActivity ===", screen);
             Assert.Contains("#tv_toolbar_title \"Feedback\"", screen);
-            Assert.Contains("link \"5 out of 5\" /feedback/app/confirmation?rating=5", screen);
+            Assert.Contains("title=\"Thank you for your feedback\"", phone.Do("link \"4 out of 5\""));
+            lock (phone.Server.State.Lock)
+            {
+                Assert.Equal(4, phone.Server.State.Data["web"]["feedback"][0]["Rating"].GetValue<int>());
+            }
 
             screen = phone.Do("back", "wait 1000", "tap \"Accessibility and legal\"", "tap \"App terms of use\"");
             Assert.Contains("=== TermsOfUseActivity ===", screen);
@@ -205,7 +209,7 @@ namespace SelveTor.Tests
         }
 
         [Fact]
-        public void A_guests_shop_page_sends_plain_links_to_the_browser_and_asks_before_other_sites()
+        public void A_guests_shop_page_keeps_its_own_links_in_the_app_and_asks_before_other_sites()
         {
             using var phone = Phone.Start();
             var screen = phone.Do("tap \"Continue as guest\"", "tap Agree", "tap \"Accept all\"", "tap btn_close", "tap btn_service_message_close",
@@ -213,15 +217,16 @@ namespace SelveTor.Tests
             Assert.Contains("=== StampsShopWebViewActivity ===", screen);
             Assert.DoesNotContain("footer", screen);
 
-            var own = phone.Server.BaseUrl.Replace("http:", "https:");
-            Assert.Contains("[browser] " + own + "/stamps/shop/barcoded", phone.Do("link \"Barcoded stamps\""));
-
             screen = phone.Do("link \"Collectors' stamps\"");
             Assert.Contains("\"Leave the SelveTor app\"", screen);
             Assert.DoesNotContain("[browser]", phone.Do("tap Cancel"));
 
             screen = phone.Do("link \"Collectors' stamps\"", "tap Continue");
             Assert.Contains("[browser] https://collect.example.org/stamps", screen);
+
+            screen = phone.Do("link \"Barcoded stamps\"");
+            Assert.Contains("title=\"Barcoded stamps\"", screen);
+            Assert.DoesNotContain("[browser]", screen);
         }
     }
 

@@ -49,10 +49,10 @@ namespace ModernHttpClient
 
         public bool DisableCaching { get; set; }
 
-        /// <summary>Default validation, then for a pinned host one of its sha256 SPKI pins must match.</summary>
+        /// <summary>The device's validation, then for a pinned host one of its sha256 SPKI pins must match.</summary>
         private bool CheckCertificate(HttpRequestMessage request, X509Certificate2 certificate, X509Chain chain, SslPolicyErrors errors)
         {
-            if (errors != SslPolicyErrors.None || certificate == null)
+            if (!Device.Trusts(certificate, errors))
             {
                 return false;
             }

@@ -1,8 +1,10 @@
 // Stand-in for the Android platform: what the stand-in device decides for the platform (its data folder,
-// the app's package name, the permissions it denies).
+// the app's package name, the permissions it denies, the server certificate it trusts).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
 using System.Xml.Linq;
 using Android.Content.PM;
 
@@ -55,6 +57,14 @@ namespace StandIn
             Android.App.Service.Reset();
             DeniedPermissions.Clear();
         }
+
+        /// <summary>
+        /// TLS as the device checks it: a certificate the system trusts, or the stand-in server's self-signed one, given
+        /// (PEM) in the environment variable SELVETOR_SERVER_CERTIFICATE by whoever started the server.
+        /// </summary>
+        public static bool Trusts(X509Certificate2 certificate, SslPolicyErrors errors) => errors == SslPolicyErrors.None
+            || errors == SslPolicyErrors.RemoteCertificateChainErrors && certificate != null
+            && certificate.ExportCertificatePem().Trim() == Environment.GetEnvironmentVariable("SELVETOR_SERVER_CERTIFICATE")?.Trim();
 
         public static Permission PermissionFor(string permission) =>
             DeniedPermissions.Contains(permission) ? Permission.Denied : Permission.Granted;

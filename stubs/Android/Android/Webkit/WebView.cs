@@ -20,7 +20,10 @@ namespace Android.Webkit
 {
     public class WebView : ViewGroup
     {
-        private static readonly HttpClient Http = new(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = new CookieContainer() })
+        private static readonly HttpClient Http = new(new HttpClientHandler
+        {
+            AllowAutoRedirect = false, CookieContainer = new CookieContainer(), ServerCertificateCustomValidationCallback = (_, c, _, e) => Device.Trusts(c, e),
+        })
         {
             Timeout = TimeSpan.FromSeconds(30),
         };
