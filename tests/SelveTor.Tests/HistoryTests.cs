@@ -1,4 +1,5 @@
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace SelveTor.Tests
 {
@@ -93,6 +94,9 @@ namespace SelveTor.Tests
             Assert.Contains("=== TransactionHistoryHybridActivity ===", screen);
             Assert.Contains("/hybrid/collection/amend?transactionId=T-1004", screen);
             Assert.Contains("title=\"Amend collection\"", screen);
+            var day = Regex.Match(screen, "link \"([^\"]+)\" /hybrid/collection/amend/").Groups[1].Value;
+            Assert.Contains("title=\"Collection amended\"", phone.Do($"link \"{day}\""));
+            Assert.Contains("title=\"Amend collection\"", phone.Do("back"));
             Assert.Contains("=== MyHistoryActivity ===", phone.Do("back"));
 
             screen = phone.Do("tap \"PAY-5521-0004\"", "tap \"Add to calendar\"");

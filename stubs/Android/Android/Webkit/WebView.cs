@@ -29,7 +29,7 @@ namespace Android.Webkit
         };
 
         private readonly Dictionary<string, Java.Lang.Object> interfaces = new();
-        private readonly List<string> history = new();
+        private readonly List<(string Url, string Html)> history = new();
         private int historyIndex = -1;
         private HitTestResult hitTestResult = new(HitTestResult.UnknownType, null);
 
@@ -94,14 +94,7 @@ namespace Android.Webkit
 
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)
         {
-            MainLoop.Post(() =>
-            {
-                string url = baseUrl ?? "about:blank";
-                Url = OriginalUrl = url;
-                WebViewClient?.OnPageStarted(this, url, null);
-                Show(url, data, true);
-                WebViewClient?.OnPageFinished(this, url);
-            });
+            MainLoop.Post(() => ShowPage(baseUrl ?? "about:blank", data, true));
         }
 
         public void EvaluateJavascript(string script, IValueCallback resultCallback)
@@ -122,7 +115,8 @@ namespace Android.Webkit
             if (CanGoBack())
             {
                 historyIndex--;
-                MainLoop.Post(() => Navigate(history[historyIndex], null, false, false));
+                var (url, html) = history[historyIndex];
+                MainLoop.Post(() => ShowPage(url, html, false));
             }
         }
 
@@ -131,7 +125,8 @@ namespace Android.Webkit
             if (CanGoForward())
             {
                 historyIndex++;
-                MainLoop.Post(() => Navigate(history[historyIndex], null, false, false));
+                var (url, html) = history[historyIndex];
+                MainLoop.Post(() => ShowPage(url, html, false));
             }
         }
 
@@ -340,6 +335,15 @@ namespace Android.Webkit
             WebViewClient?.OnPageFinished(this, url);
         }
 
+        /// <summary>A page shown as given, with no request: data the app passes, or a page of the history going back or forward.</summary>
+        private void ShowPage(string url, string html, bool addToHistory)
+        {
+            Url = OriginalUrl = url;
+            WebViewClient?.OnPageStarted(this, url, null);
+            Show(url, html, addToHistory);
+            WebViewClient?.OnPageFinished(this, url);
+        }
+
         private void Show(string url, string html, bool addToHistory)
         {
             Html = html;
@@ -348,7 +352,7 @@ namespace Android.Webkit
             if (addToHistory)
             {
                 history.RemoveRange(historyIndex + 1, history.Count - historyIndex - 1);
-                history.Add(url);
+                history.Add((url, html));
                 historyIndex = history.Count - 1;
             }
             Progress = 100;
