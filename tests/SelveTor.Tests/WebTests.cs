@@ -120,6 +120,10 @@ namespace SelveTor.Tests
             Assert.Contains("=== TrackAnItemResultActivity ===", screen);
             Assert.Contains("#text_view_mail_piece_id \"SE000010011GB\"", screen);
             Assert.Contains("#text_view_status_description \"We're expecting it\"", screen);
+
+            screen = phone.Do("start MyHistoryActivity", "tap SO100001");
+            Assert.Contains("#tv_Title \"Tracked 48\"", screen);
+            Assert.Contains("#tv_tracking_number \"SE000010011GB\"", screen);
         }
 
         [Fact]
@@ -177,6 +181,7 @@ namespace SelveTor.Tests
 
             screen = phone.Do($"link \"{day}\"");
             Assert.Contains("title=\"Collection CC500001\"", screen);
+            Assert.Contains("#tv_reference_number \"CC500001\"", phone.Do("start MyHistoryActivity"));
 
             screen = phone.Do("start SplashActivity data=https://www.selvetor.example/collection?id=CC500001");
             Assert.Contains("=== ViewCollectionsHybridActivity ===", screen);

@@ -4,7 +4,7 @@
 // with a <title>; links are <a href>, page events the app's script bridge receives are buttons calling
 // selveTorEventHandler.postMessage. A hybrid page knows the user by the X-Hybrid-Token header of the app's
 // first load (a token the account endpoints issued), then by the session cookie it sets. State lives under
-// data.json's "web" key.
+// data.json's "web" key; a signed-in user's orders and collections are also kept where Purchase history reads them.
 using System.Globalization;
 using System.Net;
 using System.Text;
@@ -150,7 +150,8 @@ namespace SelveTor.StandInServer.Endpoints
                 ["Format"] = Text(chosen, "Name"),
                 ["Service"] = Text(s, "Name"),
                 ["ServiceId"] = Text(s, "Id"),
-                ["Price"] = s["Price"].GetValue<decimal>()
+                ["Price"] = s["Price"].GetValue<decimal>(),
+                ["Compensation"] = s["Compensation"].GetValue<decimal>()
             });
             return Results.Redirect("/hybrid/basket");
         }
@@ -210,6 +211,16 @@ namespace SelveTor.StandInServer.Endpoints
                 };
             }
             orders.Add(new JsonObject { ["Reference"] = reference, ["Owner"] = session.Key, ["Total"] = Total(basket), ["Items"] = items });
+            if (session.Email != null)
+            {
+                AddToHistory(session.Email, reference, Total(basket), new JsonArray(items.Select((item, i) => (JsonNode)new JsonObject
+                {
+                    ["ShipmentIdentifier"] = $"{reference}-{i + 1}", ["ShippingServiceIdentifier"] = Text(item, "ServiceId"), ["ShippingServiceName"] = Text(item, "Service"),
+                    ["Compensation"] = item["Compensation"]?.DeepClone(), ["LabelExpiresOn"] = DateTime.Now.AddDays(30).ToString("s"),
+                    ["Payment"] = new JsonObject { ["Price"] = item["Price"].GetValue<decimal>(), ["Refunds"] = new JsonArray() },
+                    ["Packages"] = new JsonArray(new JsonObject { ["TrackingNumber"] = Text(item, "TrackingNumber"), ["PackageFormatIdentifier"] = Text(item, "Format") })
+                }).ToArray()), new JsonArray());
+            }
             basket.Clear();
             var html = new StringBuilder(P($"Order {reference} is paid."));
             foreach (var item in items)
@@ -266,6 +277,10 @@ namespace SelveTor.StandInServer.Endpoints
             var collections = Store("collections", new JsonArray()).AsArray();
             string id = "CC" + (500001 + collections.Count);
             collections.Add(new JsonObject { ["CollectionId"] = id, ["Email"] = email, ["Date"] = date, ["Status"] = "Pending" });
+            AddToHistory(email, id, 0, new JsonArray(), new JsonArray(new JsonObject
+            {
+                ["CollectionId"] = id, ["CollectionStatus"] = "Pending", ["CollectionDateTime"] = date, ["Price"] = 0, ["Items"] = new JsonArray()
+            }));
             return Results.Redirect("/hybrid/collections/" + id);
         }
 
@@ -363,6 +378,17 @@ namespace SelveTor.StandInServer.Endpoints
                 ctx.Response.Cookies.Append(GuestCookie, guest);
             }
             return ("guest:" + guest, null);
+        }
+
+        /// <summary>A purchase in the user's Purchase history (history.transactions, by e-mail in lower case), newest by its time.</summary>
+        private void AddToHistory(string email, string reference, decimal total, JsonArray shipments, JsonArray collections)
+        {
+            var transactions = state.Data["history"]["transactions"].AsObject();
+            (transactions[email.ToLowerInvariant()] ??= new JsonArray()).AsArray().Add(new JsonObject
+            {
+                ["TransactionIdentifier"] = reference, ["TransactionType"] = "Purchase", ["PaymentCode"] = reference, ["TransactionPaymentEmailAddress"] = email,
+                ["CreatedOnLocal"] = DateTime.Now.ToString("s"), ["TotalPrice"] = total, ["Shipments"] = shipments, ["Collections"] = collections, ["StampEnhancements"] = new JsonArray()
+            });
         }
 
         private JsonArray BasketOf(string key)
