@@ -30,7 +30,8 @@ namespace SelveTor.Device
 
         /// <summary>
         /// Starts the app on this thread, which becomes the device's main thread. Without apiUrl the stand-in
-        /// server starts in-process on a free port, keeping its state in the data folder; fresh wipes that folder first.
+        /// server starts in-process on a free port, keeping its state in the data folder, and the device trusts its
+        /// certificate; fresh wipes that folder first.
         /// </summary>
         public static DeviceDriver Start(bool fresh = false, string apiUrl = null, string dataDirectory = null)
         {
@@ -45,6 +46,7 @@ namespace SelveTor.Device
                 string stateFile = Path.Combine(device.DataDirectory, "server-state.json");
                 device.server = Task.Run(() => StandInServer.StandInServer.StartAsync(stateFile: stateFile)).GetAwaiter().GetResult();
                 apiUrl = device.server.BaseUrl;
+                Environment.SetEnvironmentVariable("SELVETOR_SERVER_CERTIFICATE", device.server.Certificate.ExportCertificatePem());
             }
             device.ApiUrl = apiUrl;
             Environment.SetEnvironmentVariable("SELVETOR_API_BASE_URL", apiUrl);

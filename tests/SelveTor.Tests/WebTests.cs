@@ -120,6 +120,10 @@ namespace SelveTor.Tests
             Assert.Contains("=== TrackAnItemResultActivity ===", screen);
             Assert.Contains("#text_view_mail_piece_id \"SE000010011GB\"", screen);
             Assert.Contains("#text_view_status_description \"We're expecting it\"", screen);
+
+            screen = phone.Do("start MyHistoryActivity", "tap SO100001");
+            Assert.Contains("#tv_Title \"Tracked 48\"", screen);
+            Assert.Contains("#tv_tracking_number \"SE000010011GB\"", screen);
         }
 
         [Fact]
@@ -150,7 +154,11 @@ namespace SelveTor.Tests
             var screen = Home(phone, "tap linear_layout_footer_more", "tap Account", "tap Feedback");
             Assert.Contains("=== SurveyActivity ===", screen);
             Assert.Contains("#tv_toolbar_title \"Feedback\"", screen);
-            Assert.Contains("link \"5 out of 5\" /feedback/app/confirmation?rating=5", screen);
+            Assert.Contains("title=\"Thank you for your feedback\"", phone.Do("link \"4 out of 5\""));
+            lock (phone.Server.State.Lock)
+            {
+                Assert.Equal(4, phone.Server.State.Data["web"]["feedback"][0]["Rating"].GetValue<int>());
+            }
 
             screen = phone.Do("back", "wait 1000", "tap \"Accessibility and legal\"", "tap \"App terms of use\"");
             Assert.Contains("=== TermsOfUseActivity ===", screen);
@@ -173,6 +181,7 @@ namespace SelveTor.Tests
 
             screen = phone.Do($"link \"{day}\"");
             Assert.Contains("title=\"Collection CC500001\"", screen);
+            Assert.Contains("#tv_reference_number \"CC500001\"", phone.Do("start MyHistoryActivity"));
 
             screen = phone.Do("start SplashActivity data=https://www.selvetor.example/collection?id=CC500001");
             Assert.Contains("=== ViewCollectionsHybridActivity ===", screen);
@@ -205,7 +214,7 @@ namespace SelveTor.Tests
         }
 
         [Fact]
-        public void A_guests_shop_page_sends_plain_links_to_the_browser_and_asks_before_other_sites()
+        public void A_guests_shop_page_keeps_its_own_links_in_the_app_and_asks_before_other_sites()
         {
             using var phone = Phone.Start();
             var screen = phone.Do("tap \"Continue as guest\"", "tap Agree", "tap \"Accept all\"", "tap btn_close", "tap btn_service_message_close",
@@ -213,15 +222,16 @@ namespace SelveTor.Tests
             Assert.Contains("=== StampsShopWebViewActivity ===", screen);
             Assert.DoesNotContain("footer", screen);
 
-            var own = phone.Server.BaseUrl.Replace("http:", "https:");
-            Assert.Contains("[browser] " + own + "/stamps/shop/barcoded", phone.Do("link \"Barcoded stamps\""));
-
             screen = phone.Do("link \"Collectors' stamps\"");
             Assert.Contains("\"Leave the SelveTor app\"", screen);
             Assert.DoesNotContain("[browser]", phone.Do("tap Cancel"));
 
             screen = phone.Do("link \"Collectors' stamps\"", "tap Continue");
             Assert.Contains("[browser] https://collect.example.org/stamps", screen);
+
+            screen = phone.Do("link \"Barcoded stamps\"");
+            Assert.Contains("title=\"Barcoded stamps\"", screen);
+            Assert.DoesNotContain("[browser]", screen);
         }
     }
 
