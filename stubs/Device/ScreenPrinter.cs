@@ -10,23 +10,21 @@ namespace SelveTor.Device
 {
     public static class ScreenPrinter
     {
-        public static Layer TopLayer() =>
-            Screen.Layers.LastOrDefault(l => l.Owner == null || l.Owner == Activities.Top);
+        /// <summary>The layers over the top activity (dialogs, sheets, popups, snackbars), in drawing order.</summary>
+        private static List<Layer> ShownLayers() => Screen.Layers.Where(l => l.Owner == null || l.Owner == Activities.Top).ToList();
+
+        public static Layer TopLayer() => ShownLayers().LastOrDefault();
 
         /// <summary>The views on the screen a touch can reach, in drawing order: the top activity's, then each layer's;
         /// with a dialog or sheet open only its views and those over it, as such a window takes the touches.</summary>
         public static IEnumerable<View> TouchableViews()
         {
+            var layers = ShownLayers();
+            int modal = layers.FindLastIndex(l => l.Kind is "alert" or "dialog" or "sheet");
             var roots = new List<View>();
-            if (Activities.Top?.Window?.DecorView is View decor && !Activities.InBackground)
+            if (modal < 0 && Activities.Top?.Window?.DecorView is View decor && !Activities.InBackground)
             {
                 roots.Add(decor);
-            }
-            var layers = Screen.Layers.Where(l => l.Owner == null || l.Owner == Activities.Top).ToList();
-            int modal = layers.FindLastIndex(l => l.Kind is "alert" or "dialog" or "sheet");
-            if (modal >= 0)
-            {
-                roots.Clear();
             }
             roots.AddRange(layers.Skip(Math.Max(modal, 0)).Where(l => l.Root != null).Select(l => l.Root));
             return roots.Where(Input.IsOnScreen).SelectMany(Walk);
@@ -60,7 +58,7 @@ namespace SelveTor.Device
                     PrintTree(sb, decor, 0);
                 }
             }
-            foreach (var layer in Screen.Layers.Where(l => l.Owner == null || l.Owner == top))
+            foreach (var layer in ShownLayers())
             {
                 sb.AppendLine($"--- {layer.Kind}{(string.IsNullOrEmpty(layer.Title) ? "" : ": " + layer.Title)} ---");
                 if (!string.IsNullOrEmpty(layer.Message))
