@@ -135,9 +135,8 @@ namespace SelveTor.Droid.AppReview
                 if (DateTime.Now.Date >= minWaitDate.Date)
                 {
                     LaunchPlayStore(activity);
-                    // The stored count is added to, not replaced: a stored 1 with storiesCompleted
-                    // at 2 becomes 3.
-                    UpdateStoryCompleted(storiesCompleted, true);
+                    // The stored count is replaced, as storiesCompleted already includes it.
+                    UpdateStoryCompleted(storiesCompleted);
                 }
             }
         }
@@ -190,7 +189,7 @@ namespace SelveTor.Droid.AppReview
             var areStoriesEnough = actualCompletionStories >= minStoriesCompletionTimes;
             // This runs on every check, even when no dialog follows, so each call increases the
             // stored count.
-            UpdateStoryCompleted(actualCompletionStories, true);
+            UpdateStoryCompleted(actualCompletionStories);
             #endregion
 
             #region Check Last reviwed
