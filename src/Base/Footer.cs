@@ -57,6 +57,8 @@ namespace SelveTor.Droid.Base
         private EventHandler<View.LongClickEventArgs> moreLongClickHandler;
 
         private Action footerAction;
+        private Action pendingStartAction;
+        private bool releaseSubscribed;
 
         // Additions for sliding tabs
         private LinearLayout _tabContainer;
@@ -144,6 +146,7 @@ namespace SelveTor.Droid.Base
         public void AddExecuteHold(IExecuteHold executeHold)
         {
             ExecuteHold = executeHold;
+            releaseSubscribed = false;
         }
 
         private void SetUpAccessibilityProperties()
@@ -410,14 +413,21 @@ namespace SelveTor.Droid.Base
             footerAction = null;
 
             // When a hold is registered, navigation waits until the hold is released. Each tap
-            // adds another release subscriber, and none of them is ever removed here.
+            // keeps only the latest pending navigation, and a single release subscriber runs it.
             if (ExecuteHold != null)
             {
                 ExecuteHold.HoldAction?.Invoke();
-                ExecuteHold.ReleaseHandler += (s, e) =>
+                pendingStartAction = startAction;
+                if (!releaseSubscribed)
                 {
-                    startAction.Invoke();
-                };
+                    releaseSubscribed = true;
+                    ExecuteHold.ReleaseHandler += (s, e) =>
+                    {
+                        var action = pendingStartAction;
+                        pendingStartAction = null;
+                        action?.Invoke();
+                    };
+                }
                 return;
             }
             startAction.Invoke();
