@@ -52,9 +52,8 @@ public class MosaicWebViewBaseClient : Android.Webkit.WebViewClient
     {
         base.OnReceivedHttpError(view, request, errorResponse);
 
-        // The dialog appears only when the last intercepted request was the page URL itself. This
-        // check uses the most recent request, which need not be the one that failed.
-        if (!IgnoreError)
+        // The dialog appears only when the failed request was the page URL itself.
+        if (request != null && _initialUrl == request.Url?.ToString())
         {
             IgnoreError = false;
             ShowErrorAsync();
