@@ -85,8 +85,8 @@ namespace SelveTor.Droid.Base
                     }
                     else
                     {
-                        // Grants every resource in the request, not only video capture.
-                        request.Grant(resources);
+                        // Grants only video capture from the request.
+                        request.Grant(new string[] { PermissionRequest.ResourceVideoCapture });
                     }
                 }
             }
