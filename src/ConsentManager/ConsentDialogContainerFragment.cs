@@ -61,7 +61,13 @@ public class ConsentDialogContainerFragment : DialogFragment, IConsentManagerAct
 
     public override void OnViewCreated(Android.Views.View view, Bundle savedInstanceState){
         FragmentTransaction transaction = ChildFragmentManager.BeginTransaction();
-        // _fragment is set only by the model constructor.
+        // _fragment is set only by the model constructor; a dialog the system recreates has no
+        // model, so it closes and the activity asks again while consent is missing.
+        if (_fragment == null)
+        {
+            Dismiss();
+            return;
+        }
         transaction?.Replace(Resource.Id.fragment_container, _fragment);
         transaction?.Commit();
     }
