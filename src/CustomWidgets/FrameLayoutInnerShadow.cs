@@ -153,8 +153,8 @@ namespace SelveTor.Droid.CustomWidgets
             basePath = new Path();
             pathShadow = new Path();
             SetWillNotDraw(false);
-            // Hardware layer keeps ClipPath and the shadow layer drawn into one offscreen buffer.
-            SetLayerType(LayerType.Hardware, null);
+            // Software layer keeps ClipPath and the shadow layer drawn into one offscreen buffer.
+            SetLayerType(LayerType.Software, null);
         }
 
         private void ResetPath(int w, int h)
