@@ -142,8 +142,8 @@ namespace SelveTor.Droid.CustomWidgets
 
         /// <summary>
         /// Hit test in screen coordinates with a 10px slack on each side. Horizontally it compares
-        /// the raw X against the view's Right edge minus the drawable width. Vertically it spans
-        /// the view's top plus its height, and h is the slack, not a height.
+        /// the raw X against the view's on-screen right edge minus the drawable width. Vertically it
+        /// spans the view's top plus its height, and h is the slack, not a height.
         /// </summary>
         private bool IsTouchUpInsideView(View view, int rx, int ry)
         {
@@ -155,7 +155,7 @@ namespace SelveTor.Droid.CustomWidgets
                 w = view.Height,
                 h = 10;
 
-            if (rx + h < Right - GetCompoundDrawables()[drawableRight].Bounds.Width() || rx > Right + h) return false;
+            if (rx + h < x + view.Width - GetCompoundDrawables()[drawableRight].Bounds.Width() || rx > x + view.Width + h) return false;
 
             if (ry + h < y || ry > y + w + h) return false;
             return true;
