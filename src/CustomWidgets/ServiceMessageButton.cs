@@ -73,7 +73,7 @@ namespace SelveTor.Droid.CustomWidgets
                     SetTextColor(context.GetColorStateList(Resource.Color.White_RedDark));
                     BackgroundTintList = context.GetColorStateList(Resource.Color.WhiteConstant_RedDark_FilterMix);
                     StrokeColor = context.GetColorStateList(Resource.Color.WhiteConstant_RedDark_FilterMix);
-                    CornerRadius = Resource.Dimension.radius_c;
+                    CornerRadius = (int)Math.Ceiling(context.GetDimension(Resource.Dimension.radius_c));
                     RippleColor = context.GetColorStateList(Resource.Color.WhiteConstant_RedDark_FilterMix);
                     break;
                 case ServiceMessageRenderType.BrandBlueOutline:
@@ -81,7 +81,7 @@ namespace SelveTor.Droid.CustomWidgets
                     BackgroundTintList = context.GetColorStateList(Resource.Color.BlueConstant_RedLight_FilterMix);
                     StrokeColor = context.GetColorStateList(Resource.Color.RedDark_RedLight);
                     StrokeWidth = 4;
-                    CornerRadius = Resource.Dimension.radius_c;
+                    CornerRadius = (int)Math.Ceiling(context.GetDimension(Resource.Dimension.radius_c));
                     RippleColor = context.GetColorStateList(Resource.Color.BlueConstant_RedLight_FilterMix);
                     break;
                 case ServiceMessageRenderType.BrandBlueTransparentLink:
