@@ -93,10 +93,10 @@ namespace SelveTor.Droid.CustomWidgets
             float scaleFactor = newScale / _scale;
             _scale = newScale;
 
-            // PostScale already scales about the focus point, so the two translates cancel each
-            // other and the pivot stays at the focus.
+            // PostScale scales about the origin here, so the two translates move the pivot to
+            // the focus point.
             _matrix.PostTranslate(-focusX, -focusY);
-            _matrix.PostScale(scaleFactor, scaleFactor, focusX, focusY);
+            _matrix.PostScale(scaleFactor, scaleFactor);
             _matrix.PostTranslate(focusX, focusY);
 
             _imageView.ImageMatrix = _matrix;
@@ -171,9 +171,9 @@ namespace SelveTor.Droid.CustomWidgets
             // Clamp scale from going too small or too big
             public bool OnScale(ScaleGestureDetector detector){
                 float scaleFactor = detector.ScaleFactor;
-                // Keeps the scale within MinScale..MaxScale. The 1x floor can sit above the fitted
-                // base scale, so one pinch can jump a fitted image up to 1x.
-                float newScale = Math.Max(MinScale, Math.Min(MaxScale, _zoomLinearLayout._scale * scaleFactor));
+                // Keeps the scale within MinScale..MaxScale, lowering the floor to the fitted base
+                // scale when that sits below 1x.
+                float newScale = Math.Max(Math.Min(MinScale, _zoomLinearLayout._baseScale), Math.Min(MaxScale, _zoomLinearLayout._scale * scaleFactor));
 
                 _zoomLinearLayout.ApplyScaleAtPoint(newScale, detector.FocusX, detector.FocusY);
                 return true;
@@ -244,13 +244,9 @@ namespace SelveTor.Droid.CustomWidgets
             }
 
             public override bool OnDoubleTap(MotionEvent e){
-                var location = new int[2];
-                _zoomLinearLayout.GetLocationInWindow(location);
-
-                // Subtracts the window offset from view-local coordinates, so the zoom point lies
-                // above and left of the tap by that offset.
-                float tapX = e.GetX() - location[0];
-                float tapY = e.GetY() - location[1];
+                // Event coordinates are already view-local, so the zoom point is the tap itself.
+                float tapX = e.GetX();
+                float tapY = e.GetY();
 
                 // Toggles between the fitted base scale and 2.5 times the current scale, capped at
                 // MaxScale.
