@@ -31,10 +31,10 @@ namespace SelveTor.Droid.Dialogs
         }
 
         /// <summary>
-        /// The page count comes only from the QR code array; a null array throws here, and extra
+        /// The page count comes only from the QR code array; a null array gives no pages, and extra
         /// shipments are ignored.
         /// </summary>
-        public override int ItemCount => _base64EncodedQrCodes.Length;
+        public override int ItemCount => _base64EncodedQrCodes?.Length ?? 0;
 
 
 
