@@ -21,15 +21,21 @@ namespace SelveTor.Droid.HelperGeneral
             if (Regex.IsMatch(uri, @"\b(track-your-item|tracking-results)\b"))
             {
                 // Requires the literal "tracking-results/"; a track-your-item URI without it
-                // throws IndexOutOfRange at [1].
-                var splitRef = data.ToString().Split("tracking-results/")[1].Split("/");
+                // is ignored.
+                var trackingParts = data.ToString().Split("tracking-results/");
+                if (trackingParts.Length < 2)
+                    return;
+                var splitRef = trackingParts[1].Split("/");
                 ReferenceData = new AppLinkReferenceData(ActivityType.TrackItemActivity, splitRef[0]);
             }
             else if (Regex.IsMatch(uri, @"\b(collection)\b"))
             {
                 // Takes the text after the first "=" up to the next "=", with no URL decoding; a
-                // URI without "=" throws.
-                var splitRef = uri.Split("=")[1];
+                // URI without "=" is ignored.
+                var collectionParts = uri.Split("=");
+                if (collectionParts.Length < 2)
+                    return;
+                var splitRef = collectionParts[1];
                 ReferenceData = new AppLinkReferenceData(ActivityType.ConsumerCollection, splitRef);
                 return;
             }
