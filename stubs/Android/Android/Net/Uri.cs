@@ -16,6 +16,8 @@ namespace Android.Net
         public static Uri FromParts(string scheme, string ssp, string fragment) =>
             new Uri(scheme + ":" + ssp + (fragment != null ? "#" + fragment : string.Empty));
 
+        public static string Encode(string s) => s == null ? null : System.Uri.EscapeDataString(s);
+
         public static Uri FromFile(Java.IO.File file) => new Uri(new System.Uri(file.AbsolutePath).AbsoluteUri);
 
         internal string Scheme
