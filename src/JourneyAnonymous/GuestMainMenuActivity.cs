@@ -210,27 +210,27 @@ namespace SelveTor.Droid.JourneyAnonymous
 			{
 				if (advertsCollection != null && advertsCollection.Count() > 0 && pagecontrol != null)
 				{
-					// Maps the adapter position to a dot by taking it modulo (n + 1), where the
-					// padded count is n + 2. With 4 cards, position 5 gives 5 % 5 = 0, so the
-					// trailing copy of A shows the first dot.
-					pagecontrol.CurrentPage = position == 0 ? 0 : position % (advertsCollection.Count() - 1);
+					// Maps the adapter position to a dot. The padded count is n + 2 and the real
+					// cards sit at positions 1..n. With 4 cards, position 0 (copy of D) shows the
+					// last dot and position 5 (copy of A) shows the first dot.
+					int realCount = advertsCollection.Count() - 2;
+					pagecontrol.CurrentPage = (position - 1 + realCount) % realCount;
 					positionOnCurrentArray = pagecontrol.CurrentPage;
 				}
 
 				var manager = GetSystemService(AccessibilityService) as AccessibilityManager;
-				// With accessibility on, the pager jumps to the dot index rather than the padded
-				// position. The same index is then used to read the announced title from the
-				// padded list.
+				// With accessibility on, the pager jumps to the real card for the dot rather than
+				// a padded copy. That same padded position is used to read the announced title.
 				if (manager != null && manager.IsEnabled)
 				{
-					viewPager?.SetCurrentItem(positionOnCurrentArray, false);
-					viewPager?.AnnounceForAccessibility(advertsCollection?[positionOnCurrentArray]?.Title);
+					viewPager?.SetCurrentItem(positionOnCurrentArray + 1, false);
+					viewPager?.AnnounceForAccessibility(advertsCollection?[positionOnCurrentArray + 1]?.Title);
 				}
 
                 // If the title is null, the event is sent with an empty title and the index as its
                 // suffix. Any exception here is reported to Sentry and never crashes the page
                 // change.
-                TealiumHelper.TrackEvent(Application, TealiumViewType.Home.CarouselSwipeEvent(advertsCollection?[positionOnCurrentArray]?.Title ?? "", $"_{positionOnCurrentArray}"));
+                TealiumHelper.TrackEvent(Application, TealiumViewType.Home.CarouselSwipeEvent(advertsCollection?[positionOnCurrentArray + 1]?.Title ?? "", $"_{positionOnCurrentArray}"));
 			}
 			catch (Exception ex)
 			{
