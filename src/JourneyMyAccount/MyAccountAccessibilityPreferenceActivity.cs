@@ -42,6 +42,7 @@ namespace SelveTor.Droid.JourneyMyAccount
         private DeliveryPreferenceService _accessibilityPreferenceService;
         private List<DeliveryPreferencesModel> _accessibilityTypesResponse;
         private List<DeliveryPreferencesModel> accessibilityTypes;
+        private bool saveFailed;
         public override TealiumViewType ViewToTrackOnRender
         {
             get
@@ -206,6 +207,7 @@ namespace SelveTor.Droid.JourneyMyAccount
                 var result = await _accessibilityPreferenceService.CreateDeliveryPreferenceAsync(deliveryPreferencePostModel);
                 if (result == null || !result.IsSuccess)
                 {
+                    saveFailed = true;
                     // This counts as an internet error only when the server message matches the
                     // check-connection text, ignoring case. It picks which Tealium view and events
                     // are tracked and which message is shown.
@@ -244,6 +246,7 @@ namespace SelveTor.Droid.JourneyMyAccount
                 var result = await _accessibilityPreferenceService.DeleteDeliveryPreferenceAsync(item.ID);
                 if (result == null || !result.IsSuccess)
                 {
+                    saveFailed = true;
                     // A null result, or any other message, falls back to the generic error text.
                     // Delete failures are not tracked in Tealium.
                     TooltipDialog errorDialog = new TooltipDialog(this, StringResource.oops, string.Equals(result?.ErrorMessage, StringResource.something_went_wrong_please_check_, StringComparison.OrdinalIgnoreCase) ? StringResource.something_went_wrong_please_check_ : StringResource.something_went_wrong_);
@@ -326,6 +329,7 @@ namespace SelveTor.Droid.JourneyMyAccount
             // Built only from the adapter switches, in a fixed order: knock louder first, then
             // wait longer. Subtype and Value use the same resource string, and the diff below
             // matches on Value.
+            saveFailed = false;
             List<DeliveryPreferenceModel> switchList = new List<DeliveryPreferenceModel>();
             if (accessibilityPreferencesAdapter.isKnockPreferenceSet)
             {
@@ -369,10 +373,10 @@ namespace SelveTor.Droid.JourneyMyAccount
                     await DeletePreference(item);
                 }
             }
-            // The screen closes with Result.Ok only when something was posted or deleted, even if
-            // a call failed and its error dialog is still up. With no changes, Save leaves the
+            // The screen closes with Result.Ok only when something was posted or deleted and no
+            // call failed. After a failure, or with no changes, Save leaves the
             // screen open.
-            if (preferencesNotSet.Count > 0 || preferencesSet.Count > 0)
+            if (!saveFailed && (preferencesNotSet.Count > 0 || preferencesSet.Count > 0))
             {
                 Intent intent = new Intent();
                 // The caller checks only that this key is present, so the value is empty.
