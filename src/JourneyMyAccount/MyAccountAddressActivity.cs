@@ -138,9 +138,8 @@ namespace SelveTor.Droid.JourneyMyAccount
             tvLinkPreviewPages = FindViewById<TextviewPrimary>(Resource.Id.tvLinkPreviewPages);
             tvLinkPreviewPages.SetTextLink(StringResource.show_me_how_it_works, ColorHelper.RedHexD40918, ColorHelper.WarmRedHexB70D12, ShowPreviewPages, isUnderlined: true);
 
-            // The expiry widgets are wired only while a renew flag is set. OnDestroy checks the
-            // same flags to unhook the click handler, so if a flag is cleared in between
-            // (SaveDeliveryPreference clears both) the handler stays attached.
+            // The expiry widgets are wired only while a renew flag is set. OnDestroy unhooks the
+            // click handler whenever the button was wired here.
             if (PreferencesHelper.GetDeliveryPreferenceSafeplaceRenewflag(this) || PreferencesHelper.GetDeliveryPreferenceAccessibilityRenewflag(this))
             {
                 FontHelper.SetStyle(this, FindViewById<TextviewPrimary>(Resource.Id.tvDpExtension), StringResource.your_preferences_will_expire_soon, FontSizeType.Sixteen, FontFaceType.Bold, ColorHelper.BlackHex2A2A2D);
@@ -179,7 +178,7 @@ namespace SelveTor.Droid.JourneyMyAccount
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            if (PreferencesHelper.GetDeliveryPreferenceSafeplaceRenewflag(this) || PreferencesHelper.GetDeliveryPreferenceAccessibilityRenewflag(this)) btnExpiry.Click -= UpdateExpiredPreferences;
+            if (btnExpiry != null) btnExpiry.Click -= UpdateExpiredPreferences;
         }
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
@@ -242,7 +241,7 @@ namespace SelveTor.Droid.JourneyMyAccount
                     var userAddressModels = result.ResponseBody;
                     // With an empty list the adapter is left as it was and primaryUserAddressModel
                     // stays null, but preferences are still fetched. A later tap on a preference
-                    // reads Dps from that null field.
+                    // then does nothing.
                     if (userAddressModels.Count > 0)
                     {
                         // The first address marked primary is used; if none is marked, this is
@@ -377,7 +376,7 @@ namespace SelveTor.Droid.JourneyMyAccount
                                         UpdateAccessTokens(result?.ResponseBody?.accessToken);
 
                                     adapter.UpdateAddress(result.ResponseBody.Address, recyclerview);
-                                    primaryUserAddressModel = result.ResponseBody.Address;
+                                    if (result.ResponseBody.Address?.IsPrimary == true) primaryUserAddressModel = result.ResponseBody.Address;
                                     addressSearchBottomSheet?.Dismiss();
 
                                     // A static flag read by the home screen so that it reloads the
@@ -395,7 +394,7 @@ namespace SelveTor.Droid.JourneyMyAccount
 
                                     if (LorviTraGeneralSettingsManager.Instance.ShowDeliveryPreferencesMenuOption)
                                     {
-                                        var safeplaceStatus = DeliveryPreferenceHelper.GetSafeplaceStatus(primaryUserAddressModel.Dps, primaryUserAddressModel.DpsFlag);
+                                        var safeplaceStatus = DeliveryPreferenceHelper.GetSafeplaceStatus(primaryUserAddressModel?.Dps, primaryUserAddressModel?.DpsFlag);
 
                                         if (safeplaceStatus == SafePlaceStatus.NonAvailable)
                                         {
@@ -731,7 +730,8 @@ namespace SelveTor.Droid.JourneyMyAccount
         private void DeliveryPreferenceSelected(DeliveryPreferenceModel deliveryPreferenceModel)
         {
             // Requires primaryUserAddressModel; if the address list was empty or had no primary
-            // address, this throws.
+            // address, this does nothing.
+            if (primaryUserAddressModel == null) return;
             var safeplaceStatus = DeliveryPreferenceHelper.GetSafeplaceStatus(primaryUserAddressModel.Dps, primaryUserAddressModel.DpsFlag);
 
             // A safe-place model whose status blocks it only shows a dialog and does not return.
@@ -849,15 +849,16 @@ namespace SelveTor.Droid.JourneyMyAccount
         private bool AddressEdited(AddressDetails contentCurrentAddress)
         {
             // Only the current values are trimmed. A new value with a leading or trailing space
-            // therefore counts as an edit, and a null current field throws.
-            return contentCurrentAddress.FlatName.Trim() != viewModel.Content.NewAddress.FlatName ||
-                   contentCurrentAddress.PropertyName.Trim() != viewModel.Content.NewAddress.PropertyName ||
-                   contentCurrentAddress.PropertyNumber.Trim() != viewModel.Content.NewAddress.PropertyNumber ||
-                   contentCurrentAddress.Street.Trim() != viewModel.Content.NewAddress.Street ||
-                   contentCurrentAddress.City.Trim() != viewModel.Content.NewAddress.City ||
-                   contentCurrentAddress.County.Trim() != viewModel.Content.NewAddress.County ||
-                   contentCurrentAddress.PostCode.Trim() != viewModel.Content.NewAddress.PostCode ||
-                   contentCurrentAddress.Country.Trim() != viewModel.Content.NewAddress.Country;
+            // therefore counts as an edit, and a null current field counts as an edit unless the
+            // new field is null too.
+            return contentCurrentAddress.FlatName?.Trim() != viewModel.Content.NewAddress.FlatName ||
+                   contentCurrentAddress.PropertyName?.Trim() != viewModel.Content.NewAddress.PropertyName ||
+                   contentCurrentAddress.PropertyNumber?.Trim() != viewModel.Content.NewAddress.PropertyNumber ||
+                   contentCurrentAddress.Street?.Trim() != viewModel.Content.NewAddress.Street ||
+                   contentCurrentAddress.City?.Trim() != viewModel.Content.NewAddress.City ||
+                   contentCurrentAddress.County?.Trim() != viewModel.Content.NewAddress.County ||
+                   contentCurrentAddress.PostCode?.Trim() != viewModel.Content.NewAddress.PostCode ||
+                   contentCurrentAddress.Country?.Trim() != viewModel.Content.NewAddress.Country;
         }
 
         private bool AddressEditedAfterPickerUsed(AddressDetails contentCurrentAddress)
@@ -894,14 +895,14 @@ namespace SelveTor.Droid.JourneyMyAccount
                 viewModel.Content.NewAddress.Country = string.Empty; 
             }
 
-            return contentCurrentAddress.FlatName.Trim() != viewModel.Content.NewAddress.FlatName ||
-                              contentCurrentAddress.PropertyName.Trim() != viewModel.Content.NewAddress.PropertyName ||
-                              contentCurrentAddress.PropertyNumber.Trim() != viewModel.Content.NewAddress.PropertyNumber ||
-                              contentCurrentAddress.Street.Trim() != viewModel.Content.NewAddress.Street ||
-                              contentCurrentAddress.City.Trim() != viewModel.Content.NewAddress.City ||
-                              contentCurrentAddress.County.Trim() != viewModel.Content.NewAddress.County ||
-                              contentCurrentAddress.PostCode.Trim() != viewModel.Content.NewAddress.PostCode ||
-                              contentCurrentAddress.Country.Trim() != viewModel.Content.NewAddress.Country;
+            return (contentCurrentAddress.FlatName?.Trim() ?? string.Empty) != viewModel.Content.NewAddress.FlatName ||
+                              (contentCurrentAddress.PropertyName?.Trim() ?? string.Empty) != viewModel.Content.NewAddress.PropertyName ||
+                              (contentCurrentAddress.PropertyNumber?.Trim() ?? string.Empty) != viewModel.Content.NewAddress.PropertyNumber ||
+                              (contentCurrentAddress.Street?.Trim() ?? string.Empty) != viewModel.Content.NewAddress.Street ||
+                              (contentCurrentAddress.City?.Trim() ?? string.Empty) != viewModel.Content.NewAddress.City ||
+                              (contentCurrentAddress.County?.Trim() ?? string.Empty) != viewModel.Content.NewAddress.County ||
+                              (contentCurrentAddress.PostCode?.Trim() ?? string.Empty) != viewModel.Content.NewAddress.PostCode ||
+                              (contentCurrentAddress.Country?.Trim() ?? string.Empty) != viewModel.Content.NewAddress.Country;
         }
 
         /// <summary>
