@@ -168,9 +168,11 @@ namespace SelveTor.Droid.JourneyMyAccount
 
         private void ShowPasswordValidationFragment()
         {
+            if (ChildFragmentManager.FindFragmentByTag(PasswordValidationFragmentTag) != null)
+                return;
             var transaction = ChildFragmentManager.BeginTransaction();
-            // Added by tag into the layout's container, and added again each time the view is
-            // created.
+            // Added by tag into the layout's container, only when no fragment with that tag
+            // exists yet.
             transaction.Add(view.FindViewById<FrameLayout>(Resource.Id.container_password_validation).Id, new PasswordValidationFragment<PasswordValidationViewModel>(), PasswordValidationFragmentTag);
             transaction.Commit();
         }
@@ -202,10 +204,10 @@ namespace SelveTor.Droid.JourneyMyAccount
 
         public void OnChanged(Java.Lang.Object p0)
         {
-            // Updates are handled only while the sheet's view is resumed. The view model belongs
-            // to the activity, so an update arriving at any other time is ignored here rather than
-            // queued.
-            if (ViewLifecycleOwner.Lifecycle.CurrentState == AndroidX.Lifecycle.Lifecycle.State.Resumed)
+            // Updates are handled only while the sheet is at least started. The view model belongs
+            // to the activity; LiveData keeps an update that arrives while the sheet is stopped and
+            // hands it over when the sheet starts again.
+            if (Lifecycle.CurrentState.IsAtLeast(AndroidX.Lifecycle.Lifecycle.State.Started))
             {
                 if (p0 is ApiStatusLiveData)
                 {
