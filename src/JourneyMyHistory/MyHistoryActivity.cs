@@ -324,6 +324,7 @@ namespace SelveTor.Droid.JourneyMyHistory
             if (!isOrderHistoryInitialized)
             {
                 isOrderHistoryInitialized = true;
+                isLazyLoadingTransactions = false;
                 ShowLoadingDialog();
                 
                 var service = new HttpClientRequestProofsOfPostageHistory(this,
