@@ -33,7 +33,7 @@ namespace SelveTor.Droid.JourneyMyHistory
         private ProofOfPostagePreviewAdapter adapter;
 
         /// <summary>
-        /// Each slide is tracked as it scrolls into view by the pager callback.
+        /// Each slide is tracked when the pager callback reports it selected.
         /// </summary>
         public override TealiumViewType ViewToTrackOnRender => null;
 

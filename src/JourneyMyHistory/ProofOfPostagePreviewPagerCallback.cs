@@ -33,13 +33,18 @@ namespace SelveTor.Droid.JourneyMyHistory
         public override void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels)
         {
             base.OnPageScrolled(position, positionOffset, positionOffsetPixels);
-            // Guards the index into tealiumViewTypes, so a position outside the array records no
-            // view but still reaches the indicator update.
-            if (position >= 0 && position < ProofOfPostagePreviewAdapter.tealiumViewTypes.Length)
-                TealiumHelper.TrackView(Parent?.Application, ProofOfPostagePreviewAdapter.tealiumViewTypes[position], null);
 
             // Skipped silently when the activity is gone.
             Parent?.UpdatePageControl(position);
+        }
+
+        public override void OnPageSelected(int position)
+        {
+            base.OnPageSelected(position);
+            // Guards the index into tealiumViewTypes, so a position outside the array records no
+            // view.
+            if (position >= 0 && position < ProofOfPostagePreviewAdapter.tealiumViewTypes.Length)
+                TealiumHelper.TrackView(Parent?.Application, ProofOfPostagePreviewAdapter.tealiumViewTypes[position], null);
         }
     }
 }
