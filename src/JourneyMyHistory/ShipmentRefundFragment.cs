@@ -34,9 +34,9 @@ namespace SelveTor.Droid.JourneyMyHistory
 
         public override Android.Views.View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Android.OS.Bundle savedInstanceState)
         {
-            // Attaches the inflated layout straight to the container, so the base view returned at
-            // the end is not this layout.
-            View refundView = inflater.Inflate(Resource.Layout.fragment_request_refund, container, true);
+            // Inflates the layout without attaching it; the fragment manager adds the returned
+            // view to the container.
+            View refundView = inflater.Inflate(Resource.Layout.fragment_request_refund, container, false);
 
             FontHelper.SetStyle(Activity, refundView.FindViewById<TextviewPrimary>(Resource.Id.tv_request_refund),
                 StringResource.request_refund, Library.SelveTor.Portable.Enums.FontSizeType.x34,
@@ -77,7 +77,7 @@ namespace SelveTor.Droid.JourneyMyHistory
 
             TealiumHelper.TrackView(Activity?.Application, TealiumViewType.PurchaseHistoryRequestRefund);
 
-            return base.OnCreateView(inflater, container, savedInstanceState);
+            return refundView;
         }
 
         protected void EditFieldPropertyChanged(object sender, PropertyChangedEventArgs e)
