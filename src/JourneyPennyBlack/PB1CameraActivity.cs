@@ -168,6 +168,7 @@ namespace SelveTor.Droid.JourneyPennyBlack
         /// </summary>
         protected override void OnDestroy()
         {
+            CancelTimer();
             base.OnDestroy();
             try
             {
