@@ -45,6 +45,11 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
 
             SetContentView(ContentViewId);
 
+            if (savedInstanceState is not null)
+            {
+                isFromBookARedelivery = savedInstanceState.GetBoolean(KeyFromBookARedelivery, false);
+            }
+
             // Without the key the flag stays false, which makes a guest submission count against
             // the daily tracking allowance instead of the redelivery counter.
             if (IntentHelper.ContainsKey(Intent, KeyFromBookARedelivery))
@@ -80,6 +85,12 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
 				ConnectionManager = new InflightConnectionManager(this);
 				SetFooter();
 			}
+        }
+
+        protected override void OnSaveInstanceState(Android.OS.Bundle outState)
+        {
+            base.OnSaveInstanceState(outState);
+            outState.PutBoolean(KeyFromBookARedelivery, isFromBookARedelivery);
         }
 
         public void ButtonLinkPrivacyNoticeClick()
