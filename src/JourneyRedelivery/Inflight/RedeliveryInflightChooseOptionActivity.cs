@@ -304,6 +304,12 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
             // locationSelectedPostion is reset to 0 on every date change, so with no location
             // picked yet the first option of the list is read even though the empty-text check
             // below then stops the flow.
+            if (locationDeliveryOptions == null)
+            {
+                SetVisibilityOfOptionTypeError(true);
+                return;
+            }
+
             InflightOption selectedOption = locationDeliveryOptions[locationSelectedPostion];
             string optionType = locationDeliveryOptions[locationSelectedPostion].OptionType;
             string selectedDate = dates.Keys.ToList()[dateSelectedPostion];
@@ -513,6 +519,10 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
                         if (!options.Contains(selectedText, StringComparer.OrdinalIgnoreCase))
                         {
                             locationsDropdown.Text = string.Empty;
+                        }
+                        else
+                        {
+                            locationSelectedPostion = options.FindIndex(x => string.Equals(x, selectedText, StringComparison.OrdinalIgnoreCase));
                         }
                     }
 
