@@ -129,11 +129,15 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
             base.OnCreate(savedInstanceState);
 
             // The reference number is removed from the intent once read, so a later re-creation
-            // that reuses this intent keeps the empty default.
+            // that reuses this intent takes it from the saved instance state instead.
             if (IntentHelper.ContainsKey(Intent, KeyReferenceNumber))
             {
                 ReferenceNumber = Intent.GetStringExtra(KeyReferenceNumber);
                 IntentHelper.ClearKey(Intent, KeyReferenceNumber);
+            }
+            else if (savedInstanceState != null)
+            {
+                ReferenceNumber = savedInstanceState.GetString(KeyReferenceNumber) ?? string.Empty;
             }
 
             //// Toolbar
@@ -232,6 +236,16 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
                     TealiumHelper.TrackEvent(Application, TealiumViewType.RedeliveryInflight_PostcodeCheck.PostcodeSearchEvent);
                 }
             }
+        }
+
+        /// <summary>
+        /// Keeps the reference number for a re-creation of this activity.
+        /// </summary>
+        /// <param name="outState">Out state.</param>
+        protected override void OnSaveInstanceState(Bundle outState)
+        {
+            base.OnSaveInstanceState(outState);
+            outState.PutString(KeyReferenceNumber, ReferenceNumber);
         }
 
         /// <summary>
@@ -352,6 +366,11 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
 
                 if (!PostCodeValidator.IsValid)
                 {
+                    ViewHelper.ScrollToView(scrollview, PostCode.Input);
+                }
+                else
+                {
+                    PostCode.SetInvalid(StringResource.please_provide_a_valid_postcode_);
                     ViewHelper.ScrollToView(scrollview, PostCode.Input);
                 }
             }
