@@ -116,9 +116,8 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
 			FontHelper.SetStyle(this, FindViewById<TextviewPrimary>(Resource.Id.tv_redelivery_my_address_your_chosen_date_is), StringResource.your_chosen_date_is, FontSizeType.Mediumm, FontFaceType.Regular, ColorHelper.BlackHex2A2A2D);
 			FontHelper.SetStyle(this, FindViewById<TextviewPrimary>(Resource.Id.tv_delivery_date), Library.SelveTor.Portable.Utils.RedeliveryHelper.GetDayOfTheWeekDateInflightRedelivery(chosenDate), FontSizeType.Large, FontFaceType.Bold, ColorHelper.BlackHex2A2A2D);
 			FontHelper.SetStyle(this, FindViewById<TextviewPrimary>(Resource.Id.tv_redelivery_my_address_delivery_address), StringResource.delivery_address, FontSizeType.Mediumm, FontFaceType.Regular, ColorHelper.RMGreyHex404044);
-			// A missing original address shows an empty line here, but
-			// StartRedeliveryOptionsPostAsync reads originalAddress members directly, so
-			// submitting still needs a non-null address.
+			// A missing original address shows an empty line here, and
+			// StartRedeliveryOptionsPostAsync then sends its address fields as null.
 			FontHelper.SetStyle(this, FindViewById<TextviewPrimary>(Resource.Id.tv_redelivery_my_address_address), originalAddress != null ? originalAddress.GetAddressFormatted() : "", FontSizeType.Large, FontFaceType.Bold, ColorHelper.BlackHex2A2A2D);
 			FontHelper.SetStyle(this, FindViewById<TextviewPrimary>(Resource.Id.tv_confirm_my_email), LoginTokenHelper.IsAnonymousUser ? StringResource.enter_your_email : StringResource.confirm_your_email, FontSizeType.Mediumm, FontFaceType.Regular, ColorHelper.BlackHex2A2A2D);
 			// Item1 decides whether the email box can be edited and Item2 is the email to show.
@@ -171,14 +170,14 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
 			var optionsPostDetails = new Library.SelveTor.Portable.Models.WebService.RIOptionsPostOptionDetails(DateTime.Now, chosenDate, optionType, Email.Value);
 			var optionsPostAddress = new Library.SelveTor.Portable.Models.WebService.RIOptionsPostAddress(
 				"",
-				originalAddress.BuildingNumber,
-				originalAddress.AddressLine1,
+				originalAddress?.BuildingNumber,
+				originalAddress?.AddressLine1,
 				"", "", "", "",
-				originalAddress.StateOrProvince,
-				originalAddress.PostTown,
-				originalAddress.County,
-				originalAddress.Postcode,
-				originalAddress.Country
+				originalAddress?.StateOrProvince,
+				originalAddress?.PostTown,
+				originalAddress?.County,
+				originalAddress?.Postcode,
+				originalAddress?.Country
 				);
 			RedeliveryInflightProgressModel.Instance.SetAddressLabel(originalAddress?.GetAddressFormatted());
 			RedeliveryInflightProgressModel.Instance.SetOptionsPostDetails(optionsPostDetails);
