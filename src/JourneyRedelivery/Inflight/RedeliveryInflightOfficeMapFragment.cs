@@ -153,18 +153,19 @@ public class RedeliveryInflightOfficeMapFragment : SupportMapFragment, IOnMapRea
             {
                 LatLng coordinate = new LatLng(officeLocation.Address.Position.Latitude, officeLocation.Address.Position.Longitude);
 
-                // With mMap still null this yields a null marker, and setting its Tag on the next
-                // lines throws.
+                // With mMap still null this yields a null marker, which is skipped.
                 var marker = mMap?.AddMarker(new MarkerOptions()
                     .SetPosition(coordinate));
+                if (marker == null)
+                {
+                    continue;
+                }
 
                 var infoWindowData = CreateCustomInfoWidow(officeLocation);
-                // The icon is chosen from the marker's Tag, which is assigned only after this
-                // call, so SetMarkerIcon finds no tag here and the marker keeps the default pin
-                // until it is selected or deselected.
-                SetMarkerIcon(marker, false);
 
                 marker.Tag = infoWindowData;
+                // The icon is chosen from the marker's Tag, so it is set after the Tag is assigned.
+                SetMarkerIcon(marker, false);
                 markers.Add(marker);
 
                 builder.Include(marker.Position);
@@ -210,7 +211,7 @@ public class RedeliveryInflightOfficeMapFragment : SupportMapFragment, IOnMapRea
         // camera off an empty bounds.
         if (!markersAdded)
         {
-            mMap.MoveCamera(CameraUpdateFactory.NewLatLngZoom(centreLondonCoord, londonZoom));
+            mMap?.MoveCamera(CameraUpdateFactory.NewLatLngZoom(centreLondonCoord, londonZoom));
         }
     }
 
