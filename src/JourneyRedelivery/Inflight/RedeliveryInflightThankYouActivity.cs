@@ -390,13 +390,14 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
                 }
                 else
                 {
-                    // These handlers are added a second time here, on top of the ones attached in
-                    // OnCreate, so in the booking journey each button carries two identical
-                    // handlers.
+                    // The handlers attached in OnCreate are removed before being added again here,
+                    // so in the booking journey each button carries a single handler.
                     button_track.Text = StringResource.book_another_redelivery;
+                    button_track.Click -= ButtonBookARedeliveryClick;
                     button_track.Click += ButtonBookARedeliveryClick;
 
                     button_directions.Text = StringResource.redelivery_history;
+                    button_directions.Click -= ButtonRedeliveryHistoryClick;
                     button_directions.Click += ButtonRedeliveryHistoryClick;
                 }
 
@@ -487,11 +488,15 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
         {
             FindViewById<FrameLayout>(Resource.Id.frame_layout_container).Visibility = ViewStates.Visible;
 
+            // Each tag is unique per fragment type. On recreation after a configuration change,
+            // a fragment the fragment manager has restored is kept and no new one is added.
+            if (SupportFragmentManager.FindFragmentByTag(fragmentTag) != null)
+            {
+                return;
+            }
+
             var fragment = new T();
             fragment.Arguments = arguments;
-
-            // Each tag is unique per fragment type. On recreation after a configuration change,
-            // OnCreate adds a new fragment alongside any the fragment manager has restored.
             SupportFragmentManager.BeginTransaction()
                                   .Add(Resource.Id.frame_layout_container, fragment, fragmentTag)
                                   .Commit();
