@@ -562,6 +562,9 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
                 ll_rdo_btn_tracking_yes.SetSelected(false);
                 Name.Input.Text = string.Empty;
                 RedeliveryDateOnCard.Text = string.Empty;
+                tv_title.Visibility = ViewStates.Visible;
+                ll_question_items.Visibility = ViewStates.Visible;
+                showPreviousQuestions = false;
                 ClearPageData = false;
             }
         }
