@@ -86,8 +86,10 @@ namespace SelveTor.Droid.JourneyRedelivery.Redelivery
             };
 
             // Original address is the default before the saved choice is applied below.
+            RedeliveryWhereType savedWhereType = RedeliveryModel.Instance.RedeliveryWhereType;
             this.is_linear_layout_original_address = true;
             this.ItemSelection();
+            RedeliveryModel.Instance.RedeliveryWhereType = savedWhereType;
 
             // Set up
             linear_layout_original_address.ContentDescription = RedeliveryModel.Instance.GetOriginalAddressDisplay() + Accessibility.SuffixTalkbackPause(AccessibilityResource.button) + "1 of 3";
