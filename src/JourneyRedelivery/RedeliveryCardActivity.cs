@@ -43,8 +43,8 @@ namespace SelveTor.Droid.JourneyRedelivery
 
             SetContentView(Resource.Layout.activity_redelivery_card);
 
-            // A key present with no boolean value reads as true. Each key is cleared after reading
-            // so the same intent does not select the card again on recreation.
+            // A key present with no boolean value reads as true. Each key is cleared after reading;
+            // a recreated activity restores the choice from its saved state.
             if (IntentHelper.ContainsKey(Intent, KeyCard1))
             {
                 isCard1 = Intent.GetBooleanExtra(KeyCard1, true);
@@ -59,6 +59,12 @@ namespace SelveTor.Droid.JourneyRedelivery
             {
                 isCard3 = Intent.GetBooleanExtra(KeyCard3, true);
                 IntentHelper.ClearKey(Intent, KeyCard3);
+            }
+            if (savedInstanceState != null)
+            {
+                isCard1 = savedInstanceState.GetBoolean(KeyCard1, isCard1);
+                isCard2 = savedInstanceState.GetBoolean(KeyCard2, isCard2);
+                isCard3 = savedInstanceState.GetBoolean(KeyCard3, isCard3);
             }
             iv_redelivery_card = FindViewById<ImageviewPrimary>(Resource.Id.imageview_redelivery_card);
             tv_redelivery_card = FindViewById<TextviewPrimary>(Resource.Id.textview_redelivery_card);
@@ -111,6 +117,14 @@ namespace SelveTor.Droid.JourneyRedelivery
             TextviewPrimary textviewPrimary_back_of_card = FindViewById<TextviewPrimary>(Resource.Id.textviewPrimary_back_of_card);
             FontHelper.SetStyle(this, textviewPrimary_back_of_card, StringResource.back_of_the_card, FontSizeType.LargePlus, FontFaceType.Bold,
                 ColorHelper.WhiteHexFFFFFF);
+        }
+
+        protected override void OnSaveInstanceState(Bundle outState)
+        {
+            base.OnSaveInstanceState(outState);
+            outState.PutBoolean(KeyCard1, isCard1);
+            outState.PutBoolean(KeyCard2, isCard2);
+            outState.PutBoolean(KeyCard3, isCard3);
         }
     }
 }
