@@ -81,12 +81,17 @@ namespace SelveTor.Droid.JourneyServicesNearYou
 
         /// <summary>
         /// Runs for every dismissal, including the Close button and cancel gestures. Unless
-        /// dismissPopUp was cleared, it logs the close event and, when office is set, opens the
+        /// dismissPopUp was cleared or the fragment state is already saved (for example during
+        /// recreation), it logs the close event and, when office is set, opens the
         /// results screen for that office.
         /// </summary>
         public override void OnDismiss(IDialogInterface dialog)
         {
             base.OnDismiss(dialog);
+            if (IsStateSaved)
+            {
+                return;
+            }
             //Tealium: track event of closing the partial
             if (dismissPopUp)
             {

@@ -50,6 +50,9 @@ namespace AndroidX.Fragment.App
 
         public AndroidX.Lifecycle.Lifecycle Lifecycle => lifecycle;
 
+        /// <summary>State is saved only before a recreation, which this device never does.</summary>
+        public bool IsStateSaved => false;
+
         /// <summary>The lifecycle of the fragment's view: from OnViewCreated to OnDestroyView.</summary>
         public ILifecycleOwner ViewLifecycleOwner => viewOwner ?? throw new Java.Lang.IllegalStateException("Can't access the Fragment View's LifecycleOwner when getView() is null");
 
