@@ -270,6 +270,10 @@ namespace SelveTor.Droid.JourneyServicesNearYou
                         {
                             MoveMapCamera(new LatLng(locDetails.Latitude, locDetails.Longitude));
                         }
+                        else
+                        {
+                            canMoveMap = true;
+                        }
                     }
                     else if (filteredModel.OfficeLocations?.Count > 0)
                     {
@@ -279,6 +283,10 @@ namespace SelveTor.Droid.JourneyServicesNearYou
                         CameraUpdate movement = CameraUpdateFactory.NewLatLngBounds(bounds.Build(), boundsPadding);
                         mMap.MoveCamera(movement);
                         moveMapHandler?.PostDelayed(EnableMapMove, animationDelay);
+                    }
+                    else
+                    {
+                        canMoveMap = true;
                     }
                 }
                 else
