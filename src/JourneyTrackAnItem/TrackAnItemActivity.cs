@@ -1093,6 +1093,7 @@ namespace SelveTor.Droid.JourneyTrackAnItem
             else if (trackingSummaryApiModel.MailPieces.Count > MinTrackedItemsToDisplay && _firstLoad)
             {
                 trackingSummaryApiModel.MailPieces = trackingSummaryApiModel.MailPieces.Take(MinTrackedItemsToDisplay).ToList();
+                _moreTrackedItemsToLoad = true;
                 recyclerAdapter.UpdateModelList(trackingSummaryApiModel.MailPieces);
             }
             else
@@ -1349,8 +1350,11 @@ namespace SelveTor.Droid.JourneyTrackAnItem
                     // successful lookup replaces the local entry.
                     if (clickedItemPosition < 1)
                     {
+                        recyclerAdapter.HideKeyboardHandler -= RecyclerAdapterHideKeyboardHandler;
                         recyclerAdapter = new TrackAnItemAdapter(this, this, this, DeletePageEnabled);
                         recycler_view_main.SetAdapter(recyclerAdapter);
+                        recyclerAdapter.SetDeleteInterface(this);
+                        recyclerAdapter.HideKeyboardHandler += RecyclerAdapterHideKeyboardHandler;
                         recycler_view_main.GetLayoutManager().SmoothScrollToPosition(recycler_view_main, null, 0);
                         UpdateList();
                     }
