@@ -56,18 +56,26 @@ namespace SelveTor.Droid.JourneyTrackAnItem
 
             this.SetContentView(Resource.Layout.track_an_item_sql_result_activity);
 
-            // Each extra is read once and then removed from the intent, so a recreated activity
-            // finds no key and leaves its field null.
+            // Each extra is read once and then removed from the intent; a recreated activity
+            // restores them from its saved state.
             if (IntentHelper.ContainsKey(Intent, KeyTrackingNumber))
             {
                 TrackingNumber = Intent.GetStringExtra(KeyTrackingNumber);
                 IntentHelper.ClearKey(Intent, KeyTrackingNumber);
+            }
+            else if (savedInstanceState != null)
+            {
+                TrackingNumber = savedInstanceState.GetString(KeyTrackingNumber);
             }
 
             if (IntentHelper.ContainsKey(Intent, KeyMessage))
             {
                 Message = Intent.GetStringExtra(KeyMessage);
                 IntentHelper.ClearKey(Intent, KeyMessage);
+            }
+            else if (savedInstanceState != null)
+            {
+                Message = savedInstanceState.GetString(KeyMessage);
             }
 
             sqlNoTrackingAvailable = new SqlNoTrackingAvailable();
@@ -240,6 +248,13 @@ namespace SelveTor.Droid.JourneyTrackAnItem
             }
         }
 
+        protected override void OnSaveInstanceState(Bundle outState)
+        {
+            base.OnSaveInstanceState(outState);
+            outState.PutString(KeyTrackingNumber, TrackingNumber);
+            outState.PutString(KeyMessage, Message);
+        }
+
         protected override void OnDestroy()
         {
             base.OnDestroy();
@@ -301,13 +316,13 @@ namespace SelveTor.Droid.JourneyTrackAnItem
 
         private void StopEditingAlias()
         {
-            //clear alias
-            AliasInfo = new AliasInfo();
-
             // Continues only while editing, when the row is Invisible. This covers repeated calls,
             // such as a Done action followed by a root tap, and the hidden anonymous row.
             if (ll_alias.Visibility == Android.Views.ViewStates.Visible || ll_alias.Visibility == Android.Views.ViewStates.Gone)
                 return;
+
+            //clear alias
+            AliasInfo = new AliasInfo();
 
             KeyboardHelper.DismissKeyboard(this);
 
