@@ -41,11 +41,10 @@ namespace Library.SelveTor.Shared.Adverts
 
         public void Init(AppAdverts appAdverts, HttpClient httpClient)
         {
-            // appAdverts is dereferenced for UseLocalImages before the null-conditional on
-            // Adverts, so a null argument throws.
+            // A null appAdverts leaves local images off and no adverts.
             _appAdverts = new AppAdverts
             {
-                UseLocalImages = appAdverts.UseLocalImages,
+                UseLocalImages = appAdverts?.UseLocalImages ?? false,
                 Adverts = appAdverts?.Adverts?.ToList()
             };
 
