@@ -78,12 +78,13 @@ namespace Library.SelveTor.Shared.Registration
         }
 
         /// <summary>
-        /// The response is usable only when it has items and the first item's Description holds
-        /// neither service message.
+        /// The response is usable only when it has items and the first item has a Description
+        /// holding neither service message.
         /// </summary>
         public static bool HasValidAddressResponse(this AddressItemsResponse addressItems)
         {
             return addressItems.Items.Any() &&
+                   addressItems.Items.FirstOrDefault()?.Description != null &&
                    !addressItems.Items.FirstOrDefault().Description.Contains("No response") &&
                    !addressItems.Items.FirstOrDefault().Description.Contains("Text or Container Required");
         }
