@@ -138,9 +138,17 @@ namespace SelveTor.Droid.RecycleView.Adapter
                     customHolder.LinearLayoutTop.SetBackgroundColor(ColorHelper.WhiteHexFFFFFF);
                     customHolder.LinearLayoutBottom.SetBackgroundColor(ColorHelper.WhiteHexFFFFFF);
 
-                    // A fresh button is added to the bottom layout on every bind, so a recycled
-                    // holder can collect more than one button. _button always holds only the most
+                    // Buttons from an earlier bind are removed before a fresh one is added, so a
+                    // recycled holder shows at most one button. _button always holds only the most
                     // recent one.
+                    for (int i = customHolder.LinearLayoutBottom.ChildCount - 1; i >= 0; i--)
+                    {
+                        if (customHolder.LinearLayoutBottom.GetChildAt(i) is MaterialButton)
+                        {
+                            customHolder.LinearLayoutBottom.RemoveViewAt(i);
+                        }
+                    }
+
                     if (model?.ButtonTypeId != null)
                     {
                         _button = GenerateCustomButton(_activity, model.ButtonTypeId, model.ButtonText);

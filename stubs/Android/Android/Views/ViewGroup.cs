@@ -85,6 +85,8 @@ namespace Android.Views
             }
         }
 
+        public virtual void RemoveViewAt(int index) => RemoveView(Children[index]);
+
         public virtual void RemoveAllViews()
         {
             foreach (var c in Children)
