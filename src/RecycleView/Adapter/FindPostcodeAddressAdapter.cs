@@ -186,6 +186,7 @@ namespace SelveTor.Droid.RecycleView.Adapter
                             + TalkBackHelper.SuffixTalkbackPause(AccessibilityResource.of)
                             + _captureModel.Items.Count.ToString();
                         holder.tv_address_2.Gravity = GravityFlags.Left;
+                        holder.tv_address_2.Visibility = ViewStates.Visible;
                     }
                     else
                     {
