@@ -42,11 +42,6 @@ namespace SelveTor.Droid.RecycleView.Adapter
         public MaterialSwitch sw_preference;
         public bool isKnockPreferenceSet { get; set; }
         public bool isWaitPreferenceSet { get; set; }
-        /// <summary>
-        /// Shared by both "how it works" handlers. It alternates on each click, so a sheet opens on
-        /// every other click, whichever row is tapped.
-        /// </summary>
-        bool isHowItWorks;
 
         public MyAccountAccessibilityPreferencesAdapter(Activity activity)
         {
@@ -88,13 +83,16 @@ namespace SelveTor.Droid.RecycleView.Adapter
                     FontHelper.SetStyle(activity, tv_value, StringResource.need_us_to_knock_louder_at_the_door, FontSizeType.Body,
                         FontFaceType.Regular,ColorHelper.RMGreyHex404044);
                     tv_accessibility_preference_how_it_works = PreferenceViewHolder.tv_accessibility_preference_how_it_works;
-					// Handlers are attached with += on every bind, so a recycled row can collect
-					// several subscriptions. One tap may then run a handler more than once, or run
-					// both the knock and wait handlers.
+					// Handlers from an earlier bind are removed before attaching, so a recycled row
+					// keeps a single subscription.
+					tv_accessibility_preference_how_it_works.Click -= knock_louder_accessibility_preference_how_it_works_Click;
+					tv_accessibility_preference_how_it_works.Click -= wait_longer_accessibility_preference_how_it_works_Click;
 					tv_accessibility_preference_how_it_works.Click+= knock_louder_accessibility_preference_how_it_works_Click;
                     sw_preference = PreferenceViewHolder.preference_switch;
-					// Checked is set before the handler is attached in this bind. Any handler left
-					// from an earlier bind still fires on this assignment.
+					// Checked is set before the handler is attached in this bind. Handlers left
+					// from an earlier bind are removed first, so none fires on this assignment.
+					sw_preference.CheckedChange -= Knock_preference_switch_CheckedChange;
+					sw_preference.CheckedChange -= Wait_preference_switch_CheckedChange;
 					sw_preference.Checked = isKnockPreferenceSet;
                     sw_preference.CheckedChange += Knock_preference_switch_CheckedChange;
                 }
@@ -109,8 +107,12 @@ namespace SelveTor.Droid.RecycleView.Adapter
                     FontHelper.SetStyle(activity, tv_value, StringResource.need_more_time_to_answer_the_door, FontSizeType.Body,
                         FontFaceType.Regular, ColorHelper.RMGreyHex404044);
                     tv_accessibility_preference_how_it_works = PreferenceViewHolder.tv_accessibility_preference_how_it_works;
+                    tv_accessibility_preference_how_it_works.Click -= knock_louder_accessibility_preference_how_it_works_Click;
+                    tv_accessibility_preference_how_it_works.Click -= wait_longer_accessibility_preference_how_it_works_Click;
                     tv_accessibility_preference_how_it_works.Click += wait_longer_accessibility_preference_how_it_works_Click;
                     sw_preference = PreferenceViewHolder.preference_switch;
+                    sw_preference.CheckedChange -= Knock_preference_switch_CheckedChange;
+                    sw_preference.CheckedChange -= Wait_preference_switch_CheckedChange;
                     sw_preference.Checked = isWaitPreferenceSet;
                     sw_preference.CheckedChange += Wait_preference_switch_CheckedChange; ;
                 }
@@ -118,9 +120,8 @@ namespace SelveTor.Droid.RecycleView.Adapter
         }
         void knock_louder_accessibility_preference_how_it_works_Click(object sender, EventArgs e)
         {
-            if (!isHowItWorks)
+            if (((AppCompatActivity)activity).SupportFragmentManager.FindFragmentByTag("AccessibilityPreferenceBottomSheetDialog") == null)
             {
-                isHowItWorks = true;
                 MyAccountBottomSheetFragment deliveryPreferenceBottomSheetFragment = new MyAccountBottomSheetFragment();
                 Bundle bundle = new Bundle();
                 // The bottom sheet decides which explanation to show from this boolean key in its
@@ -131,25 +132,16 @@ namespace SelveTor.Droid.RecycleView.Adapter
                 // type throws an InvalidCastException here.
                 deliveryPreferenceBottomSheetFragment.Show(((AppCompatActivity)activity).SupportFragmentManager, "AccessibilityPreferenceBottomSheetDialog");
             }
-            else
-            {                
-                isHowItWorks=false;
-            }
         }
         void wait_longer_accessibility_preference_how_it_works_Click(object sender, EventArgs e)
         {
-            if (!isHowItWorks)
+            if (((AppCompatActivity)activity).SupportFragmentManager.FindFragmentByTag("AccessibilityPreferenceBottomSheetDialog") == null)
             {
-                isHowItWorks = true;
                 MyAccountBottomSheetFragment deliveryPreferenceBottomSheetFragment = new MyAccountBottomSheetFragment();
                 Bundle bundle = new Bundle();
                 bundle.PutBoolean("key_time_preference", true);
                 deliveryPreferenceBottomSheetFragment.Arguments = bundle;
                 deliveryPreferenceBottomSheetFragment.Show(((AppCompatActivity)activity).SupportFragmentManager, "AccessibilityPreferenceBottomSheetDialog");
-            }
-            else
-            {
-                isHowItWorks = false;
             }
         }
 
