@@ -75,9 +75,8 @@ namespace SelveTor.Droid.RecycleView.Adapter
                 }
                 else
                 {
-                    // The non-logout branch never restores arrow or icon visibility or the
-                    // padding. A holder that once showed logout keeps those settings when it is
-                    // reused for another row.
+                    // The non-logout branch restores arrow and icon visibility and the padding,
+                    // so a holder that once showed logout can be reused for another row.
                     context.SetStyle(
                         view: vh.Title,
                         text: rows.ElementAt(position).Title,
@@ -87,6 +86,9 @@ namespace SelveTor.Droid.RecycleView.Adapter
 
                     vh.imageArrow.SetImageResource(rows.ElementAt(position).RightIconResourceId);
                     vh.imageIcon.SetImageResource(rows.ElementAt(position).LeftIconResourceId);
+                    vh.imageArrow.Visibility = ViewStates.Visible;
+                    vh.imageIcon.Visibility = ViewStates.Visible;
+                    vh.Title.SetPadding(0, 0, 0, 0);
                 }
             }
         }
