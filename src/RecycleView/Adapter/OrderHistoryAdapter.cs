@@ -645,10 +645,14 @@ namespace SelveTor.Droid.RecycleView.Adapter
 
         private void OnClick(OrderHistoryViewHolder viewHolderHistory)
         {
-            // This position indexes the list without a range check. The footer and empty rows
-            // never get this listener, so only order rows reach here.
+            // A row with no bound position, such as one awaiting an adapter update, is ignored.
+            // The footer and empty rows never get this listener, so only order rows reach here.
             var position      = viewHolderHistory.BindingAdapterPosition;
-            var transaction = _transactions[viewHolderHistory.BindingAdapterPosition];
+            if (position == RecyclerView.NoPosition)
+            {
+                return;
+            }
+            var transaction = _transactions[position];
 
             // Drop-off charges and orders with neither shipments nor collections do not open the
             // details screen.
