@@ -17,6 +17,7 @@ namespace SelveTor.Droid.RecycleView.Adapter;
 public class OtherServicesAdapter : RecyclerViewAdapterBase
 {
     private List<OtherServicesMenuModel> list;
+    private readonly Dictionary<OtherServicesRowViewHolder, OtherServicesMenuModel> boundModels = new Dictionary<OtherServicesRowViewHolder, OtherServicesMenuModel>();
 
     public OtherServicesAdapter(Activity activity, List<OtherServicesMenuModel> menuModels)
     {
@@ -73,9 +74,12 @@ public class OtherServicesAdapter : RecyclerViewAdapterBase
             }
             vh.serviceTitle.Text = model.Title;
             vh.serviceDescription.Text = model.Description;
-            // Handlers are added on every bind, so a reused holder keeps earlier models' handlers
-            // too and one tap can fire several.
+            // The handler of the model previously bound to this holder is removed before the
+            // current model's handler is added, so one tap fires only the current one.
+            if (boundModels.TryGetValue(vh, out var previousModel))
+                vh.ll_RowClick.Click -= previousModel.ClickEvent;
             vh.ll_RowClick.Click += model.ClickEvent;
+            boundModels[vh] = model;
         }
     }
 
