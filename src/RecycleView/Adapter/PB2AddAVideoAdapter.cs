@@ -69,21 +69,30 @@ internal class PB2AddAVideoAdapter : RecyclerViewAdapterBase
         // also opens playback.
         viewHolder.ll_add_video_radio_select.Click += (sender, e) =>
         {
-            this.UpdateSelectedRow(viewHolder.BindingAdapterPosition);
+            var position = viewHolder.BindingAdapterPosition;
             // BindingAdapterPosition can be -1 (NO_POSITION) while the list is changing, so
-            // indexing with it can throw.
-            Parent?.SetChosenMedia(_model.Medias[viewHolder.BindingAdapterPosition]);
+            // such taps are ignored.
+            if (position == RecyclerView.NoPosition)
+                return;
+            this.UpdateSelectedRow(position);
+            Parent?.SetChosenMedia(_model.Medias[position]);
         };
         viewHolder.rb_add_a_video.Click += (sender, e) =>
         {
-            this.UpdateSelectedRow(viewHolder.BindingAdapterPosition);
-            Parent?.SetChosenMedia(_model.Medias[viewHolder.BindingAdapterPosition]);
+            var position = viewHolder.BindingAdapterPosition;
+            if (position == RecyclerView.NoPosition)
+                return;
+            this.UpdateSelectedRow(position);
+            Parent?.SetChosenMedia(_model.Medias[position]);
         };
 
         viewHolder.fl_play_thumbnail_select.Click += (sender, e) =>
         {
-            this.UpdateSelectedRow(viewHolder.BindingAdapterPosition);
-            Parent?.GoToPlayVideo(_model.Medias[viewHolder.BindingAdapterPosition]);
+            var position = viewHolder.BindingAdapterPosition;
+            if (position == RecyclerView.NoPosition)
+                return;
+            this.UpdateSelectedRow(position);
+            Parent?.GoToPlayVideo(_model.Medias[position]);
         };
         return viewHolder;
     }
@@ -121,8 +130,7 @@ internal class PB2AddAVideoAdapter : RecyclerViewAdapterBase
             vh.iv_play.SetImageResource(Resource.Drawable.ic_play_video);
             vh.rb_add_a_video.ButtonTintList = ContextCompat.GetColorStateList(Android.App.Application.Context, Resource.Drawable.rb_red_color_selector);
             vh.ll_inner_card.ClipToOutline = true;
-            // Not awaited, so a recycled holder can get a thumbnail that was loaded for an earlier
-            // row.
+            // Not awaited; a load that finishes after the holder was rebound is discarded.
             SetThumbnailAsync(vh.iv_thumbnail, vh.iv_play, data.Id);
 
             if (vh.ll_inner_card.LayoutParameters is LinearLayout.LayoutParams layoutParams)
@@ -153,7 +161,11 @@ internal class PB2AddAVideoAdapter : RecyclerViewAdapterBase
     /// </summary>
     private async Task SetThumbnailAsync(ImageView ivThumbnail, ImageView ivPlay, string id)
     {
+        ivThumbnail.Tag = id;
         var model = await MonkeyCachePennyBlack.GetImage(HttpClientHelper.Instance, id);
+
+        if (ivThumbnail.Tag?.ToString() != id)
+            return;
 
         if(model is not null)
         {

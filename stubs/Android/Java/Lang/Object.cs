@@ -18,6 +18,8 @@ namespace Java.Lang
 
         protected virtual void Dispose(bool disposing) { }
 
+        public static implicit operator Object(string value) => value == null ? null : new String(value);
+
         public static implicit operator Object(string[] value) => value == null ? null : new Boxed<string[]>(value);
     }
 
