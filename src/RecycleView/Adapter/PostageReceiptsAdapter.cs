@@ -53,6 +53,10 @@ public class PostageReceiptsAdapter : RecyclerViewAdapterBase
 
         viewholder.LinearLayoutRoot.Click += (s, e) =>
         {
+            var position = viewholder.BindingAdapterPosition;
+            if (position < 0 || position >= _list.Count)
+                return;
+
             // Resets the static photo flags before opening a receipt so an earlier state doesn't
             // carry over.
             MyHistoryActivity.HasProofOfPostingPhotoTaken = false;
@@ -61,7 +65,7 @@ public class PostageReceiptsAdapter : RecyclerViewAdapterBase
             TealiumHelper.TrackEvent(activity.Application, Library.SelveTor.Portable.Tealium.TealiumViewType.PurchaseHistory.ReceiptDetailsEvent, null);
 
             Intent intent = new Intent(activity, typeof(PostageReceiptsResultActivity));
-            intent.PutExtra("model_id_key", _list[viewholder.BindingAdapterPosition].Id);
+            intent.PutExtra("model_id_key", _list[position].Id);
             TransitionHelper.StartActivity(
                 activity,
                 intent,
