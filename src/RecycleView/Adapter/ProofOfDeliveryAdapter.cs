@@ -101,13 +101,16 @@ public class ProofOfDeliveryAdapter : RecyclerViewAdapterBase
             if (proofOfDelivery.ImageByte != null)
             {
                 // The result of the scaled copy is thrown away, so the full-size decode is shown.
-                // DecodeByteArray gives null for bytes it can't decode.
+                // DecodeByteArray gives null for bytes it can't decode; then no photo is shown.
                 var bmp = Android.Graphics.BitmapFactory.DecodeByteArray(proofOfDelivery.ImageByte, 0, proofOfDelivery.ImageByte.Length);
-                Android.Graphics.Bitmap.CreateScaledBitmap(bmp, 200, 100, false);
-                var bmpDrawable = new Android.Graphics.Drawables.BitmapDrawable(((App)Android.App.Application.Context).Resources, bmp);
+                if (bmp != null)
+                {
+                    Android.Graphics.Bitmap.CreateScaledBitmap(bmp, 200, 100, false);
+                    var bmpDrawable = new Android.Graphics.Drawables.BitmapDrawable(((App)Android.App.Application.Context).Resources, bmp);
 
-                viewHolder.image_view_safe_place.SetImageDrawable(bmpDrawable);
-                viewHolder.image_view_safe_place.Visibility = ViewStates.Visible;
+                    viewHolder.image_view_safe_place.SetImageDrawable(bmpDrawable);
+                    viewHolder.image_view_safe_place.Visibility = ViewStates.Visible;
+                }
             }
 
             // A given Bitmap wins over ImageByte because it is set last.
