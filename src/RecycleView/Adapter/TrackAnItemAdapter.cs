@@ -411,8 +411,8 @@ namespace SelveTor.Droid.RecycleView.Adapter
                         layoutParams.SetMargins(0, marginValue, marginValue, marginValue);
                         TrackAnItemRecentlyTrackedViewHolder.layout_tracking_details.LayoutParameters = layoutParams;
 
-                        // Not awaited: the logo arrives later and writes to this holder, which may
-                        // by then be bound to a different item.
+                        // Not awaited: the logo arrives later and is applied only if this holder
+                        // is still bound to the same item.
                         this.GetSenderLogoAsync(TrackAnItemRecentlyTrackedViewHolder, model);
 
                         // First or second class items show an untracked service label instead of a
@@ -673,6 +673,12 @@ namespace SelveTor.Droid.RecycleView.Adapter
             }
 
             var senderLogoDetails = await MonkeyCacheTrackAnItem.GetSenderLogoDetails(HttpClientHelper.Instance, senderName);
+
+            var boundPosition = viewHolder.BindingAdapterPosition - HeaderRow;
+            if (_list == null || boundPosition < 0 || boundPosition >= _list.Count || !ReferenceEquals(_list[boundPosition], model))
+            {
+                return;
+            }
 
             if (senderLogoDetails != null)
             {
