@@ -43,7 +43,7 @@ namespace SelveTor.Droid.RecycleView.Adapter
         }
 
         /// <summary>
-        /// Zero whenever the list is null or empty, so only tracked items ever count as rows.
+        /// One whenever the list is null or empty, so the error, blank or empty row can be shown.
         /// </summary>
         public override int ItemCount
         {
@@ -51,7 +51,7 @@ namespace SelveTor.Droid.RecycleView.Adapter
             {
                 if (_list == null || _list.Count == 0)
                 {
-                    return 0;
+                    return 1;
                 }
 
                 return _list.Count;
@@ -231,7 +231,10 @@ namespace SelveTor.Droid.RecycleView.Adapter
                 if (_list[i].TrackingId == mailPieces.TrackingId)
                 {
                     _list.RemoveAt(i);
-                    base.NotifyItemRemoved(i);
+                    if (_list.Count == 0)
+                        base.NotifyDataSetChanged();
+                    else
+                        base.NotifyItemRemoved(i);
                     return;
                 }
             }
@@ -326,6 +329,9 @@ namespace SelveTor.Droid.RecycleView.Adapter
 
             var downloadedResult = await MonkeyCacheTrackAnItem.GetSenderLogoDetails(
                 HttpClientHelper.Instance, senderName);
+
+            int pos = viewHolder.BindingAdapterPosition;
+            if (pos < 0 || _list == null || pos >= _list.Count || !ReferenceEquals(_list[pos], model)) return;
 
             if (downloadedResult != null)
             {
