@@ -399,7 +399,7 @@ namespace SelveTor.Droid.RecycleView.Adapter
                         eventsHolder.tv_event_name.Text = events.EventName;
                         eventsHolder.tv_event_date_time.Text = FormatJsonModel.FormatDayDateHour2(events.EventDateTime);
 
-                        // The location view is hidden for blank locations but not made visible
+                        // The location view is hidden for blank locations and made visible
                         // again in the other branch.
                         if (string.IsNullOrWhiteSpace(events?.LocationName))
                         {
@@ -408,6 +408,7 @@ namespace SelveTor.Droid.RecycleView.Adapter
                         else
                         {
                             eventsHolder.tv_location.Text = events.LocationName;
+                            eventsHolder.tv_location.Visibility = ViewStates.Visible;
                         }
 
                         // The first event in sorted order is the latest status: it gets the larger
@@ -475,10 +476,25 @@ namespace SelveTor.Droid.RecycleView.Adapter
         /// </summary>
         private static void TopLineHeightAdjustment(TrackAnItemResultEventsViewHolder eventsHolder)
         {
-            // A new layout listener is added on each call and runs on every later layout pass of
-            // this item.
-            eventsHolder.ItemView.ViewTreeObserver.GlobalLayout += (sender, args) =>
+            // A layout listener is added on each call and removes itself after the next layout
+            // pass of this item. It is a listener object, not a GlobalLayout handler: a new holder
+            // is bound before it is attached, and attaching moves its listeners to the window's
+            // observer, from which only the same listener object can be removed.
+            eventsHolder.ItemView.ViewTreeObserver.AddOnGlobalLayoutListener(new TopLineLayoutListener(eventsHolder));
+        }
+
+        private sealed class TopLineLayoutListener : Java.Lang.Object, ViewTreeObserver.IOnGlobalLayoutListener
+        {
+            private readonly TrackAnItemResultEventsViewHolder eventsHolder;
+
+            public TopLineLayoutListener(TrackAnItemResultEventsViewHolder eventsHolder)
             {
+                this.eventsHolder = eventsHolder;
+            }
+
+            public void OnGlobalLayout()
+            {
+                eventsHolder.ItemView.ViewTreeObserver.RemoveOnGlobalLayoutListener(this);
                 var linearLayoutTop = eventsHolder.linear_layout_right.GetY();
                 var textViewTop = eventsHolder.tv_event_name.GetY();
                 var halfIconStacstHeight = eventsHolder.iv_status_image.Height / 2;
@@ -490,7 +506,7 @@ namespace SelveTor.Droid.RecycleView.Adapter
                 lp.Height = (int)top;
 
                 eventsHolder.top_line.LayoutParameters = lp;
-            };
+            }
         }
 
         /// <summary>
