@@ -62,14 +62,8 @@ class AccessibilityWebViewClient : MosaicWebViewBaseClient
     public override void OnReceivedHttpError(WebView view, IWebResourceRequest request, WebResourceResponse errorResponse)
     {
         base.OnReceivedHttpError(view, request, errorResponse);
+        // The base shows the error dialog when the failed request was the page URL itself.
         LoadingDialog?.Hide();
-
-        if (IgnoreError)
-        {
-            return;
-        }
-
-        ShowError();
     }
 
     public override void OnReceivedSslError(WebView view, SslErrorHandler handler, Android.Net.Http.SslError error)
