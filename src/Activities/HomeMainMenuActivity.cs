@@ -806,13 +806,12 @@ namespace SelveTor.Droid.Activities
                     return;
                 }
 
-                // This maps a pager position back to a dot index. Page 0 stays 0. Otherwise it is
-                // (position % padded count) - 1, so with a padded count of 5, page 1 gives 0 and
-                // page 3 gives 2. The last padded page (4) also gives 0 after the modulo: 4 % 5 =
-                // 4, and 4 - 1 = 3 is out of the dot range only for larger positions.
-                var newPosition = position == 0
-                ? position
-                : (position % advertsCollection.Count) - 1;
+                // This maps a pager position back to a dot index. The real adverts sit at pages
+                // 1..n, so with a padded count of 5, page 1 gives 0 and page 3 gives 2; page 0 (the
+                // copy of the last advert) gives the last dot and page 4 (the copy of the first)
+                // gives 0.
+                int realCount = advertsCollection.Count - 2;
+                var newPosition = (position - 1 + realCount) % realCount;
 
                 // This guard stops the indexer below from throwing when the mapped position falls
                 // outside the padded list.
@@ -821,7 +820,7 @@ namespace SelveTor.Droid.Activities
                     return;
                 }
 
-                var advert = advertsCollection?[newPosition];
+                var advert = advertsCollection?[newPosition + 1];
                 // The page control only has adverts.Count dots. The padded list is two longer, so
                 // the index passed here has to stay within the real adverts.
                 pagecontrol.CurrentPage = newPosition;
@@ -830,7 +829,7 @@ namespace SelveTor.Droid.Activities
                 // duplicate end pages.
                 if (GetSystemService(Context.AccessibilityService) is AccessibilityManager accessibilityManager && accessibilityManager.IsEnabled)
                 {
-                    viewPager?.SetCurrentItem(newPosition, false);
+                    viewPager?.SetCurrentItem(newPosition + 1, false);
                     viewPager?.AnnounceForAccessibility(advert?.Text);
                 }
 
