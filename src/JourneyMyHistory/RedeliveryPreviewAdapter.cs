@@ -241,11 +241,16 @@ namespace SelveTor.Droid.JourneyMyHistory
         public override void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels)
         {
             base.OnPageScrolled(position, positionOffset, positionOffsetPixels);
+            // The page indicator follows every scroll event, not only settled pages.
+            Parent?.UpdatePageControl(position);
+        }
+
+        public override void OnPageSelected(int position)
+        {
+            base.OnPageSelected(position);
             // The bounds check keeps page indices outside the tracking array from throwing.
             if (position >= 0 && position < RedeliveryPreviewAdapter.tealiumViewTypes.Length)
                 TealiumHelper.TrackView(Parent?.Application, RedeliveryPreviewAdapter.tealiumViewTypes[position]);
-            // The page indicator follows every scroll event, not only settled pages.
-            Parent?.UpdatePageControl(position);
         }
     }
 }
