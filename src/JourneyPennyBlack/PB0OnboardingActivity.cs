@@ -252,15 +252,19 @@ namespace SelveTor.Droid.JourneyPennyBlack
         public override void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels)
         {
             base.OnPageScrolled(position, positionOffset, positionOffsetPixels);
-            // Fires on every scroll callback at the last position, so the final-page view can be
-            // tracked more than once per visit.
+            // The dots and buttons follow the position reported while scrolling, not only settled
+            // pages.
+            Parent?.UpdatePageControl(position);
+        }
+
+        public override void OnPageSelected(int position)
+        {
+            base.OnPageSelected(position);
+            // Tracked once each time the last page is selected.
             if (position >= 0 && position == Parent.carouselData.Count - 1)
             {
                 TealiumHelper.TrackView(Parent?.Application, TealiumViewType.ScanYourBarcodedStampOnboardingFinal);
             }
-            // The dots and buttons follow the position reported while scrolling, not only settled
-            // pages.
-            Parent?.UpdatePageControl(position);
         }
     }
 }
