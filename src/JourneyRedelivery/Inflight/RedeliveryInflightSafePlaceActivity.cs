@@ -391,17 +391,17 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
             // Only some address fields come from the original address. The rest are sent as empty
             // strings.
             var optionPostAddress = new RIOptionsPostAddress("",
-                                                              originalAddress.BuildingNumber,
-                                                              originalAddress.AddressLine1,
+                                                              originalAddress?.BuildingNumber,
+                                                              originalAddress?.AddressLine1,
                                                               "",
                                                               "",
                                                               "",
                                                               "",
-                                                              originalAddress.StateOrProvince,
-                                                              originalAddress.PostTown,
-                                                              originalAddress.County,
-                                                              originalAddress.Postcode,
-                                                              originalAddress.Country);
+                                                              originalAddress?.StateOrProvince,
+                                                              originalAddress?.PostTown,
+                                                              originalAddress?.County,
+                                                              originalAddress?.Postcode,
+                                                              originalAddress?.Country);
             // A new safeplace object is made on each submit, so a previous attempt's values never
             // carry over.
             safeplace = new RIOptionsPostSafeplaceDetails();
