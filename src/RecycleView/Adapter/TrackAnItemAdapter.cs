@@ -204,6 +204,9 @@ namespace SelveTor.Droid.RecycleView.Adapter
                     var recentlyHolder = new TrackAnItemRecentlyTrackedViewHolder(itemView, activity);
                     recentlyHolder.linear_layout_recently.Click += (c, e) => 
                     {
+                        // A row awaiting an adapter update has no position; its tap is ignored.
+                        if (recentlyHolder.BindingAdapterPosition == RecyclerView.NoPosition)
+                            return;
                         if (!string.IsNullOrEmpty(recentlyHolder.text_event_status.Text))
                         {
                             GetTealiumTrackingEvent(recentlyHolder.text_event_status.Text);
@@ -213,6 +216,8 @@ namespace SelveTor.Droid.RecycleView.Adapter
                     };
                     recentlyHolder.linear_layout_recently.LongClick += (c, e) => 
                     {
+                        if (recentlyHolder.BindingAdapterPosition == RecyclerView.NoPosition)
+                            return;
                         FixHeaderOverDeletePage(true);
                         iRecyclerViewButtonLongClick.ButtonLongClick(recentlyHolder.linear_layout_recently.Id, recentlyHolder.BindingAdapterPosition.ToString());
                     };
@@ -220,6 +225,8 @@ namespace SelveTor.Droid.RecycleView.Adapter
                     {
                         // BindingAdapterPosition includes the header row, so subtract one to reach
                         // the list index; a holder bound at position 3 reads item 2.
+                        if (recentlyHolder.BindingAdapterPosition == RecyclerView.NoPosition)
+                            return;
                         var model = _list[recentlyHolder.BindingAdapterPosition-1];
 
                         if (recentlyHolder.checkbox.Checked)
