@@ -103,7 +103,12 @@ namespace SelveTor.Droid.RecycleView.Adapter
                     var recentlyHolder = new TrackAnItemHmpoRecentlyTrackedViewHolder(view, activity);
                     // BindingAdapterPosition is read when the click happens, not when the holder
                     // is created, so it follows rows that have moved since.
-                    recentlyHolder.linear_layout_hmpo_recently.Click += (c, e) => iRecyclerViewButtonClick.ButtonClick(recentlyHolder.linear_layout_hmpo_recently.Id, recentlyHolder.BindingAdapterPosition.ToString());
+                    // A row awaiting an adapter update has no position; its tap is ignored.
+                    recentlyHolder.linear_layout_hmpo_recently.Click += (c, e) =>
+                    {
+                        if (recentlyHolder.BindingAdapterPosition != RecyclerView.NoPosition)
+                            iRecyclerViewButtonClick.ButtonClick(recentlyHolder.linear_layout_hmpo_recently.Id, recentlyHolder.BindingAdapterPosition.ToString());
+                    };
 
                     // The accessibility actions and the two accessibility buttons route to the
                     // same OpenItem and DeleteItem paths as touch.
