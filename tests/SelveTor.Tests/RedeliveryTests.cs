@@ -69,9 +69,12 @@ namespace SelveTor.Tests
         {
             using var phone = Phone.Start();
             var screen = SignedIn(phone, "tap \"Missed your delivery?\"", "tap btn_close", "tap \"Book a redelivery\"", "tap ll_rdo_btn_no", "tap ll_rdo_btn_tracking_no",
-                "type tie_name \"Ann Example\"", "select ac_spr_date_on_card 0", "tap button_continue", "type tie_lp_deliveryAddress_address \"TE1 1ST\"",
-                "tap tv_list_item", "tap \"12 High Street,Testford, TE1 1ST\"", "tap btn_registration_address_search", "check cb_item_letter",
-                "type tie_item_number AB123456785GB", "tap button_next", "tap button_next", "tap button_next");
+                "type tie_name \"Ann Example\"", "select ac_spr_date_on_card 0", "tap button_continue", "tap linear_layout_footer_track", "wait 1000", "tap Cancel",
+                "tap linear_layout_footer_find", "wait 1000", "tap \"Leave this page\"", "wait 1000", "back");
+            Assert.Contains("=== Redelivery3AddressActivity ===", screen);
+
+            screen = phone.Do("type tie_lp_deliveryAddress_address \"TE1 1ST\"", "tap tv_list_item", "tap \"12 High Street,Testford, TE1 1ST\"",
+                "tap btn_registration_address_search", "check cb_item_letter", "type tie_item_number AB123456785GB", "tap button_next", "tap button_next", "tap button_next");
             Assert.Contains("#editTextEmail \"ann@example.com\"", screen);
 
             screen = phone.Do("tap buttonPrimaryConfirmRedelivery", "tap \"Redelivery history\"");
@@ -84,6 +87,22 @@ namespace SelveTor.Tests
             screen = phone.Do("tap \"Redelivery history\"");
             Assert.DoesNotContain("RD10000001", screen);
             Assert.Contains("#viewMessage \"You have no redelivery history yet.\"", screen);
+        }
+
+        [Fact]
+        public void Changing_the_date_from_the_check_keeps_the_post_office_and_another_booking_starts_at_the_first_question()
+        {
+            using var phone = Phone.Start();
+            var screen = SignedIn(phone, "tap \"Missed your delivery?\"", "tap btn_close", "tap \"Book a redelivery\"", "tap ll_rdo_btn_no", "tap ll_rdo_btn_tracking_yes",
+                "tap button_continue2", "type tie_name \"Ann Example\"", "select ac_spr_date_on_card 0", "tap button_continue", "type tie_lp_deliveryAddress_address \"TE1 1ST\"",
+                "tap tv_list_item", "tap \"12 High Street,Testford, TE1 1ST\"", "tap btn_registration_address_search", "check cb_item_letter",
+                "type tie_item_number AB123456785GB", "tap button_next", "wait 1100", "tap button_next", "tap linear_layout_local_post_office_select", "tap button_next",
+                "tap \"Testford Post Office\"", "tap button_next", "tap imageViewInformationTriangleEdit1", "select RedeliveryNewDate 1", "wait 1100", "tap button_next",
+                "wait 1100", "tap button_next");
+            Assert.Contains("=== Redelivery7WhereOfficeActivity ===", screen);
+
+            screen = phone.Do("tap \"Testford Post Office\"", "tap button_next", "tap buttonPrimaryConfirmRedelivery", "tap \"Book another redelivery\"");
+            Assert.Contains("#tv_title \"Do you have more than one item?\"", screen);
         }
 
         [Fact]
@@ -155,7 +174,10 @@ namespace SelveTor.Tests
             var screen = phone.Do(Guest(InFlight(0, "\"SW1A 1AA\"").Take(6).ToArray()));
             Assert.Contains("#viewTitle \"Incorrect postcode\"", screen);
 
-            screen = phone.Do("tap OK", "wait 1000", "type edittext_postcode m11ae", "tap button_continue");
+            screen = phone.Do("tap OK", "wait 1000", "type edittext_postcode ABC", "tap button_continue");
+            Assert.Contains("#textinput_error \"Please provide a valid postcode.\"", screen);
+
+            screen = phone.Do("wait 1000", "type edittext_postcode m11ae", "tap button_continue");
             Assert.Contains("=== RedeliveryInflightChooseOptionActivity ===", screen);
             Assert.Contains("#redelivery_inflight_dates_dropdown \"", screen);
         }
@@ -179,6 +201,22 @@ namespace SelveTor.Tests
             screen = phone.Do(new[] { "back", "tap \"Missed your delivery?\"" }.Concat(InFlight(0).Take(6)).ToArray());
             Assert.Contains("#tv_already_submitted_message_1 \"We've already got a request", screen);
             Assert.Contains("Change delivery date", screen);
+        }
+
+        [Fact]
+        public void Signed_in_change_needs_a_date_keeps_the_option_over_a_date_change_and_opens_the_history_once()
+        {
+            using var phone = Phone.Start();
+            LoginTests.Server(phone, d => d["redelivery"]["items"][OnItsWay]["Days"] = 0);
+            var screen = SignedIn(phone, new[] { "tap \"Missed your delivery?\"", "tap btn_close", "tap \"Book a redelivery\"" }.Concat(InFlight(0).Take(6)).Append("tap btn_continue").ToArray());
+            Assert.Contains("#textinput_error \"Please select the required information\"", screen);
+
+            LoginTests.Server(phone, d => d["redelivery"]["items"][OnItsWay]["Days"] = 5);
+            screen = phone.Do("back", "wait 1000", "tap button_continue", "select locations_dropdown 4", "select redelivery_inflight_dates_dropdown 1", "tap btn_continue");
+            Assert.Contains("=== RedeliveryInflightOfficeActivity ===", screen);
+
+            screen = phone.Do("wait 1200", "tap-marker 1", "tap button_select_office", "tap \"Redelivery history\"", "tap OK", "back");
+            Assert.Contains("=== RedeliveryInflightThankYouActivity ===", screen);
         }
 
         [Fact]
@@ -270,6 +308,7 @@ namespace SelveTor.Tests
             Thread.Sleep(1200);
             screen = phone.Do("screen", "tap-marker 2");
             Assert.Contains("#button_select_office \"Select this location\"\n", screen);
+            Assert.Contains("marker m1 (53.4812, -2.2368) \"\" [ic_map_office_outbound_post_office]", screen);
 
             screen = phone.Do("type et_office_email guest@example.com", "tap button_select_office");
             Assert.Contains("=== RedeliveryInflightThankYouActivity ===", screen);
