@@ -172,6 +172,7 @@ namespace SelveTor.Tests
                 using var db = new SQLite.SQLiteConnection(Path.Combine(phone.DataDirectory, "files", "selvetor.db3"));
                 var schedule = db.Query<Library.SelveTor.Portable.Models.SqlLite.AppUpdatesSettingsModel>("select * from AppUpdatesSettingsModel").Single();
                 Assert.Equal((2, DateTime.Today.AddDays(3)), (schedule.WarningRepeatCount, schedule.WarningDate));
+                Assert.Equal(2, db.Query<Library.SelveTor.Portable.Models.SqlLite.StoryCompletionModel>("select * from StoryCompletionModel").Single().Count);
             }
             Task.Run(() => server.DisposeAsync().AsTask()).Wait();
         }

@@ -1,8 +1,8 @@
 namespace SelveTor.Tests
 {
     /// <summary>
-    /// The start: App and the launcher route a fresh install to the landing page, and a kept login to home
-    /// (with the app config's adverts, and the first start's cookie choice kept).
+    /// The start: App and the launcher route a fresh install (or a link with no item) to the landing page, and a
+    /// kept login to home (with the app config's adverts, and the first start's cookie choice kept).
     /// </summary>
     public class StartTests
     {
@@ -15,6 +15,10 @@ namespace SelveTor.Tests
             Assert.Contains("#btn_login \"Log in\"", phone.Screen);
             Assert.Contains("#btn_register \"Register\"", phone.Screen);
             Assert.Contains("#btn_continue_as_guest \"Continue as guest\"", phone.Screen);
+
+            // A link with no item to open is ignored.
+            Assert.Contains("=== MainLandingPageActivity ===", phone.Do("start SplashActivity data=https://www.selvetor.example/track-your-item"));
+            Assert.Contains("=== MainLandingPageActivity ===", phone.Do("start SplashActivity data=https://www.selvetor.example/collection"));
         }
 
         [Fact]

@@ -77,6 +77,8 @@ namespace SelveTor.Tests
         public void Guest_sees_proof_of_delivery_after_the_postcode_check()
         {
             using var phone = Phone.Start();
+            // The safe place photo can't be decoded: the rows show without it.
+            LoginTests.Server(phone, d => d["mailPieces"]["AB123456785GB"]["SafePlace"]["Image"] = "bm90IGFuIGltYWdl");
             var screen = phone.Do(Guest("type et_tracking_number AB123456785GB", "tap button_track", "tap \"Proof of delivery\"",
                 "type postcodeTextInputEditTextpcl \"SW1A 1AA\"", "tap btn_verify"));
             Assert.Contains("\"Incorrect postcode\"", screen);
@@ -107,6 +109,7 @@ namespace SelveTor.Tests
         public void Untracked_item_is_kept_on_the_phone_with_its_name()
         {
             using var phone = Phone.Start();
+            LoginTests.Server(phone, d => { var history = d["tracking"]["history"]["ann@example.com"].AsArray(); history.RemoveAt(0); history.RemoveAt(0); });
             var screen = SignedIn(phone, "type et_tracking_number FC100000001GB", "tap button_track");
             Assert.Contains("=== TrackAnItemSqlResultActivity ===", screen);
             Assert.Contains("\"Untracked service\"", screen);
@@ -114,6 +117,11 @@ namespace SelveTor.Tests
             screen = phone.Do("tap iv_alias", "type et_alias \"Birthday card\"", "action et_alias", "back");
             Assert.Contains("=== TrackAnItemActivity ===", screen);
             Assert.Contains("#text_view_id_or_name \"Birthday card\"", screen);
+
+            // With five tracked items online, the one kept on the phone is the sixth: more can be loaded.
+            phone.Do("scroll recycler_view_main");
+            Thread.Sleep(3500);
+            Assert.Contains("\"Load more tracked items\"", phone.Do("screen"));
         }
 
         [Fact]
@@ -167,6 +175,10 @@ namespace SelveTor.Tests
 
             screen = phone.Do("tap PA111111116GB");
             Assert.Contains("#tv_tracking_service \"Passport\"", screen);
+
+            LoginTests.Server(phone, d => d["tracking"]["documents"]["1234567890"]["Documents"] = new JsonArray());
+            screen = phone.Do("back", "back", "wait 1100", "tap button_track", "type et_postcode \"sw1a 1aa\"", "tap btn_continue");
+            Assert.Contains("#tv_message \"When you track an item, it will show here.\"", screen);
         }
 
         [Fact]
