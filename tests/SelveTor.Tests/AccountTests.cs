@@ -189,6 +189,7 @@ namespace SelveTor.Tests
             var screen = phone.Do("tap Accessibility");
             Assert.Contains("#tv_accessibility_preference_title \"Knock louder\"", screen);
             Assert.Contains("#tv_order \"More time required\"", phone.Do("tap \"How it works\""));
+            Assert.Contains("#tv_order \"More time required\"", phone.Do("tap button_close", "tap \"How it works\""));
 
             phone.Do("tap button_close", "check preference_switch", "tap btn_deliveryPreferences");
             Thread.Sleep(300);
@@ -196,6 +197,14 @@ namespace SelveTor.Tests
             Assert.Contains("#viewTitle \"Preferences saved\"", screen);
             Assert.Contains("#tv_delivery_preference_description \"More time required\"", screen);
             Assert.Equal("Wait longer", User(phone)["DeliveryPreferences"][0]["Subtype"].ToString());
+
+            phone.Do("tap OK", "tap Accessibility");
+            Server(phone, d => d["accounts"]["users"][0]["DeliveryPreferences"].AsArray().Clear());
+            phone.Do("check preference_switch", "tap btn_deliveryPreferences");
+            Thread.Sleep(300);
+            screen = phone.Do("screen");
+            Assert.Contains("=== MyAccountAccessibilityPreferenceActivity ===", screen);
+            Assert.Contains("#viewTitle \"Oops\"", screen);
         }
 
         [Fact]

@@ -52,6 +52,9 @@ namespace SelveTor.Tests
             Assert.Contains("#tv_total \"Purchased  •  £7.25\"", screen);
             Assert.Contains("#tv_items_count \"Post office drop off charge\"", screen);
             Assert.Contains("#tv_message \"All of the purchases you have made.\"", screen);
+
+            LoginTests.Server(phone, d => d["history"]["pageSize"] = 0);
+            Assert.Contains("\"Try again\"", phone.Do("tap \"PAY-5521-0003\"", "back"));
         }
 
         [Fact]

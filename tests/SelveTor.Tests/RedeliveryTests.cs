@@ -245,7 +245,9 @@ namespace SelveTor.Tests
         public void Neighbour_is_found_by_postcode_checked_and_sent()
         {
             using var phone = Phone.Start();
-            var screen = phone.Do(Guest(InFlight(1)).Concat(FindAddress("M1 1AF", "20 Portland Street")).ToArray());
+            var screen = phone.Do(Guest(InFlight(1)).Concat(FindAddress("M1 1AF", "20 Portland Street").SkipLast(1)).Append("action tie_find_postcode").ToArray());
+            Assert.Contains("#tv_find_postcode_address_2 \"Manchester, M1 1AF\"", screen);
+            screen = phone.Do("tap \"20 Portland Street\"", "tap ll_find_postcode_result");
             Assert.Contains("#chosen_delivery_address_value \"20 Portland Street\\nManchester\\nM1 1AF\"", screen);
 
             screen = phone.Do("type et_confirm_email guest@example.com", "tap button_confirm_and_book");

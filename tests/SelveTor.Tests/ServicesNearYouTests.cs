@@ -38,6 +38,7 @@ namespace SelveTor.Tests
             screen = phone.Do("type et_postcode \"ZE2 9XX\"", "tap button_search");
             Assert.Contains("#tv_results \"No locations found\"", screen);
             Assert.Contains("0 markers", screen);
+            Assert.Contains("#button_search_this_area \"Search this area\"", phone.Do("wait 1000", "map-move 51.6012 -0.3021"));
 
             screen = phone.Do("type et_postcode \"XX9 9XX\"", "wait 1000", "tap button_search");
             Assert.Contains("Sorry we don't have that postcode.", screen);
