@@ -204,6 +204,9 @@ namespace SelveTor.Droid.RecycleView.Adapter
                     var recentlyHolder = new TrackAnItemRecentlyTrackedViewHolder(itemView, activity);
                     recentlyHolder.linear_layout_recently.Click += (c, e) => 
                     {
+                        // A row awaiting an adapter update has no position; its tap is ignored.
+                        if (recentlyHolder.BindingAdapterPosition == RecyclerView.NoPosition)
+                            return;
                         if (!string.IsNullOrEmpty(recentlyHolder.text_event_status.Text))
                         {
                             GetTealiumTrackingEvent(recentlyHolder.text_event_status.Text);
@@ -213,6 +216,8 @@ namespace SelveTor.Droid.RecycleView.Adapter
                     };
                     recentlyHolder.linear_layout_recently.LongClick += (c, e) => 
                     {
+                        if (recentlyHolder.BindingAdapterPosition == RecyclerView.NoPosition)
+                            return;
                         FixHeaderOverDeletePage(true);
                         iRecyclerViewButtonLongClick.ButtonLongClick(recentlyHolder.linear_layout_recently.Id, recentlyHolder.BindingAdapterPosition.ToString());
                     };
@@ -220,6 +225,8 @@ namespace SelveTor.Droid.RecycleView.Adapter
                     {
                         // BindingAdapterPosition includes the header row, so subtract one to reach
                         // the list index; a holder bound at position 3 reads item 2.
+                        if (recentlyHolder.BindingAdapterPosition == RecyclerView.NoPosition)
+                            return;
                         var model = _list[recentlyHolder.BindingAdapterPosition-1];
 
                         if (recentlyHolder.checkbox.Checked)
@@ -411,8 +418,8 @@ namespace SelveTor.Droid.RecycleView.Adapter
                         layoutParams.SetMargins(0, marginValue, marginValue, marginValue);
                         TrackAnItemRecentlyTrackedViewHolder.layout_tracking_details.LayoutParameters = layoutParams;
 
-                        // Not awaited: the logo arrives later and writes to this holder, which may
-                        // by then be bound to a different item.
+                        // Not awaited: the logo arrives later and is applied only if this holder
+                        // is still bound to the same item.
                         this.GetSenderLogoAsync(TrackAnItemRecentlyTrackedViewHolder, model);
 
                         // First or second class items show an untracked service label instead of a
@@ -673,6 +680,12 @@ namespace SelveTor.Droid.RecycleView.Adapter
             }
 
             var senderLogoDetails = await MonkeyCacheTrackAnItem.GetSenderLogoDetails(HttpClientHelper.Instance, senderName);
+
+            var boundPosition = viewHolder.BindingAdapterPosition - HeaderRow;
+            if (_list == null || boundPosition < 0 || boundPosition >= _list.Count || !ReferenceEquals(_list[boundPosition], model))
+            {
+                return;
+            }
 
             if (senderLogoDetails != null)
             {
