@@ -401,7 +401,7 @@ namespace SelveTor.Droid.JourneyTrackAnItem
                     }
 
                     break;
-                case 101:
+                case TrackAnItemResultResultCode:
                     if (resultCode == Result.Ok)
                     {
                         // Request code 101 is used by all the result screens. An alias changed
@@ -471,7 +471,7 @@ namespace SelveTor.Droid.JourneyTrackAnItem
                 {
                     intent = new Intent(this, typeof(TrackAnItemSqlResultActivity));
                     intent.PutExtra("key_tracking_number", SqlReferenceNumber);
-                    TransitionHelper.StartActivityForResult(this, intent, 101, FooterViewType.TrackAnItem,
+                    TransitionHelper.StartActivityForResult(this, intent, TrackAnItemResultResultCode, FooterViewType.TrackAnItem,
                         TransitionAnimationType.None);
                 }
                 else
@@ -479,7 +479,7 @@ namespace SelveTor.Droid.JourneyTrackAnItem
                     intent = new Intent(this, typeof(TrackAnItemSqlResultActivity));
                     intent.PutExtra("key_tracking_number", SqlReferenceNumber);
                     intent.PutExtra("key_message", model.Message);
-                    TransitionHelper.StartActivityForResult(this, intent, 101, FooterViewType.TrackAnItem,
+                    TransitionHelper.StartActivityForResult(this, intent, TrackAnItemResultResultCode, FooterViewType.TrackAnItem,
                         TransitionAnimationType.None);
                 }
 
@@ -1585,7 +1585,7 @@ namespace SelveTor.Droid.JourneyTrackAnItem
             var intent = new Intent(this, typeof(TrackAnItemHmpoActivity));
             intent.PutExtra("key_tracking_number", PanNumber);
             intent.PutExtra("key_hmpo_model", JsonHelper.Serialize(model));
-            TransitionHelper.StartActivityForResult(this, intent, 101, FooterViewType.TrackAnItem, TransitionAnimationType.None);
+            TransitionHelper.StartActivityForResult(this, intent, TrackAnItemResultResultCode, FooterViewType.TrackAnItem, TransitionAnimationType.None);
             PanNumber = string.Empty;
         }
 
@@ -1593,7 +1593,7 @@ namespace SelveTor.Droid.JourneyTrackAnItem
         {
             var intent = new Intent(this, typeof(TrackAnItemVerifyHmpoActivity));
             intent.PutExtra("key_tracking_number", PanNumber);
-            TransitionHelper.StartActivityForResult(this, intent, 101, FooterViewType.TrackAnItem, TransitionAnimationType.None);
+            TransitionHelper.StartActivityForResult(this, intent, TrackAnItemResultResultCode, FooterViewType.TrackAnItem, TransitionAnimationType.None);
         }
 
         async void INetworkAndHttpClient<TrackingHmpoErrorModel>.Success(TrackingHmpoErrorModel model)
