@@ -172,7 +172,7 @@ namespace SelveTor.Droid.JourneyLogin
 
             switch (requestCode)
             {
-                case 111:
+                case BiometricsHelper.DevicePinCode:
                     if(resultCode == Result.Ok)
                     {
                         LogUserIn();
@@ -212,7 +212,7 @@ namespace SelveTor.Droid.JourneyLogin
                         Toast.MakeText(this, "Credentials saved", ToastLength.Short).Show();
                     }
                     break;
-                case 777:
+                case BiometricsHelper.AskEnrolBiometricsCode:
                     if(resultCode == Result.Ok)
                     {
                         LogUserIn();
@@ -432,7 +432,7 @@ namespace SelveTor.Droid.JourneyLogin
 
             // Request code 400 is the notification permission request. When it is denied, the
             // reminder is stored as ticks one month ahead. Navigation happens whatever the result.
-            if (requestCode == 400 && grantResults != null && grantResults.Length > 0 && grantResults[0] == Permission.Denied)
+            if (requestCode == PushNotificationDialog.RequestCode && grantResults != null && grantResults.Length > 0 && grantResults[0] == Permission.Denied)
             {
                 //When push notifications are denied, remind again at one month
                 var reminder_date = DateTime.Now;

@@ -124,7 +124,7 @@ namespace SelveTor.Droid.JourneyMyAccount
         {
             base.OnActivityResult(requestCode, resultCode, data);
             // This shows a toast only for request code 555 with an OK result.
-            if (requestCode == 555 && resultCode == Result.Ok)
+            if (requestCode == BiometricsHelper.SaveCredentialsCode && resultCode == Result.Ok)
             {
                 Toast.MakeText(this, "Credentials saved", ToastLength.Short).Show();
             }
