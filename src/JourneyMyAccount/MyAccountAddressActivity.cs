@@ -278,9 +278,9 @@ namespace SelveTor.Droid.JourneyMyAccount
                 await SaveNewAddressAsync(a.NewAddress);
 
             }
-            if (p0 is ApiStatusLiveData a3)
+            if (p0 is ApiStatusLiveData apiStatusLiveData)
             {
-                UpdateProgressIndicator(a3.ApiStatus);
+                UpdateProgressIndicator(apiStatusLiveData.ApiStatus);
             }
         }
         private void UpdateProgressIndicator(ApiCallStatus apiCallStatus)
