@@ -1,4 +1,4 @@
-// Namespaces that first-commit files of the web journeys import although the app's source uses none
+// Namespaces that files of the web journeys import although the app's source uses none
 // of their types; they are declared so those imports resolve.
 namespace Library.SelveTor.Portable.Models.LookUps { }
 namespace Library.SelveTor.Portable.Tools { }

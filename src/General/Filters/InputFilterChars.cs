@@ -46,7 +46,7 @@ namespace SelveTor.Droid.General.Filters
     }
 
     /// <summary>
-    /// Workaround for ticket 35984:Input filter intermittently prevents symbol "." input on Android
+    /// Workaround: input filter intermittently prevents symbol "." input on Android
     /// Allows to override dissallowed symbol(".") input with
     /// previously deleted NOTDISPLAYED symbol, if the "." is preceded by double space.
     /// I.e. " .. qwer" -> " " + "." + insert(" " |NOTDISPLAYED|) + "." => " . . qwer"

@@ -197,7 +197,7 @@ namespace SelveTor.Droid.RecycleView.Adapter
                             }
                             else
                             {
-                                // For #2216 onwards, navigation should be either opening a website or navigating through the internal journey.
+                                // Navigation should be either opening a website or navigating through the internal journey.
                                 if (!string.IsNullOrWhiteSpace(model.ButtonNavigationUrl))
                                 {
                                     // A non-empty ButtonNavigationUrl wins over a journey id. When
