@@ -18,7 +18,6 @@ public class MosaicWebViewBaseClient : Android.Webkit.WebViewClient
 {
     protected readonly Activity Activity;
     protected readonly LoadingDialog LoadingDialog;
-    protected bool IgnoreError;
     /// <summary>
     /// This is the URL of the latest page start. It is compared with each request to tell main-page
     /// errors from sub-resource errors.
@@ -55,21 +54,8 @@ public class MosaicWebViewBaseClient : Android.Webkit.WebViewClient
         // The dialog appears only when the failed request was the page URL itself.
         if (request != null && _initialUrl == request.Url?.ToString())
         {
-            IgnoreError = false;
             ShowErrorAsync();
         }
-    }
-
-    public override Android.Webkit.WebResourceResponse ShouldInterceptRequest(Android.Webkit.WebView view, Android.Webkit.IWebResourceRequest request)
-    {
-        if (request != null)
-        {
-            // This runs on a background thread, so IgnoreError may change while the UI thread
-            // reads it.
-            IgnoreError = _initialUrl != request.Url?.ToString();
-        }
-
-        return base.ShouldInterceptRequest(view, request);
     }
 
     public override void OnReceivedSslError(Android.Webkit.WebView view, Android.Webkit.SslErrorHandler handler, Android.Net.Http.SslError error)

@@ -31,16 +31,13 @@ class AccessibilityWebViewClient : MosaicWebViewBaseClient
     // This is used to stop ERR_BLOCKED_BY_ORB error - see https://stackoverflow.com/questions/55371601/android-webview-gets-webresourceerror-net-err-blocked-by-orb
     public override WebResourceResponse ShouldInterceptRequest(WebView view, IWebResourceRequest request)
     {
-        // This fires for every resource request, so once any request passes through here, HTTP
-        // errors stop showing the error dialog.
-        IgnoreError = true;
         LoadingDialog?.Hide();
         return base.ShouldInterceptRequest(view, request);
     }
 
     public override void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error)
     {
-        // Timeouts, or a null error, only hide the loader and suppress later HTTP error dialogs.
+        // Timeouts, or a null error, only hide the loader.
         // Other errors close the page through the dialog.
         if (error != null && error.ErrorCode != ClientError.Timeout)
         {
@@ -49,7 +46,6 @@ class AccessibilityWebViewClient : MosaicWebViewBaseClient
         else
         {
             LoadingDialog?.Hide();
-            IgnoreError = true;
         }
 
         base.OnReceivedError(view, request, error);
