@@ -1039,6 +1039,7 @@ namespace SelveTor.Droid.Activities
             customTimer?.Dispose();
             customTimer = null;
             DisposeCarouselAutoSlideTimer();
+            pushNotificationTimer?.Dispose();
 
             if (accountIcon != null) { accountIcon.Click -= OnAccountIconClicked; }
             if (accountIconLayout != null) { accountIconLayout.Click -= OnAccountIconClicked; }
@@ -1184,10 +1185,12 @@ namespace SelveTor.Droid.Activities
         }
 
         /// <summary>
-        /// Shows the permission dialog after a 3 s delay. Each call creates a new timer.
+        /// Shows the permission dialog after a 3 s delay. Each call replaces the earlier timer, so
+        /// only the latest resume's prompt is shown.
         /// </summary>
         private void NotificationTimer()
         {
+            pushNotificationTimer?.Dispose();
             pushNotificationTimer = new Timer(3000);
             pushNotificationTimer.Elapsed += OnTimerElasped;
             pushNotificationTimer.Start();

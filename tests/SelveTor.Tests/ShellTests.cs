@@ -110,10 +110,11 @@ namespace SelveTor.Tests
         {
             using var phone = Phone.Start();
             phone.Do("deny android.permission.POST_NOTIFICATIONS");
-            var screen = Home(phone) + phone.Do("wait 4000");
-            Assert.Contains("#viewTitle \"Get instant delivery notifications\"", screen);
+            Home(phone);
+            var screen = phone.Do("tap More", "back", "wait 4000");
+            Assert.Equal(1, screen.Split("#viewTitle \"Get instant delivery notifications\"").Length - 1);
 
-            screen = phone.Do("tap \"Maybe later\"", "tap \"Maybe later\"", "wait 4000");
+            screen = phone.Do("tap \"Maybe later\"", "wait 4000");
             Assert.DoesNotContain("Get instant delivery notifications", screen);
             var prefs = JsonNode.Parse(File.ReadAllText(Path.Combine(phone.DataDirectory, "shared_prefs", "com.selvetor.droid_preferences.json")));
             Assert.Equal(DateTime.Today.AddMonths(1), new DateTime(long.Parse(prefs["DeviceNotificationsReminder"].GetValue<string>())).Date);
