@@ -488,10 +488,19 @@ namespace SelveTor.Droid.JourneyMyAccount
 
         private async Task GetSafeplaceTypes()
         {
-            var deliveryPreferenceQueryModelResponse = await _deliveryPreferenceService.GetDeliveryPreferenceSelectionsAsync(DeliveryPreferenceType.Genus);
+            DeliveryPreferenceQueryModel deliveryPreferenceQueryModelResponse;
+            try
+            {
+                deliveryPreferenceQueryModelResponse = await _deliveryPreferenceService.GetDeliveryPreferenceSelectionsAsync(DeliveryPreferenceType.Genus);
+            }
+            catch (UnauthorisedException)
+            {
+                LogUserOut(this);
+                return;
+            }
             
             // Only entries whose Subtype equals the safeplace string are kept; if the response or
-            // its list is null, the picker list below becomes null too.
+            // its list is null, the picker gets an empty list.
             _safeplaceTypesResponse = deliveryPreferenceQueryModelResponse?.Response
                                                                           ?.Where(x => x.Subtype == StringResource.safeplace)
                                                                           .ToList();
@@ -505,7 +514,7 @@ namespace SelveTor.Droid.JourneyMyAccount
             
             // The picker is built from the fetched list only when this runs. Until the call
             // returns, the picker has no adapter and offers nothing to choose.
-            var arrayAdapter = new ArrayAdapter<string>(this, Resource.Layout.support_simple_spinner_dropdown_item, safeplaceTypes);
+            var arrayAdapter = new ArrayAdapter<string>(this, Resource.Layout.support_simple_spinner_dropdown_item, safeplaceTypes ?? new List<string>());
             // A threshold of zero lets the dropdown open on a touch, without any typed characters.
             // The input type and key listener are cleared in OnCreate, so no characters can be
             // typed.

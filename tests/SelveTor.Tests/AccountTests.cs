@@ -179,6 +179,11 @@ namespace SelveTor.Tests
             using var phone = Phone.Start();
             Addresses(phone);
             Assert.Contains("#viewTitle \"What is a safeplace?\"", phone.Do("tap Safeplace", "tap \"Safeplace meets our rules\""));
+
+            // A session the server has ended logs out when the safe places are fetched.
+            phone.Do("tap OK", "back");
+            Server(phone, d => d["tokens"] = new JsonObject());
+            Assert.Contains("=== MainLandingPageActivity ===", phone.Do("wait 1100", "tap Safeplace"));
         }
 
         [Fact]
