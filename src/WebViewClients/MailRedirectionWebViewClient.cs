@@ -20,8 +20,8 @@ class MailRedirectionWebViewClient : MosaicWebViewBaseClient
     }
 
     /// <summary>
-    /// Redirection pages stay inside the web view. Any other non-blank URL is lowercased and then
-    /// opened in an external browser.
+    /// Redirection pages stay inside the web view. Any other non-blank URL is opened in an external
+    /// browser as it is.
     /// </summary>
     public override bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request)
     {
@@ -29,9 +29,7 @@ class MailRedirectionWebViewClient : MosaicWebViewBaseClient
         {
             if (!string.IsNullOrWhiteSpace(request.Url?.ToString()))
             {
-                // Lowercasing also changes case-sensitive path and query parts of the URL passed
-                // to the external browser.
-                string requestUrl = request.Url.ToString().ToLower();
+                string requestUrl = request.Url.ToString();
                 if (!requestUrl.StartsWith(UrlStringResource.selvetor_redirection, StringComparison.OrdinalIgnoreCase)
                 && !requestUrl.StartsWith(UrlStringResource.selvetor_personal_redirection, StringComparison.OrdinalIgnoreCase))
                 {

@@ -124,6 +124,7 @@ namespace SelveTor.Tests
             Assert.Contains("#viewMessage \"Your delivery preferences have been extended.\"", phone.Do("tap btnUpdateExpired"));
             Assert.True(DateTime.Parse(User(phone, "cara@example.com")["DeliveryPreferences"][0]["EndDate"].ToString()) > DateTime.Now.AddDays(300));
             Assert.Contains("#tv_toolbar_title \"Redirect your mail\"", phone.Do("tap OK", "tap deliveryPreferencesMovingLink"));
+            Assert.Contains("[browser] https://moving.example.org/Checklist?Ref=Ab1", phone.Do("link https://moving.example.org/Checklist?Ref=Ab1", "tap Continue"));
         }
 
         [Fact]
