@@ -70,8 +70,8 @@ namespace SelveTor.Droid.Activities
         public override void OnBackClicked() => Finish();
         
         /// <summary>
-        /// Back closes the screen instead of going back in the web view's history. The method
-        /// returns true for every key, so no key event reaches the base handler.
+        /// Back closes the screen instead of going back in the web view's history. Other keys go on
+        /// to the base handler.
         /// </summary>
         public override bool OnKeyDown(Keycode keyCode, KeyEvent e)
         {
@@ -80,7 +80,7 @@ namespace SelveTor.Droid.Activities
                 Finish();
             }
 
-            return true;
+            return keyCode == Keycode.Back || base.OnKeyDown(keyCode, e);
         }
     }
 }

@@ -49,8 +49,8 @@ namespace SelveTor.Droid.Activities
         }
 
         /// <summary>
-        /// Every key event is consumed, so other keys get no default handling; Back always closes
-        /// the screen instead of going back in web history.
+        /// Other keys get their default handling; Back always closes the screen instead of going
+        /// back in web history.
         /// </summary>
         public override bool OnKeyDown([GeneratedEnum] Keycode keyCode, KeyEvent e)
         {
@@ -58,7 +58,7 @@ namespace SelveTor.Droid.Activities
             {
                 Finish();
             }
-            return true;
+            return keyCode == Keycode.Back || base.OnKeyDown(keyCode, e);
         }
     }
 }

@@ -83,7 +83,7 @@ namespace SelveTor.Droid.Activities
                 GoBack();
             }
 
-            return true;
+            return keyCode == Keycode.Back || base.OnKeyDown(keyCode, e);
         }
 
         /// <summary>

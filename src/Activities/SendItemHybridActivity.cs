@@ -111,7 +111,7 @@ namespace SelveTor.Droid.Activities
         }
 
         /// <summary>
-        /// Every key press is consumed here, so keys other than Back do nothing in this screen.
+        /// Back is consumed here; other keys go on to the base class.
         /// </summary>
         public override bool OnKeyDown([GeneratedEnum] Keycode keyCode, KeyEvent e)
         {
@@ -120,7 +120,7 @@ namespace SelveTor.Droid.Activities
                 GoBack();
             }
 
-            return true;
+            return keyCode == Keycode.Back || base.OnKeyDown(keyCode, e);
         }
 
         private void GoBack()

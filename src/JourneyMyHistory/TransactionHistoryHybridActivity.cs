@@ -65,7 +65,7 @@ namespace SelveTor.Droid.JourneyMyHistory
             {
                 GoBack();
             }
-            return true;
+            return keyCode == Keycode.Back || base.OnKeyDown(keyCode, e);
         }
 
         public override void OnBackClicked() => GoBack();

@@ -125,14 +125,13 @@ public class PB5WebviewActivity : WebViewBaseActivity, IJavascriptBackNavEventHa
 
     public override bool OnKeyDown([GeneratedEnum] Keycode keyCode, KeyEvent e)
     {
-	    // Returning true for every key swallows all hardware keys here, not just Back, so the base
-	    // class never sees them.
+	    // Back is handled here; every other key goes on to the base class.
 	    if (e.Action == KeyEventActions.Down && keyCode == Keycode.Back)
 	    {
 		    GoBack();
 	    }
 
-	    return true;
+	    return keyCode == Keycode.Back || base.OnKeyDown(keyCode, e);
     }
 
     private void GoBack()

@@ -52,8 +52,8 @@ namespace SelveTor.Droid.ArStamps.Views
         }
 
         /// <summary>
-        /// Back closes the shop instead of moving back through web history. Every key is reported
-        /// handled, so other keys have no default behaviour.
+        /// Back closes the shop instead of moving back through web history. Other keys keep their
+        /// default behaviour.
         /// </summary>
         public override bool OnKeyDown([GeneratedEnum] Keycode keyCode, KeyEvent e)
         {
@@ -61,7 +61,7 @@ namespace SelveTor.Droid.ArStamps.Views
             {
                 Finish();
             }
-            return true;
+            return keyCode == Keycode.Back || base.OnKeyDown(keyCode, e);
         }
 
         public override void OnBackClicked()
