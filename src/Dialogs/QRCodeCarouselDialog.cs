@@ -127,6 +127,8 @@ namespace SelveTor.Droid.Dialogs
             view.FindViewById<ImageView>(Resource.Id.imageview_share).Click += delegate
             {
                 Activity?.Application?.TrackEvent(TealiumViewType.PurchaseHistoryViewQrCodeDialog.ShareEvent);
+                // The page on screen is captured; the pager also binds pages beside it.
+                ShareWrapperView = ((viewPager.GetChildAt(0) as AndroidX.RecyclerView.Widget.RecyclerView)?.FindViewHolderForAdapterPosition(pageControl.CurrentPage) as QRCodeViewHolder)?.ll_share_wrapper;
 
                 // Guards indices and ShareWrapperView; if either array is null, the comparisons
                 // are false, so a null entry is caught by the later check.
@@ -149,8 +151,6 @@ namespace SelveTor.Droid.Dialogs
                     return;
                 }
 
-                // Captures ShareWrapperView, the last page bound, which may not be the selected
-                // page.
                 Library.SelveTor.Portable.Utils.TrackingResultsPoDHelper.ShareContent(ShareWrapperView.CreateBitmapFromView().ConvertBitmapToByteArray(), shipment.ShipmentIdentifier);
 
             };
