@@ -52,10 +52,10 @@ namespace SelveTor.Droid.Dialogs
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
 
-           var view = inflater.Inflate(Resource.Layout.print_save_dialog, null, false);
-            // Must run before any WebView is created, or the later bitmap capture of the SVG page
-            // may draw only the visible part.
+            // Must run before any WebView is created, inflation included, or the later bitmap
+            // capture of the SVG page may draw only the visible part.
             WebView.EnableSlowWholeDocumentDraw();
+           var view = inflater.Inflate(Resource.Layout.print_save_dialog, null, false);
 
             loadingDialog = new LoadingDialog(Activity);
             // Stays visible until ShareView hides it after the capture.
