@@ -125,6 +125,8 @@ namespace SelveTor.Droid.JourneyMyHistory
                 {
 
                     SendAnItemPreviewLayoutOneviewHolder.LinkLinearLayout.Visibility = ViewStates.Visible;
+                    SendAnItemPreviewLayoutOneviewHolder.ImageView.SetScaleType(ImageView.ScaleType.FitCenter);
+                    SendAnItemPreviewLayoutOneviewHolder.ImageView.SetPadding(0, 0, 0, 0);
                     FontHelper.SetStyle(activity.ApplicationContext, SendAnItemPreviewLayoutOneviewHolder.Message, data.Message, FontSizeType.R2x, FontFaceType.Regular, ColorHelper.WhiteHexFFFFFF);
 
                     ImageviewHelper.SetImageResource(SendAnItemPreviewLayoutOneviewHolder.LinkImageView, DrawableResource.cta_arrow_white, ColorHelper.WhiteHexFFFFFF);
@@ -139,9 +141,10 @@ namespace SelveTor.Droid.JourneyMyHistory
                 else
                 {
 
+                    SendAnItemPreviewLayoutOneviewHolder.LinkLinearLayout.Visibility = ViewStates.Gone;
                     FontHelper.SetStyle(activity.ApplicationContext, SendAnItemPreviewLayoutOneviewHolder.Message, data.Message, FontSizeType.R2x, FontFaceType.Regular, ColorHelper.WhiteHexFFFFFF);
                     // Other layout-one cards stretch their image and keep 40 pixels of right
-                    // padding; the collect card's image keeps the layout defaults.
+                    // padding; the collect card's image is set back to the layout defaults.
                     SendAnItemPreviewLayoutOneviewHolder.ImageView.SetScaleType(ImageView.ScaleType.FitXy);
                     SendAnItemPreviewLayoutOneviewHolder.ImageView.SetPadding(0, 0, 40, 0);
 
