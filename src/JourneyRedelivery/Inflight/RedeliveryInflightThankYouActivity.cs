@@ -104,6 +104,21 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
             office = RedeliveryInflightProgressModel.Instance.OfficeLocation;
             safePlaceInstructions = RedeliveryInflightProgressModel.Instance.SafePlace?.AdditionalDetails;
 
+            // The shared model and the extras are cleared on the first creation, so a recreated
+            // screen takes them from its saved state.
+            if (savedInstanceState is not null)
+            {
+                safePlaceLocation = savedInstanceState.GetString(KeySafeplaceLocation);
+                remainingUsages = savedInstanceState.GetInt(KeyRemainingUsages);
+                address = savedInstanceState.GetString(nameof(address));
+                email = savedInstanceState.GetString(nameof(email));
+                optionType = savedInstanceState.GetString(nameof(optionType));
+                referenceNumber = savedInstanceState.GetString(nameof(referenceNumber));
+                chosenDate = DateTime.FromBinary(savedInstanceState.GetLong(nameof(chosenDate)));
+                office = JsonHelper.Deserialize<OfficeLocation>(savedInstanceState.GetString(nameof(office)));
+                safePlaceInstructions = savedInstanceState.GetString(nameof(safePlaceInstructions));
+            }
+
             if (string.IsNullOrWhiteSpace(optionType))
             {
                 SentryAnalyticsHelper.TrackEvent(typeof(RedeliveryInflightThankYouActivity), "optionType IsNullOrWhiteSpace");
@@ -413,6 +428,20 @@ namespace SelveTor.Droid.JourneyRedelivery.Inflight
                                                  "Else part: " + (string.IsNullOrEmpty(optionType) ? "OptionType IsNullOrWhiteSpace" : "OptionType NOT IsNullOrWhiteSpace, ") +
                                                  (office == null ? " Office IsNullOrWhiteSpace" : "Office NOT IsNullOrWhiteSpace"));
             }
+        }
+
+        protected override void OnSaveInstanceState(Bundle outState)
+        {
+            base.OnSaveInstanceState(outState);
+            outState.PutString(KeySafeplaceLocation, safePlaceLocation);
+            outState.PutInt(KeyRemainingUsages, remainingUsages);
+            outState.PutString(nameof(address), address);
+            outState.PutString(nameof(email), email);
+            outState.PutString(nameof(optionType), optionType);
+            outState.PutString(nameof(referenceNumber), referenceNumber);
+            outState.PutLong(nameof(chosenDate), chosenDate.ToBinary());
+            outState.PutString(nameof(office), JsonHelper.Serialize(office));
+            outState.PutString(nameof(safePlaceInstructions), safePlaceInstructions);
         }
 
         private void ShowDogAwarenessText()

@@ -21,6 +21,14 @@ namespace Android.OS
 
         public void PutBoolean(string key, bool value) => Put(key, value);
 
+        public void PutInt(string key, int value) => Put(key, value);
+
+        public void PutLong(string key, long value) => Put(key, value);
+
+        public int GetInt(string key) => Get(key, 0);
+
+        public long GetLong(string key) => Get(key, 0L);
+
         public string GetString(string key) => Get<string>(key, null);
 
         public string GetString(string key, string defaultValue) => Get(key, defaultValue);
