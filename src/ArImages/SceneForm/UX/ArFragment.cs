@@ -26,6 +26,7 @@ namespace SelveTor.Droid.ArImages.SceneForm.UX
         private ArFragment.OnViewCreatedListener _onViewCreatedListener;
         private ArFragment.OnArUnavailableListener _onArUnavailableListener;
         private global::Google.AR.Sceneform.Rendering.Renderable _onTapRenderable;
+        private ArFragment.OnTapModelListener _onTapModelListener;
 
         /// <summary>
         /// Passes the fullscreen flag through fragment arguments so it survives the fragment being
@@ -107,9 +108,11 @@ namespace SelveTor.Droid.ArImages.SceneForm.UX
         /// <summary>
         /// The Builder's setSource overload is found by reflection using the Callable-typed
         /// overload; when it cannot be found, no model is loaded and no tap listener is registered.
+        /// The listener hears of each model placed by a tap and of a model that fails to load.
         /// </summary>
         public void SetOnTapPlaneGlbModel(string glbSource, ArFragment.OnTapModelListener listener)
         {
+            _onTapModelListener = listener;
             ModelRenderable.Builder builder = ModelRenderable.InvokeBuilder();
 
             RenderableSource glbRenderableSource = RenderableSource.InvokeBuilder()
@@ -121,7 +124,8 @@ namespace SelveTor.Droid.ArImages.SceneForm.UX
             method.Invoke(builder, Activity, glbRenderableSource);
             builder
                 .Build()
-                .ThenAccept(new MaterialConsumer<ModelRenderable>(renderable => _onTapRenderable = renderable));
+                .ThenAccept(new MaterialConsumer<ModelRenderable>(renderable => _onTapRenderable = renderable))
+                .Exceptionally(new ModelErrorFunction(listener));
             SetOnTapArPlaneListener(this);
         }
 
@@ -138,6 +142,7 @@ namespace SelveTor.Droid.ArImages.SceneForm.UX
             transformableNode.SetParent(anchorNode);
             transformableNode.Renderable = _onTapRenderable;
             transformableNode.Select();
+            _onTapModelListener?.onModelAdded(transformableNode.RenderableInstance);
         }
 
         /// <summary>
@@ -147,6 +152,25 @@ namespace SelveTor.Droid.ArImages.SceneForm.UX
         protected override Config GetSessionConfiguration(Session session)
         {
             return new Config(session);
+        }
+
+        /// <summary>
+        /// Hands a failed model load to the listener.
+        /// </summary>
+        private sealed class ModelErrorFunction : Object, Java.Util.Functions.IFunction
+        {
+            private readonly ArFragment.OnTapModelListener _listener;
+
+            public ModelErrorFunction(ArFragment.OnTapModelListener listener)
+            {
+                _listener = listener;
+            }
+
+            public Object Apply(Object throwable)
+            {
+                _listener?.onModelError(new AggregateException(throwable.JavaCast<Java.Lang.Throwable>()));
+                return null;
+            }
         }
 
         public interface OnArUnavailableListener

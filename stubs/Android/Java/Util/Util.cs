@@ -22,6 +22,12 @@ namespace Java.Util.Functions
     {
         void Accept(Java.Lang.Object t);
     }
+
+    [Android.Runtime.Register("java/util/function/Function")]
+    public interface IFunction : Android.Runtime.IJavaObject
+    {
+        Java.Lang.Object Apply(Java.Lang.Object t);
+    }
 }
 
 namespace Java.Util.Concurrent

@@ -56,7 +56,20 @@ namespace Google.AR.Sceneform
 
         public bool Enabled { get; set; } = true;
 
-        public Renderable Renderable { get; set; }
+        private Renderable renderable;
+
+        public Renderable Renderable
+        {
+            get => renderable;
+            set
+            {
+                renderable = value;
+                RenderableInstance = value == null ? null : new RenderableInstance(value);
+            }
+        }
+
+        /// <summary>The renderable as placed on this node.</summary>
+        public RenderableInstance RenderableInstance { get; private set; }
 
         public NodeParent Parent { get; private set; }
 

@@ -52,5 +52,8 @@ namespace Java.Util.Concurrent
             }
             return next;
         }
+
+        /// <summary>The stand-in's futures never fail, so the function is never called and the stage is this one.</summary>
+        public CompletableFuture Exceptionally(IFunction fn) => this;
     }
 }
