@@ -70,9 +70,6 @@ namespace SelveTor.Droid.Dialogs
 
                 // Shows today's date at bind time, not the date the code was issued.
                 FontHelper.SetStyle(_qRCodeCarouselDialog.Activity, qRCodeViewHolder.textview_date_printed, DateHelper.LongDateWithoutDaySuffix(DateTime.Now), FontSizeType.Size16, FontFaceType.Bold, ColorHelper.RedHexD40918);
-                // The last page bound wins, and ViewPager2 may bind neighbouring pages early, so
-                // the share click looks up the page on screen again.
-                _qRCodeCarouselDialog.ShareWrapperView = qRCodeViewHolder.ll_share_wrapper;
 
             }
         }
